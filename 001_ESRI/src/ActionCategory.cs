@@ -1,0 +1,8 @@
+/// <summary>
+/// Groups of actions.
+/// </summary>
+public enum ActionCategory
+{
+    DEFAULT,
+    USER_CONTROL_TASKS_SYNC
+}

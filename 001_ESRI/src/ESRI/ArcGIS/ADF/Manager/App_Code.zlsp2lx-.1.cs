@@ -1,0 +1,44 @@
+using System.Text;
+using System.Web;
+using ESRI.ArcGIS.Utility.Zip;
+namespace ESRI.ArcGIS.ADF.Manager
+{
+    public class KmzFile
+    {
+        private string _filename;
+        private string _kml;
+        public KmzFile(string filename)
+        {
+            _filename = filename;
+        }
+
+        public string Filename
+        {
+            get { return _filename; }
+            set { _filename = value; }
+
+        }
+        public string Kml
+        {
+            get { return _kml; }
+            set { _kml = value; }
+
+        }
+        public void WriteFile()
+        {
+            ZipWriter za = new ZipWriter(_filename);
+            // The one entry is named doc.kml, the usual main document name inside a KMZ archive.
+            ZipEntry zea = new ZipEntry("doc.kml");
+            za.AddEntry(zea);
+            ASCIIEncoding asci = new ASCIIEncoding();
+            // Kml must be set first, since GetBytes throws on null. Characters outside ASCII
+            // become '?'.
+            byte[] data = asci.GetBytes(_kml);
+            za.Write( data, 0, data.Length);
+            za.Close(); 
+            
+        }
+
+    }
+
+}

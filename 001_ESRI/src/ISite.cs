@@ -1,0 +1,14 @@
+/// <summary>
+/// Summary description for ISite
+/// </summary>
+public interface ISite
+{
+    /// <summary>
+    /// A web site addressed by scheme, host, port and path.
+    /// </summary>
+    string Name { get; set; }
+    string HttpScheme { get; set; }
+    string Host { get; set; }
+    int Port { get; set; }
+    string Path { get; set; }
+}

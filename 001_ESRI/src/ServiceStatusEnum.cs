@@ -1,0 +1,16 @@
+/// <summary>
+/// Enumeration to encapsulate map status.
+/// </summary>
+public enum ServiceStatusEnum 
+{
+	/// <summary>
+	/// Values follow declaration order from 0; inserting a member in the middle changes every
+	/// stored number after it.
+	/// </summary>
+	Started,
+	Paused,
+	Stopped,  
+    Starting, 
+    Stopping, 
+    Deleted
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Web;
+using System.Web.Services;
+using System.Web.SessionState;
+
+using ESRI.ArcGIS.ADF.Local;
+using ESRI.ArcGIS.ADF.Web.DataSources.ArcGISServer;
+using ESRI.ArcGIS.ADF.Web.DataSources.GPServer;
+using ESRI.ArcGIS.ADF.Web.DataSources.MapServer;
+using ESRI.ArcGIS.ADF.Web.DataSources.Map;
+using ESRI.ArcGIS.ADF.Web.DataSources;
+using ESRI.ArcGIS.ADF.Web.Geometry;
+
+using ESRI.ArcGIS.REST.MapServer;
+using ESRI.ArcGIS.REST.GPServer;
+
+
+namespace ESRI.ArcGIS.REST.GPServer
+{
+    internal class GPJobNetworkLinkRequestHandler : GPJobRequestHandler
+    {
+        public GPJobNetworkLinkRequestHandler(HttpContext context, string folder, string GPServiceName, string taskName, string jobID)
+            : base(context, folder, GPServiceName, taskName, jobID)
+        {
+        }
+
+        protected override ResponseFormatter GetFormatter()
+        {
+            return new GPJobNetworkLinkFormatter(this, 
+                string.IsNullOrEmpty(ToolInfo.DisplayName) ? "results" : ToolInfo.DisplayName.Replace(' ', '_').Replace('/', '_'));
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System.Xml;
+using System.Web;
+using ESRI.ArcGIS.ADF.ArcGISServer;
+
+namespace ESRI.ArcGIS.REST.ImageServer
+{
+    /// <summary>
+    /// Writes an exported image as a KML GroundOverlay.
+    /// </summary>
+    internal class ExportImageKmzFormatter : KmzFormatter
+    {
+        private ExportImageRequestHandler handler;
+        public ExportImageKmzFormatter(ExportImageRequestHandler handler, string filename) : base(handler, filename)
+        {
+            this.handler = handler;
+        }
+        protected override void WriteKmlContent(XmlTextWriter writer)
+        {
+            // The image is requested in WGS84 (4326) because LatLonBox needs degree coordinates.
+            handler.SetImageSpatialReference("4326");
+
+            if (handler.ImageResult != null)
+            {
+                EnvelopeN env = (EnvelopeN)handler.GeoImageDescription.Extent;
+
+                writer.WriteStartElement("GroundOverlay");
+                    writer.WriteStartElement("Icon");
+                    writer.WriteElementString("href", handler.ImageResult.ImageURL);
+                    writer.WriteEndElement();
+                    writer.WriteStartElement("LatLonBox");
+                    // ToString uses the current culture, so a comma decimal separator would appear
+                    // in the KML.
+                    writer.WriteElementString("north", env.YMax.ToString());
+                    writer.WriteElementString("south", env.YMin.ToString());
+                    writer.WriteElementString("east", env.XMax.ToString());
+                    writer.WriteElementString("west", env.XMin.ToString());
+                    writer.WriteEndElement();
+                writer.WriteEndElement();
+            }
+        }
+        protected override void WriteBreadcrumbs()
+        {
+			BreadcrumbWriter.WriteImageServerBreadcrumbs(handler);
+		}
+	}
+}

@@ -1,0 +1,5 @@
+using ESRI.ArcGIS.ADF.Web.UI.WebControls;
+
+public partial class DebugConsole : System.Web.UI.Page
+{
+}

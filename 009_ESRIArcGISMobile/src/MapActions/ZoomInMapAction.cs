@@ -1,0 +1,24 @@
+using System.ComponentModel;
+
+namespace ESRI.ArcGIS.Mobile.MapActions
+{
+    public class ZoomInMapAction : MapAction
+    {
+        public ZoomInMapAction() { }
+        public ZoomInMapAction(IContainer container) { }
+        
+        /// <summary>
+        /// The default is true, so the designer writes this property to code only when it is set to
+        /// false.
+        /// </summary>
+        [Category("MapAction")]
+        [Description("When set to true the feedback for this action is drawn as a simple rectangle, otherwise it shows a preview of a resulting extent.")]
+        [DefaultValue(true)]
+        public bool SimpleFeedback { set { } }
+        
+        protected override void OnMapMouseDown(MapMouseEventArgs e) { }
+        protected override void OnMapMouseMove(MapMouseEventArgs e) { }
+        protected override void OnMapMouseUp(MapMouseEventArgs e) { }
+        public override void Cancel() { }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ESRI.ArcGIS.Mobile.MobileServices
+{
+    /// <summary>
+    /// Sealed renderer for raster layers that adds no members to its base.
+    /// </summary>
+    public sealed class RasterRenderer : MobileServiceRenderer
+    {
+        public RasterRenderer() { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ESRI.ArcGIS.Mobile.SpatialReferences
+{
+    public class ProjectedCoordinateSystem : SpatialReference
+    {
+        public ProjectedCoordinateSystem() { }
+    }
+}
