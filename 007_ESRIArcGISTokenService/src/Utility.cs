@@ -1,7 +1,7 @@
 using System;
 using System.Web;
 using System.Web.Configuration;
-using System.DirectoryServices;
+using WindowsHost.DirectoryServices;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Resources;

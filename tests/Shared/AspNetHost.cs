@@ -1,0 +1,162 @@
+// Test helper: hosts a web root in an ASP.NET application domain of this process (System.Web.Hosting), so that
+// a request runs through the real pipeline: web.config, HTTP modules, handlers, membership.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Web;
+using System.Web.Hosting;
+
+namespace TestSupport
+{
+    [Serializable]
+    public sealed class WebResponse
+    {
+        public int Status;
+        public string Body;
+        public byte[] BodyBytes;
+        public Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+    }
+
+    public sealed class AspNetHost : IDisposable
+    {
+        private readonly Worker worker;
+        public string PhysicalPath { get; private set; }
+
+        /// <summary>Copies the web root (with the bin/ that the build filled) to a scratch folder, adds this test's
+        /// assemblies to its bin/, and starts the application.</summary>
+        public AspNetHost(string webRoot, string virtualPath = "/")
+        {
+            PhysicalPath = Path.Combine(Path.GetTempPath(), "aspnethost-" + Guid.NewGuid().ToString("N"));
+            CopyTree(webRoot, PhysicalPath);
+            string bin = Path.Combine(PhysicalPath, "bin");
+            Directory.CreateDirectory(bin);
+            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
+                if (file.EndsWith(".dll") || file.EndsWith(".exe"))
+                    File.Copy(file, Path.Combine(bin, Path.GetFileName(file)), true);
+            worker = (Worker)ApplicationHost.CreateApplicationHost(typeof(Worker), virtualPath, PhysicalPath);
+        }
+
+        public WebResponse Get(string pathAndQuery, params string[] headers)
+        {
+            return Send("GET", pathAndQuery, null, headers);
+        }
+
+        public WebResponse Post(string path, string form, params string[] headers)
+        {
+            return Send("POST", path, form, headers);
+        }
+
+        /// <summary>headers: "Name: value" lines, e.g. "Cookie: a=b".</summary>
+        public WebResponse Send(string verb, string pathAndQuery, string body, string[] headers)
+        {
+            return worker.Process(verb, pathAndQuery, body, headers ?? new string[0]);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(PhysicalPath, true); } catch (IOException) { }
+        }
+
+        private static void CopyTree(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)), true);
+            foreach (string dir in Directory.GetDirectories(from))
+                CopyTree(dir, Path.Combine(to, Path.GetFileName(dir)));
+        }
+    }
+
+    public sealed class Worker : MarshalByRefObject
+    {
+        public override object InitializeLifetimeService() { return null; }
+
+        public WebResponse Process(string verb, string pathAndQuery, string body, string[] headers)
+        {
+            string path = pathAndQuery, query = "";
+            int q = pathAndQuery.IndexOf('?');
+            if (q >= 0) { path = pathAndQuery.Substring(0, q); query = pathAndQuery.Substring(q + 1); }
+            Request request = new Request(verb, path, query, body, headers);
+            HttpRuntime.ProcessRequest(request);
+            request.Done.WaitOne(TimeSpan.FromSeconds(60));
+            request.Response.BodyBytes = request.Output.ToArray();
+            request.Response.Body = Encoding.UTF8.GetString(request.Response.BodyBytes);
+            return request.Response;
+        }
+    }
+
+    internal sealed class Request : SimpleWorkerRequest
+    {
+        private readonly string verb, path, query;
+        private readonly byte[] body;
+        private readonly Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        public readonly MemoryStream Output = new MemoryStream();
+        public readonly WebResponse Response = new WebResponse();
+        public readonly System.Threading.ManualResetEvent Done = new System.Threading.ManualResetEvent(false);
+
+        public Request(string verb, string path, string query, string body, string[] headerLines)
+            : base(path.TrimStart('/'), query, TextWriter.Null)
+        {
+            this.verb = verb;
+            this.path = path;
+            this.query = query;
+            this.body = body == null ? null : Encoding.UTF8.GetBytes(body);
+            foreach (string line in headerLines)
+            {
+                int colon = line.IndexOf(':');
+                headers[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
+            }
+            if (body != null && !headers.ContainsKey("Content-Type"))
+                headers["Content-Type"] = "application/x-www-form-urlencoded";
+            if (body != null)
+                headers["Content-Length"] = this.body.Length.ToString();
+        }
+
+        public override string GetHttpVerbName() { return verb; }
+        public override string GetUriPath() { return path; }
+        public override string GetQueryString() { return query; }
+        public override string GetRawUrl() { return query.Length > 0 ? path + "?" + query : path; }
+        public override string GetRemoteAddress() { return "10.1.2.3"; }
+        public override string GetLocalAddress() { return "127.0.0.1"; }
+        public override bool IsSecure() { return headers.ContainsKey("X-Test-Https"); }
+
+        public override string GetKnownRequestHeader(int index)
+        {
+            string value;
+            return headers.TryGetValue(GetKnownRequestHeaderName(index), out value) ? value : null;
+        }
+
+        public override string GetUnknownRequestHeader(string name)
+        {
+            string value;
+            return headers.TryGetValue(name, out value) ? value : null;
+        }
+
+        public override byte[] GetPreloadedEntityBody() { return body; }
+        public override bool IsEntireEntityBodyIsPreloaded() { return true; }
+
+        public override void SendStatus(int statusCode, string statusDescription) { Response.Status = statusCode; }
+        public override void SendKnownResponseHeader(int index, string value) { Response.Headers[GetKnownResponseHeaderName(index)] = value; }
+        public override void SendUnknownResponseHeader(string name, string value) { Response.Headers[name] = value; }
+
+        public override void SendResponseFromMemory(byte[] data, int length) { Output.Write(data, 0, length); }
+
+        public override void SendResponseFromFile(string filename, long offset, long length)
+        {
+            using (FileStream file = File.OpenRead(filename))
+            {
+                file.Seek(offset, SeekOrigin.Begin);
+                byte[] data = new byte[length < 0 ? file.Length - offset : length];
+                int read = file.Read(data, 0, data.Length);
+                Output.Write(data, 0, read);
+            }
+        }
+
+        public override void EndOfRequest()
+        {
+            base.EndOfRequest();
+            Done.Set();
+        }
+    }
+}

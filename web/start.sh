@@ -1,0 +1,42 @@
+#!/usr/bin/env bash
+# Serves the web applications on http://127.0.0.1:8080 with fastcgi-mono-server4 behind nginx (web/stop.sh stops them).
+# Applications: /tokens (part 007). Build first (see README).
+set -eu
+web=$(cd "$(dirname "$0")" && pwd)
+run=$web/../.run
+mkdir -p "$run/temp"
+port=${WEB_PORT:-8080}
+apps="/tokens:$web/tokens"
+export MONO_IOMAP=all
+fastcgi-mono-server4 /applications="$apps" /socket=tcp:127.0.0.1:9009 /printlog=true > "$run/fastcgi.log" 2>&1 &
+echo $! > "$run/fastcgi.pid"
+cat > "$run/nginx.conf" <<CONF
+worker_processes 1;
+pid $run/nginx.pid;
+error_log $run/nginx-error.log;
+events { worker_connections 64; }
+http {
+  access_log $run/nginx-access.log;
+  client_body_temp_path $run/temp/body;
+  fastcgi_temp_path $run/temp/fastcgi;
+  proxy_temp_path $run/temp/proxy;
+  uwsgi_temp_path $run/temp/uwsgi;
+  scgi_temp_path $run/temp/scgi;
+  server {
+    listen 127.0.0.1:$port;
+    root $web;
+    location / {
+      fastcgi_pass 127.0.0.1:9009;
+      include /etc/nginx/fastcgi_params;
+      fastcgi_param PATH_INFO "";
+      fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+    }
+  }
+}
+CONF
+nginx -c "$run/nginx.conf" -p "$run"
+for i in $(seq 1 30); do
+  curl -sf -o /dev/null "http://127.0.0.1:$port/tokens/gettoken.html" && break
+  sleep 1
+done
+echo "serving http://127.0.0.1:$port/tokens"
