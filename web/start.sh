@@ -3,12 +3,13 @@
 # Applications: /tokens (part 007). Build first (see README).
 set -eu
 web=$(cd "$(dirname "$0")" && pwd)
-run=$web/../.run
+run=${WEB_RUN_DIR:-$web/../.run}
 mkdir -p "$run/temp"
 port=${WEB_PORT:-8080}
+fcgi=${FASTCGI_PORT:-9009}
 apps="/tokens:$web/tokens"
 export MONO_IOMAP=all
-fastcgi-mono-server4 /applications="$apps" /socket=tcp:127.0.0.1:9009 /printlog=true > "$run/fastcgi.log" 2>&1 &
+fastcgi-mono-server4 /applications="$apps" /socket=tcp:127.0.0.1:$fcgi /printlog=true > "$run/fastcgi.log" 2>&1 &
 echo $! > "$run/fastcgi.pid"
 cat > "$run/nginx.conf" <<CONF
 worker_processes 1;
@@ -26,7 +27,7 @@ http {
     listen 127.0.0.1:$port;
     root $web;
     location / {
-      fastcgi_pass 127.0.0.1:9009;
+      fastcgi_pass 127.0.0.1:$fcgi;
       include /etc/nginx/fastcgi_params;
       fastcgi_param PATH_INFO "";
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
