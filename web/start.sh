@@ -9,6 +9,9 @@ port=${WEB_PORT:-8080}
 fcgi=${FASTCGI_PORT:-9009}
 apps="/tokens:$web/tokens"
 export MONO_IOMAP=all
+# The GIS server stand-in's store: a copy of the sample store, kept across starts (delete it to start afresh).
+export GIS_SERVER_STORE=${GIS_SERVER_STORE:-$run/gisserver}
+[ -d "$GIS_SERVER_STORE" ] || cp -r "$web/../stubs/GisServer/sample" "$GIS_SERVER_STORE"
 fastcgi-mono-server4 /applications="$apps" /socket=tcp:127.0.0.1:$fcgi /printlog=true > "$run/fastcgi.log" 2>&1 &
 echo $! > "$run/fastcgi.pid"
 cat > "$run/nginx.conf" <<CONF
