@@ -195,7 +195,10 @@ namespace ESRI.ArcGIS.TokenService
             if ( tokens == null || tokens.Length < 2 )
                 return;
 
-            if ( !m_isCookieToken && (GetEpochTime( DateTime.Now ) > Convert.ToInt64( tokens[ 1 ] ) ) )
+            long expiry;
+            if ( !long.TryParse( tokens[ 1 ], out expiry ) )
+                return;
+            if ( !m_isCookieToken && (GetEpochTime( DateTime.Now ) > expiry ) )
             {
                 // The token is invalidated if the token expires.
                 //
@@ -224,7 +227,7 @@ namespace ESRI.ArcGIS.TokenService
                     else if ( clientId.StartsWith( "ref.") == true )
                     {
                         string referer = Referer;
-                        if ( String.IsNullOrEmpty( referer ) || referer.ToLower().Contains(clientId.TrimStart("ref.".ToCharArray()).ToLower()) == false)
+                        if ( String.IsNullOrEmpty( referer ) || referer.ToLower().Contains(clientId.Substring("ref.".Length).ToLower()) == false)
                         {
                             return;
                         }

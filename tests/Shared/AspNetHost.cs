@@ -20,21 +20,26 @@ namespace TestSupport
 
     public sealed class AspNetHost : IDisposable
     {
+        private static readonly object Starting = new object();
         private readonly Worker worker;
         public string PhysicalPath { get; private set; }
 
         /// <summary>Copies the web root (with the bin/ that the build filled) to a scratch folder, adds this test's
         /// assemblies to its bin/, and starts the application.</summary>
-        public AspNetHost(string webRoot, string virtualPath = "/")
+        /// <param name="prepare">Changes the copied web root (e.g. its web.config) before the application starts.</param>
+        public AspNetHost(string webRoot, string virtualPath = "/", Action<string> prepare = null)
         {
             PhysicalPath = Path.Combine(Path.GetTempPath(), "aspnethost-" + Guid.NewGuid().ToString("N"));
             CopyTree(webRoot, PhysicalPath);
+            if (prepare != null)
+                prepare(PhysicalPath);
             string bin = Path.Combine(PhysicalPath, "bin");
             Directory.CreateDirectory(bin);
             foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
                 if (file.EndsWith(".dll") || file.EndsWith(".exe"))
                     File.Copy(file, Path.Combine(bin, Path.GetFileName(file)), true);
-            worker = (Worker)ApplicationHost.CreateApplicationHost(typeof(Worker), virtualPath, PhysicalPath);
+            lock (Starting)
+                worker = (Worker)ApplicationHost.CreateApplicationHost(typeof(Worker), virtualPath, PhysicalPath);
         }
 
         public WebResponse Get(string pathAndQuery, params string[] headers)
@@ -51,6 +56,13 @@ namespace TestSupport
         public WebResponse Send(string verb, string pathAndQuery, string body, string[] headers)
         {
             return worker.Process(verb, pathAndQuery, body, headers ?? new string[0]);
+        }
+
+        /// <summary>Runs a public static method of a test inside the application, while it handles a GET of pathAndQuery
+        /// (HttpContext.Current is that request). Arguments and result must cross application domains.</summary>
+        public object Run(string pathAndQuery, Type type, string method, params object[] args)
+        {
+            return worker.Run(pathAndQuery, type.AssemblyQualifiedName, method, args);
         }
 
         public void Dispose()
@@ -83,6 +95,26 @@ namespace TestSupport
             request.Response.BodyBytes = request.Output.ToArray();
             request.Response.Body = Encoding.UTF8.GetString(request.Response.BodyBytes);
             return request.Response;
+        }
+
+        public object Run(string pathAndQuery, string typeName, string method, object[] args)
+        {
+            string path = pathAndQuery, query = "";
+            int q = pathAndQuery.IndexOf('?');
+            if (q >= 0) { path = pathAndQuery.Substring(0, q); query = pathAndQuery.Substring(q + 1); }
+            HttpContext.Current = new HttpContext(new Request("GET", path, query, null, new string[0]));
+            try
+            {
+                return Type.GetType(typeName, true).GetMethod(method).Invoke(null, args);
+            }
+            catch (System.Reflection.TargetInvocationException e)
+            {
+                throw new Exception(e.InnerException.ToString());
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
         }
     }
 
