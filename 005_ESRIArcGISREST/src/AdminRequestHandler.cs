@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.Configuration;
 using System.Web.Services;
 using System.Web.SessionState;
-using ESRI.ArcGIS.ADF.Local;
 
 
 namespace ESRI.ArcGIS.REST

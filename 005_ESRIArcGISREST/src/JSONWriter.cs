@@ -9,6 +9,7 @@ using ESRI.ArcGIS.REST.Catalog;
 
 namespace ESRI.ArcGIS.REST
 {
+  using Geometry = ESRI.ArcGIS.ADF.ArcGISServer.Geometry;
     /// <summary>
     /// Helper for JSON serialization
     /// </summary>

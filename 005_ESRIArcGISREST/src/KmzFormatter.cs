@@ -8,7 +8,6 @@ using ESRI.ArcGIS.REST.GeoDataServer;
 using ESRI.ArcGIS.REST;
 using ComponentAce.Compression.ZipForge;
 using System.Xml.Serialization;
-using ComponentAce.Compression.Archiver;
 
 namespace ESRI.ArcGIS.REST
 {

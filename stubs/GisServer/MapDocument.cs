@@ -8,7 +8,7 @@ using System.Xml.Serialization;
 namespace GisServer
 {
     [XmlRoot("map")]
-    public class MapDocument
+    public partial class MapDocument
     {
         [XmlAttribute("name")] public string Name = "Layers";
         /// <summary>The spatial reference's well-known id of the map and its layers.</summary>

@@ -3,13 +3,6 @@ using System.Web;
 using System.Web.Services;
 using System.Web.SessionState;
 
-using ESRI.ArcGIS.ADF.Local;
-using ESRI.ArcGIS.ADF.Web.DataSources.ArcGISServer;
-using ESRI.ArcGIS.ADF.Web.DataSources.GPServer;
-using ESRI.ArcGIS.ADF.Web.DataSources.MapServer;
-using ESRI.ArcGIS.ADF.Web.DataSources.Map;
-using ESRI.ArcGIS.ADF.Web.DataSources;
-using ESRI.ArcGIS.ADF.Web.Geometry;
 
 using ESRI.ArcGIS.REST.MapServer;
 using ESRI.ArcGIS.REST.GPServer;

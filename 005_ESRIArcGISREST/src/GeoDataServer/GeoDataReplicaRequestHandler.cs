@@ -1,8 +1,8 @@
 using System.Web;
-using ADF = ESRI.ArcGIS.ADF.ArcGISServer;
 
 namespace ESRI.ArcGIS.REST.GeoDataServer
 {
+  using ADF = ESRI.ArcGIS.ADF.ArcGISServer;
   /// <summary>
   /// Handles the geodata replica service request for the RESTful API.
   /// </summary>

@@ -1,8 +1,8 @@
 using System.Web;
-using ADF = ESRI.ArcGIS.ADF.ArcGISServer;
 
 namespace ESRI.ArcGIS.REST.GeoDataServer
 {
+  using ADF = ESRI.ArcGIS.ADF.ArcGISServer;
   /// <summary>
   ///  This class supports the logic to handle the ArcGIS Server Geodata service.
   /// </summary>

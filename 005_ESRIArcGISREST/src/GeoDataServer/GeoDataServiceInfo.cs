@@ -1,11 +1,11 @@
 using System.Collections.Specialized;
 using System.Collections.Generic;
-using ADF = ESRI.ArcGIS.ADF.ArcGISServer;
 using ESRI.ArcGIS.ADF.Connection.AGS;
 using ESRI.ArcGIS.Server;
 
 namespace ESRI.ArcGIS.REST.GeoDataServer
 {
+  using ADF = ESRI.ArcGIS.ADF.ArcGISServer;
   /// <summary>
   /// Stores information about a geodata service. The information is obtained from the ArcGIS server via .NET ADF.
   /// </summary>

@@ -1,8 +1,8 @@
 using System;
-using ADF = ESRI.ArcGIS.ADF.ArcGISServer;
 
 namespace ESRI.ArcGIS.REST.GeoDataServer
 {
+  using ADF = ESRI.ArcGIS.ADF.ArcGISServer;
   /// <summary>
   /// Contains the JSON formatting methods for a geodata service version.
   /// </summary>

@@ -1,7 +1,7 @@
-using ADF = ESRI.ArcGIS.ADF.ArcGISServer;
 
 namespace ESRI.ArcGIS.REST.GeocodeServer
 {
+  using ADF = ESRI.ArcGIS.ADF.ArcGISServer;
   /// <summary>
   /// Contains the HTML formatting methods for the geocoding services.
   /// </summary>

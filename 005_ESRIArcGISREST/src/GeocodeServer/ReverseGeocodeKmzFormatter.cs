@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ESRI.ArcGIS.ADF.ArcGISServer;
 using PointN = ESRI.ArcGIS.ADF.ArcGISServer.PointN;
 using System.Net;
-using ESRI.ArcGIS.REST.GeocodeServer.Properties;
 
 namespace ESRI.ArcGIS.REST.GeocodeServer
 {

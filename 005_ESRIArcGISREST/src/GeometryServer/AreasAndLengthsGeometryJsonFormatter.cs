@@ -1,4 +1,3 @@
-using ESRI.ArcGIS.ADF.Local;
 using System.Web;
 
 namespace ESRI.ArcGIS.REST.GeometryServer

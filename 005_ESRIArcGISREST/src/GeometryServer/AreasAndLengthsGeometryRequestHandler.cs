@@ -1,10 +1,10 @@
 using System;
 using System.Web;
 using System.Web.UI;
-using ADF = ESRI.ArcGIS.ADF.ArcGISServer;
 
 namespace ESRI.ArcGIS.REST.GeometryServer
 {
+  using ADF = ESRI.ArcGIS.ADF.ArcGISServer;
   /// <summary>
   /// Handles the areas and lengths geometry service request for the RESTful API.
   /// </summary>

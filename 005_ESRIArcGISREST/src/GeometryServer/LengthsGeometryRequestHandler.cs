@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.Services;
 using System.Web.SessionState;
 
-using ESRI.ArcGIS.ADF.Local;
 using ESRI.ArcGIS.ADF.ArcGISServer;
 
 namespace ESRI.ArcGIS.REST.GeometryServer

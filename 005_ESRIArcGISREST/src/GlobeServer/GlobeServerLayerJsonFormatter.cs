@@ -1,4 +1,3 @@
-using ESRI.ArcGIS.ADF.Serializer;
 using System.Net;
 
 namespace ESRI.ArcGIS.REST.GlobeServer

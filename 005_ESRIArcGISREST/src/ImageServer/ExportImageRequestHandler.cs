@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Web;
 using System.Web.Script.Serialization;
 
-using ESRI.ArcGIS.ADF.Local;
 using ESRI.ArcGIS.ADF.ArcGISServer;
 
 using ESRI.ArcGIS.REST.ImageServer;

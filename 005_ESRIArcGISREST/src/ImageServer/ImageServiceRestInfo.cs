@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ESRI.ArcGIS.ADF.ArcGISServer;
 using ESRI.ArcGIS.Server;
 using ESRI.ArcGIS.ADF.Connection.AGS;
-using ESRI.ArcGIS.ADF.Web.Geometry;
 using System.Collections.Specialized;
 using ESRI.ArcGIS.ADF;
 

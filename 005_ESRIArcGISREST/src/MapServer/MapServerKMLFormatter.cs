@@ -1,8 +1,6 @@
 using System;
 using System.Xml;
-using ESRI.ArcGIS.ADF.Serializer;
 using ESRI.ArcGIS.ADF.ArcGISServer;
-using ESRI.ArcGIS.ADF.Web;
 using System.Collections.Generic;
 using ESRI.ArcGIS.REST.MapServer.KML;
 

@@ -7,7 +7,6 @@ using ESRI.ArcGIS.Server;
 using ESRI.ArcGIS.ADF.Connection.AGS;
 using System.Collections.Specialized;
 using ESRI.ArcGIS.ADF;
-using ESRI.ArcGIS.ADF.Server;
 
 namespace ESRI.ArcGIS.REST.MapServer
 {

@@ -9,6 +9,7 @@ using System.Web.Script.Serialization;
 using System.Globalization;
 namespace ESRI.ArcGIS.REST.MapServer
 {
+  using Geometry = ESRI.ArcGIS.ADF.ArcGISServer.Geometry;
   //Handles query operation for a specific map layer
   internal class QueryMapLayerRequestHandler : MapLayerRequestHandler
   {

@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.Hosting;
 
 using ESRI.ArcGIS.TokenService;
-using ESRI.ArcGIS.ADF.Local;
 
 namespace ESRI.ArcGIS.REST.Security
 {

@@ -1,0 +1,68 @@
+// Stand-in for the maker's AGSServerConnection: a connection to the GIS server as a user. The server is the
+// stand-in's store (stubs/GisServer); when the store is offline, connecting fails as a refused connection does.
+using System;
+using System.Collections.Specialized;
+using ESRI.ArcGIS.Server;
+using GisServer;
+
+namespace ESRI.ArcGIS.ADF.Connection.AGS
+{
+    public class AGSServerConnection : IDisposable
+    {
+        private readonly string host;
+        private readonly Identity identity;
+        private ServerStore store;
+
+        public AGSServerConnection(string host, Identity identity, bool connect)
+        {
+            this.host = host;
+            this.identity = identity;
+            if (connect)
+                Connect();
+        }
+
+        private void Connect()
+        {
+            ServerStore opened = ServerStore.Open();
+            opened.EnsureOnline();
+            store = opened;
+        }
+
+        private ServerStore Store
+        {
+            get
+            {
+                if (store == null)
+                    throw new InvalidOperationException("Not connected to the GIS server " + host + ".");
+                return store;
+            }
+        }
+
+        public IServerObjectManager ServerObjectManager
+        {
+            get { return new ServerObjectManager(Store); }
+        }
+
+        public IServerObjectAdmin ServerObjectAdmin
+        {
+            get { return new ServerObjectAdmin(Store); }
+        }
+
+        /// <summary>The type names of a service's enabled extensions (MobileServer, KmlServer, WMSServer ...).</summary>
+        public StringCollection GetExtensionsForServerObject(string name, string typeName)
+        {
+            StringCollection names = new StringCollection();
+            ServiceConfiguration service = Store.GetService(name, typeName);
+            if (service != null)
+                foreach (ServiceExtension extension in service.Extensions)
+                    if (extension.Enabled)
+                        names.Add(extension.TypeName);
+            return names;
+        }
+
+        public void Dispose()
+        {
+            store = null;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the GIS server's COM IEnvelope: an envelope that projects itself.
+namespace ESRI.ArcGIS.Geometry
+{
+    public interface IEnvelope
+    {
+        void Project(ISpatialReference spatialReference);
+    }
+}
