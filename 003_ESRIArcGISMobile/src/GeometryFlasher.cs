@@ -5,7 +5,6 @@ using System.Threading;
 
 using ESRI.ArcGIS.Mobile.Geometries;
 
-using Matrix = ESRI.ArcGIS.Mobile.Geometries.Matrix;
 using Point = ESRI.ArcGIS.Mobile.Geometries.Point;
 
 namespace ESRI.ArcGIS.Mobile

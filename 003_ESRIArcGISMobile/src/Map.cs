@@ -8,7 +8,6 @@ using System.Globalization;
 using ESRI.ArcGIS.Mobile.MapActions;
 using ESRI.ArcGIS.Mobile.Geometries;
 using ESRI.ArcGIS.Mobile.SpatialReferences;
-using ESRI.ArcGIS.Mobile.Renderers;
 using ESRI.ArcGIS.Mobile.Sketch;
 using ESRI.ArcGIS.Mobile.Native;
 using Rectangle = System.Drawing.Rectangle;
@@ -467,7 +466,7 @@ namespace ESRI.ArcGIS.Mobile
 							  display.Handle,
 							  paintEventArgs.ClipRectangle.Left,
 							  paintEventArgs.ClipRectangle.Top,
-							  Constants.SRCCOPY);
+							  (uint)WindowsApi.BitBltRop.SRCCOPY);
             paintEventArgs.Graphics.ReleaseHdc(dcHandle);
         }
 
@@ -482,7 +481,7 @@ namespace ESRI.ArcGIS.Mobile
 							  display.Handle,
 							  0,
 							  0,
-							  Constants.SRCCOPY);
+							  (uint)WindowsApi.BitBltRop.SRCCOPY);
             WindowsApi.ReleaseDC(Handle, dcHandle);
         }
 
@@ -1828,7 +1827,7 @@ namespace ESRI.ArcGIS.Mobile
                     int count,
                     ESRI.ArcGIS.Mobile.Geometries.IGeometry geometry)
         {
-            IGeometry []geometryArray = new Geometry[1] { geometry };
+            IGeometry []geometryArray = new IGeometry[1] { geometry };
             FlashGeometry(pen, brush, pointSize, delay, count, geometryArray);
         }
 

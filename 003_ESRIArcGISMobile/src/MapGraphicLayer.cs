@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using ESRI.ArcGIS.Mobile.Geometries;
-using ESRI.ArcGIS.Mobile.Paint;
 using ESRI.ArcGIS.Mobile.SpatialReferences;
 
 namespace ESRI.ArcGIS.Mobile

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using ESRI.ArcGIS.Mobile.MobileServices;
-using ESRI.ArcGIS.Mobile.Display;
 using ESRI.ArcGIS.Mobile.Geometries;
 using ESRI.ArcGIS.Mobile.SpatialReferences;
 

@@ -5,6 +5,7 @@ using ESRI.ArcGIS.Mobile.Geometries;
 using ESRI.ArcGIS.Mobile.MobileServices;
 using ESRI.ArcGIS.Mobile.Native;
 using ESRI.ArcGIS.Mobile.SpatialReferences;
+using Point = System.Drawing.Point;
 
 namespace ESRI.ArcGIS.Mobile
 {

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
 using ESRI.ArcGIS.Mobile.Geometries;
-using ESRI.ArcGIS.Mobile.Paint;
 using ESRI.ArcGIS.Mobile.Properties;
 using ESRI.ArcGIS.Mobile.SpatialReferences;
 

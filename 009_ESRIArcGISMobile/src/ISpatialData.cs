@@ -10,5 +10,6 @@ namespace ESRI.ArcGIS.Mobile
     {
         SpatialReference SpatialReference { get; }
         Envelope GetInitialExtent();
+        Envelope GetExtent();
     }
 }

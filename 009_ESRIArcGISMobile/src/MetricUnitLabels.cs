@@ -1,3 +1,6 @@
+using System;
+using System.ComponentModel;
+
 namespace ESRI.ArcGIS.Mobile
 {
     /// <summary>
@@ -5,10 +8,48 @@ namespace ESRI.ArcGIS.Mobile
     /// </summary>
     public class MetricUnitLabels : ScaleBarUnitLabels
     {
+        private string m_kilometer = Properties.Resources.MetricScaleBarUnitLabel_Kilometers;
+        private string m_meter = Properties.Resources.MetricScaleBarUnitLabel_Meters;
+        private string m_centimeter = Properties.Resources.MetricScaleBarUnitLabel_Centimeters;
+
         public MetricUnitLabels() { }
 
-        public string Kilometer { set { } }
-        public string Meter { set { } }
-        public string Centimeter { set { } }        
+        [DefaultValue("km")]
+        public string Kilometer
+        {
+            get { return m_kilometer; }
+            set { m_kilometer = value; }
+        }
+
+        [DefaultValue("m")]
+        public string Meter
+        {
+            get { return m_meter; }
+            set { m_meter = value; }
+        }
+
+        [DefaultValue("cm")]
+        public string Centimeter
+        {
+            get { return m_centimeter; }
+            set { m_centimeter = value; }
+        }
+
+        internal override string ToString(SpatialReferences.Unit spatialUnit)
+        {
+            // Any unit other than these three yields an empty label.
+            if (spatialUnit == SpatialReferences.Unit.Kilometers)
+                return m_kilometer;
+            if (spatialUnit == SpatialReferences.Unit.Meters)
+                return m_meter;
+            if (spatialUnit == SpatialReferences.Unit.Centimeters)
+                return m_centimeter;
+            return String.Empty;
+        }
+
+        public override string ToString()
+        {
+            return Kilometer + ", " + Meter + ", " + Centimeter;
+        }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using ESRI.ArcGIS.Mobile.Geometries.Serialization;
 
 namespace ESRI.ArcGIS.Mobile.Geometries
 {

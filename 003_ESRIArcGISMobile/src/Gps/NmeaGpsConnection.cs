@@ -546,7 +546,7 @@ namespace ESRI.ArcGIS.Mobile.Gps
                 Speed = loc_info.m_speed * METERS_PER_MILE / 1000;
             }
 
-            FixStatus = loc_info.m_fixType;
+            FixStatus = (GpsFixStatus)loc_info.m_fixType;
 
             FixSatelliteCount = 0;
             if ((loc_info.m_validType & NativeMethods.GpsLocationValidFields.SatellitesUsed) == NativeMethods.GpsLocationValidFields.SatellitesUsed)

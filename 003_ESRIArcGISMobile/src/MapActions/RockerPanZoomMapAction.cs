@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Mobile;
 using ESRI.ArcGIS.Mobile.Geometries;
-using ESRI.ArcGIS.Mobile.UI;
+using Point = System.Drawing.Point;
 
 namespace ESRI.ArcGIS.Mobile.MapActions 
 {

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using ESRI.ArcGIS.Mobile.Geometries;
+using Point = System.Drawing.Point;
 
 namespace ESRI.ArcGIS.Mobile.MapActions
 {

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 
-using ESRI.ArcGIS.Mobile.Geodatabase;
 using ESRI.ArcGIS.Mobile.Properties;
-using ESRI.ArcGIS.Mobile.Compression;
 
 namespace ESRI.ArcGIS.Mobile.MobileServices
 {

@@ -6,7 +6,6 @@ using System.Globalization;
 using System.Text;
 
 using ESRI.ArcGIS.Mobile.Geometries;
-using ESRI.ArcGIS.Mobile.Extensions;
 using Res = ESRI.ArcGIS.Mobile.Properties.Resources;
 
 namespace ESRI.ArcGIS.Mobile.MobileServices

@@ -1,11 +1,7 @@
 using System;
-using ESRI.ArcGIS.Mobile.Diagnostics;
-using ESRI.ArcGIS.Mobile.Exceptions;
 using ESRI.ArcGIS.Mobile.MobileServices;
-using ESRI.ArcGIS.Mobile.FeaturesCore;
 using System.Threading;
 using System.Runtime.InteropServices;
-using ESRI.ArcGIS.Mobile.MapControls;
 using ESRI.ArcGIS.Mobile.Geometries;
 
 namespace ESRI.ArcGIS.Mobile.MobileServices

@@ -4,9 +4,7 @@ using System.IO;
 using System.Threading;
 using System.Collections.Generic;
 using ESRI.ArcGIS.Mobile.Geometries;
-using ESRI.ArcGIS.Mobile.Geometries.GeometryUtility;
 using ESRI.ArcGIS.Mobile.SpatialReferences;
-using ESRI.ArcGIS.Mobile.Web.Services;
 
 namespace ESRI.ArcGIS.Mobile.MobileServices
 {

@@ -1,6 +1,6 @@
 namespace ESRI.ArcGIS.Mobile.MobileServices
 {
-	internal sealed class MobileServiceLabelClass : ESRI.ArcGIS.Mobile.MobileServices.LabelClass
+	internal sealed class MobileServiceLabelClass : ESRI.ArcGIS.Mobile.LabelClass
 	{
 		private FeatureLayer m_featureLayer;
 

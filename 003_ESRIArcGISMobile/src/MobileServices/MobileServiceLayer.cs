@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ESRI.ArcGIS.Mobile.MapControls;
 using ESRI.ArcGIS.Mobile.Geometries;
 using System.Collections.ObjectModel;
-using ESRI.ArcGIS.Mobile.Versioning;
-using ESRI.ArcGIS.Mobile.Services;
 
 namespace ESRI.ArcGIS.Mobile.MobileServices
 {
@@ -40,7 +37,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
             // Name and transparency are read once here and kept, so they stay readable after Close
             // clears the handle, while the native-backed properties throw from then on.
             Name = MobileCoreApi.Layer_GetName(layerHandle);
-            Transparency = (float)MobileCoreApi.Layer_GetTransparency(layerHandle);
+            Transparency = MobileCoreApi.Layer_GetTransparency(layerHandle);
             NativeHandle = layerHandle;
         }
         #endregion

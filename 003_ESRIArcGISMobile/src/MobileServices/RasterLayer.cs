@@ -5,8 +5,8 @@ using System.Threading;
 
 using ESRI.ArcGIS.Mobile;
 using ESRI.ArcGIS.Mobile.Geometries;
-using ESRI.ArcGIS.Mobile.Rendering;
 using ESRI.ArcGIS.Mobile.SpatialReferences;
+using Point = System.Drawing.Point;
 
 namespace ESRI.ArcGIS.Mobile.MobileServices
 {

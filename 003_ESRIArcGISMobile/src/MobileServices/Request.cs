@@ -140,6 +140,13 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
             this.m_executeAsyncResult = this.ServerConnection.BeginExecuteRequest(requestData, new AsyncCallback(ExecuteRequestCallback), this) as WebClientAsyncResult;
         }
 
+        /// <summary>Sends the request data and waits for the server's response.</summary>
+        protected RequestResponse Execute(byte[] requestData)
+        {
+            this.Statistics.AddRequestData(requestData);
+            return this.ServerConnection.ExecuteRequest(requestData);
+        }
+
         private void EndExecute(IAsyncResult result)
         {
             RequestResponse responseData = this.ServerConnection.EndExecuteRequest(result);

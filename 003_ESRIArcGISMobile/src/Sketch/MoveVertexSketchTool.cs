@@ -2,13 +2,8 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using ESRI.ArcGIS.Mobile;
-using ESRI.ArcGIS.Mobile.Display;
 using ESRI.ArcGIS.Mobile.Geometries;
-using ESRI.ArcGIS.Mobile.Globalization;
 using ESRI.ArcGIS.Mobile.SpatialReferences;
-using ESRI.ArcGIS.Mobile.Symbols;
-using ESRI.ArcGIS.Mobile.Editor;
-using ESRI.ArcGIS.Mobile.Geodatabases;
 
 namespace ESRI.ArcGIS.Mobile.Sketch
 {

@@ -547,6 +547,7 @@ namespace ESRI.ArcGIS.Mobile.Sketch
             m_sketchGeometry = m_sketchGraphicLayer.Geometry;
 
             m_sketchGraphicLayer.GeometrySet += new EventHandler(OnSketchGeometrySet);
+            OnSketchSet(m_sketchGraphicLayer);
 
             InvalidateFeedback();
         }

@@ -35,5 +35,7 @@ namespace ESRI.ArcGIS.Mobile.Geometries
         bool Within(IGeometry geometry);
 
         void Clear();
+        Envelope GetExtent();
+        object Clone();
     }
 }

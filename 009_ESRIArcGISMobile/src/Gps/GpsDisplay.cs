@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Security.Permissions;
 using ESRI.ArcGIS.Mobile;
 using ESRI.ArcGIS.Mobile.Geometries;
-using ESRI.ArcGIS.Mobile.Symbology;
-using ESRI.ArcGIS.Mobile.Ellipsoids;
 
 namespace ESRI.ArcGIS.Mobile.Gps
 {

@@ -7,6 +7,16 @@ namespace ESRI.ArcGIS.Mobile.Gps
     /// </summary>
     public class NmeaSentenceEventArgs : EventArgs
     {
-        public string Sentence { get; }
+        private readonly string m_sentence;
+
+        public NmeaSentenceEventArgs(string sentence)
+        {
+            m_sentence = sentence;
+        }
+
+        public string Sentence
+        {
+            get { return m_sentence; }
+        }
     }
 }

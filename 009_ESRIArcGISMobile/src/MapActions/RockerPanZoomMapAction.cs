@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using ESRI.ArcGIS.Mobile.Symbols;
 using ESRI.ArcGIS.Mobile.Geometries;
 using System.Windows.Forms;
 using Microsoft.CompactFramework.Design;

@@ -5,6 +5,9 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
     /// </summary>
     public sealed class AnnotationRenderer : MobileServiceRenderer
     {
-        public AnnotationRenderer() { }
+        internal AnnotationRenderer(MobileServiceLayer layer, double minScale, double maxScale)
+            : base(layer, minScale, maxScale)
+        {
+        }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using ESRI.ArcGIS.Mobile.Geometries;
 using ESRI.ArcGIS.Mobile.SpatialReferences;
-using ESRI.ArcGIS.Mobile.Geodatabase;
 
 namespace ESRI.ArcGIS.Mobile.MobileServices
 {

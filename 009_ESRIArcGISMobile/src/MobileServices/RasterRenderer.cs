@@ -5,6 +5,9 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
     /// </summary>
     public sealed class RasterRenderer : MobileServiceRenderer
     {
-        public RasterRenderer() { }
+        internal RasterRenderer(MobileServiceLayer layer, double minScale, double maxScale)
+            : base(layer, minScale, maxScale)
+        {
+        }
     }
 }

@@ -2,60 +2,47 @@ using System;
 
 namespace ESRI.ArcGIS.Mobile.MobileServices
 {
-    /// <summary>
-    /// Provides event data for the RequestProgressChanged event.
-    /// </summary>
     public class RequestProgressChangedEventArgs : EventArgs
     {
-        /// <summary>
-        /// Gets the Request.
-        /// </summary>
-        /// <value>One of the Request objects.</value>
+        private readonly Request m_request;
+        private readonly RequestProgressStep m_step;
+        private readonly RequestProgressState m_progressState;
+        private readonly object m_userState;
+
+        public RequestProgressChangedEventArgs(Request request, RequestProgressStep step, RequestProgressState progressState, object userState)
+        {
+            m_request = request;
+            m_step = step;
+            m_progressState = progressState;
+            m_userState = userState;
+        }
+
         public Request Request
         {
-            get
-            {
-                return null;
-            }
+            get { return m_request; }
         }
 
         /// <summary>
-        /// Gets the RequestProgressStep.
+        /// The value is one of the RequestProgressStep values; read it together with
+        /// ProgressState to see how far the request has got.
         /// </summary>
-        /// <value>One of the RequestProgressStep objects.</value>
         public RequestProgressStep Step
         {
-            // The value is one of the RequestProgressStep values; read it together with
-            // ProgressState to see how far the request has got.
-            get
-            {
-                return RequestProgressStep.CacheLayerChecking;
-            }
+            get { return m_step; }
         }
 
-        /// <summary>
-        /// Gets the RequestProgressState object.
-        /// </summary>
-        /// <value>One of the RequestProgressState objects.</value>
         public RequestProgressState ProgressState
         {
-            get
-            {
-                return null;
-            }
+            get { return m_progressState; }
         }
 
         /// <summary>
-        /// Gets a user supplied object that was passed into the request.
+        /// This is the object the caller supplied when the request was started, so handlers can
+        /// use it to tell concurrent requests apart.
         /// </summary>
         public object UserState
         {
-            // This is the object the caller supplied when the request was started, so handlers can
-            // use it to tell concurrent requests apart.
-            get
-            {
-                return null;
-            }
+            get { return m_userState; }
         }
     }
 }

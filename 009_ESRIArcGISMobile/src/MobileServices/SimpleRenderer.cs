@@ -1,10 +1,13 @@
 namespace ESRI.ArcGIS.Mobile.MobileServices
 {
     /// <summary>
-    /// Sealed renderer with no members beyond its parameterless constructor.
+    /// Sealed renderer with no members beyond its constructor: one symbol for every feature.
     /// </summary>
     public sealed class SimpleRenderer : MobileServiceRenderer
     {
-        public SimpleRenderer() { }
+        internal SimpleRenderer(MobileServiceLayer layer, double minScale, double maxScale)
+            : base(layer, minScale, maxScale)
+        {
+        }
     }
 }

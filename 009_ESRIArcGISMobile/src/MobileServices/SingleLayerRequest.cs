@@ -1,5 +1,3 @@
-using ESRI.ArcGIS.Mobile.Geodatabase;
-
 namespace ESRI.ArcGIS.Mobile.MobileServices
 {
     /// <summary>
@@ -8,43 +6,32 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
     /// <remarks>Derived classes:  GetFeaturesRequest, GetFeatureCountRequest.</remarks>
     public abstract class SingleLayerRequest : Request
     {
-        #region Public Methods
+        private readonly MobileServiceLayer m_layer;
 
+        internal SingleLayerRequest(MobileServiceLayer layer, object userState)
+            : base(layer.MobileService, userState)
+        {
+            m_layer = layer;
+        }
+
+        #region Public Methods
         /// <summary>
         /// GetFeatureCountRequest declares its own Layer property that hides this one, so which
         /// getter runs depends on the static type of the reference.
         /// </summary>
         public virtual MobileServiceLayer Layer
         {
-            get
-            {
-                return null;
-            }
+            get { return m_layer; }
         }
 
         /// <summary>
-        /// Gets the version name of the layer.
+        /// Gets the version name of the layer: the version the request runs against, which matters
+        /// for versioned layers.
         /// </summary>
         public string VersionName
         {
-            // The version the request runs against, which matters for versioned layers.
-            get
-            {
-                return null;
-            }
+            get { return m_layer.VersionName ?? string.Empty; }
         }
-
-        #endregion
-        #region Protected Methods
-
-        /// <summary>
-        /// Derived requests override this to read their own results.
-        /// </summary>
-        protected override void ProcessResponse(RequestResponse response)
-        {
-           
-        }
-
         #endregion
     }
 }

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace ESRI.ArcGIS.Mobile
+{
+    /// <summary>The layers of a data source, as a read-only view of the data source's own list.</summary>
+    public class ReadOnlyLayerCollection : ReadOnlyCollection<Layer>
+    {
+        internal ReadOnlyLayerCollection(List<Layer> layers)
+            : base(layers)
+        {
+        }
+    }
+}
