@@ -17,24 +17,14 @@ using System.Xml.Xsl;
 using System.Reflection;
 
 using ESRI.ArcGIS.Mobile;
-using ESRI.ArcGIS.Mobile.Extensibility;
 using ESRI.ArcGIS.Mobile.Geometries;
-using ESRI.ArcGIS.Mobile.FieldData;
-using ESRI.ArcGIS.Mobile.FieldData.Esri;
 
-using ESRI.ArcGIS.Mobile.SystemCE;
 
-using ESRI.ArcGIS.Mobile.Extensions;
 
-using ESRI.ArcGIS.Mobile.Localization;
-using ESRI.ArcGIS.Mobile.Symbols;
 
 using System.Windows.Forms;
 
 
-using ESRI.ArcGIS.Mobile.FileTransport;
-using ESRI.ArcGIS.Mobile.Extensions.Location;
-using ESRI.ArcGIS.Mobile.Extensions.Location.Nmea;
 #endregion
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary

@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using ESRI.ArcGIS.Mobile;
 using ESRI.ArcGIS.Mobile.MapActions;
 using ESRI.ArcGIS.Mobile.Geometries;
-using ESRI.ArcGIS.Mobile.Symbols;
-using ESRI.ArcGIS.Mobile.Display;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties;
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary

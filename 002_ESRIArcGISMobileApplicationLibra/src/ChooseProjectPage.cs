@@ -6,7 +6,6 @@ using System.IO;
 using System.Windows.Forms;
 
 using ESRI.ArcGIS.Mobile;
-using ESRI.ArcGIS.Mobile.Catalog;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor;
 
 using System.Threading;

@@ -10,10 +10,6 @@ using System.Windows.Forms;
 using System.Resources;
 
 using ESRI.ArcGIS.Mobile;
-using ESRI.ArcGIS.Mobile.Extensions.Location;
-using ESRI.ArcGIS.Mobile.Extensions.Location.Nmea;
-using ESRI.ArcGIS.Mobile.Extensions.Location.WindowsMobile;
-using ESRI.ArcGIS.Mobile.Localization;
 
 
 

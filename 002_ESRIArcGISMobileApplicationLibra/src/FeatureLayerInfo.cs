@@ -4,9 +4,7 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Windows.Forms;
 
-using ESRI.ArcGIS.Mobile.Styles;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor;
-using ESRI.ArcGIS.Mobile.ApplicationLibrary.GpsUtilities;
 
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Mobile;
-using ESRI.ArcGIS.Mobile.Reflection;
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 {

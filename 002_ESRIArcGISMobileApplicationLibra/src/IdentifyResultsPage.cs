@@ -10,7 +10,6 @@ using ESRI.ArcGIS.Mobile;
 using ESRI.ArcGIS.Mobile.MobileServices;
 using ESRI.ArcGIS.Mobile.Geometries;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor;
-using ESRI.ArcGIS.Mobile.Presentation;
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 {

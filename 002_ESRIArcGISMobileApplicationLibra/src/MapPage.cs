@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using ESRI.ArcGIS.Mobile;
 using ESRI.ArcGIS.Mobile.Geometries;
-using ESRI.ArcGIS.Mobile.Globalization;
 using ESRI.ArcGIS.Mobile.MapActions;
 using ESRI.ArcGIS.Mobile.Native;
 using ESRI.ArcGIS.Mobile.Sketch;

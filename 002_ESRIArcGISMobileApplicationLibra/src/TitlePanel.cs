@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Threading;
 
 using ESRI.ArcGIS.Mobile.Gps;
-using ESRI.ArcGIS.Mobile.Gps.Connections;
 
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties;
 

@@ -6,7 +6,6 @@ using System.Drawing.Text;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Mobile;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties;
-using ESRI.ArcGIS.Mobile.Editing;
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using ESRI.ArcGIS.Mobile.Editing;
 using ESRI.ArcGIS.Mobile.MobileServices;
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor

@@ -1,9 +1,7 @@
 using System.Windows.Forms;
 using ESRI.ArcGIS.Mobile.MobileServices;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties;
-using ESRI.ArcGIS.Mobile.ApplicationLibrary.Utilities;
 using System.Drawing;
-using ESRI.ArcGIS.Mobile.Globalizations.Utilities;
 using System.Windows;
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor

@@ -8,7 +8,6 @@ using ESRI.ArcGIS.Mobile.MobileServices;
 using ESRI.ArcGIS.Mobile.Sketch;
 using ESRI.ArcGIS.Mobile.Geometries;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties;
-using ESRI.ArcGIS.Mobile.ApplicationLibrary.Utilities;
 #if WindowsCE
 using Microsoft.WindowsCE.Forms;
 #endif

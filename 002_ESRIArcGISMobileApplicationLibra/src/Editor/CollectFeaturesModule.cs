@@ -6,9 +6,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties;
-using ESRI.ArcGIS.Mobile.Core;
-using ESRI.ArcGIS.Mobile.Core.Utility;
-using ESRI.ArcGIS.Mobile.Geodatabases;
 using ESRI.ArcGIS.Mobile.MobileServices;
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Data;
 using ESRI.ArcGIS.Mobile;
-using ESRI.ArcGIS.Mobile.ApplicationLibrary.Symbology;
 using ESRI.ArcGIS.Mobile.Geometries;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties;
 using ESRI.ArcGIS.Mobile.MobileServices;

@@ -6,7 +6,6 @@ using ESRI.ArcGIS.Mobile;
 using ESRI.ArcGIS.Mobile.MobileServices;
 using System.IO;
 using System.Xml.Serialization;
-using ESRI.ArcGIS.Mobile.Display;
 using System.Xml.Schema;
 using System.Drawing;
 using System.Text;

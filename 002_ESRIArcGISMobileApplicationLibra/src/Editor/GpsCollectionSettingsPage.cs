@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties;
-using ESRI.ArcGIS.Mobile.Core.Forms;
-using ESRI.ArcGIS.Mobile.Geodatabases;
 using ESRI.ArcGIS.Mobile.MobileServices;
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 
 using ESRI.ArcGIS.Mobile.ApplicationLibrary;
-using ESRI.ArcGIS.Mobile.Forms;
 using ESRI.ArcGIS.Mobile;
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor

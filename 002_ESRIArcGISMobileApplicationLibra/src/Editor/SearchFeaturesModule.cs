@@ -5,7 +5,6 @@ using ESRI.ArcGIS.Mobile.MobileServices;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties;
 using System.Windows.Forms;
 using System.Drawing;
-using ESRI.ArcGIS.Mobile.ApplicationLibrary.Utilities;
 using System.Xml.Schema;
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor

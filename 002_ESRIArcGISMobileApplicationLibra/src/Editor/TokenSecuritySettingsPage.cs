@@ -6,10 +6,7 @@ using System.Windows.Forms;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties;
-using ESRI.ArcGIS.Mobile.ApplicationFramework;
 using ESRI.ArcGIS.Mobile.CatalogServices;
-using ESRI.ArcGIS.Mobile.Data;
-using ESRI.ArcGIS.Mobile.RuntimeServices;
 
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor 
@@ -40,7 +37,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TokenSecuritySettingsPage));
 
 			this.FormNavigation = new FormNavigation(this.components);
-			this.DynamicPanel = new Editor.DynamicPanel();
+			this.DynamicPanel = new DynamicPanel();
 			this.SuspendLayout();
 			// 
 			// RightSoftKey

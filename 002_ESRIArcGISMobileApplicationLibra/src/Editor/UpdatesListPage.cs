@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using ESRI.ArcGIS.Mobile.MobileServices;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties;
 using System.Data;
-using ESRI.ArcGIS.Mobile.Forms;
-using ESRI.ArcGIS.Mobile.Portable;
 using System.Drawing;
 using ESRI.ArcGIS.Mobile.Geometries;
 

@@ -1,4 +1,3 @@
-using ESRI.ArcGIS.Mobile.Forms;
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
 {
     internal partial class UpdatesListPage
@@ -30,11 +29,11 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(UpdatesListPage));
-            this.ListView = new ESRI.ArcGIS.Mobile.Forms.EsriListView();
-            this.cancelFilterPictureBox = new ESRI.ArcGIS.Mobile.Forms.EsriPictureBox();
-            this.FilterTextBox = new ESRI.ArcGIS.Mobile.Forms.EsriTextBox();
+            this.ListView = new ESRI.ArcGIS.Mobile.ApplicationLibrary.EsriListView();
+            this.cancelFilterPictureBox = new ESRI.ArcGIS.Mobile.ApplicationLibrary.EsriPictureBox();
+            this.FilterTextBox = new ESRI.ArcGIS.Mobile.ApplicationLibrary.EsriTextBox();
             this.panel1 = new System.Windows.Forms.Panel();
-            this.FormNavigation = new ESRI.ArcGIS.Mobile.Forms.FormNavigation(this.components);
+            this.FormNavigation = new ESRI.ArcGIS.Mobile.ApplicationLibrary.FormNavigation(this.components);
             this.SortByMenuItem = new System.Windows.Forms.MenuItem();
             this.SortByNameMenuItem = new System.Windows.Forms.MenuItem();
             this.SortByFeatureTypeMenuItem = new System.Windows.Forms.MenuItem();
@@ -50,7 +49,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
             this.ViewAttributesMenuItem = new System.Windows.Forms.MenuItem();
             this.CancelEditsMenuItem = new System.Windows.Forms.MenuItem();
             this.BrowseOnMapMenuItem = new System.Windows.Forms.MenuItem();
-            this.esriHLineControl1 = new ESRI.ArcGIS.Mobile.Forms.EsriHLineControl();
+            this.esriHLineControl1 = new ESRI.ArcGIS.Mobile.ApplicationLibrary.EsriHLineControl();
             this.InfoPanel = new ESRI.ArcGIS.Mobile.ApplicationLibrary.InfoPanel();
             this.panel1.SuspendLayout();
             this.SuspendLayout();
@@ -225,7 +224,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
         private EsriTextBox FilterTextBox;
         private EsriPictureBox cancelFilterPictureBox;
         private System.Windows.Forms.Panel panel1;
-        private ESRI.ArcGIS.Mobile.Forms.FormNavigation FormNavigation;
+        private ESRI.ArcGIS.Mobile.ApplicationLibrary.FormNavigation FormNavigation;
         private System.Windows.Forms.MenuItem SortByMenuItem;
         private System.Windows.Forms.MenuItem SortByNameMenuItem;
         private System.Windows.Forms.MenuItem FilterMenuItem;

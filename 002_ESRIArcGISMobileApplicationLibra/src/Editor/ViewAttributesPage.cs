@@ -4,7 +4,6 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.WindowsMobile.Telephony;
-using ESRI.ArcGIS.Mobile.ServiceProxyWrapper.MobileServices;
 using ESRI.ArcGIS.Mobile.MobileServices;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties;
 

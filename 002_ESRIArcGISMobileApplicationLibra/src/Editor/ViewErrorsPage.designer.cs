@@ -29,7 +29,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ViewErrorsPage));
-            this.FormNavigation = new ESRI.ArcGIS.Mobile.Forms.FormNavigation(this.components);
+            this.FormNavigation = new ESRI.ArcGIS.Mobile.ApplicationLibrary.FormNavigation(this.components);
             this.ErrorsTextBox = new System.Windows.Forms.TextBox();
             this.SuspendLayout();
             // 
@@ -62,7 +62,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
         }
         #endregion
 
-        private ESRI.ArcGIS.Mobile.Forms.FormNavigation FormNavigation;
+        private ESRI.ArcGIS.Mobile.ApplicationLibrary.FormNavigation FormNavigation;
 
         private System.Windows.Forms.TextBox ErrorsTextBox;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties;
-using ESRI.ArcGIS.Mobile.ApplicationLibrary.Utilities;
 using System.Drawing;
 using System.Xml.Schema;
 using System.Xml.Serialization;
