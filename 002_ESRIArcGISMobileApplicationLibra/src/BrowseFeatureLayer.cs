@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor;
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 {

@@ -17,7 +17,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                 throw new ArgumentException("Type must be Enum");
             }
 
-            FieldInfo[] fields = enumType.GetFields();
+            System.Reflection.FieldInfo[] fields = enumType.GetFields();
             foreach (var fieldInfo in fields)
             {
                 // The IsStatic check excludes the enum's instance value field, leaving only the

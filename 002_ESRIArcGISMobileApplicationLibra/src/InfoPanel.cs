@@ -96,7 +96,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                     // Pen and brushes are cached on first use, so later changes to ForeColor or
                     // BackColor do not reach them.
                     m_borderPen = new Pen(ForeColor);
-                    m_borderPen.Width = 1 * PixelResolutionFactor;
+                    m_borderPen.Width = (float)(1 * PixelResolutionFactor);
                 }
                 return m_borderPen;
             }

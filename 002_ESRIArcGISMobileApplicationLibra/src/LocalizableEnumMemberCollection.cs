@@ -20,13 +20,16 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 				throw new ArgumentException("Type must be Enum");
 			}
 
-			foreach (FieldInfo info in type.GetFields())
+			foreach (System.Reflection.FieldInfo info in type.GetFields())
 			{
 				if (info.IsPublic && info.IsStatic)
 				{
 					// Public static fields of an enum type are its members, so this cast always
 					// succeeds.
 					T value = (T)info.GetValue(null);
+					// A value that the enumeration names more than once is listed once.
+					if (Exists(delegate(KeyValuePair<T, string> pair) { return pair.Key.Equals(value); }))
+						continue;
 					string description = ApplicationManager.GetResourceString((Enum)(object)value);
 
 					if (String.IsNullOrEmpty(description))

@@ -130,7 +130,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                     if (newVersion > m_project.Version)
                     {
                         bool doUpdate = false;
-                        if (m_project.UpdateMode == Project.WebUpdateMode.Always)
+                        if (m_project.UpdateMode == Project.WebUpdateMode.Optional)
                         {
                             DialogResult result = MessageBox.Show(
                                             Resources.UpdateProjectQuestion,

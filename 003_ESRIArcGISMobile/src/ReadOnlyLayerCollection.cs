@@ -10,5 +10,17 @@ namespace ESRI.ArcGIS.Mobile
             : base(layers)
         {
         }
+
+        /// <summary>The layer of the given name, or null if there is none.</summary>
+        public Layer this[string name]
+        {
+            get
+            {
+                foreach (Layer layer in this)
+                    if (layer.Name == name)
+                        return layer;
+                return null;
+            }
+        }
     }
 }

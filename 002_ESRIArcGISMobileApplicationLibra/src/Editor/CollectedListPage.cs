@@ -240,13 +240,13 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
         private void ViewAttributesMenuItemClick(object sender, EventArgs e)
         {
             ViewAttributesPage page = new ViewAttributesPage((Feature)this.ListView.SelectedItem, true);
-            this.Flow.GoForward(page);
+            Flow.GoForward(page);
         }
 
         private void EditAttributesMenuItem_Click(object sender, EventArgs e)
         {
             EditAttributesPage page = new EditAttributesPage((Feature)this.ListView.SelectedItem, EditAttributesPage.EditMode.Edit);
-            this.Flow.GoForward(page);
+            Flow.GoForward(page);
         }
 
         /// <summary>
@@ -288,7 +288,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
                     m_browseMapModule.WorkFlowDisposable = false;
                 }
 
-                this.Flow.GoForward(m_browseMapModule);
+                Flow.GoForward(m_browseMapModule);
             }
             finally
             {

@@ -257,7 +257,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
           m_browseMapModule.WorkFlowDisposable = false;
         }
 
-        this.Flow.GoForward(m_browseMapModule);
+        Flow.GoForward(m_browseMapModule);
       }
       finally
       {
@@ -274,7 +274,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
 
       EditAttributesPage editPage = new EditAttributesPage((Feature)ListView.SelectedItem, EditAttributesPage.EditMode.Edit);
 
-      this.Flow.GoForward(editPage);
+      Flow.GoForward(editPage);
     }
 
     private void ListViewSelectedIndexChanged(object sender, EventArgs e)
@@ -393,7 +393,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
     private void ViewAttributesMenuItemClick(object sender, EventArgs e)
     {
       ViewAttributesPage viewPage = new ViewAttributesPage((Feature)ListView.SelectedItem, true);
-      this.Flow.GoForward(viewPage);
+      Flow.GoForward(viewPage);
     }
 
     #region ITask Members

@@ -232,7 +232,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
             m_savedDistance = Convert.ToDouble(this.DistanceText.Text, CultureInfo.CurrentUICulture.NumberFormat);
             m_savedUnitsIndex = this.UnitsCombo.SelectedIndex;
 
-            this.Flow.GoBack();
+            Flow.GoBack();
         }
 
         private static Coordinate OffsetCoordinate(Coordinate coordinate, Unit coordinateUnit, double distance, double bearing, Unit distanceUnit)

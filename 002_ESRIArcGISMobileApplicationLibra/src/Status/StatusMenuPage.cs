@@ -26,7 +26,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Status
 			InitializeComponent();
 
 			ListView.BackgroundImage = ApplicationManager.BackgroundImage;
-			ListView.UIDescriptor.HasConsistentRowCount = true;
+			((ListItemUIDescriptor)ListView.UIDescriptor).HasConsistentRowCount = true;
 		}
 
 		protected override void OnLoad(EventArgs e)

@@ -12,6 +12,7 @@ namespace ESRI.ArcGIS.Mobile.Gps
     [Designer("ESRI.ArcGIS.Mobile.Designer.GpsDisplayDesigner, ESRI.ArcGIS.Mobile.Designer, Version=9.3.0.0, Culture=neutral, PublicKeyToken=8fc3cc631e44ad86"), Microsoft.CompactFramework.Design.DesktopCompatible(true)]
     public sealed class GpsDisplay : Component
     {
+        private ESRI.ArcGIS.Mobile.Map m_map;
         #region Public Constructors 
  
         /// <summary>
@@ -58,8 +59,8 @@ namespace ESRI.ArcGIS.Mobile.Gps
         {
             // The map the position, trail and symbols are drawn on; it is chosen the same way as
             // GpsConnection.
-            set
-            { }
+            get { return m_map; }
+            set { m_map = value; }
         }
 
         /// <summary>

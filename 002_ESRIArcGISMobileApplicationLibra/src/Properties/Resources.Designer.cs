@@ -1,0 +1,298 @@
+// The strongly typed resource class of Properties/Resources.resx (one property per string).
+namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties
+{
+    using System.Globalization;
+    using System.Resources;
+
+    internal class Resources
+    {
+        private static ResourceManager resourceMan;
+        private static CultureInfo resourceCulture;
+
+        internal static ResourceManager ResourceManager
+        {
+            get
+            {
+                if (resourceMan == null)
+                    resourceMan = new ResourceManager("ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties.Resources", typeof(Resources).Assembly);
+                return resourceMan;
+            }
+        }
+
+        internal static CultureInfo Culture
+        {
+            get { return resourceCulture; }
+            set { resourceCulture = value; }
+        }
+
+        internal static string About { get { return ResourceManager.GetString("About", resourceCulture); } }
+        internal static string Accept { get { return ResourceManager.GetString("Accept", resourceCulture); } }
+        internal static string AcceptPositionsAveraged { get { return ResourceManager.GetString("AcceptPositionsAveraged", resourceCulture); } }
+        internal static string AddToWorkListFormatString { get { return ResourceManager.GetString("AddToWorkListFormatString", resourceCulture); } }
+        internal static string AddVertexMapActionHelpString { get { return ResourceManager.GetString("AddVertexMapActionHelpString", resourceCulture); } }
+        internal static string AllRightsReserved { get { return ResourceManager.GetString("AllRightsReserved", resourceCulture); } }
+        internal static string AllTextFieldsWithBrackets { get { return ResourceManager.GetString("AllTextFieldsWithBrackets", resourceCulture); } }
+        internal static string AutoDetectSerialPort { get { return ResourceManager.GetString("AutoDetectSerialPort", resourceCulture); } }
+        internal static string AutoSyncWhenCradled { get { return ResourceManager.GetString("AutoSyncWhenCradled", resourceCulture); } }
+        internal static string Averaging { get { return ResourceManager.GetString("Averaging", resourceCulture); } }
+        internal static string Back { get { return ResourceManager.GetString("Back", resourceCulture); } }
+        internal static string BackupBatteryState { get { return ResourceManager.GetString("BackupBatteryState", resourceCulture); } }
+        internal static string BackupBatteryStrength { get { return ResourceManager.GetString("BackupBatteryStrength", resourceCulture); } }
+        internal static string BaseMap { get { return ResourceManager.GetString("BaseMap", resourceCulture); } }
+        internal static string Battery { get { return ResourceManager.GetString("Battery", resourceCulture); } }
+        internal static string BatteryLevel_High { get { return ResourceManager.GetString("BatteryLevel_High", resourceCulture); } }
+        internal static string BatteryLevel_Low { get { return ResourceManager.GetString("BatteryLevel_Low", resourceCulture); } }
+        internal static string BatteryLevel_Medium { get { return ResourceManager.GetString("BatteryLevel_Medium", resourceCulture); } }
+        internal static string BatteryLevel_VeryHigh { get { return ResourceManager.GetString("BatteryLevel_VeryHigh", resourceCulture); } }
+        internal static string BatteryLevel_VeryLow { get { return ResourceManager.GetString("BatteryLevel_VeryLow", resourceCulture); } }
+        internal static string BatteryState { get { return ResourceManager.GetString("BatteryState", resourceCulture); } }
+        internal static string BatteryState_Charging { get { return ResourceManager.GetString("BatteryState_Charging", resourceCulture); } }
+        internal static string BatteryState_Critical { get { return ResourceManager.GetString("BatteryState_Critical", resourceCulture); } }
+        internal static string BatteryState_Low { get { return ResourceManager.GetString("BatteryState_Low", resourceCulture); } }
+        internal static string BatteryState_Normal { get { return ResourceManager.GetString("BatteryState_Normal", resourceCulture); } }
+        internal static string BatteryState_NotPresent { get { return ResourceManager.GetString("BatteryState_NotPresent", resourceCulture); } }
+        internal static string BatteryStrength { get { return ResourceManager.GetString("BatteryStrength", resourceCulture); } }
+        internal static string BaudRate { get { return ResourceManager.GetString("BaudRate", resourceCulture); } }
+        internal static string BearingColon { get { return ResourceManager.GetString("BearingColon", resourceCulture); } }
+        internal static string BluetoothConnections { get { return ResourceManager.GetString("BluetoothConnections", resourceCulture); } }
+        internal static string BrowseLayerFormatString { get { return ResourceManager.GetString("BrowseLayerFormatString", resourceCulture); } }
+        internal static string BrowseLayerMapActionHelpString { get { return ResourceManager.GetString("BrowseLayerMapActionHelpString", resourceCulture); } }
+        internal static string BrowseLayerNoFeaturesString { get { return ResourceManager.GetString("BrowseLayerNoFeaturesString", resourceCulture); } }
+        internal static string Cancel { get { return ResourceManager.GetString("Cancel", resourceCulture); } }
+        internal static string CancelAndClearAveragedPositions { get { return ResourceManager.GetString("CancelAndClearAveragedPositions", resourceCulture); } }
+        internal static string CancelAveraging { get { return ResourceManager.GetString("CancelAveraging", resourceCulture); } }
+        internal static string CancelEditsConfirmationCaption { get { return ResourceManager.GetString("CancelEditsConfirmationCaption", resourceCulture); } }
+        internal static string CancelEditsConfirmationQuestion { get { return ResourceManager.GetString("CancelEditsConfirmationQuestion", resourceCulture); } }
+        internal static string CancelLastLocation { get { return ResourceManager.GetString("CancelLastLocation", resourceCulture); } }
+        internal static string CancelTask { get { return ResourceManager.GetString("CancelTask", resourceCulture); } }
+        internal static string CannotConnectServiceDoesNotExistOrIsDown { get { return ResourceManager.GetString("CannotConnectServiceDoesNotExistOrIsDown", resourceCulture); } }
+        internal static string CannotConnectToServer { get { return ResourceManager.GetString("CannotConnectToServer", resourceCulture); } }
+        internal static string CellularConnections { get { return ResourceManager.GetString("CellularConnections", resourceCulture); } }
+        internal static string ChooseDistance { get { return ResourceManager.GetString("ChooseDistance", resourceCulture); } }
+        internal static string ChooseExtent { get { return ResourceManager.GetString("ChooseExtent", resourceCulture); } }
+        internal static string ChooseFeatureType { get { return ResourceManager.GetString("ChooseFeatureType", resourceCulture); } }
+        internal static string ChooseLayersForGettingData { get { return ResourceManager.GetString("ChooseLayersForGettingData", resourceCulture); } }
+        internal static string ChooseLinearDistanceFromYourCurrentBlahBlahBlah { get { return ResourceManager.GetString("ChooseLinearDistanceFromYourCurrentBlahBlahBlah", resourceCulture); } }
+        internal static string ChooseLocationForGettingData { get { return ResourceManager.GetString("ChooseLocationForGettingData", resourceCulture); } }
+        internal static string ChooseMapLocation { get { return ResourceManager.GetString("ChooseMapLocation", resourceCulture); } }
+        internal static string ChooseZoomOption { get { return ResourceManager.GetString("ChooseZoomOption", resourceCulture); } }
+        internal static string ClickOnMapToIdentify { get { return ResourceManager.GetString("ClickOnMapToIdentify", resourceCulture); } }
+        internal static string ClickToConnectToGps { get { return ResourceManager.GetString("ClickToConnectToGps", resourceCulture); } }
+        internal static string CollectFeatures { get { return ResourceManager.GetString("CollectFeatures", resourceCulture); } }
+        internal static string CollectUsing { get { return ResourceManager.GetString("CollectUsing", resourceCulture); } }
+        internal static string ConnectToGps { get { return ResourceManager.GetString("ConnectToGps", resourceCulture); } }
+        internal static string ConnectionFailedPleaseEnterCredentials { get { return ResourceManager.GetString("ConnectionFailedPleaseEnterCredentials", resourceCulture); } }
+        internal static string ContinueAndUseAveragedPositions { get { return ResourceManager.GetString("ContinueAndUseAveragedPositions", resourceCulture); } }
+        internal static string Created { get { return ResourceManager.GetString("Created", resourceCulture); } }
+        internal static string CurrentGpsLocation { get { return ResourceManager.GetString("CurrentGpsLocation", resourceCulture); } }
+        internal static string CurrentLocation { get { return ResourceManager.GetString("CurrentLocation", resourceCulture); } }
+        internal static string Custom { get { return ResourceManager.GetString("Custom", resourceCulture); } }
+        internal static string DGPS { get { return ResourceManager.GetString("DGPS", resourceCulture); } }
+        internal static string DateTimeColon { get { return ResourceManager.GetString("DateTimeColon", resourceCulture); } }
+        internal static string DeleteFeatureConfirmationCaption { get { return ResourceManager.GetString("DeleteFeatureConfirmationCaption", resourceCulture); } }
+        internal static string DeleteFeatureConfirmationQuestion { get { return ResourceManager.GetString("DeleteFeatureConfirmationQuestion", resourceCulture); } }
+        internal static string Deleted { get { return ResourceManager.GetString("Deleted", resourceCulture); } }
+        internal static string DesktopConnections { get { return ResourceManager.GetString("DesktopConnections", resourceCulture); } }
+        internal static string DisconnectFromGps { get { return ResourceManager.GetString("DisconnectFromGps", resourceCulture); } }
+        internal static string DistanceFormatString { get { return ResourceManager.GetString("DistanceFormatString", resourceCulture); } }
+        internal static string Domain { get { return ResourceManager.GetString("Domain", resourceCulture); } }
+        internal static string Done { get { return ResourceManager.GetString("Done", resourceCulture); } }
+        internal static string DownloadProject { get { return ResourceManager.GetString("DownloadProject", resourceCulture); } }
+        internal static string DragZoomInMapActionHelpString { get { return ResourceManager.GetString("DragZoomInMapActionHelpString", resourceCulture); } }
+        internal static string DragZoomOutMapActionHelpString { get { return ResourceManager.GetString("DragZoomOutMapActionHelpString", resourceCulture); } }
+        internal static string EST { get { return ResourceManager.GetString("EST", resourceCulture); } }
+        internal static string EditState_Added { get { return ResourceManager.GetString("EditState_Added", resourceCulture); } }
+        internal static string EditState_Current { get { return ResourceManager.GetString("EditState_Current", resourceCulture); } }
+        internal static string EditState_Deleted { get { return ResourceManager.GetString("EditState_Deleted", resourceCulture); } }
+        internal static string EditState_Edited { get { return ResourceManager.GetString("EditState_Edited", resourceCulture); } }
+        internal static string EditState_Modified { get { return ResourceManager.GetString("EditState_Modified", resourceCulture); } }
+        internal static string EditState_NotDefined { get { return ResourceManager.GetString("EditState_NotDefined", resourceCulture); } }
+        internal static string EditState_Unknown { get { return ResourceManager.GetString("EditState_Unknown", resourceCulture); } }
+        internal static string EditState_Updated { get { return ResourceManager.GetString("EditState_Updated", resourceCulture); } }
+        internal static string ElevationColon { get { return ResourceManager.GetString("ElevationColon", resourceCulture); } }
+        internal static string EnterDistance { get { return ResourceManager.GetString("EnterDistance", resourceCulture); } }
+        internal static string EnterFeatureTypeEllipsis { get { return ResourceManager.GetString("EnterFeatureTypeEllipsis", resourceCulture); } }
+        internal static string EnterNumericValueEllipsis { get { return ResourceManager.GetString("EnterNumericValueEllipsis", resourceCulture); } }
+        internal static string EnterSearchStringEllipsis { get { return ResourceManager.GetString("EnterSearchStringEllipsis", resourceCulture); } }
+        internal static string EnterServerNameEllipsis { get { return ResourceManager.GetString("EnterServerNameEllipsis", resourceCulture); } }
+        internal static string EnterValueBetweenFormatString { get { return ResourceManager.GetString("EnterValueBetweenFormatString", resourceCulture); } }
+        internal static string EntireMap { get { return ResourceManager.GetString("EntireMap", resourceCulture); } }
+        internal static string Error { get { return ResourceManager.GetString("Error", resourceCulture); } }
+        internal static string ErrorCreatingMobileServiceCacheDirectory { get { return ResourceManager.GetString("ErrorCreatingMobileServiceCacheDirectory", resourceCulture); } }
+        internal static string ErrorCreatingNewFeature { get { return ResourceManager.GetString("ErrorCreatingNewFeature", resourceCulture); } }
+        internal static string ErrorCreatingProjectDir { get { return ResourceManager.GetString("ErrorCreatingProjectDir", resourceCulture); } }
+        internal static string ErrorDeletingOldProjectFile { get { return ResourceManager.GetString("ErrorDeletingOldProjectFile", resourceCulture); } }
+        internal static string ErrorDownloadingProjectUpdate { get { return ResourceManager.GetString("ErrorDownloadingProjectUpdate", resourceCulture); } }
+        internal static string ErrorGettingProjectVersionNumber { get { return ResourceManager.GetString("ErrorGettingProjectVersionNumber", resourceCulture); } }
+        internal static string ErrorInProjectWebServiceMethod { get { return ResourceManager.GetString("ErrorInProjectWebServiceMethod", resourceCulture); } }
+        internal static string ErrorInQuery { get { return ResourceManager.GetString("ErrorInQuery", resourceCulture); } }
+        internal static string ErrorLogWillBeCreatedContactSupport { get { return ResourceManager.GetString("ErrorLogWillBeCreatedContactSupport", resourceCulture); } }
+        internal static string ErrorMovingFile { get { return ResourceManager.GetString("ErrorMovingFile", resourceCulture); } }
+        internal static string ErrorOpeningGpsConnection { get { return ResourceManager.GetString("ErrorOpeningGpsConnection", resourceCulture); } }
+        internal static string ErrorOpeningMobileService { get { return ResourceManager.GetString("ErrorOpeningMobileService", resourceCulture); } }
+        internal static string ErrorOpeningProjectFile { get { return ResourceManager.GetString("ErrorOpeningProjectFile", resourceCulture); } }
+        internal static string ErrorReplacingFile { get { return ResourceManager.GetString("ErrorReplacingFile", resourceCulture); } }
+        internal static string ErrorSavingProjectFile { get { return ResourceManager.GetString("ErrorSavingProjectFile", resourceCulture); } }
+        internal static string ErrorSettingGeometryInvalidGeometry { get { return ResourceManager.GetString("ErrorSettingGeometryInvalidGeometry", resourceCulture); } }
+        internal static string ErrorUpdatingCache { get { return ResourceManager.GetString("ErrorUpdatingCache", resourceCulture); } }
+        internal static string ErrorUpdatingProject { get { return ResourceManager.GetString("ErrorUpdatingProject", resourceCulture); } }
+        internal static string ErrorWritingOutUpdatedProjectFile { get { return ResourceManager.GetString("ErrorWritingOutUpdatedProjectFile", resourceCulture); } }
+        internal static string ErrorsOccurredWhileGettingData { get { return ResourceManager.GetString("ErrorsOccurredWhileGettingData", resourceCulture); } }
+        internal static string ErrorsOccurredWhilePostingUpdates { get { return ResourceManager.GetString("ErrorsOccurredWhilePostingUpdates", resourceCulture); } }
+        internal static string FLOAT { get { return ResourceManager.GetString("FLOAT", resourceCulture); } }
+        internal static string FeatureAttributesInvalidFormatString { get { return ResourceManager.GetString("FeatureAttributesInvalidFormatString", resourceCulture); } }
+        internal static string FeaturesCollectedFormatString { get { return ResourceManager.GetString("FeaturesCollectedFormatString", resourceCulture); } }
+        internal static string FeaturesIdentifiedFormatString { get { return ResourceManager.GetString("FeaturesIdentifiedFormatString", resourceCulture); } }
+        internal static string Feet { get { return ResourceManager.GetString("Feet", resourceCulture); } }
+        internal static string FieldContainsInvalidCharactersFormatString { get { return ResourceManager.GetString("FieldContainsInvalidCharactersFormatString", resourceCulture); } }
+        internal static string Find { get { return ResourceManager.GetString("Find", resourceCulture); } }
+        internal static string FinishUsingCurrentPositionsFormatString { get { return ResourceManager.GetString("FinishUsingCurrentPositionsFormatString", resourceCulture); } }
+        internal static string FixTypeColon { get { return ResourceManager.GetString("FixTypeColon", resourceCulture); } }
+        internal static string GPS { get { return ResourceManager.GetString("GPS", resourceCulture); } }
+        internal static string GPSCollectionSettingsEllipsis { get { return ResourceManager.GetString("GPSCollectionSettingsEllipsis", resourceCulture); } }
+        internal static string GetDataForCurrentLocation { get { return ResourceManager.GetString("GetDataForCurrentLocation", resourceCulture); } }
+        internal static string GetDataForEntireMap { get { return ResourceManager.GetString("GetDataForEntireMap", resourceCulture); } }
+        internal static string GetDataSucceeded { get { return ResourceManager.GetString("GetDataSucceeded", resourceCulture); } }
+        internal static string GetProjects { get { return ResourceManager.GetString("GetProjects", resourceCulture); } }
+        internal static string GettingDataEllipsis { get { return ResourceManager.GetString("GettingDataEllipsis", resourceCulture); } }
+        internal static string GpsAveragingHelpString { get { return ResourceManager.GetString("GpsAveragingHelpString", resourceCulture); } }
+        internal static string GpsAveragingNowHelpString { get { return ResourceManager.GetString("GpsAveragingNowHelpString", resourceCulture); } }
+        internal static string GpsAveragingPointFinishedHelpString { get { return ResourceManager.GetString("GpsAveragingPointFinishedHelpString", resourceCulture); } }
+        internal static string GpsAveragingPressAcceptToContinueOrPressDownToCollectNextVertext { get { return ResourceManager.GetString("GpsAveragingPressAcceptToContinueOrPressDownToCollectNextVertext", resourceCulture); } }
+        internal static string GpsAveragingPressDownToCollectNextVertex { get { return ResourceManager.GetString("GpsAveragingPressDownToCollectNextVertex", resourceCulture); } }
+        internal static string GpsAveragingSettings { get { return ResourceManager.GetString("GpsAveragingSettings", resourceCulture); } }
+        internal static string GpsConnectionSettings { get { return ResourceManager.GetString("GpsConnectionSettings", resourceCulture); } }
+        internal static string GpsFixStatus_DifferentialGPS { get { return ResourceManager.GetString("GpsFixStatus_DifferentialGPS", resourceCulture); } }
+        internal static string GpsFixStatus_DifferentialGpsFix { get { return ResourceManager.GetString("GpsFixStatus_DifferentialGpsFix", resourceCulture); } }
+        internal static string GpsFixStatus_Estimated { get { return ResourceManager.GetString("GpsFixStatus_Estimated", resourceCulture); } }
+        internal static string GpsFixStatus_FloatRealTimeKinematic { get { return ResourceManager.GetString("GpsFixStatus_FloatRealTimeKinematic", resourceCulture); } }
+        internal static string GpsFixStatus_Float_RTK { get { return ResourceManager.GetString("GpsFixStatus_Float_RTK", resourceCulture); } }
+        internal static string GpsFixStatus_GPS { get { return ResourceManager.GetString("GpsFixStatus_GPS", resourceCulture); } }
+        internal static string GpsFixStatus_GpsFix { get { return ResourceManager.GetString("GpsFixStatus_GpsFix", resourceCulture); } }
+        internal static string GpsFixStatus_GpsFix2DAndNoDgpsOrGpsFix3DAndNoDgps { get { return ResourceManager.GetString("GpsFixStatus_GpsFix2DAndNoDgpsOrGpsFix3DAndNoDgps", resourceCulture); } }
+        internal static string GpsFixStatus_Invalid { get { return ResourceManager.GetString("GpsFixStatus_Invalid", resourceCulture); } }
+        internal static string GpsFixStatus_NoFix { get { return ResourceManager.GetString("GpsFixStatus_NoFix", resourceCulture); } }
+        internal static string GpsFixStatus_PPS { get { return ResourceManager.GetString("GpsFixStatus_PPS", resourceCulture); } }
+        internal static string GpsFixStatus_PrecisePositioningService { get { return ResourceManager.GetString("GpsFixStatus_PrecisePositioningService", resourceCulture); } }
+        internal static string GpsFixStatus_RTK { get { return ResourceManager.GetString("GpsFixStatus_RTK", resourceCulture); } }
+        internal static string GpsFixStatus_RealTimeKinematic { get { return ResourceManager.GetString("GpsFixStatus_RealTimeKinematic", resourceCulture); } }
+        internal static string GpsFixStatus_StaticGPS { get { return ResourceManager.GetString("GpsFixStatus_StaticGPS", resourceCulture); } }
+        internal static string GpsFixStatus_Unknown { get { return ResourceManager.GetString("GpsFixStatus_Unknown", resourceCulture); } }
+        internal static string GpsQuality { get { return ResourceManager.GetString("GpsQuality", resourceCulture); } }
+        internal static string GpsQualityFilterSettings { get { return ResourceManager.GetString("GpsQualityFilterSettings", resourceCulture); } }
+        internal static string IdentifyingFormatString { get { return ResourceManager.GetString("IdentifyingFormatString", resourceCulture); } }
+        internal static string InitializingArcGISMobileEllipsis { get { return ResourceManager.GetString("InitializingArcGISMobileEllipsis", resourceCulture); } }
+        internal static string InitializingProjectEllipsis { get { return ResourceManager.GetString("InitializingProjectEllipsis", resourceCulture); } }
+        internal static string InvalidFeatureTypeInBrackets { get { return ResourceManager.GetString("InvalidFeatureTypeInBrackets", resourceCulture); } }
+        internal static string InvalidGeometrySelfIntersectingPolygon { get { return ResourceManager.GetString("InvalidGeometrySelfIntersectingPolygon", resourceCulture); } }
+        internal static string InvalidGpsConnectionSettingsFile { get { return ResourceManager.GetString("InvalidGpsConnectionSettingsFile", resourceCulture); } }
+        internal static string InvalidOperationException_CallActivateModuleDialog { get { return ResourceManager.GetString("InvalidOperationException_CallActivateModuleDialog", resourceCulture); } }
+        internal static string InvalidOperationException_GpsConnectionMustBeOpen { get { return ResourceManager.GetString("InvalidOperationException_GpsConnectionMustBeOpen", resourceCulture); } }
+        internal static string InvalidOperationException_ReadOnlyList { get { return ResourceManager.GetString("InvalidOperationException_ReadOnlyList", resourceCulture); } }
+        internal static string InvalidOperationException_SetOwnerBeforeActivateModuleDialog { get { return ResourceManager.GetString("InvalidOperationException_SetOwnerBeforeActivateModuleDialog", resourceCulture); } }
+        internal static string InvalidProjectFile { get { return ResourceManager.GetString("InvalidProjectFile", resourceCulture); } }
+        internal static string Kilometer { get { return ResourceManager.GetString("Kilometer", resourceCulture); } }
+        internal static string Kilometers { get { return ResourceManager.GetString("Kilometers", resourceCulture); } }
+        internal static string LastGetDataOperation { get { return ResourceManager.GetString("LastGetDataOperation", resourceCulture); } }
+        internal static string LastPostUpdatesOperation { get { return ResourceManager.GetString("LastPostUpdatesOperation", resourceCulture); } }
+        internal static string Latitude { get { return ResourceManager.GetString("Latitude", resourceCulture); } }
+        internal static string LatitudeColon { get { return ResourceManager.GetString("LatitudeColon", resourceCulture); } }
+        internal static string LinearUnitType { get { return ResourceManager.GetString("LinearUnitType", resourceCulture); } }
+        internal static string Longitude { get { return ResourceManager.GetString("Longitude", resourceCulture); } }
+        internal static string LongitudeColon { get { return ResourceManager.GetString("LongitudeColon", resourceCulture); } }
+        internal static string Map { get { return ResourceManager.GetString("Map", resourceCulture); } }
+        internal static string MeasureFontHeightString { get { return ResourceManager.GetString("MeasureFontHeightString", resourceCulture); } }
+        internal static string Meters { get { return ResourceManager.GetString("Meters", resourceCulture); } }
+        internal static string Mile { get { return ResourceManager.GetString("Mile", resourceCulture); } }
+        internal static string Miles { get { return ResourceManager.GetString("Miles", resourceCulture); } }
+        internal static string ModemConnections { get { return ResourceManager.GetString("ModemConnections", resourceCulture); } }
+        internal static string Modified { get { return ResourceManager.GetString("Modified", resourceCulture); } }
+        internal static string Navigation { get { return ResourceManager.GetString("Navigation", resourceCulture); } }
+        internal static string Network { get { return ResourceManager.GetString("Network", resourceCulture); } }
+        internal static string NetworkConnections { get { return ResourceManager.GetString("NetworkConnections", resourceCulture); } }
+        internal static string Next { get { return ResourceManager.GetString("Next", resourceCulture); } }
+        internal static string NoFeaturesCollected { get { return ResourceManager.GetString("NoFeaturesCollected", resourceCulture); } }
+        internal static string NoFix { get { return ResourceManager.GetString("NoFix", resourceCulture); } }
+        internal static string NoGpsReceiverConnectedToTheApplicationAtThisTime { get { return ResourceManager.GetString("NoGpsReceiverConnectedToTheApplicationAtThisTime", resourceCulture); } }
+        internal static string NoMobileServiceSettingsFound { get { return ResourceManager.GetString("NoMobileServiceSettingsFound", resourceCulture); } }
+        internal static string NoNetworkConnections { get { return ResourceManager.GetString("NoNetworkConnections", resourceCulture); } }
+        internal static string NoProjectsFoundOnThisDeviceBlahBlahBlah { get { return ResourceManager.GetString("NoProjectsFoundOnThisDeviceBlahBlahBlah", resourceCulture); } }
+        internal static string NoneInBrackets { get { return ResourceManager.GetString("NoneInBrackets", resourceCulture); } }
+        internal static string Nothing { get { return ResourceManager.GetString("Nothing", resourceCulture); } }
+        internal static string OffsetLocation { get { return ResourceManager.GetString("OffsetLocation", resourceCulture); } }
+        internal static string OnlyAveragedFormatString { get { return ResourceManager.GetString("OnlyAveragedFormatString", resourceCulture); } }
+        internal static string OpenOnStartup { get { return ResourceManager.GetString("OpenOnStartup", resourceCulture); } }
+        internal static string OpeningProjectEllipsis { get { return ResourceManager.GetString("OpeningProjectEllipsis", resourceCulture); } }
+        internal static string OperatorDisplayStringEquals { get { return ResourceManager.GetString("OperatorDisplayStringEquals", resourceCulture); } }
+        internal static string OperatorDisplayStringGreaterThan { get { return ResourceManager.GetString("OperatorDisplayStringGreaterThan", resourceCulture); } }
+        internal static string OperatorDisplayStringGreaterThanOrEquals { get { return ResourceManager.GetString("OperatorDisplayStringGreaterThanOrEquals", resourceCulture); } }
+        internal static string OperatorDisplayStringLessThan { get { return ResourceManager.GetString("OperatorDisplayStringLessThan", resourceCulture); } }
+        internal static string OperatorDisplayStringLessThanOrEquals { get { return ResourceManager.GetString("OperatorDisplayStringLessThanOrEquals", resourceCulture); } }
+        internal static string OperatorDisplayStringNotEquals { get { return ResourceManager.GetString("OperatorDisplayStringNotEquals", resourceCulture); } }
+        internal static string OutOfMemoryError { get { return ResourceManager.GetString("OutOfMemoryError", resourceCulture); } }
+        internal static string PPS { get { return ResourceManager.GetString("PPS", resourceCulture); } }
+        internal static string PanMapActionHelpString { get { return ResourceManager.GetString("PanMapActionHelpString", resourceCulture); } }
+        internal static string PanMapActionHelpStringSmartphone { get { return ResourceManager.GetString("PanMapActionHelpStringSmartphone", resourceCulture); } }
+        internal static string Password { get { return ResourceManager.GetString("Password", resourceCulture); } }
+        internal static string PdopHdopColon { get { return ResourceManager.GetString("PdopHdopColon", resourceCulture); } }
+        internal static string PostUpdatesSucceeded { get { return ResourceManager.GetString("PostUpdatesSucceeded", resourceCulture); } }
+        internal static string PostingUpdatesEllipsis { get { return ResourceManager.GetString("PostingUpdatesEllipsis", resourceCulture); } }
+        internal static string ProductVersionFormatString { get { return ResourceManager.GetString("ProductVersionFormatString", resourceCulture); } }
+        internal static string ProjectFileDoesNotExist { get { return ResourceManager.GetString("ProjectFileDoesNotExist", resourceCulture); } }
+        internal static string ProjectWillBeOverwritten { get { return ResourceManager.GetString("ProjectWillBeOverwritten", resourceCulture); } }
+        internal static string ProxyConnections { get { return ResourceManager.GetString("ProxyConnections", resourceCulture); } }
+        internal static string QualityFilter { get { return ResourceManager.GetString("QualityFilter", resourceCulture); } }
+        internal static string Question { get { return ResourceManager.GetString("Question", resourceCulture); } }
+        internal static string RTK { get { return ResourceManager.GetString("RTK", resourceCulture); } }
+        internal static string Refresh { get { return ResourceManager.GetString("Refresh", resourceCulture); } }
+        internal static string RequestErrorCode_CannotCreateVersion { get { return ResourceManager.GetString("RequestErrorCode_CannotCreateVersion", resourceCulture); } }
+        internal static string RequestErrorCode_CannotStartEditing { get { return ResourceManager.GetString("RequestErrorCode_CannotStartEditing", resourceCulture); } }
+        internal static string RequestErrorCode_ChecksumError { get { return ResourceManager.GetString("RequestErrorCode_ChecksumError", resourceCulture); } }
+        internal static string RequestErrorCode_FatalServerError { get { return ResourceManager.GetString("RequestErrorCode_FatalServerError", resourceCulture); } }
+        internal static string RequestErrorCode_InvalidChildVersion { get { return ResourceManager.GetString("RequestErrorCode_InvalidChildVersion", resourceCulture); } }
+        internal static string RequestErrorCode_InvalidLayer { get { return ResourceManager.GetString("RequestErrorCode_InvalidLayer", resourceCulture); } }
+        internal static string RequestErrorCode_InvalidParentVersion { get { return ResourceManager.GetString("RequestErrorCode_InvalidParentVersion", resourceCulture); } }
+        internal static string RequestErrorCode_InvalidWorkspace { get { return ResourceManager.GetString("RequestErrorCode_InvalidWorkspace", resourceCulture); } }
+        internal static string RequestErrorCode_NoError { get { return ResourceManager.GetString("RequestErrorCode_NoError", resourceCulture); } }
+        internal static string RequestErrorCode_NonVersionedWorkspace { get { return ResourceManager.GetString("RequestErrorCode_NonVersionedWorkspace", resourceCulture); } }
+        internal static string RequestErrorCode_VersionalreadyExists { get { return ResourceManager.GetString("RequestErrorCode_VersionalreadyExists", resourceCulture); } }
+        internal static string ResumeAveraging { get { return ResourceManager.GetString("ResumeAveraging", resourceCulture); } }
+        internal static string RockerPanZoomInMapActionHelpString { get { return ResourceManager.GetString("RockerPanZoomInMapActionHelpString", resourceCulture); } }
+        internal static string RockerPanZoomInMapActionHelpStringSmartphone { get { return ResourceManager.GetString("RockerPanZoomInMapActionHelpStringSmartphone", resourceCulture); } }
+        internal static string RockerZoomOutMapActionHelpString { get { return ResourceManager.GetString("RockerZoomOutMapActionHelpString", resourceCulture); } }
+        internal static string RockerZoomOutMapActionHelpStringSmartphone { get { return ResourceManager.GetString("RockerZoomOutMapActionHelpStringSmartphone", resourceCulture); } }
+        internal static string SatellitesColon { get { return ResourceManager.GetString("SatellitesColon", resourceCulture); } }
+        internal static string SearchFeaturesPageFeaturesFoundFormatString { get { return ResourceManager.GetString("SearchFeaturesPageFeaturesFoundFormatString", resourceCulture); } }
+        internal static string SearchFeaturesPageSearchingEllipses { get { return ResourceManager.GetString("SearchFeaturesPageSearchingEllipses", resourceCulture); } }
+        internal static string SelectStorageLocation { get { return ResourceManager.GetString("SelectStorageLocation", resourceCulture); } }
+        internal static string SerialPort { get { return ResourceManager.GetString("SerialPort", resourceCulture); } }
+        internal static string SpeedColon { get { return ResourceManager.GetString("SpeedColon", resourceCulture); } }
+        internal static string Status { get { return ResourceManager.GetString("Status", resourceCulture); } }
+        internal static string SyncInProgressWillBeCancelled { get { return ResourceManager.GetString("SyncInProgressWillBeCancelled", resourceCulture); } }
+        internal static string Tasks { get { return ResourceManager.GetString("Tasks", resourceCulture); } }
+        internal static string UnexpectedErrorNeedToExit { get { return ResourceManager.GetString("UnexpectedErrorNeedToExit", resourceCulture); } }
+        internal static string UnknownConnections { get { return ResourceManager.GetString("UnknownConnections", resourceCulture); } }
+        internal static string UnknownError { get { return ResourceManager.GetString("UnknownError", resourceCulture); } }
+        internal static string UpdateProjectQuestion { get { return ResourceManager.GetString("UpdateProjectQuestion", resourceCulture); } }
+        internal static string UpdatesListNoUpdates { get { return ResourceManager.GetString("UpdatesListNoUpdates", resourceCulture); } }
+        internal static string UpdatesListUpdatedFeatureCountFormatString { get { return ResourceManager.GetString("UpdatesListUpdatedFeatureCountFormatString", resourceCulture); } }
+        internal static string UpdatesOnDevice { get { return ResourceManager.GetString("UpdatesOnDevice", resourceCulture); } }
+        internal static string UserName { get { return ResourceManager.GetString("UserName", resourceCulture); } }
+        internal static string VPNConnections { get { return ResourceManager.GetString("VPNConnections", resourceCulture); } }
+        internal static string ViewBatteryStatus { get { return ResourceManager.GetString("ViewBatteryStatus", resourceCulture); } }
+        internal static string ViewErrors { get { return ResourceManager.GetString("ViewErrors", resourceCulture); } }
+        internal static string ViewGpsStatus { get { return ResourceManager.GetString("ViewGpsStatus", resourceCulture); } }
+        internal static string ViewNetworkStatus { get { return ResourceManager.GetString("ViewNetworkStatus", resourceCulture); } }
+        internal static string ViewStatus { get { return ResourceManager.GetString("ViewStatus", resourceCulture); } }
+        internal static string Warning { get { return ResourceManager.GetString("Warning", resourceCulture); } }
+        internal static string WorkListPageFeaturesFormatString { get { return ResourceManager.GetString("WorkListPageFeaturesFormatString", resourceCulture); } }
+        internal static string WouldYouLikeToGetData { get { return ResourceManager.GetString("WouldYouLikeToGetData", resourceCulture); } }
+        internal static string WouldYouLikeToGetDataCaption { get { return ResourceManager.GetString("WouldYouLikeToGetDataCaption", resourceCulture); } }
+        internal static string X { get { return ResourceManager.GetString("X", resourceCulture); } }
+        internal static string XYCoordinate { get { return ResourceManager.GetString("XYCoordinate", resourceCulture); } }
+        internal static string Y { get { return ResourceManager.GetString("Y", resourceCulture); } }
+        internal static string Yards { get { return ResourceManager.GetString("Yards", resourceCulture); } }
+        internal static string ZoomIn { get { return ResourceManager.GetString("ZoomIn", resourceCulture); } }
+        internal static string ZoomOut { get { return ResourceManager.GetString("ZoomOut", resourceCulture); } }
+    }
+}
