@@ -19,6 +19,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
         {
             TitlePanel.Text = Resources.About;
             LeftSoftKey.Text = Resources.Back;
+            RightSoftKey.Text = string.Empty;
+            RightSoftKey.Enabled = false;
 
             m_dynamicPanel = new DynamicPanel();
             m_dynamicPanel.Name = "DynamicPanel";

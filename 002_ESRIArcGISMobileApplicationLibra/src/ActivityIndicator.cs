@@ -55,7 +55,9 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
         {
             get
             {
-                return m_text;
+                // Like Control.Text, never null: Windows Forms under Mono gives the text to the
+                // window it creates for the control, and refuses null.
+                return m_text ?? string.Empty;
             }
             set
             {

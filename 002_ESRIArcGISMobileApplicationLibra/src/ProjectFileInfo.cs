@@ -104,8 +104,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             // The settings file sits beside the project file and shares its base name. For
             // example, directory C:\Data, name Parcels and extension ".xml" give
             // C:\Data\Parcels.xml. The extension must include its leading dot, because none is
-            // inserted.
-            return string.Format(CultureInfo.CurrentUICulture.NumberFormat, "{0}\\{1}{2}", m_directoryName, m_name, extension);
+            // inserted. Path.Combine puts the separator of the system between them.
+            return Path.Combine(m_directoryName, m_name + extension);
         }
 
         internal static string ProjectFileExtension

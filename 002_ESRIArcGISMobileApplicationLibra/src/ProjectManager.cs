@@ -317,7 +317,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             // STEVA-1134 -- we need to look for the "Temporary" attribute of any child directory and consider it
             // a storage card
             {
-                DirectoryInfo cd = new DirectoryInfo("\\"); // the root!
+                // The root of the file system that holds the personal folder (\ on the device).
+                DirectoryInfo cd = new DirectoryInfo(Path.GetPathRoot(personal.FullName)); // the root!
                 foreach (DirectoryInfo child in cd.GetDirectories())
                 {
                     // look for "Temporary", then we know its a memory card.
