@@ -82,7 +82,7 @@ namespace ESRI.ArcGIS.Mobile
             ConstructorInfo copyConstructor = GetType().GetConstructor(
                 BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[] { GetType() }, null);
             if (copyConstructor == null)
-                throw new InvalidOperationException(Properties.Resources.InvalidOperationException_CantFindCloneConstructor);
+                throw new InvalidOperationException(string.Format(Properties.Resources.InvalidOperationException_CantFindCloneConstructor, GetType()));
             return copyConstructor.Invoke(new object[] { this });
         }
 
