@@ -307,24 +307,43 @@ void *GrayImage_Rotate(Image *image, const double *angle, int background) { retu
 uint8_t GrayImage_FillValue(Image *image, int value, const IEnv *rect) { return 1; }
 uint8_t GrayImage_OpaqueOverlay(Image *image, Image *source, const IEnv *src, const Pt *offset) { return RGBImage_OpaqueOverlay(image, source, src, offset); }
 
-/* copies pixels between two device contexts (GDI+ graphics); the source must be one of ours */
-int BitBlt(GpGraphics *target, int x, int y, int width, int height, GpGraphics *source, int xs, int ys, uint32_t rop)
+/*
+ * A device context handed out by GDI+ is its graphics, held busy until it is released; drawing
+ * goes through a new graphics on the same surface.
+ */
+static GpGraphics *device_graphics(void *hdc)
+{
+    GpGraphics *graphics = NULL;
+    if (!hdc || GdipCreateFromHDC(hdc, &graphics) != 0)
+        return NULL;
+    return graphics;
+}
+
+/* copies pixels between two device contexts; the source must be one of the engine's images */
+int BitBlt(void *target, int x, int y, int width, int height, GpGraphics *source, int xs, int ys, uint32_t rop)
 {
     core_lock();
     Image *image = image_from_graphics(source);
-    if (image && target)
-        GdipDrawImageRectRectI(target, image->bitmap, x, y, width, height, xs, ys, width, height, UnitPixel, NULL, NULL, NULL);
+    GpGraphics *graphics = image ? device_graphics(target) : NULL;
+    if (graphics)
+    {
+        GdipDrawImageRectRectI(graphics, image->bitmap, x, y, width, height, xs, ys, width, height, UnitPixel, NULL, NULL, NULL);
+        GdipDeleteGraphics(graphics);
+    }
     core_unlock();
-    return image != NULL;
+    return graphics != NULL;
 }
 
-void OutputImageToDevice(GpGraphics *target, Image *image, const IEnv *rect)
+void OutputImageToDevice(void *target, Image *image, const IEnv *rect)
 {
     if (!image)
         return;
     int x, y, w, h;
     rect_of(rect, image, &x, &y, &w, &h);
-    image_draw(target, image, x, y, w, h, x, y, w, h, 255);
+    GpGraphics *graphics = device_graphics(target);
+    image_draw(graphics, image, x, y, w, h, x, y, w, h, 255);
+    if (graphics)
+        GdipDeleteGraphics(graphics);
 }
 
 /* ---------------------------------------------------------------- pens, brushes, fonts */
@@ -1074,13 +1093,18 @@ void Map_ConvertRectToMap(Map *map, Env *extent, const IEnv *rect, int useRotati
 }
 
 /* draws the map picture (layers, then labels and graphics) into a device context */
-void Map_DrawOffscreenImage(Map *map, GpGraphics *target, const Pt *offset, const IEnv *rect)
+void Map_DrawOffscreenImage(Map *map, void *hdc, const Pt *offset, const IEnv *rect)
 {
-    if (!target)
-        return;
-    int x, y, w, h;
-    rect_of(rect, map->image, &x, &y, &w, &h);
-    image_draw(target, map->image, x + offset->x, y + offset->y, w, h, x, y, w, h, 255);
-    if (map->extended)
-        image_draw(target, map->extended, x + offset->x, y + offset->y, w, h, x, y, w, h, 255);
+    core_lock();
+    GpGraphics *target = device_graphics(hdc);
+    if (target)
+    {
+        int x, y, w, h;
+        rect_of(rect, map->image, &x, &y, &w, &h);
+        image_draw(target, map->image, x + offset->x, y + offset->y, w, h, x, y, w, h, 255);
+        if (map->extended)
+            image_draw(target, map->extended, x + offset->x, y + offset->y, w, h, x, y, w, h, 255);
+        GdipDeleteGraphics(target);
+    }
+    core_unlock();
 }

@@ -26,6 +26,7 @@ typedef struct { float x, y, w, h; } RectF;
 GpStatus GdiplusStartup(unsigned long *token, const void *input, void *output);
 GpStatus GdipCreateBitmapFromScan0(int w, int h, int stride, int format, uint8_t *scan0, GpImage **bitmap);
 GpStatus GdipGetImageGraphicsContext(GpImage *image, GpGraphics **graphics);
+GpStatus GdipCreateFromHDC(void *hdc, GpGraphics **graphics);
 GpStatus GdipDeleteGraphics(GpGraphics *graphics);
 GpStatus GdipDisposeImage(GpImage *image);
 GpStatus GdipCloneImage(GpImage *image, GpImage **clone);
