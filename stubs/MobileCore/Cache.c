@@ -10,10 +10,11 @@
  *                  xy scale), WORKSPACE (id, name, version) with PROPERTY lines, LAYER (id, type,
  *                  name, geometry type, feature class, workspace id, editing flags, visible,
  *                  minimum scale, maximum scale, transparency, extent) with FIELD lines (name,
- *                  alias, type, length, nullable, editable, default) and DISPLAYFIELD.
+ *                  alias, type, length, nullable, editable, default; the object id field comes
+ *                  last, where the SDK looks for it) and DISPLAYFIELD.
  *   Features.bin   one line per feature: F, layer id, fid, edit state, shape, then one value per
- *                  field ("\N" for null). A shape is its parts separated by ';', each a list of
- *                  "x y" coordinates separated by ','.
+ *                  field ("\N" for null; an object id field reads the fid). A shape is its parts
+ *                  separated by ';', each a list of "x y" coordinates separated by ','.
  * The download and upload formats of the synchronisation requests are not read here.
  */
 #include <math.h>
@@ -886,6 +887,12 @@ Attribute *Feature_GetAttribute(FeatureHandle *h, int index)
 {
     if (!h || index < 0 || index >= h->layer->fieldCount)
         return NULL;
+    if (h->layer->fields[index].type == FT_OID)
+    {
+        char fid[16];
+        sprintf(fid, "%d", h->feature->fid);
+        return attribute_of(FT_OID, fid);
+    }
     return attribute_of(h->layer->fields[index].type, h->feature->values[index]);
 }
 

@@ -106,7 +106,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
         /// </summary>
         public override string ToString()
         {
-            return string.Format("GetFeaturesRequest {0}", Layer.Name);
+            return string.Format("GetFeatureCountRequest {0}", Layer.Name);
         }
     }
 }
