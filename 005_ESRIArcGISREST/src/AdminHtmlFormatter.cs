@@ -24,7 +24,7 @@ namespace ESRI.ArcGIS.REST
 
     protected override void WriteBreadcrumbs()
     {
-      this.BreadcrumbWriter.WriteAdminBreadcrumbs(Handler);
+      BreadcrumbWriter.WriteAdminBreadcrumbs(Handler);
     }
 
     protected override void WriteBody()

@@ -27,7 +27,7 @@ namespace ESRI.ArcGIS.REST
 
     protected override void WriteBreadcrumbs()
     {
-      this.BreadcrumbWriter.WriteAdminBreadcrumbs(Handler);
+      BreadcrumbWriter.WriteAdminBreadcrumbs(Handler);
     }
     protected override void WriteBody()
     {

@@ -9,6 +9,7 @@ using ESRI.ArcGIS.ADF.ArcGISServer;
 
 namespace ESRI.ArcGIS.REST
 {
+    using Geometry = ESRI.ArcGIS.ADF.ArcGISServer.Geometry;
     class GPUtils
     {
         public static bool IsSimpleGpDataType(GPValue gpValue, string resultMapServerName)

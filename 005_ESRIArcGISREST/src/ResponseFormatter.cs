@@ -35,7 +35,7 @@ namespace ESRI.ArcGIS.REST
         public void WriteFormattedResponse()
         {
             // should we create a cache stream?
-            if (handler.ResponseCacheMode == CacheMode.None)
+            if (handler.ResponseCacheMode == ResponseCacheMode.STATIC)
             {
                 // create final cache stream which will collect the response
                 this.cacheStream = new CacheStream(this.Context.Response.Filter);

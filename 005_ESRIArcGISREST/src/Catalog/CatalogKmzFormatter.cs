@@ -38,7 +38,7 @@ namespace ESRI.ArcGIS.REST.Catalog
       foreach (ServiceInfo info in folder.Services)
       {
         // Only map and image services get a link; other service types are left out of the tree.
-        if (info.Type == Constants.RESOURCE_MAP_SERVER || info.Type == Constants.RESOURCE_IMAGE_SERVER)
+        if (info.Type == Constants.MapServer || info.Type == Constants.ImageServer)
         {
           this.AppendNetworkLink(writer, servicesPath, info);
         }
@@ -65,7 +65,7 @@ namespace ESRI.ArcGIS.REST.Catalog
     {
       // For example "services/Roads/MapServer?f=" plus the KMZ format constant.
       string resourceUrl = String.Format("{0}/{1}/{2}?f={3}",
-        svcPath, serviceInfo.Name, serviceInfo.Type, Constants.RESPONSE_FORMAT_KMZ);
+        svcPath, serviceInfo.Name, serviceInfo.Type, Constants.FORMAT_KMZ);
         
       writer.WriteStartElement("NetworkLink");
       writer.WriteElementString("name", serviceInfo.Name);

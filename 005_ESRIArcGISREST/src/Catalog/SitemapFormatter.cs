@@ -157,7 +157,7 @@ namespace ESRI.ArcGIS.REST.Catalog
                     kmzTypes = new List<string>();
                     kmzTypes.AddRange(new string[]
 					{
-						RestUtils.MapServer, RestUtils.ImageServer
+						Constants.MapServer, Constants.ImageServer
 					});
                 }
 

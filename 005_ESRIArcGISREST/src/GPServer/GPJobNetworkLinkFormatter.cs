@@ -14,7 +14,7 @@ namespace ESRI.ArcGIS.REST.GPServer
         protected override void WriteKmlContent(XmlTextWriter writer)
         {
             string url = string.Format("{0}/{1}/{2}/{3}/{4}/{5}?f={6}",
-                handler.ServicesApplicationPath, handler.GPServiceName, RestUtils.GPServer, handler.TaskName, "jobs", handler.JobID, "kmz");
+                handler.ServicesApplicationPath, handler.GPServiceName, Constants.GPServer, handler.TaskName, "jobs", handler.JobID, "kmz");
 
             writer.WriteStartElement("NetworkLink");
             writer.WriteElementString("name", string.Format("{0} ({1})",  XmlEscape(handler.ToolInfo.DisplayName), GetString("Rest_JobDetails")));

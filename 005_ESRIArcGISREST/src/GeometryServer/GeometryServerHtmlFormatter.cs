@@ -6,6 +6,7 @@ using System.Web.UI;
 
 namespace ESRI.ArcGIS.REST.GeometryServer
 {
+    using Geometry = ESRI.ArcGIS.ADF.ArcGISServer.Geometry;
     /// <summary>
     /// Service page for a geometry service: description, links to its REST and SOAP interfaces, and
     /// the list of operations.

@@ -57,9 +57,9 @@ namespace ESRI.ArcGIS.REST.GeometryServer
     {
       switch (Format)
       {
-        case Constants.RESPONSE_FORMAT_HTML:
+        case Constants.FORMAT_HTML:
           return new GeometryServerHtmlFormatter(this);
-        case Constants.RESPONSE_FORMAT_JSON:
+        case Constants.FORMAT_JSON:
           return new GeometryServerJsonFormatter(this);
         default:
           // An unknown format still gets an HTML page, carrying the invalid-format exception for

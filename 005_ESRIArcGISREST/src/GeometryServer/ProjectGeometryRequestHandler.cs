@@ -27,9 +27,9 @@ namespace ESRI.ArcGIS.REST.GeometryServer
     {
       switch (Format)
       {
-        case Constants.RESPONSE_FORMAT_HTML:
+        case Constants.FORMAT_HTML:
           return new ProjectGeometryHtmlFormatter(this);
-        case Constants.RESPONSE_FORMAT_JSON:
+        case Constants.FORMAT_JSON:
           return new ProjectGeometryJsonFormatter(this);
         default:
           return new ProjectGeometryHtmlFormatter(this) { RestException = RestUtils.GetInvalidFormatException() };

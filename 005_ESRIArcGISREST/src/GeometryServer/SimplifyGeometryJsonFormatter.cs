@@ -3,6 +3,7 @@ using System.Net;
 
 namespace ESRI.ArcGIS.REST.GeometryServer
 {
+  using Geometry = ESRI.ArcGIS.ADF.ArcGISServer.Geometry;
   /// <summary>
   /// Summary description for SimplifyGeometryFormatter.
   /// </summary>

@@ -30,9 +30,9 @@ namespace ESRI.ArcGIS.REST.GeometryServer
     {
       switch (Format)
       {
-        case Constants.RESPONSE_FORMAT_HTML:
+        case Constants.FORMAT_HTML:
           return new SimplifyGeometryHtmlFormatter(this);
-        case Constants.RESPONSE_FORMAT_JSON:
+        case Constants.FORMAT_JSON:
           return new SimplifyGeometryJsonFormatter(this);
         default:
           return new SimplifyGeometryHtmlFormatter(this) { RestException = RestUtils.GetInvalidFormatException() };

@@ -108,7 +108,7 @@ namespace ESRI.ArcGIS.REST.GlobeServer
           return new GlobeLayerArcGISExplorerFormatter(this);
       }
       // An unknown format falls back to the HTML formatter carrying an invalid-format error.
-      ResponseFormatter formatter = new GlobeServerLayerHtmlFormatter(this);
+      HtmlFormatter formatter = new GlobeServerLayerHtmlFormatter(this);
       formatter.RestException = RestUtils.GetInvalidFormatException();
       return formatter;
     }

@@ -24,7 +24,7 @@ namespace ESRI.ArcGIS.REST.GlobeServer
 			{
 				string error = string.Format(
 					this.GetString("Rest_ServiceNotAvailable"),
-					serviceName, RestUtils.GlobeServer);
+					serviceName, Constants.GlobeServer);
 				this.Errors.Add(error); 
 			}
         }

@@ -21,7 +21,7 @@ namespace ESRI.ArcGIS.REST.ImageServer
 			{
 				return string.Format(
 					this.GetString("Rest_ParenDescription"),
-					this.handler.ServiceName, RestUtils.ImageServer);
+					this.handler.ServiceName, Constants.ImageServer);
 			}
 		}
 
@@ -63,17 +63,17 @@ namespace ESRI.ArcGIS.REST.ImageServer
 				if (ext == "WMSServer")
 				{
 					wmsUrl = string.Format("{0}/{1}/{2}?request=GetCapabilities&service=WMS",
-						this.handler.SoapUrl, this.handler.RawRestUriEncoded, RestUtils.WMSServer);
+						this.handler.SoapUrl, this.handler.RawRestUriEncoded, Constants.WMSServer);
 				}
                 else if (ext == "WFSServer")
                 {
                     wfsUrl = string.Format("{0}/{1}/{2}?request=GetCapabilities&service=WFS",
-                        this.handler.SoapUrl, this.handler.RawRestUriEncoded, RestUtils.WFSServer);
+                        this.handler.SoapUrl, this.handler.RawRestUriEncoded, Constants.WFSServer);
                 }
                 else if (ext == "WCSServer")
                 {
                     wcsUrl = string.Format("{0}/{1}/{2}?request=GetCapabilities&service=WCS",
-                        this.handler.SoapUrl, this.handler.RawRestUriEncoded, RestUtils.WCSServer);
+                        this.handler.SoapUrl, this.handler.RawRestUriEncoded, Constants.WCSServer);
                 }
 			}
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Web;
 using System.IO;
+using Path = System.IO.Path;
 using System.Text;
 
 using ESRI.ArcGIS.ADF.Connection.AGS;

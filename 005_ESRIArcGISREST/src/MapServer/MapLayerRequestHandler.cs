@@ -212,9 +212,9 @@ namespace ESRI.ArcGIS.REST.MapServer
     {
       switch (Format)
       {
-        case Constants.RESPONSE_FORMAT_HTML:
+        case Constants.FORMAT_HTML:
           return new MapLayerHtmlFormatter(this);
-        case Constants.RESPONSE_FORMAT_JSON:
+        case Constants.FORMAT_JSON:
           return new MapLayerJsonFormatter(this);
         default:
           return new MapLayerHtmlFormatter(this) { RestException = RestUtils.GetInvalidFormatException() };

@@ -120,7 +120,7 @@ namespace ESRI.ArcGIS.REST.MapServer
                 {
                     string mapName = handler.MapName;
 
-                    serverContext = serverConnection.ServerObjectManager.CreateServerContext(name, MapServiceType.MapServer.ToString());
+                    serverContext = serverConnection.ServerObjectManager.CreateServerContext(name, Constants.MapServer.ToString());
 
                     AGSServerConnectionName serverConnectionName = (AGSServerConnectionName)serverContext.CreateObject("esriGISClient.AGSServerConnectionName.1");
                     IPropertySet propertySet = (IPropertySet)serverContext.CreateObject("esriSystem.PropertySet.1");
@@ -142,7 +142,7 @@ namespace ESRI.ArcGIS.REST.MapServer
                     IAGSServerObjectName agsServerObjectName = (IAGSServerObjectName)serverContext.CreateObject("esriGISClient.AGSServerObjectName.1");
                     agsServerObjectName.AGSServerConnectionName = (IAGSServerConnectionName)serverConnectionName;
                     agsServerObjectName.Name = name;
-                    agsServerObjectName.Type = MapServiceType.MapServer.ToString();
+                    agsServerObjectName.Type = Constants.MapServer.ToString();
 
                     AGSServerConnectionFactory factory = (AGSServerConnectionFactory)serverContext.CreateObject("esriGISClient.AGSServerConnectionFactory.1");
 

@@ -28,7 +28,7 @@ namespace ESRI.ArcGIS.REST.MapServer
         {
             get 
             {
-                return String.Format(GetString("Rest_ParenDescription"), handler.MapServiceName, MapServiceType.MapServer.ToString()); 
+                return String.Format(GetString("Rest_ParenDescription"), handler.MapServiceName, Constants.MapServer.ToString()); 
             }
         }
 
@@ -173,7 +173,7 @@ namespace ESRI.ArcGIS.REST.MapServer
             }
             catch
             {
-                string message = String.Format(GetString("Rest_ServiceNotAvailable"), handler.MapServiceName, MapServiceType.MapServer.ToString());
+                string message = String.Format(GetString("Rest_ServiceNotAvailable"), handler.MapServiceName, Constants.MapServer.ToString());
                 throw new RestException(message, null, HttpStatusCode.NotFound);
             }
         }
@@ -204,25 +204,25 @@ namespace ESRI.ArcGIS.REST.MapServer
                 // appears more than once, the last match simply rebuilds the same URL.
                 foreach (string extension in handler.MapServiceInfo.Extensions)
                 {
-                    if (extension == MapServiceType.WMSServer.ToString())
+                    if (extension == Constants.WMSServer.ToString())
                     {
                         wmsUrl = String.Format("{0}/{1}/{2}?request=GetCapabilities&service=WMS",
-                            handler.SoapUrl, handler.RawRestUriEncoded, MapServiceType.WMSServer.ToString());
+                            handler.SoapUrl, handler.RawRestUriEncoded, Constants.WMSServer.ToString());
                     }
-                    else if (extension == MapServiceType.WFSServer.ToString())
+                    else if (extension == Constants.WFSServer.ToString())
                     {
                         wfsUrl = String.Format("{0}/{1}/{2}?request=GetCapabilities&service=WFS",
-                            handler.SoapUrl, handler.RawRestUriEncoded, MapServiceType.WFSServer.ToString());
+                            handler.SoapUrl, handler.RawRestUriEncoded, Constants.WFSServer.ToString());
                     }
-                    else if (extension == MapServiceType.WCSServer.ToString())
+                    else if (extension == Constants.WCSServer.ToString())
                     {
                         wcsUrl = String.Format("{0}/{1}/{2}?request=GetCapabilities&service=WCS",
-                            handler.SoapUrl, handler.RawRestUriEncoded, MapServiceType.WCSServer.ToString());
+                            handler.SoapUrl, handler.RawRestUriEncoded, Constants.WCSServer.ToString());
                     }
-                    else if (extension == MapServiceType.MobileServer.ToString())
+                    else if (extension == Constants.MobileServer.ToString())
                     {
                         mobileUrl = String.Format("{0}/{1}/{2}?wsdl",
-                            handler.SoapUrl, handler.RawRestUriEncoded, MapServiceType.MobileServer.ToString());
+                            handler.SoapUrl, handler.RawRestUriEncoded, Constants.MobileServer.ToString());
                     }
                 }
 
@@ -292,7 +292,7 @@ namespace ESRI.ArcGIS.REST.MapServer
             if (!String.IsNullOrEmpty(handler.SoapUrl))
             {
                 url = String.Format("{0}/{1}?f={2}",
-                    handler.ServicesPath, handler.RawRestUriEncoded, ArcGISOutputFormat.lyr);
+                    handler.ServicesPath, handler.RawRestUriEncoded, Constants.FORMAT_LYR);
 
                 if (!handler.RestAppConfig.SecurityEnabled)
                 {
@@ -311,7 +311,7 @@ namespace ESRI.ArcGIS.REST.MapServer
                 if (handler.MapServiceInfo.AllowKml)
                 {
                     url = String.Format("{0}/{1}?f={2}",
-                        handler.ServicesPath, handler.RawRestUriEncoded, ArcGISOutputFormat.nmf);
+                        handler.ServicesPath, handler.RawRestUriEncoded, Constants.FORMAT_NMF);
 
                     WriteLine(String.Format("&nbsp;&nbsp;<a href=\"{0}\">{1}</a>",
                         url, GetString("Rest_ArcGIS_Explorer")));
@@ -321,7 +321,7 @@ namespace ESRI.ArcGIS.REST.MapServer
             if (!String.IsNullOrEmpty(handler.RestConfig.JsApi.ArcGIS))
             {
                 url = String.Format("{0}/{1}?f={2}",
-                    handler.ServicesPath, handler.RawRestUriEncoded, ArcGISOutputFormat.jsapi);
+                    handler.ServicesPath, handler.RawRestUriEncoded, Constants.FORMAT_JSAPI);
 
                 WriteLine(String.Format("&nbsp;&nbsp;<a href=\"{0}\" target=\"_blank\">{1}</a>",
                     url, GetString("Rest_ArcGIS_JSAPI")));
@@ -342,7 +342,7 @@ namespace ESRI.ArcGIS.REST.MapServer
             if (handler.MapInfo.SupportsVE && !String.IsNullOrEmpty(handler.RestConfig.JsApi.VE))
             {
                 url = String.Format("{0}/{1}?f={2}",
-                    handler.ServicesPath, handler.RawRestUriEncoded, ArcGISOutputFormat.ve);
+                    handler.ServicesPath, handler.RawRestUriEncoded, Constants.FORMAT_VE);
 
                 WriteLine(String.Format("&nbsp;&nbsp;<a href=\"{0}\" target=\"_blank\">{1}</a>",
                     url, GetString("Rest_VirtualEarth")));
@@ -354,7 +354,7 @@ namespace ESRI.ArcGIS.REST.MapServer
             if (handler.MapInfo.SupportsGMaps && !String.IsNullOrEmpty(handler.RestConfig.JsApi.GMaps))
             {
                 url = String.Format("{0}/{1}?f={2}",
-                    handler.ServicesPath, handler.RawRestUriEncoded, ArcGISOutputFormat.gmaps);
+                    handler.ServicesPath, handler.RawRestUriEncoded, Constants.FORMAT_GMAPS);
 
                 WriteLine(String.Format("&nbsp;&nbsp;<a href=\"{0}\" target=\"_blank\">{1}</a>",
                     url, GetString("Rest_GoogleMaps")));
@@ -377,7 +377,7 @@ namespace ESRI.ArcGIS.REST.MapServer
 
                 string url = String.Format(
                     "{0}/{1}?f={2}",
-                    handler.ServicesPath, handler.RawRestUriEncoded, ArcGISOutputFormat.kmz );
+                    handler.ServicesPath, handler.RawRestUriEncoded, Constants.FORMAT_KMZ );
 
                 WriteLine(String.Format("&nbsp;&nbsp;<a href=\"{0}\">{1}</a>",
                     url, GetString("Rest_GoogleEarth")));
@@ -403,7 +403,7 @@ namespace ESRI.ArcGIS.REST.MapServer
                     // comma-separated list.
                     string url = String.Format(CultureInfo.InvariantCulture,
                     "{0}?bbox={1},{2},{3},{4}",
-                    ResourceHandlerName.export,
+                    Constants.export,
                     extent.XMin, extent.YMin, extent.XMax, extent.YMax);
 
                     operations.Add(new Pair(url, GetString("Rest_ExportMap")));
@@ -411,19 +411,19 @@ namespace ESRI.ArcGIS.REST.MapServer
 
                 if (handler.MapServiceInfo.SupportsQueryCapability)
                 {
-                    operations.Add(new Pair(ResourceHandlerName.identify, GetString("Rest_Identify")));
+                    operations.Add(new Pair(Constants.identify, GetString("Rest_Identify")));
                 }
 
                 // Find is tied to the query capability in the same way as identify.
                 if (handler.MapServiceInfo.SupportsQueryCapability)
                 {
-                    operations.Add(new Pair(ResourceHandlerName.find, GetString("Rest_Find")));
+                    operations.Add(new Pair(Constants.find, GetString("Rest_Find")));
                 }
 
                 // KML generation needs both AllowKml and the KmlServer extension.
                 if (handler.MapServiceInfo.AllowKml && handler.MapServiceInfo.Extensions.Contains("KmlServer"))
                 {
-                    operations.Add(new Pair(ResourceHandlerName.generatekml, GetString("Rest_GenerateKml")));
+                    operations.Add(new Pair(Constants.generatekml, GetString("Rest_GenerateKml")));
                 }
             }
 

@@ -7,11 +7,11 @@ using System.Web;
 
 using ESRI.ArcGIS.ADF.ArcGISServer;
 
-using Geometry = ESRI.ArcGIS.ADF.ArcGISServer.Geometry;
 using SpatialReference = ESRI.ArcGIS.ADF.ArcGISServer.SpatialReference;
 
 namespace ESRI.ArcGIS.REST.NAServer
 {
+  using Geometry = ESRI.ArcGIS.ADF.ArcGISServer.Geometry;
   internal class SolveNAServerLayerRequestHandler : NAServerLayerRequestHandler
   {
     private NAServerSolverResults solveResults;

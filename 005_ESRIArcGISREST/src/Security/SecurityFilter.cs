@@ -369,7 +369,7 @@ namespace ESRI.ArcGIS.REST.Security
             }
 
             AllowedUserList allowedUsers = null;
-            if (!RestUtils.ReadFromCache<AllowedUserList>(allowedUsersCacheKey, out allowedUsers))
+            if (!RestUtils.ReadFromCache<AllowedUserList>(allowedUsersCacheKey, ref allowedUsers))
             {
                 allowedUsers = RestUtils.AddToCache<AllowedUserList>(context, allowedUsersCacheKey, new AllowedUserList(config.RestConfig.UsersServicesCacheLimit));
             }

@@ -23,6 +23,11 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
 
         public double[] GetLengths(SpatialReference spatialReference, PolylineN[] polylines) { throw NotRun(); }
 
+        public Point[] LabelPoints(SpatialReference spatialReference, PolygonN[] polygons) { throw NotRun(); }
+
+        public RelationResult[] Relation(SpatialReference spatialReference, Geometry[] geometries1, Geometry[] geometries2,
+            esriSpatialRelEnum relation, string relationParameter) { throw NotRun(); }
+
         public Unit FindUnitsByWKID(string authority, int wkid) { throw NotRun(); }
     }
 }

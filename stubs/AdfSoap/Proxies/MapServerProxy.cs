@@ -39,7 +39,7 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
 
         public MapServerInfo GetServerInfo(string mapName)
         {
-            return GetMap(mapName).GetServerInfo(Service.Description);
+            return GetMap(mapName).GetServerInfo();
         }
 
         /// <summary>The service's configuration properties, and the image formats the server draws.</summary>

@@ -29,7 +29,7 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
             return Document.FindLayer(id);
         }
 
-        public MapServerInfo GetServerInfo(string description)
+        public MapServerInfo GetServerInfo()
         {
             List<MapLayerInfo> layers = new List<MapLayerInfo>();
             List<LayerDescription> descriptions = new List<LayerDescription>();
@@ -41,7 +41,7 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
             return new MapServerInfo
             {
                 Name = Document.Name,
-                Description = string.IsNullOrEmpty(Document.Description) ? description : Document.Description,
+                Description = Document.Description,
                 CopyrightText = Document.CopyrightText,
                 Extent = Extent(),
                 FullExtent = Extent(),

@@ -22,27 +22,20 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
     [Serializable]
     public class GPDataFile : GPValue
     {
-        public GPDataFileData Data { get; set; }
-    }
-
-    [Serializable]
-    public class GPDataFileData
-    {
-        public string URL { get; set; }
-        public byte[] EmbeddedData { get; set; }
+        public GDSData Data { get; set; }
     }
 
     [Serializable]
     public class GPRasterData : GPValue
     {
-        public GPDataFileData Data { get; set; }
+        public GDSData Data { get; set; }
         public string Format { get; set; }
     }
 
     [Serializable]
     public class GPRasterDataLayer : GPValue
     {
-        public GPDataFileData Data { get; set; }
+        public GDSData Data { get; set; }
         public string Format { get; set; }
     }
 
@@ -69,6 +62,7 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
     [Serializable]
     public class GDSData
     {
+        public string URL { get; set; }
         public byte[] EmbeddedData { get; set; }
         public bool Compressed { get; set; }
         public esriGDSTransportType TransportType { get; set; }
@@ -84,7 +78,7 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
         public esriGPParameterDirection Direction { get; set; }
         public esriGPParameterType ParamType { get; set; }
         public GPValue Value { get; set; }
-        public object[] ChoiceList { get; set; }
+        public string[] ChoiceList { get; set; }
     }
 
     [Serializable]

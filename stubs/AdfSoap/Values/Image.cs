@@ -35,7 +35,7 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
         public rstResamplingTypes Interpolation { get; set; }
         public int CompressionQuality { get; set; }
         public bool CompressionQualitySpecified { get; set; }
-        public string NoData { get; set; }
+        public double NoData { get; set; }
         public string MosaicProperties { get; set; }
         public string ViewpointProperties { get; set; }
     }

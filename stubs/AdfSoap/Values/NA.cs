@@ -25,6 +25,7 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
         public esriNetworkForwardStarBacktrack RestrictUTurns { get; set; }
         public esriNAOutputLineType OutputLines { get; set; }
         public SpatialReference OutputSpatialReference { get; set; }
+        public NAClassCandidateFieldMap[] NAClassCandidateFieldMaps { get; set; }
     }
 
     [Serializable]
@@ -170,6 +171,7 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
     [Serializable]
     public class NAServerNetworkDescription
     {
+        public string Name { get; set; }
         public NAServerNetworkAttribute[] NetworkAttributes { get; set; }
         public NAServerNetworkSource[] NetworkSources { get; set; }
     }

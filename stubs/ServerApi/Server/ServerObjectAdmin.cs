@@ -18,7 +18,7 @@ namespace ESRI.ArcGIS.Server
         public IServerObjectConfiguration GetConfiguration(string name, string typeName)
         {
             store.EnsureOnline();
-            return new ServerObjectConfiguration(Find(store, name, typeName));
+            return new ServerObjectConfiguration(store, Find(store, name, typeName));
         }
 
         public IEnumServerDirectory GetServerDirectories()

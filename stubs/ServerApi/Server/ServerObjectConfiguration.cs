@@ -1,5 +1,6 @@
 // Stand-in for a service's configuration on the GIS server (IServerObjectConfiguration and the configuration info),
-// read from the store's service file.
+// read from the store's service file. Paths that the store keeps relative to itself (properties named *Dir or
+// *Path) are given as the full paths the server uses.
 using ESRI.ArcGIS.esriSystem;
 using GisServer;
 
@@ -7,10 +8,12 @@ namespace ESRI.ArcGIS.Server
 {
     public class ServerObjectConfiguration : IServerObjectConfiguration, IServerObjectConfigurationInfo2
     {
+        private readonly ServerStore store;
         private readonly ServiceConfiguration service;
 
-        public ServerObjectConfiguration(ServiceConfiguration service)
+        public ServerObjectConfiguration(ServerStore store, ServiceConfiguration service)
         {
+            this.store = store;
             this.service = service;
         }
 
@@ -21,7 +24,14 @@ namespace ESRI.ArcGIS.Server
 
         public IPropertySet Properties
         {
-            get { return PropertySet.From(service.Properties); }
+            get
+            {
+                PropertySet properties = PropertySet.From(service.Properties);
+                foreach (NameValue p in service.Properties)
+                    if (!string.IsNullOrEmpty(p.Value) && (p.Name.EndsWith("Dir") || p.Name.EndsWith("Path")))
+                        properties.SetProperty(p.Name, store.Resolve(p.Value));
+                return properties;
+            }
         }
 
         public IPropertySet Info

@@ -32,7 +32,7 @@ namespace ESRI.ArcGIS.Server
         public IServerObjectConfigurationInfo GetConfigurationInfo(string name, string typeName)
         {
             store.EnsureOnline();
-            return new ServerObjectConfiguration(ServerObjectAdmin.Find(store, name, typeName));
+            return new ServerObjectConfiguration(store, ServerObjectAdmin.Find(store, name, typeName));
         }
 
         public bool CheckPermission(string principals, string objectName, string permission)
