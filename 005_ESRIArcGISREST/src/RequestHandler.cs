@@ -165,7 +165,7 @@ namespace ESRI.ArcGIS.REST
 
             // Reading Folder triggers a folder lookup, which can return null when the folder is
             // missing or not accessible.
-            if (Folder.RequireSSL)
+            if (Folder != null && Folder.RequireSSL)
             {
                 if (String.Compare(context.Request.Url.Scheme, "https", true) != 0)
                 {

@@ -137,8 +137,14 @@ namespace TestSupport
         public override bool IsEntireEntityBodyIsPreloaded() { return true; }
 
         public override void SendStatus(int statusCode, string statusDescription) { Response.Status = statusCode; }
-        public override void SendKnownResponseHeader(int index, string value) { Response.Headers[GetKnownResponseHeaderName(index)] = value; }
-        public override void SendUnknownResponseHeader(string name, string value) { Response.Headers[name] = value; }
+        public override void SendKnownResponseHeader(int index, string value) { SendUnknownResponseHeader(GetKnownResponseHeaderName(index), value); }
+
+        /// <summary>A header sent several times (Set-Cookie) keeps all its values, one a line.</summary>
+        public override void SendUnknownResponseHeader(string name, string value)
+        {
+            string sent;
+            Response.Headers[name] = Response.Headers.TryGetValue(name, out sent) ? sent + "\n" + value : value;
+        }
 
         public override void SendResponseFromMemory(byte[] data, int length) { Output.Write(data, 0, length); }
 
