@@ -39,6 +39,25 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
         private PropertyInfo m_highlightImageDisplayPropertyInfo;
         #endregion
 
+        /// <summary>
+        /// The properties of the list's item type. A typed list (a data view) gives its own; a list of
+        /// T gives T's, as .NET does: Mono's BindingSource answers with those of the first item's class,
+        /// which items of other classes in the same list (the tasks of a project) do not have.
+        /// </summary>
+        private static PropertyDescriptorCollection GetItemProperties(BindingSource bindingSource)
+        {
+            IList list = bindingSource.List;
+            if (!(list is ITypedList))
+            {
+                foreach (Type type in list.GetType().GetInterfaces())
+                {
+                    if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IList<>))
+                        return TypeDescriptor.GetProperties(type.GetGenericArguments()[0]);
+                }
+            }
+            return bindingSource.GetItemProperties(null);
+        }
+
         #region Constructors
         public BindingSourceUIDescriptor(BindingSource bindingSource, EsriListView esriListView)
         {
@@ -51,7 +70,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 
             // Descriptors are resolved once, here. Later calls only read values, so the items must
             // keep the shape the source had when this was built.
-            m_propertyDescriptors = m_bindingSource.GetItemProperties(null);
+            m_propertyDescriptors = GetItemProperties(m_bindingSource);
 
             // Only the first two segments of a dotted path are used, so "A.B.C" reads A.B. The
             // display member must be non-null, because Split is called on it.

@@ -25,6 +25,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
         private EnterServerPage m_enterServerPage;
 
         private EsriLinkLabel m_downloadProjectsLinkLabel;
+        private MenuItem m_closeProjectMenuItem;
 
         /// <summary>
         /// Clean up any resources being used.
@@ -139,6 +140,13 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             m_downloadProjectsLinkLabel.TabStop = true;
             m_downloadProjectsLinkLabel.LinkActivated += DownloadProjectsLinkLabelClick;
             NoProjectsPanel.AddControl(m_downloadProjectsLinkLabel);
+
+            // Closes the open project; offered while this page is shown over a project.
+            m_closeProjectMenuItem = new MenuItem();
+            m_closeProjectMenuItem.Text = Properties.Resources.CloseProject;
+            m_closeProjectMenuItem.Enabled = false;
+            m_closeProjectMenuItem.Click += new System.EventHandler(this.CloseProjectMenuItemClick);
+            this.RightSoftKey.MenuItems.Add(1, m_closeProjectMenuItem);
         }
 
 
@@ -352,6 +360,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             else
                 ShowLeftMenuItem();
 
+            m_closeProjectMenuItem.Enabled = ProjectManager.Project != null;
             SetupFormToShow();
             base.ActivateModule();
         }

@@ -209,7 +209,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             serializer.Serialize(writer, m_editMode);
             serializer = new XmlSerializer(typeof(ViewMode));
             serializer.Serialize(writer, m_viewMode);
-            serializer = new XmlSerializer(typeof(FieldInfoCollection));
+            serializer = new XmlSerializer(typeof(FieldAliasCollection));
             serializer.Serialize(writer, m_fieldAliases);
             serializer = new XmlSerializer(typeof(GpsAveragingSettings));
             // The defaults are written, not the current settings. After a read, both hold the

@@ -97,12 +97,22 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
         internal EditMode(FeatureLayerInfo featureLayerSettings) : base(featureLayerSettings)
         {
         }
+
+        /// <summary>For the XmlSerializer that writes the mode into the project file.</summary>
+        internal EditMode() : base(null)
+        {
+        }
     }
 
     [XmlRoot("ViewMode")]
     public class ViewMode : FeatureLayerInfoMode
     {
         internal ViewMode(FeatureLayerInfo featureLayerSettings) : base(featureLayerSettings)
+        {
+        }
+
+        /// <summary>For the XmlSerializer that writes the mode into the project file.</summary>
+        internal ViewMode() : base(null)
         {
         }
     }

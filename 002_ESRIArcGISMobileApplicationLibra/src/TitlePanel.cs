@@ -67,23 +67,26 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 
         /// <summary>
         /// GPS events may be raised off the UI thread, so the text change is marshalled with
-        /// BeginInvoke before it touches the control.
+        /// BeginInvoke before it touches the control. Under Mono a closed dialog's window is
+        /// destroyed while its panel stays subscribed; such a panel has nothing to update.
         /// </summary>
         private void GpsConnectionClosed(object sender, EventArgs e)
         {
-            BeginInvoke(new ThreadStart(delegate() { GpsText = m_gpsOffText; }));
+            if (IsHandleCreated)
+                BeginInvoke(new ThreadStart(delegate() { GpsText = m_gpsOffText; }));
         }
 
         private void GpsConnectionOpened(object sender, EventArgs e)
         {
-            BeginInvoke(new ThreadStart(delegate() { UpdateGpsFixStatusString(); }));
+            if (IsHandleCreated)
+                BeginInvoke(new ThreadStart(delegate() { UpdateGpsFixStatusString(); }));
         }
 
         private void GpsChanged(object sender, EventArgs e)
         {
             // Only fix-status changes repaint the panel; other GPS updates arrive often and would
             // cause needless redraws.
-            if (((int)ApplicationManager.Gps.Connection.GpsChangeType & FixStatusChangeFlag) == FixStatusChangeFlag)
+            if (((int)ApplicationManager.Gps.Connection.GpsChangeType & FixStatusChangeFlag) == FixStatusChangeFlag && IsHandleCreated)
             {
                 BeginInvoke(new ThreadStart(delegate() { UpdateGpsFixStatusString(); }));
             }

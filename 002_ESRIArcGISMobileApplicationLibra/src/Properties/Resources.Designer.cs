@@ -78,6 +78,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Properties
         internal static string ChooseZoomOption { get { return ResourceManager.GetString("ChooseZoomOption", resourceCulture); } }
         internal static string ClickOnMapToIdentify { get { return ResourceManager.GetString("ClickOnMapToIdentify", resourceCulture); } }
         internal static string ClickToConnectToGps { get { return ResourceManager.GetString("ClickToConnectToGps", resourceCulture); } }
+        internal static string CloseProject { get { return ResourceManager.GetString("CloseProject", resourceCulture); } }
         internal static string CollectFeatures { get { return ResourceManager.GetString("CollectFeatures", resourceCulture); } }
         internal static string CollectUsing { get { return ResourceManager.GetString("CollectUsing", resourceCulture); } }
         internal static string ConnectToGps { get { return ResourceManager.GetString("ConnectToGps", resourceCulture); } }
