@@ -44,8 +44,10 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             m_projectListView.AlwaysShowSecondaryItems = true;
             m_projectListView.ItemActivated += new EventHandler(ProjectListViewItemActivated);
 
-            Controls.Add(m_projectListView);
+            // Docked below the title: the host box, then the list filling the rest.
             Controls.Add(m_hostTextBox);
+            Controls.SetChildIndex(m_hostTextBox, 0);
+            Controls.Add(m_projectListView);
             Controls.SetChildIndex(m_projectListView, 0);
 
             m_formNavigation = new FormNavigation();

@@ -16,10 +16,11 @@ namespace ESRI.ArcGIS.Mobile.MapActions
         public const int Activated = 1000;
         /// <summary>Status raised when the action stops being active.</summary>
         public const int Deactivated = 1001;
-        /// <summary>Status raised when the action has finished its work.</summary>
-        public const int Completed = 1004;
+        /// <summary>Status raised when the action has finished its work (the application library opens the
+        /// identify results on 1005).</summary>
+        public const int Completed = 1005;
         /// <summary>Status raised when the action is cancelled.</summary>
-        public const int Cancelled = 1005;
+        public const int Cancelled = 1004;
 
         private Map m_map;
         private bool m_active;
