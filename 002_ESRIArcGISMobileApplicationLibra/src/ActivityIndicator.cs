@@ -40,7 +40,10 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                 // horizontal DPI, e.g. 192 DPI gives 2.0.
                 if (m_pixelResolutionFactor == -1)
                 {
-                    using (Graphics graphics = CreateGraphics())
+                    // Measured on the screen rather than on this control: under Mono a control's
+                    // graphics create its window, which then resizes the control while its
+                    // constructor is still running.
+                    using (Graphics graphics = Graphics.FromHwnd(IntPtr.Zero))
                     {
                         m_pixelResolutionFactor = graphics.DpiX / 96.0;
                     }

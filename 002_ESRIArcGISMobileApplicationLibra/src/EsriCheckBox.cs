@@ -137,7 +137,9 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 		/// </summary>
 		public override string Text 
 		{
-			get { return m_label.Text;}
+			// Under Mono the box reads its parent's text and font while the constructor adds it,
+			// before the label exists.
+			get { return m_label == null ? string.Empty : m_label.Text;}
 			set { m_label.Text = value;}
 		}
 
@@ -146,7 +148,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 		/// </summary>
 		public override Font Font
 		{
-			get { return m_label.Font; }
+			get { return m_label == null ? base.Font : m_label.Font; }
 			set { m_label.Font = value; }
 		}
 
