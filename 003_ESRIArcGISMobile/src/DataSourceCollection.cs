@@ -9,6 +9,7 @@ namespace ESRI.ArcGIS.Mobile
 	/// Represents a collection of DataSource objects.
 	/// </para>
 	/// </summary>
+    [System.ComponentModel.Editor("ESRI.ArcGIS.Mobile.Designer.DataSourceCollectionEditor, ESRI.ArcGIS.Mobile.Designer, Version=9.3.0.0, Culture=neutral, PublicKeyToken=8fc3cc631e44ad86", typeof(System.Drawing.Design.UITypeEditor))]
     public class DataSourceCollection : Collection<DataSource>
     {
         // member fields

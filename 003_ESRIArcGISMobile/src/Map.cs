@@ -17,6 +17,7 @@ using Image = System.Drawing.Image;
 namespace ESRI.ArcGIS.Mobile
 {
     [System.ComponentModel.DesignerCategory("code")]
+    [System.ComponentModel.Designer("ESRI.ArcGIS.Mobile.Designer.MapDesigner, ESRI.ArcGIS.Mobile.Designer, Version=9.3.0.0, Culture=neutral, PublicKeyToken=8fc3cc631e44ad86")]
     public class Map : MapBase
     {
         #region AfterLayerDrawHandler delegate

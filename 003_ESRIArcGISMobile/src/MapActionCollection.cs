@@ -9,6 +9,7 @@ namespace ESRI.ArcGIS.Mobile
     /// The collection of all MapActions. In general, you do not create any instance of this class.
     /// Each instance of class SingleMap owns an instance of this class.
     /// </summary>
+    [Editor("ESRI.ArcGIS.Mobile.Designer.MapActionCollectionEditor, ESRI.ArcGIS.Mobile.Designer, Version=9.3.0.0, Culture=neutral, PublicKeyToken=8fc3cc631e44ad86", typeof(System.Drawing.Design.UITypeEditor))]
     public class MapActionCollection : Collection<MapAction>
     {
         #region Constructor

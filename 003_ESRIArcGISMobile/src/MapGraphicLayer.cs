@@ -10,6 +10,7 @@ namespace ESRI.ArcGIS.Mobile
 	/// </summary>
 	
     [DesignerCategory("code")]
+    [Designer("ESRI.ArcGIS.Mobile.Designer.MapGraphicLayerDesigner, ESRI.ArcGIS.Mobile.Designer, Version=9.3.0.0, Culture=neutral, PublicKeyToken=8fc3cc631e44ad86")]
     public abstract class MapGraphicLayer : Component, INotifyPropertyChanged
 	{
 		

@@ -9,6 +9,7 @@ namespace ESRI.ArcGIS.Mobile
 	/// Represents a collection of MapGraphicLayer objects.
 	/// </para>
 	/// </summary>
+    [Editor("ESRI.ArcGIS.Mobile.Designer.MapGraphicLayerCollectionEditor, ESRI.ArcGIS.Mobile.Designer, Version=9.3.0.0, Culture=neutral, PublicKeyToken=8fc3cc631e44ad86", typeof(System.Drawing.Design.UITypeEditor))]
     public sealed class MapGraphicLayerCollection : Collection<MapGraphicLayer>
 	{
         // events / delegates

@@ -12,6 +12,7 @@ using ESRI.ArcGIS.Mobile.SpatialReferences;
 namespace ESRI.ArcGIS.Mobile
 {
   [DesignerCategory("code")]
+  [Designer("ESRI.ArcGIS.Mobile.Designer.ScaleBarDesigner, ESRI.ArcGIS.Mobile.Designer, Version=9.3.0.0, Culture=neutral, PublicKeyToken=8fc3cc631e44ad86")]
   public class ScaleBar : Component
   {
     private const int DefaultMargin = 5;

@@ -5,6 +5,7 @@ namespace ESRI.ArcGIS.Mobile
 	/// <summary>
 	/// Supplies the unit labels shown by a scale bar.
 	/// </summary>
+	[System.ComponentModel.TypeConverter("ESRI.ArcGIS.Mobile.Designer.ScaleBarUnitLabelsConverter, ESRI.ArcGIS.Mobile.Designer")]
 	public abstract class ScaleBarUnitLabels
 	{
 		protected ScaleBarUnitLabels()

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.Reflection;
 using Microsoft.CompactFramework.Design;
-using Microsoft.CompactFramework.Build;
 
 namespace ESRI.ArcGIS.Mobile.Designer
 {

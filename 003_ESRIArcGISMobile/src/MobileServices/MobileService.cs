@@ -53,6 +53,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
     /// }
     /// ]]></code></example>
     [DesignerCategory("code")]
+    [Designer("ESRI.ArcGIS.Mobile.Designer.MobileServiceDesigner, ESRI.ArcGIS.Mobile.Designer, Version=9.3.0.0, Culture=neutral, PublicKeyToken=8fc3cc631e44ad86")]
     public sealed class MobileService : DataSource
     {
         private CacheOpenMode m_openMode = CacheOpenMode.OpenOrCreate;
