@@ -1,17 +1,29 @@
-// Stand-in for the maker's DCOM proxy of geoprocessing services (GPServerDcomProxy): the service's tasks and how it
-// runs them. The stand-in has no tasks yet: its operations fail as a SOAP fault.
+// Stand-in for the maker's DCOM proxy of geoprocessing services (GPServerDcomProxy): the tasks of the service's
+// toolbox (see GPServerProxy) and the service's settings: its "ExecutionType" property (Synchronous or
+// Asynchronous) and the map service that draws its results ("ResultMapServer").
+using System;
 using ESRI.ArcGIS.Server;
+using GisServer;
 
 namespace ESRI.ArcGIS.ADF.ArcGISServer
 {
-    public class GPServerDcomProxy : ServiceProxy
+    public class GPServerDcomProxy : GPServerProxy
     {
-        public GPServerDcomProxy(IServerContext serverContext, bool releaseContextOnDispose) : base(serverContext, "GPServer") { }
+        public GPServerDcomProxy(IServerContext serverContext, bool releaseContextOnDispose) : base(serverContext) { }
 
-        public GPToolInfo[] GetTaskInfos() { throw NotRun(); }
+        public GPToolInfo[] GetTaskInfos()
+        {
+            return Toolbox.Tools.ConvertAll(ToolInfo).ToArray();
+        }
 
-        public esriExecutionType GetExecutionType() { throw NotRun(); }
+        public esriExecutionType GetExecutionType()
+        {
+            return (esriExecutionType)Enum.Parse(typeof(esriExecutionType), "esriExecutionType" + (Service.GetProperty("ExecutionType") ?? "Asynchronous"));
+        }
 
-        public string GetResultMapServerName() { throw NotRun(); }
+        public string GetResultMapServerName()
+        {
+            return Service.GetProperty("ResultMapServer");
+        }
     }
 }

@@ -1,19 +1,34 @@
-// Stand-in for the maker's DCOM proxy of geocode services (GeocodeServerDcomProxy): the locator's fields and
-// properties. The stand-in has no locators yet: its operations fail as a SOAP fault.
+// Stand-in for the maker's DCOM proxy of geocode services (GeocodeServerDcomProxy): the fields and properties of
+// the service's locator (see GeocodeServerProxy). The locator has no intersection fields.
 using ESRI.ArcGIS.Server;
+using GisServer;
 
 namespace ESRI.ArcGIS.ADF.ArcGISServer
 {
-    public class GeocodeServerDcomProxy : ServiceProxy
+    public class GeocodeServerDcomProxy : GeocodeServerProxy
     {
-        public GeocodeServerDcomProxy(IServerContext serverContext, bool releaseContextOnDispose) : base(serverContext, "GeocodeServer") { }
+        public GeocodeServerDcomProxy(IServerContext serverContext, bool releaseContextOnDispose) : base(serverContext) { }
 
-        public Fields GetAddressFields() { throw NotRun(); }
+        public Fields GetAddressFields()
+        {
+            return AddressFields(Locator);
+        }
 
-        public Fields GetCandidateFields(PropertySet propMods) { throw NotRun(); }
+        public Fields GetCandidateFields(PropertySet propMods)
+        {
+            return CandidateFields(Locator);
+        }
 
-        public Fields GetIntersectionCandidateFields(PropertySet propMods) { throw NotRun(); }
+        public Fields GetIntersectionCandidateFields(PropertySet propMods)
+        {
+            throw Fault("The locator of '" + ServiceName + "' has no intersection connectors.");
+        }
 
-        public PropertySet GetLocatorProperties() { throw NotRun(); }
+        public PropertySet GetLocatorProperties()
+        {
+            Locator locator = Locator;
+            PropertySetProperty[] properties = locator.Properties.ConvertAll(p => new PropertySetProperty { Key = p.Name, Value = p.Value }).ToArray();
+            return new PropertySet { PropertyArray = properties };
+        }
     }
 }

@@ -95,6 +95,7 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
         public MapImage ExportMapImage(MapDescription mapDescription, ImageDescription imageDescription)
         {
             StoreMap map = GetMap(null);
+            JobSources.Apply(map, mapDescription, Store);
             ImageDisplay display = imageDescription.ImageDisplay;
             int outWkid = SpatialReferences.WkidOf(mapDescription.SpatialReference, map.Document.Wkid);
             EnvelopeN area = mapDescription.MapArea.Extent;
