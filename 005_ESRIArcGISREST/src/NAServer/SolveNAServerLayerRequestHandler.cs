@@ -64,7 +64,8 @@ namespace ESRI.ArcGIS.REST.NAServer
       solverParams = RestUtils.Copy<NAServerSolverParams>(DefaultSolverParams);
 
       //cache the default values for the parameters
-      CacheServerDefaults();
+      if (solverParams is NAServerRouteParams)
+        CacheServerDefaults();
     }
 
     internal string GetParm(string name)

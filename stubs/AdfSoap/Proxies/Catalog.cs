@@ -57,7 +57,13 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
             List<ServiceDescription> services = new List<ServiceDescription>();
             foreach (ServiceConfiguration service in Store.GetServices(folder))
                 if (service.Status == "Started" && NameValue.Get(service.Info, "WebEnabled") != "false")
+                {
                     services.Add(new ServiceDescription { Name = service.Name, Type = service.Type, Description = service.Description });
+                    // A map service's network analysis extension is a service of its own type in the catalog.
+                    ServiceExtension network = service.Type == "MapServer" ? service.FindExtension("NAServer") : null;
+                    if (network != null && network.Enabled)
+                        services.Add(new ServiceDescription { Name = service.Name, Type = "NAServer", Description = service.Description });
+                }
             return services.ToArray();
         }
 

@@ -7,6 +7,8 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
     [Serializable]
     public abstract class NAServerSolverParams
     {
+        /// <summary>The network analysis layer the parameters are of (the stand-in's own, kept through copies).</summary>
+        public string NALayerName { get; set; }
         public MapDescription MapDescription { get; set; }
         public ImageDescription ImageDescription { get; set; }
         public string ImpedanceAttributeName { get; set; }

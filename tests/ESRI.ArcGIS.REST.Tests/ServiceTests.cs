@@ -1,0 +1,126 @@
+using System;
+using System.IO;
+using System.Threading;
+using TestSupport;
+using Xunit;
+
+namespace ESRI.ArcGIS.REST.Tests
+{
+    /// <summary>The jobs of the geometry, geoprocessing, geocode, geodata, globe, image and network services, through
+    /// the web root web/rest against the sample store.</summary>
+    public class ServiceTests : IDisposable
+    {
+        private const string Services = "/rest/services/";
+        private const string Points = "{\"geometryType\":\"esriGeometryPoint\",\"geometries\":[{\"x\":5,\"y\":5},{\"x\":50,\"y\":5}]}";
+        private const string Square = "[{\"rings\":[[[0,0],[0,10],[20,10],[20,0],[0,0]]]}]";
+        private readonly SampleStore store = new SampleStore();
+        private readonly AspNetHost host = new AspNetHost(RestTests.WebRoot, "/rest");
+
+        public void Dispose()
+        {
+            host.Dispose();
+            store.Dispose();
+        }
+
+        private string Get(string path)
+        {
+            return host.Get(Services + path).Body;
+        }
+
+        [Fact]
+        public void Geometry()
+        {
+            Assert.Contains("\"x\":-13024380.42", Get("Geometry/GeometryServer/project?inSR=4326&outSR=102113&geometries=-117,34&f=json"));
+            Assert.Contains("[-115.916", Get("Geometry/GeometryServer/buffer?inSR=4326&distances=100&unit=9036&geometries=-117,34&f=json"));
+            Assert.Contains("{\"areas\":[200],\"lengths\":[60]}", Get("Geometry/GeometryServer/areasAndLengths?sr=102113&polygons=" + Square + "&f=json"));
+            Assert.Contains("\"x\":10,\"y\":5", Get("Geometry/GeometryServer/labelPoints?sr=4326&polygons=" + Square + "&f=json"));
+            string within = Get("Geometry/GeometryServer/relation?sr=4326&relation=esriSpatialRelWithin&geometries1=" + Points +
+                "&geometries2={\"geometryType\":\"esriGeometryPolygon\",\"geometries\":" + Square + "}&f=json");
+            Assert.Equal("{\"relations\":[{\"geometry1Index\":0,\"geometry2Index\":0}]}", within);
+        }
+
+        /// <summary>How the geometry handlers read their parameters: a geometry type of no kind, an odd list of
+        /// coordinates and a spatial reference that is not a number are refused as the code words it.</summary>
+        [Fact]
+        public void GeometryParameters()
+        {
+            Assert.Contains("Invalid geometry type: esriGeometryCircle",
+                Get("Geometry/GeometryServer/project?inSR=4326&outSR=102113&geometries={\"geometryType\":\"esriGeometryCircle\",\"geometries\":[]}&f=json"));
+            Assert.Contains("Invalid geometry format", Get("Geometry/GeometryServer/project?inSR=4326&outSR=102113&geometries=1,2,3&f=json"));
+            Assert.Contains("Parameter 'inSR' is invalid", Get("Geometry/GeometryServer/project?inSR=4326.0&outSR=102113&geometries=1,2&f=json"));
+        }
+
+        [Fact]
+        public void Geoprocessing()
+        {
+            string points = "{\"geometryType\":\"esriGeometryPoint\",\"features\":[{\"geometry\":{\"x\":-117.18,\"y\":34.06},\"attributes\":{\"NAME\":\"Redlands\"}}]}";
+            string inputs = "Input_Points=" + Uri.EscapeDataString(points) + "&Distance=" + Uri.EscapeDataString("{\"distance\":10,\"units\":\"esriKilometers\"}");
+            string executed = Get("Samples/Buffer/GPServer/BufferPoints/execute?" + inputs + "&f=json");
+            Assert.Contains("\"rings\":[[[-117.0715669", executed);
+            Assert.Contains("\"Name\":\"Redlands\",\"Distance\":\"10\"", executed);
+            Assert.Contains("Parameter 'Distance' is not specified", Get("Samples/Buffer/GPServer/BufferPoints/execute?Input_Points=" + Uri.EscapeDataString(points) + "&f=json"));
+
+            WebResponse submitted = host.Get(Services + "Samples/BufferJobs/GPServer/BufferPoints/submitJob?" + inputs + "&f=json");
+            string job = submitted.Headers["Location"];
+            Assert.Equal(302, submitted.Status);
+            for (int i = 0; i < 50 && !host.Get(job).Body.Contains("esriJobSucceeded"); i++)
+                Thread.Sleep(100);
+            Assert.True(Directory.Exists(Path.Combine(store.Folder, "directories/jobs", job.Substring(job.LastIndexOf('/') + 1).Split('?')[0])));
+            string result = job.Replace("?", "/results/Output_Polygons?");
+            Assert.Contains("\"rings\":[[[-117.0715669", host.Get(result + "&returnType=data").Body);
+            Assert.Contains("\"mapImage\":{\"href\":\"/output/_ags_map", host.Get(result).Body);
+            Assert.Equal("image/png", host.Get(result.Replace("f=json", "f=image")).Headers["Content-Type"]);
+            Assert.Contains("jobs/", RestTests.KmlOf(host.Get(job.Replace("?f=json", "/kml/job.kmz")).BodyBytes));
+        }
+
+        [Fact]
+        public void Geocode()
+        {
+            string found = Get("Samples/Addresses/GeocodeServer/findAddressCandidates?Address=380+New+York+Street&City=Redlands&outFields=Zip&f=json");
+            Assert.Equal("{\"candidates\":[{\"address\":\"380 New York St, Redlands, 92373\",\"location\":{\"x\":-117.1956,\"y\":34.0572," +
+                "\"spatialReference\":{\"wkid\":4326}},\"score\":80,\"attributes\":{\"Zip\":\"92373\"}}]}", found);
+            Assert.Contains("Required field req: Street", Get("Samples/Addresses/GeocodeServer/findAddressCandidates?City=Redlands&f=json"));
+            Assert.Contains("\"Address\":\"1 Kenyatta Avenue\"", Get("Samples/Addresses/GeocodeServer/reverseGeocode?location=36.82,-1.29&distance=1000&f=json"));
+        }
+
+        [Fact]
+        public void GeoData()
+        {
+            Assert.Contains("\"versions\":[\"sde.DEFAULT\",\"gis.Edits\",\"gis.Review\"]", Get("Samples/Parcels/GeoDataServer?f=json"));
+            Assert.Contains("\"ancestorVersions\":[\"gis.Edits\",\"sde.DEFAULT\"]", Get("Samples/Parcels/GeoDataServer/versions/gis.Review?f=json"));
+            Assert.Contains("\"sibGenerationNumber\":2", Get("Samples/Parcels/GeoDataServer/replicas/gis.FieldCrew?f=json"));
+        }
+
+        [Fact]
+        public void Globe()
+        {
+            Assert.Contains("\"layers\":[{\"id\":0,\"name\":\"Cities\"},{\"id\":1,\"name\":\"Countries\"}]", Get("Samples/Globe/GlobeServer?f=json"));
+            Assert.Contains("\"extent\":{\"xmin\":-125,\"ymin\":30,\"xmax\":10,\"ymax\":52", Get("Samples/Globe/GlobeServer/1?f=json"));
+        }
+
+        [Fact]
+        public void Image()
+        {
+            Assert.Contains("\"minValues\":[0],\"maxValues\":[2100]", Get("Samples/Elevation/ImageServer?f=json"));
+            WebResponse image = host.Get(Services + "Samples/Elevation/ImageServer/exportImage?bbox=-120,32,-114,36&size=6,4&f=image");
+            using (var bitmap = new System.Drawing.Bitmap(new MemoryStream(image.BodyBytes)))
+            {
+                Assert.Equal(255, bitmap.GetPixel(5, 0).R);
+                Assert.Equal(0, bitmap.GetPixel(0, 3).R);
+                Assert.Equal(0, bitmap.GetPixel(5, 3).A);
+            }
+        }
+
+        [Fact]
+        public void Network()
+        {
+            string route = Get("Samples/Network/NAServer/Route/solve?stops={\"type\":\"layer\",\"layerName\":\"Stops\"}&f=json");
+            Assert.Contains("\"routeName\":\"Depot - Park\"", route);
+            Assert.Contains("\"text\":\"Turn left on Elm St\"", route);
+            Assert.Contains("[-117.18,34.05],[-117.18,34.07]", route);
+            string blocked = Get("Samples/Network/NAServer/Route/solve?stops=-117.219,34.0503;-117.1602,34.06&barriers=-117.19,34.05&f=json");
+            Assert.Contains("[-117.2,34.05],[-117.2,34.07]", blocked);
+            Assert.Contains("Solve operation not supported", Get("Samples/Network/NAServer/ClosestFacility/solve?stops=-117.219,34.0503&f=json"));
+        }
+    }
+}
