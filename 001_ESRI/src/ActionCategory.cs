@@ -4,5 +4,7 @@
 public enum ActionCategory
 {
     DEFAULT,
-    USER_CONTROL_TASKS_SYNC
+    USER_CONTROL_TASKS_SYNC,
+    // Actions that copy uploaded task files into a web application.
+    Upload
 }

@@ -9,5 +9,11 @@ public enum DirectoryTypeEnum
     Output     = 0,
     Cache      = 1,
     Jobs       = 2,
-    InputDir   = 3 
+    InputDir   = 3 ,
+    // Names the pages use for the same types.
+    Job        = Jobs,
+    jobsDir    = Jobs,
+    Input      = InputDir,
+    DATA       = InputDir,
+    outputDir  = Output
 };

@@ -21,6 +21,8 @@ using ESRI.ArcGIS.ADF.Web.Utilities;
 using ESRI.ArcGIS.ADF.ArcGISServer;
 using System.Diagnostics;
 using CompositeControl = ESRI.ArcGIS.ADF.Web.UI.WebControls.CompositeControl;
+using Path = System.IO.Path;
+using Unit = System.Web.UI.WebControls.Unit;
 
 /// <summary>
 /// A base class for browsing file system

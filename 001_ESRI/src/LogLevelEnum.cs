@@ -9,5 +9,7 @@ public enum LogLevelEnum
     Info1 = 3,
     Info2 = 4,
     Info3 = 5,
-    Verbose = 100
+    Verbose = 100,
+    // The pages' name for None.
+    LOG_LEVEL_OFF = None
 }

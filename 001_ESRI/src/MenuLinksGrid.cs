@@ -9,6 +9,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
 using ESRI.ArcGIS.ADF.Web.UI.WebControls;
+using WebControl = System.Web.UI.WebControls.WebControl;
+using CompositeControl = System.Web.UI.WebControls.CompositeControl;
 
 /// <summary>
 /// A MenuLinksGrid control used for adding, modifying, and deleting custom menu links.

@@ -7,5 +7,8 @@ public enum SOMServerStatusEnum
 	/// No explicit values, so Online is 0 and Offline is 1.
 	/// </summary>
 	Online,
-	Offline
+	Offline,
+	// The pages' names for the same states.
+	IsOnline = Online,
+	IsOffline = Offline
 }

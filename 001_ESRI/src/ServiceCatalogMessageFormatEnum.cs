@@ -8,5 +8,7 @@ public enum ServiceCatalogMessageFormatEnum
     /// </summary>
     Soap = 1,
     Bin = 2,
-    SoapOrBin = 3
+    SoapOrBin = 3,
+    // The pages' name for Soap.
+    SOAP = Soap
 }

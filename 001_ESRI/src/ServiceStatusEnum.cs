@@ -12,5 +12,9 @@ public enum ServiceStatusEnum
 	Stopped,  
     Starting, 
     Stopping, 
-    Deleted
+    Deleted,
+    // A service that failed; the names below are the pages' names for Started.
+    Error,
+    Running = Started,
+    esriSvcStarted = Started
 }

@@ -7,5 +7,7 @@ public enum StartupTypeEnum
 	/// Automatic is 0, so an unset startup type means automatic.
 	/// </summary>
 	Automatic,
-	Manual
+	Manual,
+	// The pages' name for Automatic.
+	AutoStart = Automatic
 }

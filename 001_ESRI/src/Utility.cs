@@ -7,6 +7,7 @@ using System.Xml;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using ESRI.ArcGIS.ADF.Web.UI.WebControls;
+using WebControl = System.Web.UI.WebControls.WebControl;
 using System.Web.Script.Serialization;
 
 public abstract class Utility

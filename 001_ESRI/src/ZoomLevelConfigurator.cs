@@ -6,6 +6,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using ESRI.ArcGIS.ADF.Web.UI.WebControls;
+using WebControl = System.Web.UI.WebControls.WebControl;
 
     /// <summary>
     /// A ZoomLevelConfigurator control used for configuring the zoom level settings of a component,

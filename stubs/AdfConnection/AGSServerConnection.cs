@@ -7,10 +7,10 @@ using GisServer;
 
 namespace ESRI.ArcGIS.ADF.Connection.AGS
 {
-    public class AGSServerConnection : IDisposable
+    public partial class AGSServerConnection : IDisposable
     {
-        private readonly string host;
-        private readonly Identity identity;
+        private string host;
+        private Identity identity;
         private ServerStore store;
 
         public AGSServerConnection(string host, Identity identity, bool connect)

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace WindowsHost.DirectoryServices
 {
-    public class DirectoryEntry
+    public partial class DirectoryEntry
     {
         private const string WinNT = "WinNT://";
         private string path = "";
@@ -34,9 +34,13 @@ namespace WindowsHost.DirectoryServices
         {
             get
             {
-                if (!path.StartsWith(WinNT, StringComparison.OrdinalIgnoreCase))
+                string rest;
+                if (path.StartsWith(WinNT, StringComparison.OrdinalIgnoreCase))
+                    rest = path.Substring(WinNT.Length);
+                else if (IsIis)
+                    rest = path.Substring(Iis.Length);
+                else
                     throw new COMException("Unknown directory provider: " + path);
-                string rest = path.Substring(WinNT.Length);
                 int comma = rest.IndexOf(',');
                 if (comma >= 0)
                     rest = rest.Substring(0, comma);
@@ -73,9 +77,12 @@ namespace WindowsHost.DirectoryServices
             get { return new DirectoryEntries(this); }
         }
 
-        /// <summary>"groups" on a user entry: the groups the accounts file gives the user.</summary>
+        /// <summary>"groups" on a user entry: the groups the accounts file gives the user; "members" on a group
+        /// entry: the users the accounts file puts in the group.</summary>
         public object Invoke(string methodName, params object[] args)
         {
+            if (methodName == "members")
+                return GroupMembers();
             if (methodName != "groups")
                 throw new COMException("Unknown directory method: " + methodName);
             string[] segments = Segments;
@@ -88,7 +95,7 @@ namespace WindowsHost.DirectoryServices
         }
     }
 
-    public class DirectoryEntries
+    public partial class DirectoryEntries
     {
         private readonly DirectoryEntry parent;
 
@@ -99,6 +106,8 @@ namespace WindowsHost.DirectoryServices
 
         public DirectoryEntry Find(string name, string schemaClassName)
         {
+            if (parent.IsIis)
+                return parent.IisFind(name);
             if (schemaClassName == "user" && !HostAccounts.UserExists(name, parent.Name))
                 throw new COMException("The user name could not be found: " + name);
             return new DirectoryEntry(parent.Path.TrimEnd('/') + "/" + name);

@@ -2,6 +2,7 @@
 // come from a settings file: appSettings "HostAccountsFile" (relative to the application's folder), e.g.
 // <hostAccounts domain="GISHOST"><user name="gisadmin" password="secret" groups="agsadmin,Users"/></hostAccounts>
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Xml;
@@ -55,6 +56,19 @@ namespace WindowsHost
             if (account == null || account.GetAttribute("groups").Length == 0)
                 return new string[0];
             return account.GetAttribute("groups").Split(',');
+        }
+
+        /// <summary>The users whose groups include the given group.</summary>
+        public static string[] GetMembers(string group)
+        {
+            XmlElement root = Load();
+            List<string> members = new List<string>();
+            if (root != null)
+                foreach (XmlElement account in root.GetElementsByTagName("user"))
+                    foreach (string name in account.GetAttribute("groups").Split(','))
+                        if (string.Equals(name.Trim(), group, StringComparison.OrdinalIgnoreCase))
+                            members.Add(account.GetAttribute("name"));
+            return members.ToArray();
         }
 
         private static XmlElement FindUser(string user, string domain)

@@ -1,7 +1,7 @@
 // Stand-in for the GIS server's COM IEnvelope: an envelope that projects itself.
 namespace ESRI.ArcGIS.Geometry
 {
-    public interface IEnvelope
+    public partial interface IEnvelope
     {
         void Project(ISpatialReference spatialReference);
     }

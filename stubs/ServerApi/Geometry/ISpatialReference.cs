@@ -1,7 +1,7 @@
 // Stand-in for the GIS server's COM ISpatialReference.
 namespace ESRI.ArcGIS.Geometry
 {
-    public interface ISpatialReference
+    public partial interface ISpatialReference
     {
     }
 }

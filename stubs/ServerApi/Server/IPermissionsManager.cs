@@ -1,7 +1,7 @@
 // Stand-in for the GIS server's IPermissionsManager: whether principals may use a folder or service.
 namespace ESRI.ArcGIS.Server
 {
-    public interface IPermissionsManager
+    public partial interface IPermissionsManager
     {
         /// <summary>principals: comma-separated roles ("?" anonymous, "*" everyone); objectName: "", "Folder",
         /// "Folder/Name.Type"; permission: "*" for any.</summary>

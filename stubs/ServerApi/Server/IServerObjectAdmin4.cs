@@ -3,6 +3,6 @@ namespace ESRI.ArcGIS.Server
 {
     public interface IServerObjectAdmin4 : IServerObjectAdmin
     {
-        bool IsSecurityEnabled { get; }
+        bool IsSecurityEnabled { get; set; }
     }
 }

@@ -6,7 +6,7 @@ using GisServer;
 
 namespace ESRI.ArcGIS.Server
 {
-    public class ServerContext : IServerContext, IServerObject
+    public partial class ServerContext : IServerContext, IServerObject
     {
         private readonly ServerStore store;
         private readonly string name, typeName;

@@ -6,7 +6,7 @@ using GisServer;
 
 namespace ESRI.ArcGIS.Server
 {
-    public class ServerObjectAdmin : IServerObjectAdmin4
+    public partial class ServerObjectAdmin : IServerObjectAdmin4
     {
         private readonly ServerStore store;
 
@@ -36,6 +36,7 @@ namespace ESRI.ArcGIS.Server
                 return store.Permissions.Exists(p => !(p.Allowed && (p.Principal == "*" ||
                     string.Equals(p.Principal, "everyone", StringComparison.OrdinalIgnoreCase))));
             }
+            set { SetSecurityEnabled(value); }
         }
 
         internal static ServiceConfiguration Find(ServerStore store, string name, string typeName)

@@ -5,7 +5,7 @@ using GisServer;
 
 namespace ESRI.ArcGIS.Server
 {
-    public class ServerObjectConfiguration : IServerObjectConfiguration, IServerObjectConfigurationInfo2
+    public partial class ServerObjectConfiguration : IServerObjectConfiguration, IServerObjectConfigurationInfo2
     {
         private readonly ServiceConfiguration service;
 

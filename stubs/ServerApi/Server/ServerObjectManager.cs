@@ -7,7 +7,7 @@ using GisServer;
 
 namespace ESRI.ArcGIS.Server
 {
-    public class ServerObjectManager : IServerObjectManager, IPermissionsManager
+    public partial class ServerObjectManager : IServerObjectManager, IPermissionsManager
     {
         private readonly ServerStore store;
 

@@ -1,7 +1,7 @@
 // Stand-in for the GIS server's COM IPropertySet: named values.
 namespace ESRI.ArcGIS.esriSystem
 {
-    public interface IPropertySet
+    public partial interface IPropertySet
     {
         object GetProperty(string name);
         void SetProperty(string name, object value);

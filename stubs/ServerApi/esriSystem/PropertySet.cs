@@ -5,7 +5,7 @@ using GisServer;
 
 namespace ESRI.ArcGIS.esriSystem
 {
-    public class PropertySet : IPropertySet
+    public partial class PropertySet : IPropertySet
     {
         private readonly Dictionary<string, object> values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 

@@ -213,7 +213,7 @@ namespace ESRI.ArcGIS.ServerManager
                         // last one is released in finally.
                         for (int lodInfoIdx = pLODInfos.Count, k = 0; k < lodInfoIdx; k++)
                         {
-                            this.ReleaseComObject(pLODInfo);
+                            ReleaseComObject(pLODInfo);
                             double dScale = 0;
                             pLODInfo = pLODInfos.get_Element(k);
                             dScale = pLODInfo.Scale;
@@ -270,7 +270,7 @@ namespace ESRI.ArcGIS.ServerManager
                     {
                         // Releases the layer from the previous iteration before fetching the next
                         // one; the final one is released in finally.
-                        this.ReleaseComObject(currentLayer);
+                        ReleaseComObject(currentLayer);
                         currentLayer = ipMap.get_Layer(i);
                  
                         if (currentLayer != null)
@@ -316,7 +316,7 @@ namespace ESRI.ArcGIS.ServerManager
                         pMapLayerInfos = pMapServerInfo.MapLayerInfos;
                         for (int i = 0; i < pMapLayerInfos.Count; i++)
                         {
-                            this.ReleaseComObject(pMapLayerInfo);
+                            ReleaseComObject(pMapLayerInfo);
                             pMapLayerInfo = pMapLayerInfos.get_Element(i);
                           
                             bool isCachedLayer = false;
@@ -700,7 +700,7 @@ namespace ESRI.ArcGIS.ServerManager
                 pLODInfos = svrContext.CreateObject("esriCarto.LODInfos") as ILODInfos;
                 for (int i = 0; i < info.ScaleLevels.Count; i++)
                 {
-                    this.ReleaseComObject(pLODInfo);
+                    ReleaseComObject(pLODInfo);
                     pLODInfo = svrContext.CreateObject("esriCarto.LODInfo") as ILODInfo;
                     // Level IDs follow the order of info.ScaleLevels starting at 0, so callers
                     // should supply scales in the intended level order.

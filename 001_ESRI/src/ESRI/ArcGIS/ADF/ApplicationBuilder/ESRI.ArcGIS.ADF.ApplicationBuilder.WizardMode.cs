@@ -6,6 +6,8 @@ namespace ESRI.ArcGIS.ADF.ApplicationBuilder
     public enum WizardMode
     {
         New = 0,
-        Edit = 1
+        Edit = 1,
+        // The pages' name for New.
+        Create = New
     }
 }

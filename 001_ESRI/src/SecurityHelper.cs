@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using ESRI.ArcGIS.ADF.Manager;
+using WindowsHost.DirectoryServices;
+
+/// <summary>
+/// Security questions the manager's lists ask: whether the GIS server's security is on and a service
+/// or folder has permissions, how the security web application authenticates and keeps its roles, and
+/// the Windows domain, users and groups (through the Windows directory, WinNT://).
+/// </summary>
+public abstract class SecurityHelper
+{
+    protected SecurityHelper()
+    {
+    }
+
+    private static IPermissionsManager PermissionsManager
+    {
+        get { return ServerManagerFactory.GetArcGISServerManager() as IPermissionsManager; }
+    }
+
+    public static bool IsSecurityEnabled()
+    {
+        return PermissionsManager.IsSecurityEnabled();
+    }
+
+    /// <summary>Whether any principal has permission on a service ("Folder/Name" and type) or, with no
+    /// type, on a folder.</summary>
+    public static bool HasPermissions(string name, string serviceType)
+    {
+        string resource = string.IsNullOrEmpty(serviceType) ? name : name + "." + serviceType;
+        string[] principals = PermissionsManager.GetPrincipalsWithPermissionOnResource(resource, "*");
+        return principals != null && principals.Length > 0;
+    }
+
+    public static bool UseWindowsRoles()
+    {
+        return WebConfigHelper.UseWindowsRoles(AGSInstanceUtil.GetWebApplicationForSecurityDirectory());
+    }
+
+    public static bool IsWindowsAuth()
+    {
+        return WebConfigHelper.IsWindowsAuth(AGSInstanceUtil.GetWebApplicationForSecurityDirectory());
+    }
+
+    public static bool IsActiveDirectoryProvider()
+    {
+        return WebConfigHelper.IsActiveDirectoryProvider(AGSInstanceUtil.GetWebApplicationForSecurityDirectory());
+    }
+
+    /// <summary>The domain of a machine; a machine outside any domain is its own.</summary>
+    public static string GetDomainName(string machineName)
+    {
+        DirectoryEntry domain = new DirectoryEntry("WinNT://" + machineName).Parent;
+        return domain == null ? machineName : domain.Name;
+    }
+
+    public static string[] GetUsersInGroup(string groupName, string domainName)
+    {
+        List<string> users = new List<string>();
+        DirectoryEntry group = new DirectoryEntry(string.Format("WinNT://{0}/{1},group", domainName, groupName));
+        foreach (object member in (System.Collections.IEnumerable)group.Invoke("members", null))
+            users.Add(new DirectoryEntry(member).Name);
+        return users.ToArray();
+    }
+
+    public static string[] GetGroupsForUser(string userName, string domainName)
+    {
+        List<string> groups = new List<string>();
+        DirectoryEntry user = new DirectoryEntry(string.Format("WinNT://{0}/{1}", domainName, userName));
+        foreach (object group in (System.Collections.IEnumerable)user.Invoke("groups", null))
+            groups.Add(new DirectoryEntry(group).Name);
+        return groups.ToArray();
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+
+/// <summary>
+/// A web application of the web server: its name, URL parts (scheme, host, port, virtual path) and
+/// physical folder, as the manager lists and edits them.
+/// </summary>
+[Serializable]
+public class Site : ISite
+{
+    public Site()
+    {
+        HttpScheme = "http";
+        Port = 80;
+    }
+
+    public string Name { get; set; }
+    public string HttpScheme { get; set; }
+    public string Host { get; set; }
+    public int Port { get; set; }
+    /// <summary>The virtual path, such as "/rest".</summary>
+    public string Path { get; set; }
+    public string PhysicalPath { get; set; }
+    /// <summary>The metabase id of the web site that holds the application.</summary>
+    public string ID { get; set; }
+    /// <summary>The host name that clients outside the server's network use.</summary>
+    public string InternetHost { get; set; }
+    public string Description { get; set; }
+    public string Author { get; set; }
+    public string ADFVersion { get; set; }
+
+    /// <summary>The application's URL: scheme://host[:port]/path.</summary>
+    public string Url
+    {
+        get
+        {
+            bool defaultPort = (Port == 80 && HttpScheme == "http") || (Port == 443 && HttpScheme == "https");
+            return string.Format("{0}://{1}{2}{3}", HttpScheme, Host, defaultPort ? "" : ":" + Port, Path);
+        }
+    }
+}

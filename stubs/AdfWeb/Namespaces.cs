@@ -1,0 +1,6 @@
+// Stand-in for namespaces of the maker's web framework that the manager's files import but take no type from
+// (geodatabase, utilities, migration): one marker type each, so that the imports resolve.
+namespace ESRI.ArcGIS.ADF.Web.Geodatabase { internal static class NamespaceMarker { } }
+namespace ESRI.ArcGIS.ADF.Web.Utilities { internal static class NamespaceMarker { } }
+namespace ESRI.ArcGIS.ADF.Web.Migration { internal static class NamespaceMarker { } }
+namespace ESRI.ArcGIS.ADF.Web.DataSources.Geodatabase { internal static class NamespaceMarker { } }

@@ -1,0 +1,98 @@
+// Stand-in for the maker's TreeViewPlus: a tree of nodes rendered as nested lists. Clicking a node sends a callback
+// "node=<index path>" (e.g. "0_2"); the server then selects that node and raises NodeSelected. Refresh adds a
+// callback result that redraws the tree in the browser.
+using System.Web;
+using System.Web.UI;
+using System.Collections.Specialized;
+using System.Text;
+
+namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
+{
+    public class TreeViewPlus : WebControl
+    {
+        private readonly TreeViewPlusNodeCollection nodes = new TreeViewPlusNodeCollection();
+
+        public TreeViewPlus() : base(HtmlTextWriterTag.Div) { }
+
+        public event TreeViewPlusNodeSelectedEventHandler NodeSelected;
+
+        public TreeViewPlusNodeCollection Nodes
+        {
+            get { return nodes; }
+        }
+
+        public TreeViewPlusNode SelectedNode { get; set; }
+
+        public override void RaiseCallbackEvent(string eventArgument)
+        {
+            base.RaiseCallbackEvent(eventArgument);
+            NameValueCollection values = CallbackUtility.ParseStringIntoNameValueCollection(eventArgument);
+            TreeViewPlusNode node = Find(values["node"]);
+            if (node == null)
+                return;
+            SelectedNode = node;
+            if (NodeSelected != null)
+                NodeSelected(this, new TreeViewPlusNodeEventArgs(node));
+        }
+
+        /// <summary>The node at an index path such as "0_2", or null.</summary>
+        public TreeViewPlusNode Find(string path)
+        {
+            if (string.IsNullOrEmpty(path))
+                return null;
+            TreeViewPlusNodeCollection level = nodes;
+            TreeViewPlusNode node = null;
+            foreach (string part in path.Split('_'))
+            {
+                int index;
+                if (!int.TryParse(part, out index) || index < 0 || index >= level.Count)
+                    return null;
+                node = level[index];
+                level = node.Nodes;
+            }
+            return node;
+        }
+
+        /// <summary>Sends the tree's current nodes to the browser with the callback's results.</summary>
+        public void Refresh()
+        {
+            CallbackResults.Add(CallbackResult.CreateSetInnerContent(ClientID, NodesHtml()));
+        }
+
+        protected override void RenderContents(HtmlTextWriter writer)
+        {
+            writer.Write(NodesHtml());
+        }
+
+        private string NodesHtml()
+        {
+            StringBuilder html = new StringBuilder();
+            AppendNodes(html, nodes, "");
+            return html.ToString();
+        }
+
+        private void AppendNodes(StringBuilder html, TreeViewPlusNodeCollection level, string prefix)
+        {
+            if (level.Count == 0)
+                return;
+            html.Append("<ul>");
+            for (int i = 0; i < level.Count; i++)
+            {
+                TreeViewPlusNode node = level[i];
+                string path = prefix + i;
+                html.Append("<li");
+                if (node == SelectedNode)
+                    html.Append(" class=\"selected\"");
+                html.Append("><a href=\"#\" onclick=\"");
+                html.Append(HttpUtility.HtmlAttributeEncode(CallbackScript.For(this, "'node=" + path + "'", "null") + ";return false;"));
+                html.Append("\">");
+                html.Append(HttpUtility.HtmlEncode(node.Text));
+                html.Append("</a>");
+                if (node.Expanded)
+                    AppendNodes(html, node.Nodes, path + "_");
+                html.Append("</li>");
+            }
+            html.Append("</ul>");
+        }
+    }
+}

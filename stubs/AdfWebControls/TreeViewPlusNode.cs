@@ -1,0 +1,80 @@
+// Stand-in for the maker's TreeViewPlusNode: a node of a TreeViewPlus, with its text, value, data and child nodes.
+using System;
+using System.Collections.Generic;
+
+namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
+{
+    public enum TreeViewPlusNodeClickBehavior
+    {
+        None,
+        Select,
+        SelectAndClick,
+        ToggleExpand
+    }
+
+    public class TreeViewPlusNode
+    {
+        private readonly TreeViewPlusNodeCollection nodes;
+
+        public TreeViewPlusNode()
+        {
+            nodes = new TreeViewPlusNodeCollection(this);
+            ShowCheckBox = ShowClearButton = AlwaysShowExpandCollapseButton = false;
+            ClickBehavior = TreeViewPlusNodeClickBehavior.Select;
+        }
+
+        public TreeViewPlusNode(string text)
+            : this()
+        {
+            Text = text;
+        }
+
+        public string Text { get; set; }
+        public string Value { get; set; }
+        public object Data { get; set; }
+        public bool Expanded { get; set; }
+        public bool Checked { get; set; }
+        public bool ShowCheckBox { get; set; }
+        public bool ShowClearButton { get; set; }
+        public bool AlwaysShowExpandCollapseButton { get; set; }
+        public string LegendCollapsedImage { get; set; }
+        public TreeViewPlusNodeClickBehavior ClickBehavior { get; set; }
+
+        public TreeViewPlusNodeCollection Nodes
+        {
+            get { return nodes; }
+        }
+
+        public TreeViewPlusNode Parent { get; internal set; }
+    }
+
+    public class TreeViewPlusNodeCollection : List<TreeViewPlusNode>
+    {
+        private readonly TreeViewPlusNode owner;
+
+        public TreeViewPlusNodeCollection() { }
+
+        internal TreeViewPlusNodeCollection(TreeViewPlusNode owner)
+        {
+            this.owner = owner;
+        }
+
+        public new void Add(TreeViewPlusNode node)
+        {
+            node.Parent = owner;
+            base.Add(node);
+        }
+    }
+
+    public class TreeViewPlusNodeEventArgs : EventArgs
+    {
+        public TreeViewPlusNodeEventArgs(TreeViewPlusNode node)
+        {
+            Node = node;
+        }
+
+        public TreeViewPlusNode Node { get; private set; }
+    }
+
+    public delegate void TreeViewPlusNodeSelectedEventHandler(object sender, TreeViewPlusNodeEventArgs args);
+}

@@ -1,0 +1,124 @@
+// Stand-in for the web server's metabase (ADSI "IIS://host/W3SVC" paths), which does not exist here. There is one web
+// site, "Default Web Site" (ID 1): its root folder is named by appSettings "IISWebSiteRoot" (relative to the
+// application's folder), its bindings by "IISWebSiteBindings" (default ":80:"). Its virtual directories are the
+// folders under the root: IIS://host/W3SVC/1/Root/a/b is the folder <root>/a/b.
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using IOPath = System.IO.Path;
+using System.Runtime.InteropServices;
+
+namespace WindowsHost.DirectoryServices
+{
+    public partial class DirectoryEntry
+    {
+        private const string Iis = "IIS://";
+        private const string SiteId = "1";
+
+        internal bool IsIis
+        {
+            get { return path.StartsWith(Iis, StringComparison.OrdinalIgnoreCase); }
+        }
+
+        /// <summary>The physical folder of the web site's root.</summary>
+        public static string WebSiteRoot
+        {
+            get
+            {
+                string setting = ConfigurationManager.AppSettings["IISWebSiteRoot"];
+                if (string.IsNullOrEmpty(setting))
+                    throw new COMException("No web site root is set (appSettings IISWebSiteRoot).");
+                return IOPath.GetFullPath(IOPath.Combine(AppDomain.CurrentDomain.BaseDirectory, setting.TrimStart('~', '/')));
+            }
+        }
+
+        /// <summary>The segments after the host: "W3SVC", "1", "Root", then virtual directories.</summary>
+        private string[] IisSegments
+        {
+            get
+            {
+                string[] segments = Segments;
+                if (segments.Length < 2 || !string.Equals(segments[1], "W3SVC", StringComparison.OrdinalIgnoreCase))
+                    throw new COMException("Unknown metabase path: " + path);
+                if (segments.Length > 2 && segments[2] != SiteId)
+                    throw new COMException("No such web site: " + path);
+                if (segments.Length > 3 && !string.Equals(segments[3], "Root", StringComparison.OrdinalIgnoreCase))
+                    throw new COMException("No such metabase key: " + path);
+                string[] rest = new string[segments.Length - 1];
+                Array.Copy(segments, 1, rest, 0, rest.Length);
+                return rest;
+            }
+        }
+
+        /// <summary>The folder of a virtual directory entry (W3SVC/1/Root/...), or null for the service and the site.</summary>
+        private string IisFolder
+        {
+            get
+            {
+                string[] segments = IisSegments;
+                if (segments.Length < 3)
+                    return null;
+                string folder = WebSiteRoot;
+                for (int i = 3; i < segments.Length; i++)
+                    folder = IOPath.Combine(folder, segments[i]);
+                if (!Directory.Exists(folder))
+                    throw new COMException("No such virtual directory: " + path);
+                return folder;
+            }
+        }
+
+        private string IisSchemaClassName
+        {
+            get
+            {
+                int length = IisSegments.Length;
+                return length == 1 ? "IIsWebService" : length == 2 ? "IIsWebServer" : "IIsWebVirtualDir";
+            }
+        }
+
+        private Dictionary<string, object> IisProperties()
+        {
+            Dictionary<string, object> values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+            string[] segments = IisSegments;
+            if (segments.Length == 1)
+            {
+                values["AppRoot"] = "/LM/W3SVC";
+            }
+            else if (segments.Length == 2)
+            {
+                values["ServerComment"] = "Default Web Site";
+                string bindings = ConfigurationManager.AppSettings["IISWebSiteBindings"];
+                values["ServerBindings"] = string.IsNullOrEmpty(bindings) ? ":80:" : bindings;
+            }
+            else
+            {
+                values["Path"] = IisFolder;
+                values["AppRoot"] = "/LM/W3SVC/" + SiteId + "/" + string.Join("/", segments, 2, segments.Length - 2);
+            }
+            return values;
+        }
+
+        internal DirectoryEntry[] IisChildren()
+        {
+            string[] segments = IisSegments;
+            string basePath = path.TrimEnd('/');
+            if (segments.Length == 1)
+                return new DirectoryEntry[] { new DirectoryEntry(basePath + "/" + SiteId) };
+            if (segments.Length == 2)
+                return new DirectoryEntry[] { new DirectoryEntry(basePath + "/Root") };
+            List<DirectoryEntry> children = new List<DirectoryEntry>();
+            foreach (string folder in Directory.GetDirectories(IisFolder))
+                children.Add(new DirectoryEntry(basePath + "/" + IOPath.GetFileName(folder)));
+            return children.ToArray();
+        }
+
+        internal DirectoryEntry IisFind(string name)
+        {
+            foreach (DirectoryEntry child in IisChildren())
+                if (string.Equals(child.Name, name, StringComparison.OrdinalIgnoreCase))
+                    return child;
+            throw new COMException("No such metabase key: " + path + "/" + name);
+        }
+    }
+}
