@@ -1,13 +1,13 @@
 #!/usr/bin/env bash
 # Serves the web applications on http://127.0.0.1:8080 with fastcgi-mono-server4 behind nginx (web/stop.sh stops them).
-# Applications: /tokens (part 007). Build first (see README).
+# Applications: /tokens (part 007), /manager (parts 001, 006, 008). Build first (see README).
 set -eu
 web=$(cd "$(dirname "$0")" && pwd)
 run=${WEB_RUN_DIR:-$web/../.run}
 mkdir -p "$run/temp"
 port=${WEB_PORT:-8080}
 fcgi=${FASTCGI_PORT:-9009}
-apps="/tokens:$web/tokens"
+apps="/tokens:$web/tokens,/manager:$web/manager"
 export MONO_IOMAP=all
 # The GIS server stand-in's store: a copy of the sample store, kept across starts (delete it to start afresh).
 export GIS_SERVER_STORE=${GIS_SERVER_STORE:-$run/gisserver}

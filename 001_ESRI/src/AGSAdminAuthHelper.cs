@@ -12,7 +12,7 @@ using ESRI.ArcGIS.ADF.Web;
 using ESRI.ArcGIS.Server;
 using System.IO;
 using System.Collections;
-using System.DirectoryServices;
+using WindowsHost.DirectoryServices;
 using ESRI.ArcGIS.ADF.Connection.AGS;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Security.Principal;
-using System.DirectoryServices;
+using WindowsHost.DirectoryServices;
 using System.Web.Security;
 
 /// <summary>

@@ -11,7 +11,6 @@ using ESRI.ArcGIS.ADF.Web.DataSources;
 using ESRI.ArcGIS.Server;
 using System.Security.Principal;
 using ESRI.ArcGIS.ADF.Manager;
-using ESRI.ArcGIS.System.ServerManager;
 using System.IO;
 using ESRI.ArcGIS.ADF;
 using System.Data.SqlClient;
@@ -224,7 +223,7 @@ public class Login : System.Web.UI.Page, System.Web.SessionState.IRequiresSessio
 
                     try
                     {
-                        ESRI.ArcGIS.ADF.ArcGISServer.IArcGISServerManager agsMgr =
+                        global::IArcGISServerManager agsMgr =
                             ADF.Manager.ServerManagerFactory.GetArcGISServerManager(this.arcgisServer);
                         si = agsMgr.GetServerInfo(false, false, false);
                     }

@@ -4,3 +4,4 @@ namespace ESRI.ArcGIS.ADF.Web.Geodatabase { internal static class NamespaceMarke
 namespace ESRI.ArcGIS.ADF.Web.Utilities { internal static class NamespaceMarker { } }
 namespace ESRI.ArcGIS.ADF.Web.Migration { internal static class NamespaceMarker { } }
 namespace ESRI.ArcGIS.ADF.Web.DataSources.Geodatabase { internal static class NamespaceMarker { } }
+namespace ESRI.ArcGIS.ADF.Web.Resources { internal static class NamespaceMarker { } }

@@ -6,7 +6,7 @@ using System.Web.UI.WebControls;
 namespace AjaxControlToolkit
 {
     [ParseChildren(true), PersistChildren(false)]
-    public class AccordionPane : WebControl
+    public class AccordionPane : WebControl, INamingContainer
     {
         private readonly Panel header = new Panel();
         private readonly Panel content = new Panel();

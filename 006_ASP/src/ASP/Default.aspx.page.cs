@@ -22,7 +22,8 @@ namespace ASP {
             // instances reuse them. The check is not locked, so concurrent first requests may each
             // read the resource, and the last write wins.
             if (!initialized) {
-                stringResource = ReadStringResource();
+                // The page's string resource (its static HTML) is not part of the site: there is none to read.
+                stringResource = null;
                 fileDependencies = GetWrappedFileDependencies(new string[] { "~/Default.aspx", "~/Default.aspx.cs" });
                 initialized = true;
             }
@@ -37,11 +38,11 @@ namespace ASP {
         }
 
         /// <summary>
-        /// Offset and size pick a slice of the shared string resource; they must match that
-        /// resource exactly, or the page renders wrong or truncated markup.
+        /// Offset and size picked a slice of the page's string resource, which is lost: the slice of
+        /// static HTML is left blank, and the controls around it still work.
         /// </summary>
         private void AddResourceText(Control parent, int offset, int size) {
-            AddParsed(parent, CreateResourceBasedLiteralControl(offset, size, true));
+            AddParsed(parent, new LiteralControl(string.Empty));
         }
 
         /// <summary>
@@ -389,9 +390,7 @@ namespace ASP {
 
         protected override void FrameworkInitialize() {
             base.FrameworkInitialize();
-            // The resource pointer must be set before BuildControlTree runs, because every
-            // AddResourceText call reads its markup from this shared block by offset and length.
-            SetStringResourcePointer(stringResource, 0);
+            // The page's string resource is lost (see AddResourceText), so there is no pointer to set.
             BuildControlTree(this);
             AddWrappedFileDependencies(fileDependencies);
             // Input validation is switched on only after the control tree is built, so form and

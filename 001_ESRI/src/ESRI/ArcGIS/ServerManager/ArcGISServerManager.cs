@@ -57,9 +57,9 @@ namespace ESRI.ArcGIS.ServerManager
                 {
                     store.EnsureOnline();
                 }
-                catch (SocketException ex)
+                catch (SocketException)
                 {
-                    throw new NoSOMConnectionException(string.Format("The GIS server on {0} is not running.", _host), ex);
+                    throw new NoSOMConnectionException(string.Format("The GIS server on {0} is not running.", _host));
                 }
                 return store;
             }

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="ASP.default_aspx" ClassName="ManagerShellPage" %>
