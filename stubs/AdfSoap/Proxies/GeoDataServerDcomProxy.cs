@@ -12,11 +12,11 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
     {
         public GeoDataServerDcomProxy(IServerContext serverContext, bool releaseContextOnDispose) : base(serverContext) { }
 
-        private Geodatabase Geodatabase
+        private GisServer.Geodatabase Geodatabase
         {
             get
             {
-                Geodatabase geodatabase = Store.GetServiceData<Geodatabase>(Service);
+                GisServer.Geodatabase geodatabase = Store.GetServiceData<GisServer.Geodatabase>(Service);
                 if (geodatabase == null)
                     throw Fault("The geodata service '" + ServiceName + "' has no geodatabase.");
                 return geodatabase;
