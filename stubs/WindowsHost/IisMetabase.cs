@@ -29,7 +29,9 @@ namespace WindowsHost.DirectoryServices
                 string setting = ConfigurationManager.AppSettings["IISWebSiteRoot"];
                 if (string.IsNullOrEmpty(setting))
                     throw new COMException("No web site root is set (appSettings IISWebSiteRoot).");
-                return IOPath.GetFullPath(IOPath.Combine(AppDomain.CurrentDomain.BaseDirectory, setting.TrimStart('~', '/')));
+                if (setting.StartsWith("~"))
+                    setting = setting.TrimStart('~', '/');
+                return IOPath.GetFullPath(IOPath.Combine(AppDomain.CurrentDomain.BaseDirectory, setting));
             }
         }
 

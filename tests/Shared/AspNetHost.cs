@@ -147,6 +147,14 @@ namespace TestSupport
 
         public override string GetHttpVerbName() { return verb; }
         public override string GetUriPath() { return path; }
+        public override string GetFilePath() { return path; }
+        public override string GetPathInfo() { return ""; }
+
+        public override string GetFilePathTranslated()
+        {
+            string relative = path.Substring(Math.Min(GetAppPath().TrimEnd('/').Length, path.Length)).TrimStart('/');
+            return Path.Combine(GetAppPathTranslated(), relative.Replace('/', Path.DirectorySeparatorChar));
+        }
         public override string GetQueryString() { return query; }
         public override string GetRawUrl() { return query.Length > 0 ? path + "?" + query : path; }
         public override string GetRemoteAddress() { return "10.1.2.3"; }
@@ -159,6 +167,16 @@ namespace TestSupport
             return headers.TryGetValue(GetKnownRequestHeaderName(index), out value) ? value : null;
         }
 
+        /// <summary>The headers that are not known ones (as Request.Headers lists them).</summary>
+        public override string[][] GetUnknownRequestHeaders()
+        {
+            List<string[]> unknown = new List<string[]>();
+            foreach (KeyValuePair<string, string> header in headers)
+                if (GetKnownRequestHeaderIndex(header.Key) < 0)
+                    unknown.Add(new[] { header.Key, header.Value });
+            return unknown.ToArray();
+        }
+
         public override string GetUnknownRequestHeader(string name)
         {
             string value;
@@ -169,8 +187,15 @@ namespace TestSupport
         public override bool IsEntireEntityBodyIsPreloaded() { return true; }
 
         public override void SendStatus(int statusCode, string statusDescription) { Response.Status = statusCode; }
-        public override void SendKnownResponseHeader(int index, string value) { Response.Headers[GetKnownResponseHeaderName(index)] = value; }
-        public override void SendUnknownResponseHeader(string name, string value) { Response.Headers[name] = value; }
+        public override void SendKnownResponseHeader(int index, string value) { AddHeader(GetKnownResponseHeaderName(index), value); }
+        public override void SendUnknownResponseHeader(string name, string value) { AddHeader(name, value); }
+
+        /// <summary>A header sent more than once (Set-Cookie) keeps every value, one a line.</summary>
+        private void AddHeader(string name, string value)
+        {
+            string earlier;
+            Response.Headers[name] = Response.Headers.TryGetValue(name, out earlier) ? earlier + "\n" + value : value;
+        }
 
         public override void SendResponseFromMemory(byte[] data, int length) { Output.Write(data, 0, length); }
 
