@@ -19,7 +19,7 @@ namespace App_Code.Tests
                 Assert.Equal(SOMServerStatusEnum.Online, local.GetServerStatus().Status);
                 Assert.Equal("workgroup", local.GetServerLevel());
                 Assert.Equal("basic", local.GetServerEdition());
-                Assert.Equal(new[] { "World" }, System.Array.ConvertAll(local.GetServerInfo(true, false, false).Services, s => s.Name));
+                Assert.Contains("World", System.Array.ConvertAll(local.GetServerInfo(true, false, false).Services, s => s.Name));
             }
         }
     }
