@@ -147,6 +147,14 @@ namespace TestSupport
 
         public override string GetHttpVerbName() { return verb; }
         public override string GetUriPath() { return path; }
+        public override string GetFilePath() { return path; }
+        public override string GetPathInfo() { return ""; }
+
+        public override string GetFilePathTranslated()
+        {
+            string relative = path.Substring(Math.Min(GetAppPath().TrimEnd('/').Length, path.Length)).TrimStart('/');
+            return Path.Combine(GetAppPathTranslated(), relative.Replace('/', Path.DirectorySeparatorChar));
+        }
         public override string GetQueryString() { return query; }
         public override string GetRawUrl() { return query.Length > 0 ? path + "?" + query : path; }
         public override string GetRemoteAddress() { return "10.1.2.3"; }
@@ -157,6 +165,16 @@ namespace TestSupport
         {
             string value;
             return headers.TryGetValue(GetKnownRequestHeaderName(index), out value) ? value : null;
+        }
+
+        /// <summary>The headers that are not known ones (as Request.Headers lists them).</summary>
+        public override string[][] GetUnknownRequestHeaders()
+        {
+            List<string[]> unknown = new List<string[]>();
+            foreach (KeyValuePair<string, string> header in headers)
+                if (GetKnownRequestHeaderIndex(header.Key) < 0)
+                    unknown.Add(new[] { header.Key, header.Value });
+            return unknown.ToArray();
         }
 
         public override string GetUnknownRequestHeader(string name)
