@@ -22,7 +22,6 @@ namespace ESRI.ArcGIS.Mobile.Designer.Tests
     /// <summary>Each test places the SDK's components on a form of the example's designer host.</summary>
     public sealed class DesignerTests : IDisposable
     {
-        private const string SdkWork = "waits for the SDK (issue 3): ";
         private readonly HostServices m_services = new HostServices();
         private readonly DesignSurface m_surface;
         private readonly IDesignerHost m_host;
@@ -122,15 +121,17 @@ namespace ESRI.ArcGIS.Mobile.Designer.Tests
         }
 
         [Fact]
-        public void TheMapActionDesignerShowsTheEventsTabAndKeepsTheActionOffTheToolbox()
+        public void TheMapActionAndGraphicLayerDesignersShowTheEventsTabAndKeepThemOffTheToolbox()
         {
-            AttributeCollection attributes = TypeDescriptor.GetAttributes(Drop<PanMapAction>());
-
-            Assert.Equal(typeof(System.Windows.Forms.Design.EventsTab), ((PropertyTabAttribute)attributes[typeof(PropertyTabAttribute)]).TabClasses[0]);
-            Assert.Equal(ToolboxItemAttribute.None, attributes[typeof(ToolboxItemAttribute)]);
+            foreach (IComponent component in new IComponent[] { Drop<PanMapAction>(), Drop<SelectionGraphicLayer>() })
+            {
+                AttributeCollection attributes = TypeDescriptor.GetAttributes(component);
+                Assert.Equal(typeof(System.Windows.Forms.Design.EventsTab), ((PropertyTabAttribute)attributes[typeof(PropertyTabAttribute)]).TabClasses[0]);
+                Assert.Equal(ToolboxItemAttribute.None, attributes[typeof(ToolboxItemAttribute)]);
+            }
         }
 
-        [Fact(Skip = SdkWork + "the projection engine's stand-in (ScaleBar) and GpsDisplay's body")]
+        [Fact]
         public void TheScaleBarAndGpsDisplayDesignersLinkTheirMapAndConnections()
         {
             Map map = Drop<Map>();
@@ -144,7 +145,7 @@ namespace ESRI.ArcGIS.Mobile.Designer.Tests
             Assert.Same(gps, Get(gpsDisplay, "GpsConnection"));
         }
 
-        [Fact(Skip = SdkWork + "the projection engine's stand-in (ScaleBar) and GpsDisplay's body")]
+        [Fact]
         public void TheScaleBarAndGpsDisplayDesignersCreateNothingToLink()
         {
             ScaleBar scaleBar = Drop<ScaleBar>();
@@ -156,7 +157,7 @@ namespace ESRI.ArcGIS.Mobile.Designer.Tests
             Assert.Equal(3, m_host.Container.Components.Count);
         }
 
-        [Fact(Skip = SdkWork + "the projection engine's stand-in (ScaleBar) and the SDK's resources (unit labels)")]
+        [Fact]
         public void TheUnitLabelsConverterTurnsStringsIntoLabelsAndBack()
         {
             PropertyContext context = new PropertyContext(Drop<ScaleBar>(), "UnitLabels");
@@ -169,7 +170,7 @@ namespace ESRI.ArcGIS.Mobile.Designer.Tests
             Assert.Equal("mi, yd, ft, in", converter.ConvertToString(context, us));
         }
 
-        [Fact(Skip = SdkWork + "the projection engine's stand-in (ScaleBar)")]
+        [Fact]
         public void TheUnitLabelsConverterRefusesAStringOfAnotherPartCount()
         {
             PropertyContext context = new PropertyContext(Drop<ScaleBar>(), "UnitLabels");
