@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Text;
-using System.DirectoryServices;
+using WindowsHost.DirectoryServices;
 using System.Windows.Forms;
 using System.Security.AccessControl;
 using System.Security.Principal;
@@ -314,7 +314,7 @@ namespace WebPostInstall
                     // The instance name is appended only when a site root was found. Otherwise an
                     // empty string is returned, and callers such as ServicesConfiguration treat
                     // empty as "no path".
-                    _webSiteDirectory = _webSiteDirectory + "\\" + instance;
+                    _webSiteDirectory = Path.Combine(_webSiteDirectory, instance);
                 }
 
                 return _webSiteDirectory;
@@ -325,19 +325,19 @@ namespace WebPostInstall
             return null;
         }
 
-        public static ESRI.ArcGIS.ADF.Web.DataSources.ServicesConfig ServicesConfiguration(
+        public static ServicesConfig ServicesConfiguration(
             String iisPath, out String _servicesFile)
         {
             _servicesFile = null;
-            ESRI.ArcGIS.ADF.Web.DataSources.ServicesConfig sc = null;
+            ServicesConfig sc = null;
             try
             {
                 if (!String.IsNullOrEmpty(iisPath))
                 {
                     // The services configuration is expected at "<site>\services\services.config".
                     // The out path is still set when loading fails, and null is then returned.
-                    _servicesFile = iisPath + "\\services\\services.config";
-                    sc = ESRI.ArcGIS.ADF.Web.DataSources.ServicesConfig.LoadServicesConfig(_servicesFile);
+                    _servicesFile = Path.Combine(iisPath, "services", "services.config");
+                    sc = ServicesConfig.LoadServicesConfig(_servicesFile);
                 }
             }
             catch
@@ -358,7 +358,7 @@ namespace WebPostInstall
                 {
                     // The REST configuration is expected at "<site>\rest\rest.config". The out
                     // path is still set when loading fails.
-                    _restFile = iisPath + "\\rest\\rest.config";
+                    _restFile = Path.Combine(iisPath, "rest", "rest.config");
                     rc = ESRI.ArcGIS.REST.RestConfig.LoadRestConfig(_restFile);
                 }
             }
@@ -1011,9 +1011,8 @@ namespace WebPostInstall
 
                 //Earlier local portal style using ServerConnectionInfo.xml in 
                 //the instance's Manager/Applications folder
-                String earlierLocalServerConfig = String.Format(
-                    @"{0}\Manager\Applications\App_Data\ServerConnectionInfo.xml",
-                    instanceFolder);
+                String earlierLocalServerConfig = Path.Combine(instanceFolder,
+                    "Manager", "Applications", "App_Data", "ServerConnectionInfo.xml");
 
                 //Migrate if earlier file exist
                 if (File.Exists(earlierLocalServerConfig))
@@ -1040,9 +1039,8 @@ namespace WebPostInstall
                 }
 
                 //Newer configuration API
-                String serverConfigFile = String.Format(
-                    @"{0}\Manager\App_Data\ServerConnectionInfo.xml",
-                    instanceFolder);
+                String serverConfigFile = Path.Combine(instanceFolder,
+                    "Manager", "App_Data", "ServerConnectionInfo.xml");
 
                 if (File.Exists(serverConfigFile))
                 {
@@ -1078,8 +1076,7 @@ namespace WebPostInstall
 
                 //Should reside with the Manager
                 String dataSourceFile =
-                        String.Format(@"{0}\Manager\App_Data\ServerConnectionInfo.xml",
-                    instanceFolder);
+                        Path.Combine(instanceFolder, "Manager", "App_Data", "ServerConnectionInfo.xml");
 
                 // The merged list is written back to the same Manager file that was read above,
                 // replacing its contents.

@@ -49,8 +49,20 @@ namespace WebPostInstall
                 {
                     Port = port;
                 }
+                int httpPort = 80;
+                // Only the part before the first colon is the HTTP port, so "8080:x" yields 8080; the web
+                // site is looked up, and its host named, by that port.
+                // A non-numeric value throws and Configure returns false.
+                if (Port.Contains(":"))
+                {
+                    httpPort = int.Parse(Port.Substring(0, Port.IndexOf(":")));
+                }
+                else
+                {
+                    httpPort = int.Parse(Port);
+                }
                 string servicesFileName = "";
-                string webServerDirectoryPath = Util.GetIISPath(WebServerName, instanceName, Port);
+                string webServerDirectoryPath = Util.GetIISPath(WebServerName, instanceName, httpPort.ToString());
                 ServicesConfig serviceConfig = Util.ServicesConfiguration(webServerDirectoryPath, out servicesFileName);
                 if (serviceConfig == null)
                 {
@@ -65,20 +77,9 @@ namespace WebPostInstall
                 string webserverHost = WebServerName;
                 // The host keeps its port only when one was passed and it isn't 80: "host" with
                 // "8080" gives "host:8080", and with "80" it stays "host".
-                if (!string.IsNullOrEmpty(port) && port !="80")
+                if (!string.IsNullOrEmpty(port) && httpPort != 80)
                 {
-                    webserverHost = string.Format("{0}:{1}", WebServerName, port);
-                }
-                int httpPort = 80;
-                // Only the part before the first colon is the HTTP port, so "8080:x" yields 8080.
-                // A non-numeric value throws and Configure returns false.
-                if (Port.Contains(":"))
-                {
-                    httpPort = int.Parse(Port.Substring(0, Port.IndexOf(":")));
-                }
-                else
-                {
-                    httpPort = int.Parse(Port);
+                    webserverHost = string.Format("{0}:{1}", WebServerName, httpPort);
                 }
                 int httpsPort = Util.GetDefaultSSLPort(string.Format("IIS://{0}/W3SVC", WebServerName));
                 string webServerSslHost = string.Format("{0}:{1}", WebServerName, httpsPort);
@@ -106,17 +107,17 @@ namespace WebPostInstall
                 Util.AddFileAccess(restFileName, user2);
 
                 //6. Setting directory access
-                string restDir = string.Format(@"{0}\rest", webServerDirectoryPath);
+                string restDir = Path.Combine(webServerDirectoryPath, "rest");
                 Util.SetAspNetPermissionOnFile(WebServerName, restDir);
 
                 //7. Set the deploy port:
-                string filePath = Path.Combine(webServerDirectoryPath, @"Manager\web.config");
+                string filePath = Path.Combine(webServerDirectoryPath, "Manager", "web.config");
                 Util.UpdateWebConfigAppSetting(filePath, "DeployPort", httpPort.ToString());
-                string appBuilderConfigFile = Path.Combine(webServerDirectoryPath, @"Manager\App_Data\ApplicationBuilderConfig.xml");
+                string appBuilderConfigFile = Path.Combine(webServerDirectoryPath, "Manager", "App_Data", "ApplicationBuilderConfig.xml");
                 Util.UpdateApplicationBuilderConfig(appBuilderConfigFile, "DefaultPort", httpPort.ToString());
                 Util.UpdateApplicationBuilderConfig(appBuilderConfigFile, "DefaultSSLPort", httpsPort.ToString());
 
-                string webConfigApath = Path.Combine(webServerDirectoryPath, @"Security\web.config");
+                string webConfigApath = Path.Combine(webServerDirectoryPath, "Security", "web.config");
                 Util.UpdateWebConfigAppSetting(webConfigApath, "HttpPort", httpPort.ToString());
                 Util.UpdateWebConfigAppSetting(webConfigApath, "SSLPort",httpsPort.ToString());
 
@@ -129,7 +130,7 @@ namespace WebPostInstall
 
                 //Migrate registered datasources to new ags instance
                 string webProtocal = Convert.ToBoolean(ConfigurationManager.AppSettings["Use_https"]) ? "https" : "http";
-                Util.MigrateDataSourcesForManager(webProtocal, Port, computerName, instanceName, webServerDirectoryPath, WebServerName);
+                Util.MigrateDataSourcesForManager(webProtocal, httpPort.ToString(), computerName, instanceName, webServerDirectoryPath, WebServerName);
 
                 result = true;
             }
