@@ -6,7 +6,7 @@ using GisServer;
 
 namespace ESRI.ArcGIS.Server
 {
-    public class ServerObjectConfiguration : IServerObjectConfiguration, IServerObjectConfigurationInfo2
+    public partial class ServerObjectConfiguration : IServerObjectConfiguration, IServerObjectConfigurationInfo2
     {
         private readonly ServerStore store;
         private readonly ServiceConfiguration service;
