@@ -83,6 +83,8 @@ namespace WindowsHost.DirectoryServices
         {
             if (methodName == "members")
                 return GroupMembers();
+            if (methodName == "Add" || methodName == "SetPassword" || methodName == "Put")
+                return InvokeChange(methodName, args);
             if (methodName != "groups")
                 throw new COMException("Unknown directory method: " + methodName);
             string[] segments = Segments;

@@ -9,7 +9,7 @@ using System.Xml;
 
 namespace WindowsHost
 {
-    public static class HostAccounts
+    public static partial class HostAccounts
     {
         private static string filePath;
 

@@ -1,6 +1,7 @@
 // Stand-in for the web server's metabase (ADSI "IIS://host/W3SVC" paths), which does not exist here. There is one web
 // site, "Default Web Site" (ID 1): its root folder is named by appSettings "IISWebSiteRoot" (relative to the
-// application's folder), its bindings by "IISWebSiteBindings" (default ":80:"). Its virtual directories are the
+// application's folder), its bindings by "IISWebSiteBindings" (default ":80:"; several ';'-separated) and
+// "IISWebSiteSecureBindings" (default none). Its virtual directories are the
 // folders under the root: IIS://host/W3SVC/1/Root/a/b is the folder <root>/a/b.
 using System;
 using System.Collections.Generic;
@@ -88,8 +89,8 @@ namespace WindowsHost.DirectoryServices
             else if (segments.Length == 2)
             {
                 values["ServerComment"] = "Default Web Site";
-                string bindings = ConfigurationManager.AppSettings["IISWebSiteBindings"];
-                values["ServerBindings"] = string.IsNullOrEmpty(bindings) ? ":80:" : bindings;
+                values["ServerBindings"] = Bindings("IISWebSiteBindings", ":80:");
+                values["SecureBindings"] = Bindings("IISWebSiteSecureBindings", null);
             }
             else
             {
@@ -97,6 +98,16 @@ namespace WindowsHost.DirectoryServices
                 values["AppRoot"] = "/LM/W3SVC/" + SiteId + "/" + string.Join("/", segments, 2, segments.Length - 2);
             }
             return values;
+        }
+
+        /// <summary>A bindings setting: one binding as a string, several (';'-separated) as an object array.</summary>
+        private static object Bindings(string key, string fallback)
+        {
+            string setting = ConfigurationManager.AppSettings[key];
+            if (string.IsNullOrEmpty(setting))
+                return fallback;
+            string[] bindings = setting.Split(';');
+            return bindings.Length == 1 ? (object)setting : bindings;
         }
 
         internal DirectoryEntry[] IisChildren()

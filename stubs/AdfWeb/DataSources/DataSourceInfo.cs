@@ -6,7 +6,7 @@ namespace ESRI.ArcGIS.ADF.Web.DataSources
     {
         public DataSourceInfo() { }
 
-        public DataSourceInfo(string dataSourceType, ESRI.ArcGIS.ADF.Identity identity, string dataSourceDefinition)
+        public DataSourceInfo(string dataSourceDefinition, ESRI.ArcGIS.ADF.Identity identity, string dataSourceType)
         {
             DataSourceType = dataSourceType;
             Identity = identity;

@@ -6,7 +6,7 @@ using System.Xml;
 
 namespace ESRI.ArcGIS.ADF.Web.DataSources
 {
-    public class DataSourceInfoCollection : List<DataSourceInfo>
+    public partial class DataSourceInfoCollection : List<DataSourceInfo>
     {
         public DataSourceInfoCollection() { }
 
@@ -20,9 +20,9 @@ namespace ESRI.ArcGIS.ADF.Web.DataSources
             foreach (XmlElement source in doc.DocumentElement.GetElementsByTagName("DataSource"))
             {
                 string identity = source.GetAttribute("identity");
-                Add(new DataSourceInfo(source.GetAttribute("type"),
+                Add(new DataSourceInfo(source.GetAttribute("definition"),
                     identity.Length == 0 ? null : ESRI.ArcGIS.ADF.Identity.FromString(identity),
-                    source.GetAttribute("definition")));
+                    source.GetAttribute("type")));
             }
         }
     }
