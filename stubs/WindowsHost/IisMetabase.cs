@@ -1,8 +1,8 @@
 // Stand-in for the web server's metabase (ADSI "IIS://host/W3SVC" paths), which does not exist here. There is one web
 // site, "Default Web Site" (ID 1): its root folder is named by appSettings "IISWebSiteRoot" (relative to the
 // application's folder), its bindings by "IISWebSiteBindings" (default ":80:"; several ';'-separated) and
-// "IISWebSiteSecureBindings" (default none). Its virtual directories are the
-// folders under the root: IIS://host/W3SVC/1/Root/a/b is the folder <root>/a/b.
+// "IISWebSiteSecureBindings" (default none). Its virtual directories are the folders under the root:
+// IIS://host/W3SVC/1/Root/a/b is the folder <root>/a/b.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -30,7 +30,9 @@ namespace WindowsHost.DirectoryServices
                 string setting = ConfigurationManager.AppSettings["IISWebSiteRoot"];
                 if (string.IsNullOrEmpty(setting))
                     throw new COMException("No web site root is set (appSettings IISWebSiteRoot).");
-                return IOPath.GetFullPath(IOPath.Combine(AppDomain.CurrentDomain.BaseDirectory, setting.TrimStart('~', '/')));
+                if (setting.StartsWith("~"))
+                    setting = setting.TrimStart('~', '/');
+                return IOPath.GetFullPath(IOPath.Combine(AppDomain.CurrentDomain.BaseDirectory, setting));
             }
         }
 
