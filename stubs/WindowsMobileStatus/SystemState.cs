@@ -1,10 +1,10 @@
 // Stand-in for the Windows Mobile state broker (Microsoft.WindowsMobile.Status.SystemState): the device's battery,
-// connection and cradle state. A desktop has no such broker, so each value is read from the running program's
-// appSettings (keys "Device.<PropertyName>", e.g. Device.PowerBatteryState = Normal, Device.CradlePresent = true,
+// connection and cradle state. A desktop has no such broker, so each value is read from the appSettings of the running
+// program's configuration file (keys "Device.<PropertyName>", e.g. Device.PowerBatteryState = Normal, Device.CradlePresent = true,
 // Device.ConnectionsNetworkDescriptions = "Office LAN;Internet"); a missing key reads as the state of a desktop
 // (AC power, no connections, not cradled). The values are fixed for a run, so Changed is never raised.
 using System;
-using System.Configuration;
+using System.Xml;
 
 namespace Microsoft.WindowsMobile.Status
 {
@@ -68,17 +68,29 @@ namespace Microsoft.WindowsMobile.Status
         /// <summary>Connection descriptions are one ';'-separated string; no connection of a kind is the empty string.</summary>
         private static string ReadText(string name)
         {
-            return ConfigurationManager.AppSettings["Device." + name] ?? string.Empty;
+            return Setting(name) ?? string.Empty;
         }
 
         private static T Read<T>(string name, T absent)
         {
-            string text = ConfigurationManager.AppSettings["Device." + name];
+            string text = Setting(name);
             if (string.IsNullOrEmpty(text))
                 return absent;
             if (typeof(T).IsEnum)
                 return (T)Enum.Parse(typeof(T), text, true);
             return (T)Convert.ChangeType(text, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The setting "Device.name" of the program's configuration file, read from the file itself.</summary>
+        private static string Setting(string name)
+        {
+            string file = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+            if (!System.IO.File.Exists(file))
+                return null;
+            XmlDocument configuration = new XmlDocument();
+            configuration.Load(file);
+            XmlElement setting = (XmlElement)configuration.SelectSingleNode("/configuration/appSettings/add[@key='Device." + name + "']");
+            return setting == null ? null : setting.GetAttribute("value");
         }
     }
 }
