@@ -35,6 +35,8 @@ http {
     root $web;
     # The GIS server's output directory (exported map images), at the URL its directories.xml gives it.
     location /output/ { alias $GIS_SERVER_STORE/directories/output/; }
+    # The mobile application asks for the project catalog at /Mobile/ (the web server's paths ignore case).
+    rewrite ^/Mobile/(.*)\$ /mobile/\$1 last;
     location / {
       fastcgi_pass 127.0.0.1:$fcgi;
       include /etc/nginx/fastcgi_params;

@@ -59,10 +59,10 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
             }
         }
 
-        /// <summary>The catalog web root (web/Mobile) over HTTP: requests are handed to it through the ASP.NET pipeline.</summary>
+        /// <summary>The catalog web root (web/mobile, at /Mobile) over HTTP: requests are handed to it through the ASP.NET pipeline.</summary>
         private sealed class CatalogServer : IDisposable
         {
-            private readonly TestSupport.AspNetHost m_web = new TestSupport.AspNetHost(Path.Combine(AppHost.Bin, "../../../../../web/Mobile"), "/Mobile");
+            private readonly TestSupport.AspNetHost m_web = new TestSupport.AspNetHost(Path.Combine(AppHost.Bin, "../../../../../web/mobile"), "/Mobile");
             private readonly HttpListener m_listener = new HttpListener();
             public string Host { get; private set; }
 
