@@ -35,6 +35,8 @@ http {
     root $web;
     # The GIS server's output directory (exported map images), at the URL its directories.xml gives it.
     location /output/ { alias $GIS_SERVER_STORE/directories/output/; }
+    # The GIS server's SOAP catalog answers at /services itself, the root of the services application.
+    location = /services { rewrite ^ /services/ last; }
     location / {
       fastcgi_pass 127.0.0.1:$fcgi;
       include /etc/nginx/fastcgi_params;

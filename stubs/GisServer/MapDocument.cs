@@ -35,7 +35,7 @@ namespace GisServer
         }
     }
 
-    public class Layer
+    public partial class Layer
     {
         [XmlAttribute("id")] public int Id;
         [XmlAttribute("name")] public string Name;
@@ -73,7 +73,7 @@ namespace GisServer
         }
     }
 
-    public class Field
+    public partial class Field
     {
         [XmlAttribute("name")] public string Name;
         /// <summary>OID, Integer, SmallInteger, Double, Single, String, Date, Geometry, GlobalID.</summary>

@@ -6,85 +6,30 @@
  *
  * Storage, in the cache folder:
  *   MapSchema.bin  the server's schema response as received: a status byte, then UTF-8 lines of
- *                  tab-separated records: NAME, COORDSYS, FULLEXTENT, INITIALEXTENT, ORIGIN (x, y,
- *                  xy scale), WORKSPACE (id, name, version) with PROPERTY lines, LAYER (id, type,
- *                  name, geometry type, feature class, workspace id, editing flags, visible,
- *                  minimum scale, maximum scale, transparency, extent) with FIELD lines (name,
- *                  alias, type, length, nullable, editable, default; the object id field comes
- *                  last, where the SDK looks for it) and DISPLAYFIELD.
+ *                  tab-separated records: CACHE (format version 1), NAME, COORDSYS, FULLEXTENT,
+ *                  INITIALEXTENT, ORIGIN (x, y, xy scale), WORKSPACE (id, name, default version)
+ *                  with PROPERTY lines, LAYER (id, type, name, geometry type, feature class,
+ *                  workspace id, editing flags, visible, minimum scale, maximum scale,
+ *                  transparency, extent) with FIELD lines (name, alias, type, length, nullable,
+ *                  editable, default), each followed by its DOMAIN (name, and minimum and maximum
+ *                  for a range) and CODE lines (value, label), then GEOMETRYFIELD, SUBTYPEFIELD
+ *                  with SUBTYPE lines (code, label), DISPLAYFIELD, and NATIVESIZE (width, height in
+ *                  pixels) for a raster layer.
  *   Features.bin   one line per feature: F, layer id, fid, edit state, shape, then one value per
- *                  field ("\N" for null; an object id field reads the fid). A shape is its parts
- *                  separated by ';', each a list of "x y" coordinates separated by ','.
- * The download and upload formats of the synchronisation requests are not read here.
+ *                  field ("\N" for null; an object id field reads the fid); after a modified or
+ *                  deleted feature, an O line holds its values as downloaded. A shape is its parts
+ *                  separated by ';', each a list of "x y" coordinates separated by ','. C lines
+ *                  (layer id, extent) are the extents downloaded whole, V lines (layer id, name) a
+ *                  layer's version.
+ *   Tile_<layer>_<level>_<column>_<row>.bin   a raster tile's picture (see Raster.c).
+ * A cache opened with a Crypto keeps its files encrypted (see cache_write). The formats of the
+ * synchronisation requests are read in Edits.c.
  */
 #include <math.h>
+#include <stdarg.h>
 #include <stdio.h>
 #include <strings.h>
-#include "MobileCore.h"
-
-enum { FT_INT16 = 0, FT_INT32 = 1, FT_SINGLE = 2, FT_DOUBLE = 3, FT_STRING = 4, FT_DATE = 5, FT_OID = 6,
-       FT_GEOMETRY = 7, FT_BLOB = 8, FT_RASTER = 9, FT_GUID = 10, FT_GLOBALID = 11 };
-enum { ES_ORIGINAL = 0, ES_CURRENT = 1, ES_ADDED = 2, ES_MODIFIED = 3, ES_DELETED = 4 };
-enum { GT_NULL = 0, GT_POINT = 1, GT_MULTIPOINT = 2, GT_POLYLINE = 3, GT_POLYGON = 4 };
-
-typedef struct Cache Cache;
-typedef struct Layer Layer;
-
-typedef struct
-{
-    wchar16 *name, *alias, *defaultValue;
-    int type, length;
-    uint8_t nullable, editable;
-} Field;
-
-typedef struct
-{
-    int fid, state;
-    int partCount, pointCount;
-    int *partCounts;
-    double *xy;
-    Env extent;
-    char **values;
-} Feature;
-
-struct Layer
-{
-    Cache *cache;
-    int id, type, geometryType, workspaceId, editing;
-    uint8_t visible, allowDuplicateLabels;
-    short transparency;
-    double minScale, maxScale;
-    Env extent;
-    wchar16 *name, *featureClass, *version, *displayField, *geometryField, *fidField;
-    Field *fields;
-    int fieldCount;
-    Feature **features;
-    int featureCount;
-    Env *cached;
-    int cachedCount;
-};
-
-typedef struct
-{
-    int id;
-    wchar16 *name, *version;
-    wchar16 **propertyNames, **propertyValues;
-    int propertyCount;
-} Workspace;
-
-struct Cache
-{
-    char *path;
-    wchar16 *name, *coordsys;
-    Env fullExtent, initialExtent;
-    double xOrigin, yOrigin, xyScale;
-    Workspace *workspaces;
-    int workspaceCount;
-    Layer **layers;
-    int layerCount;
-    int dirty;
-    uint32_t checksum;
-};
+#include "Cache.h"
 
 /* ---------------------------------------------------------------- helpers */
 
@@ -113,7 +58,7 @@ static char *read_file(const char *path, size_t *size)
     return data;
 }
 
-static char *path_join(const char *folder, const char *name)
+char *path_join(const char *folder, const char *name)
 {
     char *path = malloc(strlen(folder) + strlen(name) + 2);
     sprintf(path, "%s/%s", folder, name);
@@ -122,6 +67,105 @@ static char *path_join(const char *folder, const char *name)
             *p = '/';
     return path;
 }
+
+/* ---------------------------------------------------------------- encryption */
+
+/*
+ * An encrypted cache file is the magic "MCRYPT1" and a NUL, then RC4 (the stream cipher of the
+ * Windows crypto providers) with the caller's key over a check block of eight bytes and the data.
+ * A file that is read without its key, or with another key, fails the check.
+ */
+static const char s_magic[8] = "MCRYPT1";
+static const uint8_t s_check[8] = { 'M', 'O', 'B', 'I', 'L', 'E', 'O', 'K' };
+
+static void rc4(const Crypto *crypto, uint8_t *data, size_t size)
+{
+    uint8_t s[256];
+    for (int i = 0; i < 256; i++)
+        s[i] = (uint8_t)i;
+    for (int i = 0, j = 0; i < 256; i++)
+    {
+        j = (j + s[i] + crypto->key[i % crypto->length]) & 255;
+        uint8_t t = s[i]; s[i] = s[j]; s[j] = t;
+    }
+    for (size_t k = 0, i = 0, j = 0; k < size; k++)
+    {
+        i = (i + 1) & 255;
+        j = (j + s[i]) & 255;
+        uint8_t t = s[i]; s[i] = s[j]; s[j] = t;
+        data[k] ^= s[(s[i] + s[j]) & 255];
+    }
+}
+
+/* reads a file of the cache (decrypted); NULL when it is missing, or (with *failed set) unreadable */
+char *cache_read(Cache *cache, const char *folder, const char *name, size_t *size, int *failed)
+{
+    char *path = path_join(folder, name);
+    char *data = read_file(path, size);
+    free(path);
+    *failed = 0;
+    if (!data || *size < 16 || memcmp(data, s_magic, 8) != 0)
+        return data;
+    if (cache->crypto)
+    {
+        rc4(cache->crypto, (uint8_t *)data + 8, *size - 8);
+        if (memcmp(data + 8, s_check, 8) == 0)
+        {
+            *size -= 16;
+            memmove(data, data + 16, *size);
+            data[*size] = 0;
+            return data;
+        }
+    }
+    free(data);
+    *failed = 1;
+    return NULL;
+}
+
+int cache_write(Cache *cache, const char *folder, const char *name, const uint8_t *data, size_t size)
+{
+    char *path = path_join(folder, name);
+    FILE *file = fopen(path, "wb");
+    free(path);
+    if (!file)
+        return 0;
+    size_t written = 0;
+    if (cache->crypto)
+    {
+        uint8_t *block = malloc(size + 16);
+        memcpy(block, s_magic, 8);
+        memcpy(block + 8, s_check, 8);
+        memcpy(block + 16, data, size);
+        rc4(cache->crypto, block + 8, size + 8);
+        written = fwrite(block, 1, size + 16, file) - 16;
+        free(block);
+    }
+    else
+        written = fwrite(data, 1, size, file);
+    fclose(file);
+    return written == size;
+}
+
+/*
+ * The provider and key handles of a Windows crypto provider stand for the key here: the key
+ * handle is the address of the key's PLAINTEXTKEYBLOB (type 8, version 2, algorithm CALG_RC4
+ * 0x6801, the key's length in bytes, then the key), as CryptImportKey takes it.
+ */
+Crypto *MSCrypto_Create(void *provider, const uint8_t *key)
+{
+    if (!provider || !key || key[0] != 8 || key[1] != 2 || key[4] != 0x01 || key[5] != 0x68)
+        return NULL;
+    uint32_t length;
+    memcpy(&length, key + 8, 4);
+    if (length < 5 || length > 256)
+        return NULL;
+    Crypto *crypto = calloc(1, sizeof(Crypto));
+    memcpy(crypto->key, key + 12, length);
+    crypto->length = (int)length;
+    return crypto;
+}
+
+void Crypto_Release(Crypto *crypto) { free(crypto); }
 
 /* splits a line into tab-separated fields in place; returns the field count */
 static int split(char *line, char **fields, int max)
@@ -156,19 +200,42 @@ static char *unescape(const char *text)
     return result;
 }
 
-static void write_escaped(FILE *file, const char *text)
+typedef struct { char *data; size_t size, capacity; } Text;
+
+static void text_add(Text *text, const char *s, size_t n)
+{
+    if (text->size + n + 1 > text->capacity)
+    {
+        text->capacity = (text->size + n + 1) * 2;
+        text->data = realloc(text->data, text->capacity);
+    }
+    memcpy(text->data + text->size, s, n);
+    text->size += n;
+}
+
+static void text_printf(Text *text, const char *format, ...)
+{
+    char buffer[512];
+    va_list args;
+    va_start(args, format);
+    int n = vsnprintf(buffer, sizeof buffer, format, args);
+    va_end(args);
+    text_add(text, buffer, (size_t)n);
+}
+
+static void write_escaped(Text *file, const char *text)
 {
     if (!text)
     {
-        fputs("\\N", file);
+        text_add(file, "\\N", 2);
         return;
     }
     for (const char *p = text; *p; p++)
     {
-        if (*p == '\t') fputs("\\t", file);
-        else if (*p == '\n') fputs("\\n", file);
-        else if (*p == '\\') fputs("\\\\", file);
-        else fputc(*p, file);
+        if (*p == '\t') text_add(file, "\\t", 2);
+        else if (*p == '\n') text_add(file, "\\n", 2);
+        else if (*p == '\\') text_add(file, "\\\\", 2);
+        else text_add(file, p, 1);
     }
 }
 
@@ -180,31 +247,50 @@ static void read_env(char **fields, Env *env)
     env->maxy = atof(fields[3]);
 }
 
-static int env_intersects(const Env *a, const Env *b)
+int env_intersects(const Env *a, const Env *b)
 {
     return !(b->minx > a->maxx || b->maxx < a->minx || b->miny > a->maxy || b->maxy < a->miny);
 }
 
-static int env_contains(const Env *a, const Env *b)
+int env_contains(const Env *a, const Env *b)
 {
     return b->minx >= a->minx && b->maxx <= a->maxx && b->miny >= a->miny && b->maxy <= a->maxy;
 }
 
-static const Env s_empty = { NAN, NAN, NAN, NAN };
+const Env s_empty = { NAN, NAN, NAN, NAN };
 
 /* ---------------------------------------------------------------- features */
 
+void feature_set_shape(Feature *feature, const int *partCounts, int partCount, const double *xy, int pointCount)
+{
+    free(feature->partCounts);
+    free(feature->xy);
+    feature->partCount = partCount;
+    feature->pointCount = pointCount;
+    feature->partCounts = malloc(sizeof(int) * (size_t)(partCount > 0 ? partCount : 1));
+    memcpy(feature->partCounts, partCounts, sizeof(int) * (size_t)partCount);
+    feature->xy = malloc(sizeof(double) * 2 * (size_t)(pointCount > 0 ? pointCount : 1));
+    memcpy(feature->xy, xy, sizeof(double) * 2 * (size_t)pointCount);
+    feature->extent = s_empty;
+    for (int i = 0; i < pointCount; i++)
+    {
+        double x = xy[i * 2], y = xy[i * 2 + 1];
+        if (i == 0 || x < feature->extent.minx) feature->extent.minx = x;
+        if (i == 0 || x > feature->extent.maxx) feature->extent.maxx = x;
+        if (i == 0 || y < feature->extent.miny) feature->extent.miny = y;
+        if (i == 0 || y > feature->extent.maxy) feature->extent.maxy = y;
+    }
+}
+
 static void parse_shape(Feature *feature, const char *shape)
 {
-    feature->extent = s_empty;
-    if (!shape || !*shape)
-        return;
-    int capacity = 16;
-    feature->xy = malloc(sizeof(double) * (size_t)capacity * 2);
-    const char *p = shape;
+    int partCount = 0, pointCount = 0, capacity = 16;
+    int *parts = NULL;
+    double *xy = malloc(sizeof(double) * (size_t)capacity * 2);
+    const char *p = shape ? shape : "";
     while (*p)
     {
-        feature->partCounts = realloc(feature->partCounts, sizeof(int) * (size_t)(feature->partCount + 1));
+        parts = realloc(parts, sizeof(int) * (size_t)(partCount + 1));
         int count = 0;
         while (*p && *p != ';')
         {
@@ -213,36 +299,40 @@ static void parse_shape(Feature *feature, const char *shape)
             if (end == p)
                 break;
             double y = strtod(end, &end);
-            if (feature->pointCount == capacity)
+            if (pointCount == capacity)
             {
                 capacity *= 2;
-                feature->xy = realloc(feature->xy, sizeof(double) * (size_t)capacity * 2);
+                xy = realloc(xy, sizeof(double) * (size_t)capacity * 2);
             }
-            feature->xy[feature->pointCount * 2] = x;
-            feature->xy[feature->pointCount * 2 + 1] = y;
-            if (feature->pointCount == 0 || x < feature->extent.minx) feature->extent.minx = x;
-            if (feature->pointCount == 0 || x > feature->extent.maxx) feature->extent.maxx = x;
-            if (feature->pointCount == 0 || y < feature->extent.miny) feature->extent.miny = y;
-            if (feature->pointCount == 0 || y > feature->extent.maxy) feature->extent.maxy = y;
-            feature->pointCount++;
+            xy[pointCount * 2] = x;
+            xy[pointCount * 2 + 1] = y;
+            pointCount++;
             count++;
             p = end;
             while (*p == ',' || *p == ' ')
                 p++;
         }
-        feature->partCounts[feature->partCount++] = count;
+        parts[partCount++] = count;
         if (*p == ';')
             p++;
+        else if (*p)
+            break;
     }
+    feature_set_shape(feature, parts, partCount, xy, pointCount);
+    free(parts);
+    free(xy);
 }
 
-static void free_feature(Feature *feature, int fieldCount)
+void feature_free(Feature *feature, int fieldCount)
 {
+    if (!feature)
+        return;
     for (int i = 0; i < fieldCount; i++)
         free(feature->values[i]);
     free(feature->values);
     free(feature->partCounts);
     free(feature->xy);
+    feature_free(feature->original, fieldCount);
     free(feature);
 }
 
@@ -254,23 +344,63 @@ static Layer *find_layer(Cache *cache, int id)
     return NULL;
 }
 
-static void load_features(Cache *cache)
+Feature *layer_find_feature(Layer *layer, int fid)
 {
-    char *path = path_join(cache->path, "Features.bin");
+    for (int i = 0; i < layer->featureCount; i++)
+        if (layer->features[i]->fid == fid)
+            return layer->features[i];
+    return NULL;
+}
+
+void layer_add_feature(Layer *layer, Feature *feature)
+{
+    layer->features = realloc(layer->features, sizeof(Feature *) * (size_t)(layer->featureCount + 1));
+    layer->features[layer->featureCount++] = feature;
+    layer->cache->dirty = 1;
+}
+
+/* removes the feature at an index, keeping the order of the others */
+void layer_remove_feature(Layer *layer, int index)
+{
+    feature_free(layer->features[index], layer->fieldCount);
+    memmove(layer->features + index, layer->features + index + 1, sizeof(Feature *) * (size_t)(layer->featureCount - index - 1));
+    layer->featureCount--;
+    layer->cache->dirty = 1;
+}
+
+static int load_features(Cache *cache)
+{
     size_t size;
-    char *data = read_file(path, &size);
-    free(path);
+    int failed;
+    char *data = cache_read(cache, cache->path, "Features.bin", &size, &failed);
     if (!data)
-        return;
+        return !failed;
     char *fields[256];
+    Feature *last = NULL;
     for (char *line = strtok(data, "\n"); line; line = strtok(NULL, "\n"))
     {
         size_t n = strlen(line);
         if (n && line[n - 1] == '\r')
             line[n - 1] = 0;
         int count = split(line, fields, 256);
-        Layer *layer;
-        if (count < 5 || strcmp(fields[0], "F") != 0 || !(layer = find_layer(cache, atoi(fields[1]))))
+        Layer *layer = count > 2 ? find_layer(cache, atoi(fields[1])) : NULL;
+        if (!layer)
+            continue;
+        if (strcmp(fields[0], "C") == 0 && count > 5)
+        {
+            Env extent;
+            read_env(fields + 2, &extent);
+            layer->cached = realloc(layer->cached, sizeof(Env) * (size_t)(layer->cachedCount + 1));
+            layer->cached[layer->cachedCount++] = extent;
+            continue;
+        }
+        if (strcmp(fields[0], "V") == 0)
+        {
+            free(layer->version);
+            layer->version = u16_from_utf8(fields[2]);
+            continue;
+        }
+        if (count < 5 || (strcmp(fields[0], "F") != 0 && strcmp(fields[0], "O") != 0))
             continue;
         Feature *feature = calloc(1, sizeof(Feature));
         feature->fid = atoi(fields[2]);
@@ -279,84 +409,134 @@ static void load_features(Cache *cache)
         feature->values = calloc((size_t)(layer->fieldCount ? layer->fieldCount : 1), sizeof(char *));
         for (int i = 0; i < layer->fieldCount && i + 5 < count; i++)
             feature->values[i] = unescape(fields[i + 5]);
-        layer->features = realloc(layer->features, sizeof(Feature *) * (size_t)(layer->featureCount + 1));
-        layer->features[layer->featureCount++] = feature;
+        if (fields[0][0] == 'O' && last && last->fid == feature->fid)
+            last->original = feature;
+        else
+        {
+            layer->features = realloc(layer->features, sizeof(Feature *) * (size_t)(layer->featureCount + 1));
+            layer->features[layer->featureCount++] = feature;
+            last = feature;
+        }
     }
     free(data);
+    return 1;
+}
+
+static void save_feature(Text *file, Layer *layer, Feature *feature, const char *kind)
+{
+    text_printf(file, "%s\t%d\t%d\t%d\t", kind, layer->id, feature->fid, feature->state);
+    for (int p = 0, i = 0; p < feature->partCount; p++)
+    {
+        if (p)
+            text_add(file, ";", 1);
+        for (int k = 0; k < feature->partCounts[p]; k++, i++)
+            text_printf(file, "%s%.17g %.17g", k ? "," : "", feature->xy[i * 2], feature->xy[i * 2 + 1]);
+    }
+    for (int i = 0; i < layer->fieldCount; i++)
+    {
+        text_add(file, "\t", 1);
+        write_escaped(file, feature->values[i]);
+    }
+    text_add(file, "\n", 1);
 }
 
 static void save_features(Cache *cache)
 {
-    char *path = path_join(cache->path, "Features.bin");
-    FILE *file = fopen(path, "wb");
-    free(path);
-    if (!file)
-        return;
+    Text file = { 0 };
     for (int l = 0; l < cache->layerCount; l++)
     {
         Layer *layer = cache->layers[l];
+        for (int c = 0; c < layer->cachedCount; c++)
+            text_printf(&file, "C\t%d\t%.17g\t%.17g\t%.17g\t%.17g\n", layer->id, layer->cached[c].minx, layer->cached[c].miny,
+                        layer->cached[c].maxx, layer->cached[c].maxy);
+        char *version = utf8_from_u16(layer->version);
+        text_printf(&file, "V\t%d\t%s\n", layer->id, version);
+        free(version);
         for (int f = 0; f < layer->featureCount; f++)
         {
-            Feature *feature = layer->features[f];
-            fprintf(file, "F\t%d\t%d\t%d\t", layer->id, feature->fid, feature->state);
-            for (int p = 0, i = 0; p < feature->partCount; p++)
-            {
-                if (p)
-                    fputc(';', file);
-                for (int k = 0; k < feature->partCounts[p]; k++, i++)
-                    fprintf(file, "%s%.17g %.17g", k ? "," : "", feature->xy[i * 2], feature->xy[i * 2 + 1]);
-            }
-            for (int i = 0; i < layer->fieldCount; i++)
-            {
-                fputc('\t', file);
-                write_escaped(file, feature->values[i]);
-            }
-            fputc('\n', file);
+            save_feature(&file, layer, layer->features[f], "F");
+            if (layer->features[f]->original)
+                save_feature(&file, layer, layer->features[f]->original, "O");
         }
     }
-    fclose(file);
+    cache_write(cache, cache->path, "Features.bin", (const uint8_t *)file.data, file.size);
+    free(file.data);
     cache->dirty = 0;
 }
 
 /* ---------------------------------------------------------------- cache */
 
-void *MSCrypto_Create(void *provider, void *key) { return NULL; }
-void Crypto_Release(void *crypto) { }
+Cache *MapCache_Create(Crypto *crypto)
+{
+    Cache *cache = calloc(1, sizeof(Cache));
+    if (crypto)
+    {
+        cache->crypto = malloc(sizeof(Crypto));
+        *cache->crypto = *crypto;
+    }
+    return cache;
+}
 
-Cache *MapCache_Create(void *crypto) { return calloc(1, sizeof(Cache)); }
-
-/* stores the schema response; an existing cache is not overwritten */
+/* stores the schema response; an existing cache, or a response that reports an error, is not stored */
 uint8_t MapCache_Initialize(Cache *cache, const wchar16 *storagePath, const uint8_t *data, int size)
 {
     char *folder = utf8_from_u16(storagePath);
     char *path = path_join(folder, "MapSchema.bin");
-    free(folder);
     FILE *existing = fopen(path, "rb");
-    if (existing || !data || size < 1)
-    {
-        if (existing)
-            fclose(existing);
-        free(path);
-        return 0;
-    }
-    FILE *file = fopen(path, "wb");
     free(path);
-    if (!file)
-        return 0;
-    size_t written = fwrite(data, 1, (size_t)size, file);
-    fclose(file);
-    return written == (size_t)size;
+    uint8_t result = 0;
+    if (existing)
+        fclose(existing);
+    else if (data && size > 1 && data[0] == 0)
+        result = (uint8_t)cache_write(cache, folder, "MapSchema.bin", data, (size_t)size);
+    free(folder);
+    return result;
+}
+
+static Domain *read_domain(Domain *domain, char **fields, int count, int fieldType)
+{
+    memset(domain, 0, sizeof(Domain));
+    domain->fieldType = fieldType;
+    domain->name = u16_from_utf8(count > 1 ? fields[1] : "");
+    domain->type = count > 3 ? 1 : 2;
+    if (count > 3)
+    {
+        domain->min = strdup(fields[2]);
+        domain->max = strdup(fields[3]);
+    }
+    return domain;
+}
+
+static void add_code(Domain *domain, const char *code, const char *label)
+{
+    domain->codes = realloc(domain->codes, sizeof(char *) * (size_t)(domain->count + 1));
+    domain->labels = realloc(domain->labels, sizeof(wchar16 *) * (size_t)(domain->count + 1));
+    domain->codes[domain->count] = strdup(code);
+    domain->labels[domain->count++] = u16_from_utf8(label);
+}
+
+static void free_domain(Domain *domain)
+{
+    for (int i = 0; i < domain->count; i++)
+    {
+        free(domain->codes[i]);
+        free(domain->labels[i]);
+    }
+    free(domain->codes);
+    free(domain->labels);
+    free(domain->name);
+    free(domain->min);
+    free(domain->max);
 }
 
 int MapCache_Open(Cache *cache, const wchar16 *storagePath)
 {
     cache->path = utf8_from_u16(storagePath);
-    char *path = path_join(cache->path, "MapSchema.bin");
     size_t size;
-    char *data = read_file(path, &size);
-    free(path);
+    int failed;
+    char *data = cache_read(cache, cache->path, "MapSchema.bin", &size, &failed);
     if (!data)
-        return 1; /* FileNotFound */
+        return failed ? 3 : 1; /* Failure, FileNotFound */
     if (size < 2 || data[0] != 0)
     {
         free(data);
@@ -368,6 +548,7 @@ int MapCache_Open(Cache *cache, const wchar16 *storagePath)
     cache->fullExtent = cache->initialExtent = s_empty;
     char *fields[32];
     Layer *layer = NULL;
+    Field *field = NULL;
     Workspace *workspace = NULL;
     int version = 0;
     for (char *line = strtok(data + 1, "\n"); line; line = strtok(NULL, "\n"))
@@ -412,6 +593,7 @@ int MapCache_Open(Cache *cache, const wchar16 *storagePath)
         else if (strcmp(kind, "LAYER") == 0 && count > 15)
         {
             layer = calloc(1, sizeof(Layer));
+            field = NULL;
             layer->cache = cache;
             layer->id = atoi(fields[1]);
             layer->type = atoi(fields[2]);
@@ -425,7 +607,15 @@ int MapCache_Open(Cache *cache, const wchar16 *storagePath)
             layer->maxScale = atof(fields[10]);
             layer->transparency = (short)atoi(fields[11]);
             read_env(fields + 12, &layer->extent);
+            layer->subtypeField = -1;
+            /* a layer starts in its workspace's default version */
             layer->version = u16_from_utf8("");
+            for (int w = 0; w < cache->workspaceCount; w++)
+                if (cache->workspaces[w].id == layer->workspaceId)
+                {
+                    free(layer->version);
+                    layer->version = u16_dup(cache->workspaces[w].version);
+                }
             layer->geometryField = u16_from_utf8("SHAPE");
             layer->displayField = u16_from_utf8("");
             layer->fidField = u16_from_utf8("OBJECTID");
@@ -435,7 +625,8 @@ int MapCache_Open(Cache *cache, const wchar16 *storagePath)
         else if (strcmp(kind, "FIELD") == 0 && count > 6 && layer)
         {
             layer->fields = realloc(layer->fields, sizeof(Field) * (size_t)(layer->fieldCount + 1));
-            Field *field = &layer->fields[layer->fieldCount++];
+            field = &layer->fields[layer->fieldCount++];
+            memset(field, 0, sizeof(Field));
             field->name = u16_from_utf8(fields[1]);
             field->alias = u16_from_utf8(fields[2]);
             field->type = atoi(fields[3]);
@@ -451,16 +642,43 @@ int MapCache_Open(Cache *cache, const wchar16 *storagePath)
                 layer->fidField = u16_dup(field->name);
             }
         }
+        else if (strcmp(kind, "DOMAIN") == 0 && field)
+            field->domain = read_domain(malloc(sizeof(Domain)), fields, count, field->type);
+        else if (strcmp(kind, "CODE") == 0 && count > 2 && field && field->domain)
+            add_code(field->domain, fields[1], fields[2]);
+        else if (strcmp(kind, "GEOMETRYFIELD") == 0 && count > 1 && layer)
+        {
+            free(layer->geometryField);
+            layer->geometryField = u16_from_utf8(fields[1]);
+        }
+        else if (strcmp(kind, "SUBTYPEFIELD") == 0 && count > 1 && layer)
+        {
+            wchar16 *name = u16_from_utf8(fields[1]);
+            for (int i = 0; i < layer->fieldCount; i++)
+                if (u16_len(name) == u16_len(layer->fields[i].name) && memcmp(name, layer->fields[i].name, u16_len(name) * 2) == 0)
+                    layer->subtypeField = i;
+            free(name);
+            if (layer->subtypeField >= 0)
+                read_domain(&layer->subtypes, fields, 1, layer->fields[layer->subtypeField].type);
+        }
+        else if (strcmp(kind, "SUBTYPE") == 0 && count > 2 && layer && layer->subtypeField >= 0)
+            add_code(&layer->subtypes, fields[1], fields[2]);
         else if (strcmp(kind, "DISPLAYFIELD") == 0 && count > 1 && layer)
         {
             free(layer->displayField);
             layer->displayField = u16_from_utf8(fields[1]);
         }
+        else if (strcmp(kind, "NATIVESIZE") == 0 && count > 2 && layer)
+        {
+            layer->nativeSize.w = atoi(fields[1]);
+            layer->nativeSize.h = atoi(fields[2]);
+        }
     }
     free(data);
     if (version != 1 || !cache->coordsys)
         return version != 1 ? 2 /* InvalidVersion */ : 3;
-    load_features(cache);
+    if (!load_features(cache))
+        return 3;
     return 0; /* Success */
 }
 
@@ -483,13 +701,17 @@ void MapCache_Delete(Cache *cache)
     {
         Layer *layer = cache->layers[l];
         for (int f = 0; f < layer->featureCount; f++)
-            free_feature(layer->features[f], layer->fieldCount);
+            feature_free(layer->features[f], layer->fieldCount);
         for (int i = 0; i < layer->fieldCount; i++)
         {
             free(layer->fields[i].name);
             free(layer->fields[i].alias);
             free(layer->fields[i].defaultValue);
+            if (layer->fields[i].domain)
+                free_domain(layer->fields[i].domain);
+            free(layer->fields[i].domain);
         }
+        free_domain(&layer->subtypes);
         free(layer->fields);
         free(layer->features);
         free(layer->cached);
@@ -519,6 +741,7 @@ void MapCache_Delete(Cache *cache)
     free(cache->name);
     free(cache->coordsys);
     free(cache->path);
+    free(cache->crypto);
     free(cache);
 }
 
@@ -601,6 +824,7 @@ void Layer_SetVersionName(Layer *layer, const wchar16 *version)
 {
     free(layer->version);
     layer->version = u16_dup(version);
+    layer->cache->dirty = 1;
 }
 
 const wchar16 *FeatureLayer_GetFeatureClassName(Layer *layer) { return layer->featureClass; }
@@ -617,9 +841,10 @@ uint8_t FeatureLayer_GetIsFieldNullable(Layer *layer, int i) { return i >= 0 && 
 const wchar16 *FeatureLayer_GetFieldName(Layer *layer, int i) { return i >= 0 && i < layer->fieldCount ? layer->fields[i].name : NULL; }
 const wchar16 *FeatureLayer_GetFieldAliasName(Layer *layer, int i) { return i >= 0 && i < layer->fieldCount ? layer->fields[i].alias : NULL; }
 int FeatureLayer_GetFieldMaxLength(Layer *layer, int i) { return i >= 0 && i < layer->fieldCount ? layer->fields[i].length : 0; }
-int FeatureLayer_GetSubtypeFieldIndex(Layer *layer) { return -1; }
-void *FeatureLayer_GetSubtypes(Layer *layer) { return NULL; }
-void *FeatureLayer_GetDomain(Layer *layer, int field, int subtype) { return NULL; }
+int FeatureLayer_GetSubtypeFieldIndex(Layer *layer) { return layer->subtypeField; }
+Domain *FeatureLayer_GetSubtypes(Layer *layer) { return layer->subtypeField >= 0 ? &layer->subtypes : NULL; }
+/* a field's domain is the same for every subtype */
+Domain *FeatureLayer_GetDomain(Layer *layer, int field, int subtype) { return field >= 0 && field < layer->fieldCount ? layer->fields[field].domain : NULL; }
 int FeatureLayer_GetLabelGroupCount(Layer *layer) { return 0; }
 int FeatureLayer_GetLabelPriority(Layer *layer, int group) { return 0; }
 const wchar16 *FeatureLayer_GetLabelName(Layer *layer, int group) { return NULL; }
@@ -656,17 +881,9 @@ int FeatureLayer_GetFeatureCount(Layer *layer, int editState)
     return count;
 }
 
-static Feature *find_feature(Layer *layer, int fid)
-{
-    for (int i = 0; i < layer->featureCount; i++)
-        if (layer->features[i]->fid == fid)
-            return layer->features[i];
-    return NULL;
-}
-
 int FeatureLayer_GetFeatureEditState(Layer *layer, int fid)
 {
-    Feature *feature = find_feature(layer, fid);
+    Feature *feature = layer_find_feature(layer, fid);
     return feature ? (feature->state == ES_ORIGINAL ? ES_CURRENT : feature->state) : 0;
 }
 
@@ -678,12 +895,16 @@ uint8_t FeatureLayer_HasEdits(Layer *layer)
     return 0;
 }
 
+/* a new feature's id: negative, below every id given before, so that rows not yet saved differ */
 int FeatureLayer_GetNewFeatureID(Layer *layer)
 {
-    int fid = -1;
+    core_lock();
     for (int i = 0; i < layer->featureCount; i++)
-        if (layer->features[i]->fid <= fid)
-            fid = layer->features[i]->fid - 1;
+        if (layer->features[i]->fid <= layer->newFid)
+            layer->newFid = layer->features[i]->fid - 1;
+    int fid = layer->newFid < 0 ? layer->newFid : -1;
+    layer->newFid = fid - 1;
+    core_unlock();
     return fid;
 }
 
@@ -701,6 +922,7 @@ void FeatureLayer_MarkAsCached(Layer *layer, const Env *extent)
         return;
     layer->cached = realloc(layer->cached, sizeof(Env) * (size_t)(layer->cachedCount + 1));
     layer->cached[layer->cachedCount++] = *extent;
+    layer->cache->dirty = 1;
 }
 
 /* the missing area of an extent that is not cached is the extent itself */
@@ -718,91 +940,6 @@ int FeatureLayer_QueryMissingDataAreas(Layer *layer, Env **areas, const Env *ext
 
 void FeatureLayer_FreeMissingDataAreas(Env *areas) { free(areas); }
 
-/* deletes an added feature, marks any other as deleted */
-int FeatureLayer_DeleteFeature(Layer *layer, int fid)
-{
-    core_lock();
-    Feature *feature = find_feature(layer, fid);
-    int result = 0;
-    if (!feature)
-        result = 3; /* InvalidFIDForNewFeature */
-    else if (feature->state == ES_DELETED)
-        result = 4; /* FeatureIsDeleted */
-    else
-    {
-        feature->state = ES_DELETED;
-        layer->cache->dirty = 1;
-    }
-    core_unlock();
-    return result;
-}
-
-/* the data block and download formats are the synchronisation's; they are not read here */
-int FeatureLayer_AddNewFeatureFromDataBlock(Layer *layer, const uint8_t *data) { return 5; }
-int FeatureLayer_ModifyFeatureFromDataBlock(Layer *layer, const uint8_t *data) { return 5; }
-int FeatureLayer_AddNewFeature(Layer *layer, void *feature) { return 5; }
-void FeatureLayer_AddFeatures(Layer *layer, Env *extent, const uint8_t *data, int start) { }
-uint32_t FeatureLayer_StoreBlob(Layer *layer, const uint8_t *data, int size) { return 0; }
-void FeatureLayer_CancelFeatureUpdates(Layer *layer, const uint8_t *data) { }
-void FeatureLayer_CommitFeatures(Layer *layer, int count, const int *oldFids, const int *newFids) { }
-
-int FeatureLayer_RemoveOriginalFeatures(Layer *layer, const Env *extent, const wchar16 *where, uint8_t intersecting)
-{
-    int removed = 0;
-    core_lock();
-    for (int i = 0; i < layer->featureCount; )
-    {
-        Feature *feature = layer->features[i];
-        if (feature->state == ES_ORIGINAL && (!extent || env_intersects(extent, &feature->extent)))
-        {
-            free_feature(feature, layer->fieldCount);
-            layer->features[i] = layer->features[--layer->featureCount];
-            removed++;
-        }
-        else
-            i++;
-    }
-    if (removed)
-        layer->cache->dirty = 1;
-    core_unlock();
-    return removed;
-}
-
-void FeatureLayer_RemoveFeatures(Layer *layer, int count, const int *fids, Env *extent)
-{
-    core_lock();
-    for (int k = 0; k < count; k++)
-        for (int i = 0; i < layer->featureCount; i++)
-            if (layer->features[i]->fid == fids[k])
-            {
-                free_feature(layer->features[i], layer->fieldCount);
-                layer->features[i] = layer->features[--layer->featureCount];
-                layer->cache->dirty = 1;
-                break;
-            }
-    core_unlock();
-}
-
-uint8_t FeatureLayer_CancelAllUpdates(Layer *layer)
-{
-    core_lock();
-    for (int i = 0; i < layer->featureCount; )
-    {
-        Feature *feature = layer->features[i];
-        if (feature->state == ES_ADDED)
-        {
-            free_feature(feature, layer->fieldCount);
-            layer->features[i] = layer->features[--layer->featureCount];
-            continue;
-        }
-        feature->state = ES_ORIGINAL;
-        i++;
-    }
-    layer->cache->dirty = 1;
-    core_unlock();
-    return 1;
-}
-
 /* ---------------------------------------------------------------- features and attributes */
 
 typedef struct { Layer *layer; Feature *feature; } FeatureHandle;
@@ -819,12 +956,16 @@ static FeatureHandle *feature_handle(Layer *layer, Feature *feature)
 
 FeatureHandle *FeatureLayer_GetCurrentFeature(Layer *layer, int fid)
 {
-    Feature *feature = find_feature(layer, fid);
+    Feature *feature = layer_find_feature(layer, fid);
     return feature && feature->state != ES_DELETED ? feature_handle(layer, feature) : NULL;
 }
 
 FeatureHandle *FeatureLayer_GetMutableFeature(Layer *layer, int fid) { return FeatureLayer_GetCurrentFeature(layer, fid); }
-FeatureHandle *FeatureLayer_GetOriginalFeature(Layer *layer, int fid) { return feature_handle(layer, find_feature(layer, fid)); }
+FeatureHandle *FeatureLayer_GetOriginalFeature(Layer *layer, int fid)
+{
+    Feature *feature = layer_find_feature(layer, fid);
+    return feature_handle(layer, feature && feature->original ? feature->original : feature);
+}
 FeatureHandle *MutableFeature_Create(Layer *layer, int fid) { return NULL; }
 void MutableFeature_SetGeometry(FeatureHandle *feature, void *geometry) { }
 void MutableFeature_SetAttribute(FeatureHandle *feature, void *attribute, int index) { }
@@ -939,6 +1080,7 @@ typedef struct
     int state, position, hasExtent, fidCount;
     Env extent;
     int *fids;
+    Where *where;
 } Cursor;
 
 Cursor *FeatureLayer_CreateFeatureCursor(Layer *layer, int state)
@@ -950,8 +1092,15 @@ Cursor *FeatureLayer_CreateFeatureCursor(Layer *layer, int state)
     return cursor;
 }
 
-/* attribute filters (where clauses) are not evaluated by this stand-in: only an empty one is accepted */
-uint8_t FeatureCursor_SetAttributeFilter(Cursor *cursor, const wchar16 *where, uint8_t ignoreCase) { return u16_len(where) == 0; }
+/* a where clause over the layer's fields (see Where.c); one that does not parse is refused */
+uint8_t FeatureCursor_SetAttributeFilter(Cursor *cursor, const wchar16 *where, uint8_t ignoreCase)
+{
+    char *text = utf8_from_u16(where);
+    where_free(cursor->where);
+    cursor->where = where_parse(cursor->layer, text, ignoreCase);
+    free(text);
+    return cursor->where != NULL;
+}
 
 uint8_t FeatureCursor_SetSpatialFilter(Cursor *cursor, const Env *extent)
 {
@@ -978,12 +1127,13 @@ static int cursor_accepts(Cursor *cursor, Feature *feature)
         return 0;
     if (cursor->fids)
     {
-        for (int i = 0; i < cursor->fidCount; i++)
-            if (cursor->fids[i] == feature->fid)
-                return 1;
-        return 0;
+        int listed = 0;
+        for (int i = 0; i < cursor->fidCount && !listed; i++)
+            listed = cursor->fids[i] == feature->fid;
+        if (!listed)
+            return 0;
     }
-    return 1;
+    return !cursor->where || where_test(cursor->where, cursor->layer, feature);
 }
 
 uint8_t FeatureCursor_MoveNext(Cursor *cursor)
@@ -1015,18 +1165,19 @@ void FeatureCursor_Delete(Cursor *cursor)
     if (!cursor)
         return;
     free(cursor->fids);
+    where_free(cursor->where);
     free(cursor);
 }
 
-/* ---------------------------------------------------------------- domains, renderers (none stored) */
+/* ---------------------------------------------------------------- domains (from the schema), renderers (none stored) */
 
-int Domain_GetType(void *domain) { return 0; }
-const wchar16 *Domain_GetName(void *domain) { return NULL; }
-int CodedDomain_GetCount(void *domain) { return 0; }
-void *CodedDomain_GetCode(void *domain, int index) { return NULL; }
-const wchar16 *CodedDomain_GetLabel(void *domain, int index) { return NULL; }
-void *RangeDomain_GetMinValue(void *domain) { return NULL; }
-void *RangeDomain_GetMaxValue(void *domain) { return NULL; }
+int Domain_GetType(Domain *domain) { return domain ? domain->type : 0; }
+const wchar16 *Domain_GetName(Domain *domain) { return domain ? domain->name : NULL; }
+int CodedDomain_GetCount(Domain *domain) { return domain ? domain->count : 0; }
+Attribute *CodedDomain_GetCode(Domain *domain, int index) { return domain && index >= 0 && index < domain->count ? attribute_of(domain->fieldType, domain->codes[index]) : NULL; }
+const wchar16 *CodedDomain_GetLabel(Domain *domain, int index) { return domain && index >= 0 && index < domain->count ? domain->labels[index] : NULL; }
+Attribute *RangeDomain_GetMinValue(Domain *domain) { return domain ? attribute_of(domain->fieldType, domain->min) : NULL; }
+Attribute *RangeDomain_GetMaxValue(Domain *domain) { return domain ? attribute_of(domain->fieldType, domain->max) : NULL; }
 
 int Renderer_GetType(void *renderer) { return 0; }
 int Renderer_GetSymbolCount(void *renderer) { return 0; }
@@ -1043,23 +1194,6 @@ int ClassBreaksRenderer_GetFieldIndex(void *renderer) { return -1; }
 void SymbolMapIterator_Reset(void *iterator) { }
 const wchar16 *SymbolMapIterator_GetNext(void *iterator, int *index) { *index = -1; return NULL; }
 void SymbolMapIterator_Delete(void *iterator) { }
-
-/* ---------------------------------------------------------------- raster layers (no tiles stored) */
-
-void RasterLayer_QueryNativeSize(Layer *layer, Sz *size) { size->w = size->h = 256; }
-void *RasterLayer_CreateRasterTileInfo(Layer *layer, const Env *extent, const Sz *size) { return NULL; }
-void *RasterLayer_CreateFullsizeUpdateInfo(Layer *layer, int level) { return NULL; }
-uint8_t RasterLayer_IsTileCached(Layer *layer, void *info, const Pt *point) { return 0; }
-uint8_t RasterLayer_AddRasterTile(Layer *layer, void *info, const uint8_t *data, int start, int size, const Pt *point, uint8_t refresh) { return 0; }
-uint8_t RasterLayer_RemoveRasterTiles(Layer *layer, void *info) { return 0; }
-int RasterTileInfo_GetTilePixelSize(void) { return 256; }
-int RasterTileInfo_GetLevel(void *info) { return 0; }
-int RasterTileInfo_GetTileXCount(void *info) { return 0; }
-int RasterTileInfo_GetTileYCount(void *info) { return 0; }
-int RasterTileInfo_TranslateXCoordinate(void *info, int x) { return x; }
-int RasterTileInfo_TranslateYCoordinate(void *info, int y) { return y; }
-uint8_t RasterTileInfo_QueryTileExtent(void *info, Env *env, Sz *size, const Pt *point) { return 0; }
-void RasterTileInfo_Delete(void *info) { }
 
 /* ---------------------------------------------------------------- map layers */
 
@@ -1085,7 +1219,7 @@ MapLayer *MapLayer_Create(Layer *layer, Map *map)
 void MapLayer_Release(MapLayer *mapLayer) { free(mapLayer); }
 void MapLayer_SetDisplayExpression(MapLayer *mapLayer, const wchar16 *expression) { }
 uint8_t MapLayer_MarkForRedraw(MapLayer *mapLayer, const Env *extent, int level) { return 1; }
-uint8_t MapLayer_WillRender(MapLayer *mapLayer) { return mapLayer->layer && mapLayer->layer->featureCount > 0; }
+uint8_t MapLayer_WillRender(MapLayer *mapLayer) { return mapLayer->layer && (mapLayer->layer->type == 1 || mapLayer->layer->featureCount > 0); }
 void MapLayer_SetTransparency(MapLayer *mapLayer, short transparency) { mapLayer->transparency = transparency; }
 short MapLayer_GetTransparency(MapLayer *mapLayer) { return mapLayer->transparency; }
 void MapLayer_SetMinScale(MapLayer *mapLayer, const double *scale) { mapLayer->minScale = *scale; }
@@ -1105,6 +1239,11 @@ void MapLayer_Draw(MapLayer *mapLayer)
     Map *map = mapLayer->map;
     if (!layer || !map)
         return;
+    if (layer->type == 1)
+    {
+        raster_draw(layer, map);
+        return;
+    }
     core_lock();
     Env view;
     extern void Map_QueryRotatedExtent(Map *, Env *);

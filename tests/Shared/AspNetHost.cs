@@ -44,7 +44,7 @@ namespace TestSupport
 
         public WebResponse Get(string pathAndQuery, params string[] headers)
         {
-            return Send("GET", pathAndQuery, null, headers);
+            return Send("GET", pathAndQuery, (string)null, headers);
         }
 
         public WebResponse Post(string path, string form, params string[] headers)
@@ -54,6 +54,11 @@ namespace TestSupport
 
         /// <summary>headers: "Name: value" lines, e.g. "Cookie: a=b".</summary>
         public WebResponse Send(string verb, string pathAndQuery, string body, string[] headers)
+        {
+            return Send(verb, pathAndQuery, body == null ? null : Encoding.UTF8.GetBytes(body), headers);
+        }
+
+        public WebResponse Send(string verb, string pathAndQuery, byte[] body, string[] headers)
         {
             return worker.Process(verb, pathAndQuery, body, headers ?? new string[0]);
         }
@@ -84,7 +89,7 @@ namespace TestSupport
     {
         public override object InitializeLifetimeService() { return null; }
 
-        public WebResponse Process(string verb, string pathAndQuery, string body, string[] headers)
+        public WebResponse Process(string verb, string pathAndQuery, byte[] body, string[] headers)
         {
             string path = pathAndQuery, query = "";
             int q = pathAndQuery.IndexOf('?');
@@ -127,13 +132,13 @@ namespace TestSupport
         public readonly WebResponse Response = new WebResponse();
         public readonly System.Threading.ManualResetEvent Done = new System.Threading.ManualResetEvent(false);
 
-        public Request(string verb, string path, string query, string body, string[] headerLines)
+        public Request(string verb, string path, string query, byte[] body, string[] headerLines)
             : base(path.TrimStart('/'), query, TextWriter.Null)
         {
             this.verb = verb;
             this.path = path;
             this.query = query;
-            this.body = body == null ? null : Encoding.UTF8.GetBytes(body);
+            this.body = body;
             foreach (string line in headerLines)
             {
                 int colon = line.IndexOf(':');

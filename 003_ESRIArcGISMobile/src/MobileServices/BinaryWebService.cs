@@ -36,7 +36,8 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
 		/// <returns></returns>
 		public byte[] ExecuteRequest(byte[] requestData) {
 
-			WebRequest req = GetWebRequest(m_uri);
+			// The URL as it is now: the connection puts its token on it after construction.
+			WebRequest req = GetWebRequest(new Uri(Url));
 			using (Stream stmwreq = req.GetRequestStream()) {
 				stmwreq.Write(requestData, 0, requestData.Length);
 			}

@@ -25,7 +25,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
         private bool m_refreshData;
         private bool m_markAsCached;
 
-        private WebClientAsyncResult m_executeAsyncResult;
+        private IAsyncResult m_executeAsyncResult;
         private Exception m_exception;
         private RequestStatistic m_stats;
         private ManualResetEvent m_waiter;
@@ -137,7 +137,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
             }
             this.Statistics.AddRequestData(requestData);
             // Passing this as the async state lets the static callback recover the request.
-            this.m_executeAsyncResult = this.ServerConnection.BeginExecuteRequest(requestData, new AsyncCallback(ExecuteRequestCallback), this) as WebClientAsyncResult;
+            this.m_executeAsyncResult = this.ServerConnection.BeginExecuteRequest(requestData, new AsyncCallback(ExecuteRequestCallback), this);
         }
 
         /// <summary>Sends the request data and waits for the server's response.</summary>
@@ -342,9 +342,9 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
                 return;
             if (this.m_executeAsyncResult != null)
             {
-                // Aborting the web call makes its callback run, and the callback returns early
-                // because the cancel flag is set.
-                this.m_executeAsyncResult.Abort();
+                // Aborting the connection's web call makes its callback run, and the callback
+                // returns early because the cancel flag is set.
+                this.ServerConnection.Abort();
             }
             OnRequestCompleted();
         }
