@@ -42,8 +42,13 @@ namespace MobileServer
                     if (call.LocalName == "RequiresTokens")
                         WriteSoap(response, call.LocalName, tokenUrl != null ? "true" : "false", false);
                     else if (call.LocalName == "GetTokenServiceURL")
-                        WriteSoap(response, call.LocalName, tokenUrl == null ? "" : new Uri(new Uri(request.Url.Scheme + "://" +
-                            (request.Headers["Host"] ?? request.Url.Authority) + "/"), tokenUrl).AbsoluteUri, false);
+                    {
+                        // A path is on the host the client named (fastcgi-mono-server passes the Host header without
+                        // its port, and the request's URL with it).
+                        string host = request.Headers["Host"];
+                        host = host != null && host.Contains(":") ? host : request.Url.Authority;
+                        WriteSoap(response, call.LocalName, tokenUrl == null ? "" : new Uri(new Uri(request.Url.Scheme + "://" + host + "/"), tokenUrl).AbsoluteUri, false);
+                    }
                     else
                         throw new InvalidOperationException("The catalog has no operation " + call.LocalName + ".");
                     return;

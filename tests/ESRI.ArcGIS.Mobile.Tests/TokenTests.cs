@@ -15,7 +15,7 @@ namespace ESRI.ArcGIS.Mobile.Tests
         {
             using (StandInServer server = new StandInServer(true))
             {
-                ServerStore.Open().UpdateState(state => NameValue.Set(state.Properties, "TokenServiceUrl", "/tokens"));
+                ServerStore.Open().UpdateState(state => NameValue.Set(state.Properties, "TokenServiceUrl", "/tokens/"));
                 WebException refused = Assert.Throws<WebException>(() => server.Service().Open(CacheOpenMode.Create));
                 Assert.Equal(499, (int)((HttpWebResponse)refused.Response).StatusCode);
 
