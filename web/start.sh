@@ -16,6 +16,9 @@ export MONO_IOMAP=all
 # The GIS server stand-in's store: a copy of the sample store, kept across starts (delete it to start afresh).
 export GIS_SERVER_STORE=${GIS_SERVER_STORE:-$run/gisserver}
 [ -d "$GIS_SERVER_STORE" ] || cp -r "$web/../stubs/GisServer/sample" "$GIS_SERVER_STORE"
+# The web server stand-in's writable site root: the application builder's web applications and the KML folder.
+export IIS_APPLICATIONS_ROOT=${IIS_APPLICATIONS_ROOT:-$run/webapps}
+mkdir -p "$IIS_APPLICATIONS_ROOT/kml"
 fastcgi-mono-server4 /applications="$apps" /socket=tcp:127.0.0.1:$fcgi /printlog=true > "$run/fastcgi.log" 2>&1 &
 echo $! > "$run/fastcgi.pid"
 cat > "$run/nginx.conf" <<CONF

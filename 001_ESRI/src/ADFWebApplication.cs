@@ -4,12 +4,11 @@ using ESRI.ArcGIS.ADF;
 
 /// <summary>
 /// The model of a web application that the application builder creates or edits: the web site it
-/// lives in, its folder and the identity it runs as. Loading a site's pages into the model, saving
-/// them and the housekeeping after a save belong to the application builder's pages, which are not
-/// built yet: those calls fail with NotSupportedException until then.
+/// lives in, its folder, the identity it runs as, and its mapping page (the start page, AppSettings
+/// StartPageName) as an ADFWebPage.
 /// </summary>
 [Serializable]
-public class ADFWebApplication
+public partial class ADFWebApplication
 {
     private const string SessionPrefix = "ADFWebApplication_";
 
@@ -25,19 +24,40 @@ public class ADFWebApplication
     /// <summary>The actions to run when the application is saved.</summary>
     public ActionList Actions { get; private set; }
 
+    /// <summary>The file name of the application's mapping page, as it is in the folder.</summary>
+    public string AspxFileName { get; private set; }
+    /// <summary>The web framework version the page was made for ("9.2" for a page without the copyright text control).</summary>
+    public string ADFVersion { get; private set; }
+    public ADFWebPage WebPage { get; private set; }
+
+    /// <summary>Reads the mapping page of the folder.</summary>
+    public void LoadWebPageFromPhysicalPath()
+    {
+        AspxFileName = AppSettings.StartPageName;
+        foreach (string file in System.IO.Directory.GetFiles(WebsitePhysicalPath, "*.aspx"))
+            if (string.Equals(System.IO.Path.GetFileName(file), AspxFileName, StringComparison.OrdinalIgnoreCase))
+                AspxFileName = System.IO.Path.GetFileName(file);
+        ADFVersion = Utility.GetVersionOfAdfInWebApplication(WebsitePhysicalPath, AspxFileName);
+        WebPage = ADFWebPage.Load(System.IO.Path.Combine(WebsitePhysicalPath, AspxFileName), System.IO.Path.Combine(WebsitePhysicalPath, "web.config"));
+    }
+
+    /// <summary>Reads the application (a template's or a site's folder) into the model.</summary>
     public void LoadWebApplicationFromPhysicalPath(bool loadPages)
     {
-        throw new NotSupportedException("Loading a web application is part of the application builder's pages.");
+        LoadWebPageFromPhysicalPath();
     }
 
+    /// <summary>Writes the mapping page into the folder (WebsitePhysicalPath).</summary>
     public void SaveToPhysicalPath()
     {
-        throw new NotSupportedException("Saving a web application is part of the application builder's pages.");
+        WebPage.Save(System.IO.Path.Combine(WebsitePhysicalPath, AspxFileName));
     }
 
+    /// <summary>Keeps the hash of the written page, so that a later change outside the builder is seen.</summary>
     public void PerformWebsiteHousekeeping()
     {
-        throw new NotSupportedException("Web application housekeeping is part of the application builder's pages.");
+        string page = System.IO.Path.Combine(WebsitePhysicalPath, AspxFileName);
+        ApplicationBuilderFactory.GetWebSiteValidator().HashWebPage(page, string.Empty, WebsitePhysicalPath);
     }
 
     /// <summary>Whether the application uses a local connection to the GIS server; the model holds no

@@ -89,6 +89,10 @@ public abstract class AGSInstanceUtil
     public static string GetMobileVirtualPath() { return VirtualPathOf(AppSettings.MobileRoot); }
     public static string GetMobileRoot() { return RequestRoot + GetMobileVirtualPath(); }
 
+    /// <summary>Whether the GIS server's security is on, so that a web application can offer its web GIS
+    /// permission options.</summary>
+    public static bool IsSecurityEnabled(ISite site) { return SecurityHelper.IsSecurityEnabled(); }
+
     public static ISite GetWebApplicationForServicesDirectory() { return SiteOf(AppSettings.ServicesRoot); }
     public static ISite GetWebApplicationForSecurityDirectory() { return SiteOf(AppSettings.SecurityRoot); }
     public static ISite GetWebApplicationForTokensDirectory() { return SiteOf(AppSettings.TokensRoot); }

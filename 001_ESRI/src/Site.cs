@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Web.Script.Serialization;
 
 /// <summary>
 /// A web application of the web server: its name, URL parts (scheme, host, port, virtual path) and
@@ -29,6 +31,7 @@ public class Site : ISite
     public string ADFVersion { get; set; }
 
     /// <summary>The application's URL: scheme://host[:port]/path.</summary>
+    [ScriptIgnore]
     public string Url
     {
         get
@@ -36,5 +39,27 @@ public class Site : ISite
             bool defaultPort = (Port == 80 && HttpScheme == "http") || (Port == 443 && HttpScheme == "https");
             return string.Format("{0}://{1}{2}{3}", HttpScheme, Host, defaultPort ? "" : ":" + Port, Path);
         }
+    }
+
+    /// <summary>Takes every setting of another site.</summary>
+    public void CopyFromSite(Site other)
+    {
+        Name = other.Name; HttpScheme = other.HttpScheme; Host = other.Host; Port = other.Port; Path = other.Path;
+        PhysicalPath = other.PhysicalPath; ID = other.ID; InternetHost = other.InternetHost;
+        Description = other.Description; Author = other.Author; ADFVersion = other.ADFVersion;
+    }
+
+    /// <summary>The site as a JSON object of its settings, for the browser's wizard.</summary>
+    public string GetAsJSON()
+    {
+        return new JavaScriptSerializer().Serialize(this);
+    }
+
+    /// <summary>Takes the settings of a JSON object that GetAsJSON wrote (and the browser may have changed).</summary>
+    public void GetFromJSON(string json)
+    {
+        Site other = new JavaScriptSerializer().Deserialize<Site>(json);
+        if (other != null)
+            CopyFromSite(other);
     }
 }

@@ -9,6 +9,17 @@ using ESRI.ArcGIS.ADF;
 public class WindowsVistaImpersonation : IDisposable
 {
     private readonly Impersonation _impersonation = new Impersonation();
+    private readonly bool _impersonate = true;
+
+    public WindowsVistaImpersonation()
+    {
+    }
+
+    /// <summary>With false (work on this machine that the process's own account may do), Impersonate does nothing.</summary>
+    public WindowsVistaImpersonation(bool impersonate)
+    {
+        _impersonate = impersonate;
+    }
 
     public bool IsImpersonating
     {
@@ -18,7 +29,7 @@ public class WindowsVistaImpersonation : IDisposable
     public void Impersonate()
     {
         WebPostInstall.ServicesConfig config = ESRI.ArcGIS.ADF.Manager.Configuration.ServicesConfig.Current;
-        if (config == null || config.GISServers == null || config.GISServers.Length == 0 || config.GISServers[0].Identity == null)
+        if (!_impersonate || config == null || config.GISServers == null || config.GISServers.Length == 0 || config.GISServers[0].Identity == null)
             return;
         Identity identity = Identity.FromString(config.GISServers[0].Identity.EncodedString);
         _impersonation.Impersonate(identity.UserName, identity.Password, identity.Domain);

@@ -17,6 +17,7 @@ using ESRI.ArcGIS.ADF.Exceptions;
 using ESRI.ArcGIS.ADF.Manager.Framework;
 using ESRI.ArcGIS.ADF.Web.UI.WebControls;
 using AjaxControlToolkit;
+using Path = System.IO.Path;
 
 public class Applications_ManageKMLNetworkLinks : ManagerWebPage, System.Web.SessionState.IRequiresSessionState
 {

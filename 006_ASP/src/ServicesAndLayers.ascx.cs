@@ -25,11 +25,11 @@ public partial class Applications_CreateKML_ServicesAndLayers : System.Web.UI.Us
         }
     }
 
-    protected global_asax ApplicationInstance
+    protected ASP.global_asax ApplicationInstance
     {
         get
         {
-            return (global_asax)this.Context.ApplicationInstance;
+            return (ASP.global_asax)this.Context.ApplicationInstance;
         }
     }
 

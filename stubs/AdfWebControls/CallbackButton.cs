@@ -26,9 +26,20 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
 
         public string Text { get; set; }
 
+        /// <summary>The browser expression whose value ("name=value&amp;...") the click sends as the callback's
+        /// argument.</summary>
+        public string CallbackArgumentsJavaScript { get; set; }
+
+        /// <summary>Whether the control uses the framework's own client scripts (the stand-in has none to add).</summary>
+        public bool UseDefaultWebResources { get; set; }
+
+        /// <summary>The names and values of the last callback's argument.</summary>
+        public System.Collections.Specialized.NameValueCollection CallbackArguments { get; private set; }
+
         public override void RaiseCallbackEvent(string eventArgument)
         {
             base.RaiseCallbackEvent(eventArgument);
+            CallbackArguments = CallbackUtility.ParseStringIntoNameValueCollection(eventArgument);
             if (Clicked != null)
                 Clicked(this, new CallbackButtonClickEventArgs(eventArgument));
         }
@@ -38,7 +49,7 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
             base.AddAttributesToRender(writer);
             writer.AddAttribute(HtmlTextWriterAttribute.Type, "button");
             writer.AddAttribute(HtmlTextWriterAttribute.Value, Text ?? string.Empty);
-            writer.AddAttribute(HtmlTextWriterAttribute.Onclick, CallbackScript.For(this, "''", "null") + ";return false;");
+            writer.AddAttribute(HtmlTextWriterAttribute.Onclick, CallbackScript.For(this, string.IsNullOrEmpty(CallbackArgumentsJavaScript) ? "''" : CallbackArgumentsJavaScript, "null") + ";return false;");
         }
     }
 }

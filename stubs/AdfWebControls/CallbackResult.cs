@@ -21,6 +21,12 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         public object[] Parameters { get; private set; }
 
         /// <summary>A script for the browser to run.</summary>
+        /// <summary>A result for a control of the page (its client id), e.g. "innercontent" with the new HTML.</summary>
+        public CallbackResult(System.Web.UI.Control control, string eventArg, params object[] parameters)
+            : this(control == null ? null : control.GetType().Name.ToLowerInvariant(), control == null ? null : control.ClientID, eventArg, parameters)
+        {
+        }
+
         public static CallbackResult CreateJavaScript(string script)
         {
             return new CallbackResult(null, null, "javascript", script);

@@ -1,6 +1,7 @@
 // Stand-in for the maker's TreeViewPlus: a tree of nodes rendered as nested lists. Clicking a node sends a callback
 // "node=<index path>" (e.g. "0_2"); the server then selects that node and raises NodeSelected. Refresh adds a
-// callback result that redraws the tree in the browser.
+// callback result that redraws the tree in the browser. A node with a check box sends "check=<index path>&checked=
+// true|false", which sets it and raises NodeChecked. The nodes are kept in the user's session between requests.
 using System.Web;
 using System.Web.UI;
 using System.Collections.Specialized;
@@ -10,11 +11,36 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
 {
     public class TreeViewPlus : WebControl
     {
-        private readonly TreeViewPlusNodeCollection nodes = new TreeViewPlusNodeCollection();
+        private TreeViewPlusNodeCollection nodes = new TreeViewPlusNodeCollection();
 
         public TreeViewPlus() : base(HtmlTextWriterTag.Div) { }
 
         public event TreeViewPlusNodeSelectedEventHandler NodeSelected;
+        public event TreeViewPlusNodeCheckedEventHandler NodeChecked;
+
+        public string ClearImage { get; set; }
+        public int ExpandDepth { get; set; }
+
+        private string SessionKey
+        {
+            get { return "TreeViewPlus:" + Page.AppRelativeVirtualPath + ":" + UniqueID; }
+        }
+
+        /// <summary>On a postback or callback, the nodes are the ones the last request left.</summary>
+        protected override void OnLoad(System.EventArgs e)
+        {
+            base.OnLoad(e);
+            TreeViewPlusNodeCollection kept = Page.IsPostBack && Page.Session != null ? Page.Session[SessionKey] as TreeViewPlusNodeCollection : null;
+            if (kept != null)
+                nodes = kept;
+        }
+
+        protected override void OnPreRender(System.EventArgs e)
+        {
+            base.OnPreRender(e);
+            if (Page.Session != null)
+                Page.Session[SessionKey] = nodes;
+        }
 
         public TreeViewPlusNodeCollection Nodes
         {
@@ -27,7 +53,17 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         {
             base.RaiseCallbackEvent(eventArgument);
             NameValueCollection values = CallbackUtility.ParseStringIntoNameValueCollection(eventArgument);
-            TreeViewPlusNode node = Find(values["node"]);
+            if (Page.Session != null)
+                Page.Session[SessionKey] = nodes;
+            TreeViewPlusNode node = Find(values["check"]);
+            if (node != null)
+            {
+                node.Checked = values["checked"] == "true";
+                if (NodeChecked != null)
+                    NodeChecked(this, new TreeViewPlusNodeEventArgs(node));
+                return;
+            }
+            node = Find(values["node"]);
             if (node == null)
                 return;
             SelectedNode = node;
@@ -48,6 +84,7 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
                 if (!int.TryParse(part, out index) || index < 0 || index >= level.Count)
                     return null;
                 node = level[index];
+                node.Tree = this;
                 level = node.Nodes;
             }
             return node;
@@ -83,7 +120,11 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
                 html.Append("<li");
                 if (node == SelectedNode)
                     html.Append(" class=\"selected\"");
-                html.Append("><a href=\"#\" onclick=\"");
+                html.Append(">");
+                if (node.ShowCheckBox)
+                    html.Append("<input type=\"checkbox\"" + (node.Checked ? " checked=\"checked\"" : "") + " onclick=\"" + HttpUtility.HtmlAttributeEncode(
+                        CallbackScript.For(this, "'check=" + path + "&checked='+this.checked", "null")) + "\" />");
+                html.Append("<a href=\"#\" onclick=\"");
                 html.Append(HttpUtility.HtmlAttributeEncode(CallbackScript.For(this, "'node=" + path + "'", "null") + ";return false;"));
                 html.Append("\">");
                 html.Append(HttpUtility.HtmlEncode(node.Text));

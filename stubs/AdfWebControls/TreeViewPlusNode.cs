@@ -29,6 +29,22 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
             Text = text;
         }
 
+        /// <summary>A node with its value (the key its tree's users read back) and text.</summary>
+        public TreeViewPlusNode(string value, string text)
+            : this(text)
+        {
+            Value = value;
+        }
+
+        /// <summary>Redraws the node's tree in the browser (with the callback's results).</summary>
+        public void Refresh()
+        {
+            if (Tree != null)
+                Tree.Refresh();
+        }
+
+        internal TreeViewPlus Tree { get; set; }
+
         public string Text { get; set; }
         public string Value { get; set; }
         public object Data { get; set; }
@@ -77,4 +93,5 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
     }
 
     public delegate void TreeViewPlusNodeSelectedEventHandler(object sender, TreeViewPlusNodeEventArgs args);
+    public delegate void TreeViewPlusNodeCheckedEventHandler(object sender, TreeViewPlusNodeEventArgs args);
 }

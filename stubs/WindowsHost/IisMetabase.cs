@@ -1,7 +1,11 @@
-// Stand-in for the web server's metabase (ADSI "IIS://host/W3SVC" paths), which does not exist here. There is one web
-// site, "Default Web Site" (ID 1): its root folder is named by appSettings "IISWebSiteRoot" (relative to the
+// Stand-in for the web server's metabase (ADSI "IIS://host/W3SVC" paths), which does not exist here. There are two web
+// sites. "Default Web Site" (ID 1): its root folder is named by appSettings "IISWebSiteRoot" (relative to the
 // application's folder), its bindings by "IISWebSiteBindings" (default ":80:"). Its virtual directories are the
-// folders under the root: IIS://host/W3SVC/1/Root/a/b is the folder <root>/a/b.
+// folders under the root: IIS://host/W3SVC/1/Root/a/b is the folder <root>/a/b. "Web Applications" (ID 2), where the
+// application builder makes its sites: its root folder is named by env IIS_APPLICATIONS_ROOT (else appSettings
+// "IISApplicationsRoot", else a folder of the temp folder) and made when missing, its bindings by
+// "IISApplicationsBindings" (default ":8088:"). A virtual directory of site 1 that is no folder under its root is looked
+// for under site 2's root, which holds the written content (such as the KML folder).
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -15,6 +19,7 @@ namespace WindowsHost.DirectoryServices
     {
         private const string Iis = "IIS://";
         private const string SiteId = "1";
+        private const string ApplicationsSiteId = "2";
 
         internal bool IsIis
         {
@@ -35,6 +40,22 @@ namespace WindowsHost.DirectoryServices
             }
         }
 
+        /// <summary>The physical folder of the web applications site's root (made when missing).</summary>
+        public static string ApplicationsRoot
+        {
+            get
+            {
+                string setting = Environment.GetEnvironmentVariable("IIS_APPLICATIONS_ROOT");
+                if (string.IsNullOrEmpty(setting))
+                    setting = ConfigurationManager.AppSettings["IISApplicationsRoot"];
+                if (string.IsNullOrEmpty(setting))
+                    setting = IOPath.Combine(IOPath.GetTempPath(), "gisserver-webapps");
+                string root = IOPath.GetFullPath(IOPath.Combine(AppDomain.CurrentDomain.BaseDirectory, setting));
+                Directory.CreateDirectory(root);
+                return root;
+            }
+        }
+
         /// <summary>The segments after the host: "W3SVC", "1", "Root", then virtual directories.</summary>
         private string[] IisSegments
         {
@@ -43,7 +64,7 @@ namespace WindowsHost.DirectoryServices
                 string[] segments = Segments;
                 if (segments.Length < 2 || !string.Equals(segments[1], "W3SVC", StringComparison.OrdinalIgnoreCase))
                     throw new COMException("Unknown metabase path: " + path);
-                if (segments.Length > 2 && segments[2] != SiteId)
+                if (segments.Length > 2 && segments[2] != SiteId && segments[2] != ApplicationsSiteId)
                     throw new COMException("No such web site: " + path);
                 if (segments.Length > 3 && !string.Equals(segments[3], "Root", StringComparison.OrdinalIgnoreCase))
                     throw new COMException("No such metabase key: " + path);
@@ -61,7 +82,10 @@ namespace WindowsHost.DirectoryServices
                 string[] segments = IisSegments;
                 if (segments.Length < 3)
                     return null;
-                string folder = WebSiteRoot;
+                bool applications = segments[1] == ApplicationsSiteId;
+                string folder = applications ? ApplicationsRoot : WebSiteRoot;
+                if (!applications && segments.Length > 3 && !Directory.Exists(IOPath.Combine(folder, segments[3])))
+                    folder = ApplicationsRoot;
                 for (int i = 3; i < segments.Length; i++)
                     folder = IOPath.Combine(folder, segments[i]);
                 if (!Directory.Exists(folder))
@@ -89,14 +113,15 @@ namespace WindowsHost.DirectoryServices
             }
             else if (segments.Length == 2)
             {
-                values["ServerComment"] = "Default Web Site";
-                string bindings = ConfigurationManager.AppSettings["IISWebSiteBindings"];
-                values["ServerBindings"] = string.IsNullOrEmpty(bindings) ? ":80:" : bindings;
+                bool applications = segments[1] == ApplicationsSiteId;
+                values["ServerComment"] = applications ? "Web Applications" : "Default Web Site";
+                string bindings = ConfigurationManager.AppSettings[applications ? "IISApplicationsBindings" : "IISWebSiteBindings"];
+                values["ServerBindings"] = string.IsNullOrEmpty(bindings) ? (applications ? ":8088:" : ":80:") : bindings;
             }
             else
             {
                 values["Path"] = IisFolder;
-                values["AppRoot"] = "/LM/W3SVC/" + SiteId + "/" + string.Join("/", segments, 2, segments.Length - 2);
+                values["AppRoot"] = "/LM/W3SVC/" + segments[1] + "/" + string.Join("/", segments, 2, segments.Length - 2);
             }
             return values;
         }
@@ -106,7 +131,7 @@ namespace WindowsHost.DirectoryServices
             string[] segments = IisSegments;
             string basePath = path.TrimEnd('/');
             if (segments.Length == 1)
-                return new DirectoryEntry[] { new DirectoryEntry(basePath + "/" + SiteId) };
+                return new DirectoryEntry[] { new DirectoryEntry(basePath + "/" + SiteId), new DirectoryEntry(basePath + "/" + ApplicationsSiteId) };
             if (segments.Length == 2)
                 return new DirectoryEntry[] { new DirectoryEntry(basePath + "/Root") };
             List<DirectoryEntry> children = new List<DirectoryEntry>();

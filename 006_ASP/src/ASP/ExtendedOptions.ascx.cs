@@ -33,7 +33,7 @@ namespace ASP {
             if ((global::ASP.modules_applications_nonsitebuilder_wizard_extendedoptions_ascx.@__initialized == false)) {
                 // Read once and cached in the static field; if this throws, the flag stays false
                 // and the next construction tries again.
-                global::ASP.modules_applications_nonsitebuilder_wizard_extendedoptions_ascx.@__stringResource = this.ReadStringResource();
+                global::ASP.modules_applications_nonsitebuilder_wizard_extendedoptions_ascx.@__stringResource = null; // the page's string resource (its static HTML) is lost: there is none to read
                 // The flag is set only after the resource is stored, so a reader that sees true
                 // also finds the field filled.
                 global::ASP.modules_applications_nonsitebuilder_wizard_extendedoptions_ascx.@__initialized = true;
@@ -1692,7 +1692,7 @@ this.cbSupressSnippet = @__ctrl;
             #line 193 "Modules\Applications\NonSiteBuilder\Wizard\ExtendedOptions.ascx"
 // These markup chunks come from the cached string resource as an offset and a length rather than
 // from inline literals; the offsets must match the resource read in the constructor.
-@__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(62178, 258, true));
+@__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             
             #line default
             #line hidden
@@ -1735,7 +1735,7 @@ this.cbSupressSnippet = @__ctrl;
 #line hidden
             
             #line 217 "Modules\Applications\NonSiteBuilder\Wizard\ExtendedOptions.ascx"
-@__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(62436, 256, true));
+@__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             
             #line default
             #line hidden
@@ -1747,7 +1747,7 @@ this.cbSupressSnippet = @__ctrl;
 #line hidden
             
             #line 226 "Modules\Applications\NonSiteBuilder\Wizard\ExtendedOptions.ascx"
-@__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(62692, 290, true));
+@__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             
             #line default
             #line hidden
@@ -1811,9 +1811,7 @@ this.cbSupressSnippet = @__ctrl;
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         protected override void FrameworkInitialize() {
             base.FrameworkInitialize();
-            // Without this pointer, CreateResourceBasedLiteralControl would have no text to take
-            // its chunks from.
-            this.SetStringResourcePointer(global::ASP.modules_applications_nonsitebuilder_wizard_extendedoptions_ascx.@__stringResource, 0);
+            // the string resource is lost (see above): there is no pointer to set.
             this.@__BuildControlTree(this);
         }
     }

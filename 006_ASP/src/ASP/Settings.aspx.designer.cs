@@ -14,7 +14,7 @@ namespace ASP {
             string[] dependencies;
             this.AppRelativeVirtualPath = "~/Modules/Applications/Settings.aspx";
             if ((global::ASP.modules_applications_settings_aspx.@__initialized == false)) {
-                global::ASP.modules_applications_settings_aspx.@__stringResource = this.ReadStringResource();
+                global::ASP.modules_applications_settings_aspx.@__stringResource = null; // the page's string resource (its static HTML) is lost: there is none to read
                 dependencies = new string[] {
                         "~/Modules/Applications/Settings.aspx",
                         "~/Modules/Applications/Settings.aspx.cs"};
@@ -39,7 +39,7 @@ namespace ASP {
             System.Web.UI.HtmlControls.HtmlTitle @__ctrl1 = this.@__BuildControl__control3();
             System.Web.UI.IParserAccessor @__parser = ((System.Web.UI.IParserAccessor)(@__ctrl));
             @__parser.AddParsedSubObject(@__ctrl1);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(53758, 419, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             return @__ctrl;
         }
 
@@ -382,7 +382,7 @@ namespace ASP {
                     "));
             System.Web.UI.WebControls.Label @__ctrl5 = this.@__BuildControllblInstruction();
             @__parser.AddParsedSubObject(@__ctrl5);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(54177, 397, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Literal @__ctrl6 = this.@__BuildControlhostPrompt();
             @__parser.AddParsedSubObject(@__ctrl6);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(@"
@@ -391,14 +391,14 @@ namespace ASP {
                                 "));
             System.Web.UI.WebControls.TextBox @__ctrl7 = this.@__BuildControltxtHostName();
             @__parser.AddParsedSubObject(@__ctrl7);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(54574, 306, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Literal @__ctrl8 = this.@__BuildControlLiteral1();
             @__parser.AddParsedSubObject(@__ctrl8);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(@"
                                     "));
             System.Web.UI.WebControls.TextBox @__ctrl9 = this.@__BuildControltxtPortNum();
             @__parser.AddParsedSubObject(@__ctrl9);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(54880, 258, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Literal @__ctrl10 = this.@__BuildControlLiteral3();
             @__parser.AddParsedSubObject(@__ctrl10);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(@"
@@ -411,7 +411,7 @@ namespace ASP {
                                     "));
             System.Web.UI.WebControls.TextBox @__ctrl12 = this.@__BuildControltxtInternetHostName();
             @__parser.AddParsedSubObject(@__ctrl12);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(55138, 264, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Literal @__ctrl13 = this.@__BuildControllblTemplateLanguage();
             @__parser.AddParsedSubObject(@__ctrl13);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(@"
@@ -420,7 +420,7 @@ namespace ASP {
                                     "));
             System.Web.UI.WebControls.DropDownList @__ctrl14 = this.@__BuildControllstAvailableTemplates();
             @__parser.AddParsedSubObject(@__ctrl14);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(55402, 347, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Button @__ctrl15 = this.@__BuildControlbtnOK();
             @__parser.AddParsedSubObject(@__ctrl15);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(@"
@@ -470,7 +470,7 @@ namespace ASP {
         [System.Diagnostics.DebuggerNonUserCode()]
         protected override void FrameworkInitialize() {
             base.FrameworkInitialize();
-            this.SetStringResourcePointer(global::ASP.modules_applications_settings_aspx.@__stringResource, 0);
+            // the string resource is lost (see above): there is no pointer to set.
             this.@__BuildControlTree(this);
             this.AddWrappedFileDependencies(global::ASP.modules_applications_settings_aspx.@__fileDependencies);
             this.Request.ValidateInput();

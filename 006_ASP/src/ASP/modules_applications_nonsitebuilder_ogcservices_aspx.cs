@@ -27,7 +27,7 @@ namespace ASP {
             // This guard runs the one-time setup only for the first instance. It is not locked, so
             // two first requests at once may each do the read. The result is the same either way.
             if ((global::ASP.modules_applications_nonsitebuilder_ogcservices_aspx.@__initialized == false)) {
-                global::ASP.modules_applications_nonsitebuilder_ogcservices_aspx.@__stringResource = this.ReadStringResource();
+                global::ASP.modules_applications_nonsitebuilder_ogcservices_aspx.@__stringResource = null; // the page's string resource (its static HTML) is lost: there is none to read
                 // The page and its code-behind file are listed as dependencies. A change to either
                 // one makes the cached page out of date.
                 dependencies = new string [2];
@@ -500,7 +500,7 @@ namespace ASP {
             // This static markup block is read from the page's shared string resource by offset
             // and length, not held as a literal here. The block's offset and length must fit that
             // resource.
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(60075, 614, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             
             #line default
             #line hidden
@@ -517,7 +517,7 @@ namespace ASP {
             #line hidden
             
             #line 59 "/arcgis server/manager/modules/applications/nonsitebuilder/OGCServices.aspx"
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(60689, 301, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             
             #line default
             #line hidden
@@ -551,7 +551,7 @@ namespace ASP {
             #line hidden
             
             #line 74 "/arcgis server/manager/modules/applications/nonsitebuilder/OGCServices.aspx"
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(60990, 539, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             
             #line default
             #line hidden
@@ -604,7 +604,7 @@ namespace ASP {
             #line hidden
             
             #line 108 "/arcgis server/manager/modules/applications/nonsitebuilder/OGCServices.aspx"
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(61529, 649, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             
             #line default
             #line hidden
@@ -691,7 +691,7 @@ namespace ASP {
         [System.Diagnostics.DebuggerNonUserCode()]
         protected override void FrameworkInitialize() {
             base.FrameworkInitialize();
-            this.SetStringResourcePointer(global::ASP.modules_applications_nonsitebuilder_ogcservices_aspx.@__stringResource, 0);
+            // the string resource is lost (see above): there is no pointer to set.
             this.@__BuildControlTree(this);
             this.AddWrappedFileDependencies(global::ASP.modules_applications_nonsitebuilder_ogcservices_aspx.@__fileDependencies);
             // Input validation is turned on for this request's form, query and cookie values.

@@ -167,12 +167,22 @@ namespace ESRI.ArcGIS.ADF.ApplicationBuilder
                 status = global::Resources.ManagerResources.SiteNameInvalidChars;
                 return false;
             }
+            string path = GetPhysicalPathForSite(site, false, out status);
+            if (path != null && Directory.Exists(path))
+            {
+                status = "Virtual Dir Exists";
+                return false;
+            }
+            status = null;
             return true;
         }
 
         /// <summary>Whether the page or its code differs from the hash the builder kept when it wrote them.</summary>
         public bool HasSiteBeenModifiedExternally(string aspxFilePath, string aspxCodeBehindFilePath, string hashFilePath)
         {
+            // Given the site's folder, the hash is the one HashWebPage kept there.
+            if (Directory.Exists(hashFilePath))
+                hashFilePath = Path.Combine(hashFilePath, Path.GetFileName(aspxFilePath) + HashFileExtension);
             if (!File.Exists(hashFilePath))
                 return false;
             return File.ReadAllText(hashFilePath) != HashOf(aspxFilePath, aspxCodeBehindFilePath);

@@ -26,9 +26,8 @@ namespace ESRI.ArcGIS.ADF.ApplicationBuilder
             // Copy all from the source directory (sourceDir) to the new destination directory (destDir)
             foreach (string file in files)
             {
-                // The file name is taken after the last backslash, so this assumes Windows-style
-                // separators. For "C:\a\b.txt" the name is "b.txt".
-                int slashLastIndex = file.LastIndexOf('\\');
+                // The file name is taken after the last separator. For "C:\a\b.txt" the name is "b.txt".
+                int slashLastIndex = file.LastIndexOfAny(new char[] { '\\', '/' });
                 string fileName = file.Substring(slashLastIndex + 1);
                 // Check to see if we will overwrite the files or not
                 if ( overwriteFiles )
@@ -46,7 +45,7 @@ namespace ESRI.ArcGIS.ADF.ApplicationBuilder
                 {
                     foreach (string dir in dirs)
                     {
-                        int lastSlashIndex = dir.LastIndexOf('\\');
+                        int lastSlashIndex = dir.LastIndexOfAny(new char[] { '\\', '/' });
                         // A trailing backslash is appended so the result can be joined again by
                         // concatenation. For destDir "D:\out\" and folder "img", the new path is
                         // "D:\out\img\".
@@ -54,7 +53,7 @@ namespace ESRI.ArcGIS.ADF.ApplicationBuilder
                         // CreateDirectory does nothing if the folder already exists, so a repeated
                         // copy does not fail here.
                         Directory.CreateDirectory(destDir + dirName);
-                        CopyDirectoryContents(dir, destDir + dirName, true);
+                        CopyDirectoryContents(dir, destDir + dirName, true, overwriteFiles);
                     }
                 }
             }

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="ManageWebApplications.aspx.cs" Inherits="Applications_ManageWebApplications" Theme="SiteBuilder" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Applications_ManageWebApplications" Theme="SiteBuilder" %>
 <%@ Register Assembly="ESRI.ArcGIS.ADF.Web.UI.WebControls" Namespace="ESRI.ArcGIS.ADF.Web.UI.WebControls" TagPrefix="esri" %>
 <%@ Register Assembly="AjaxControlToolkit" Namespace="AjaxControlToolkit" TagPrefix="ajaxToolkit" %>
 

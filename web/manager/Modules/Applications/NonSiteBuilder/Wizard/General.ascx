@@ -1,4 +1,4 @@
-<%@ Control Language="C#" AutoEventWireup="true" CodeBehind="General.ascx.cs" Inherits="Applications_CreateKML_General" %>
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="Applications_CreateKML_General" %>
 <%@ Register Assembly="ESRI.ArcGIS.ADF.Web.UI.WebControls" Namespace="ESRI.ArcGIS.ADF.Web.UI.WebControls" TagPrefix="esri" %>
 <esri:CallbackButton ID="btnValidate" runat="server" UseDefaultWebResources="true" style="display:none" CallbackArgumentsJavaScript="'kmllink='+KmlWizard.KmlLinkJSON" OnClicked="Validate" />
 
