@@ -15,6 +15,7 @@ public partial class ADFWebApplication
     public ADFWebApplication(string websitePhysicalPath)
     {
         WebsitePhysicalPath = websitePhysicalPath;
+        Website = new Site();
         Actions = new ActionList();
     }
 
@@ -51,6 +52,14 @@ public partial class ADFWebApplication
     public void SaveToPhysicalPath()
     {
         WebPage.Save(System.IO.Path.Combine(WebsitePhysicalPath, AspxFileName));
+    }
+
+    /// <summary>Whether the page's task configurations are complete; the page model holds none (its tasks step is
+    /// not built), so there is nothing to find wrong.</summary>
+    public bool AreTaskConfigurationsValid(out string reason)
+    {
+        reason = string.Empty;
+        return true;
     }
 
     /// <summary>Keeps the hash of the written page, so that a later change outside the builder is seen.</summary>

@@ -14,7 +14,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using ESRI.ArcGIS.Server;
 
-public partial class Modules_Applications_Wizard_SummaryStep : ESRI.ArcGIS.ADF.Web.UI.WebControls.ApplicationBuilderWizardStepBase
+public partial class Modules_Applications_Wizard_SummaryStep : ApplicationBuilderWizardStepBase
 {   
     protected void Page_PreRender(object sender, EventArgs e)
     {

@@ -124,7 +124,6 @@ public class Applications_WebApplicationWizard : ESRI.ArcGIS.ADF.Manager.Framewo
                     WebApplicationModel.Website.Port = abSettings.DefaultPort;
                     WebApplicationModel.Website.HttpScheme = abSettings.DefaultHttpScheme;
                     WebApplicationModel.Website.InternetHost = abSettings.DefaultInternetHost;
-                    WebApplicationModel.Website.InternetHost = Convert.ToString(abSettings.DefaultPort);
                 }
             }
             #endregion

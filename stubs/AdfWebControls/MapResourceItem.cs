@@ -11,5 +11,7 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
 
     public class MapResourceItem : GISResourceItem
     {
+        /// <summary>The resource's definition: its data source, resource name and data source type.</summary>
+        public string Definition { get; set; }
     }
 }

@@ -24,6 +24,8 @@ namespace App_Code.Tests
             Directory.CreateDirectory(Path.Combine(applications, "kml"));
             Environment.SetEnvironmentVariable("IIS_APPLICATIONS_ROOT", applications);
             manager = new ManagerHost();
+            // A web start's applications list, if the web root has one, is not this test's.
+            File.Delete(Path.Combine(manager.Host.PhysicalPath, "App_Data/Sites.xml"));
             manager.LogIn("gisadmin", "gisadmin.1");
         }
 
@@ -100,6 +102,33 @@ namespace App_Code.Tests
             Assert.Contains("KMLLinksUIManager.Links = [\\\"Uploaded\\\",\\\"WorldLink\\\"]", Callback(manage, list.Body, "btnSwitchPageNumber", "pagenum=0"));
             Assert.Contains("KMLLinksUIManager.Links = [\\\"WorldLink\\\"]", Callback(manage, list.Body, "btnDeleteKMLFiles", "pagenum=0&names=Uploaded"));
             Assert.False(File.Exists(Path.Combine(kml, "Uploaded.kmz")));
+        }
+        [Fact]
+        public void WebApplicationIsMadeByTheWizardThenCopiedRenamedAndDeleted()
+        {
+            WebResponse wizard = manager.Get(Applications + "WebApplicationWizard.aspx");
+            WebResponse step = manager.Get(Applications + "Wizard/NewWebSiteStep.aspx");
+            string validate = "hostName=localhost&portNum=8088&templateLanguage=MapViewer&templateLoaded=false&virtualDir=";
+            Assert.Contains("appNameError::", Callback(Applications + "Wizard/NewWebSiteStep.aspx", step.Body, "btnIsValidWebApplication", validate + "con"));
+            string valid = Callback(Applications + "Wizard/NewWebSiteStep.aspx", step.Body, "btnIsValidWebApplication", validate + "MyApp");
+            string template = Regex.Match(valid, "success::[^:]*::([^\\\\]*)\\\\u0027").Groups[1].Value;
+            string site = "{\"Name\":\"MyApp\",\"HttpScheme\":\"http://\",\"Host\":\"localhost\",\"Port\":8088,\"Path\":\"MyApp\",\"PhysicalPath\":\"\",\"InternetHost\":\"gis.example.com\"}";
+            Assert.Contains("OnSuccessfulPublish", Callback(Applications + "WebApplicationWizard.aspx", wizard.Body, "btnFinishWizardCallbackButton",
+                "opensite=false&website=" + WebUtility.UrlEncode(site) + "&templateDir=" + WebUtility.UrlEncode(template)));
+            string folder = Path.Combine(applications, "MyApp");
+            Assert.Contains("<esri:Map ID=\"Map1\"", File.ReadAllText(Path.Combine(folder, "Default.aspx")));
+            Assert.True(File.Exists(Path.Combine(folder, "web.config")));
+
+            string manage = Applications + "ManageWebApplications.aspx";
+            WebResponse list = manager.Get(manage);
+            string id = Regex.Match(File.ReadAllText(Path.Combine(manager.Host.PhysicalPath, "App_Data/Sites.xml")), "<ID>(\\w+)</ID>").Groups[1].Value;
+            string copied = Callback(manage, list.Body, "btnCopySite", "siteID=" + id + "&newname=MyCopy&pagenumber=0");
+            Assert.True(copied.Contains("CopyWebApplication_OnSuccess"), copied);
+            Assert.Contains("CopyWebApplication_OnError", Callback(manage, list.Body, "btnCopySite", "siteID=" + id + "&newname=MyCopy&pagenumber=0"));
+            Assert.Contains("SiteManager.UpdateSiteDetails", Callback(manage, list.Body, "btnRenameSite", "siteID=" + id + "&newname=MyMap"));
+            Assert.True(Directory.Exists(Path.Combine(applications, "MyMap")) && Directory.Exists(Path.Combine(applications, "MyCopy")));
+            Callback(manage, list.Body, "btnDeleteSite", "siteID=" + id + "&pageNumber=0");
+            Assert.False(Directory.Exists(Path.Combine(applications, "MyMap")));
         }
     }
 }

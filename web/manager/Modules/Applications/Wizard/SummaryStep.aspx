@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="True" CodeFile="SummaryStep.aspx.cs" Inherits="Modules_Applications_Wizard_SummaryStep" Theme="SiteBuilder" Culture="auto" UICulture="auto"%>
+<%@ Page Language="C#" AutoEventWireup="True" Inherits="Modules_Applications_Wizard_SummaryStep" Theme="SiteBuilder" Culture="auto" UICulture="auto"%>
 
 <!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd">
 

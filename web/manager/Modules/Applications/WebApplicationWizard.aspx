@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="WebApplicationWizard.aspx.cs" Inherits="Applications_WebApplicationWizard" Theme="SiteBuilder" EnableEventValidation="false" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Applications_WebApplicationWizard" Theme="SiteBuilder" EnableEventValidation="false" %>
 <%@ Register Assembly="AjaxControlToolkit" Namespace="AjaxControlToolkit" TagPrefix="ajaxToolkit" %>
 <%@ Register Assembly="ESRI.ArcGIS.ADF.Web.UI.WebControls" Namespace="ESRI.ArcGIS.ADF.Web.UI.WebControls" TagPrefix="esri" %>
 
