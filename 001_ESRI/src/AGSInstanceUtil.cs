@@ -90,7 +90,15 @@ public abstract class AGSInstanceUtil
     public static string GetMobileRoot() { return RequestRoot + GetMobileVirtualPath(); }
 
     public static ISite GetWebApplicationForServicesDirectory() { return SiteOf(AppSettings.ServicesRoot); }
+    /// <summary>A site object of the services web application of its own, whose Name a caller sets to a folder or service.</summary>
+    public static ISite GetClonedWritableSiteObjectForServicesDirectory() { return SiteOf(AppSettings.ServicesRoot); }
     public static ISite GetWebApplicationForSecurityDirectory() { return SiteOf(AppSettings.SecurityRoot); }
     public static ISite GetWebApplicationForTokensDirectory() { return SiteOf(AppSettings.TokensRoot); }
     public static ISite GetWebApplicationForRestDirectory() { return SiteOf(AppSettings.RestRoot); }
+
+    /// <summary>Whether the GIS server's security (permissions on folders and services) is on.</summary>
+    public static bool IsSecurityEnabled() { return SecurityHelper.IsSecurityEnabled(); }
+
+    /// <summary>Whether a web application is secured: its web.config has authorization rules that give access.</summary>
+    public static bool IsSecurityEnabled(ISite site) { return WebConfigHelper.HasPermissions(site); }
 }

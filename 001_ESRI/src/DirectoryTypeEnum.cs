@@ -15,5 +15,6 @@ public enum DirectoryTypeEnum
     jobsDir    = Jobs,
     Input      = InputDir,
     DATA       = InputDir,
+    Services   = InputDir,
     outputDir  = Output
 };

@@ -72,4 +72,14 @@ public abstract class SecurityHelper
             groups.Add(new DirectoryEntry(group).Name);
         return groups.ToArray();
     }
+
+    /// <summary>The groups of a machine or of a domain.</summary>
+    public static string[] GetGroups(string machineName)
+    {
+        List<string> groups = new List<string>();
+        foreach (DirectoryEntry child in new DirectoryEntry("WinNT://" + machineName).Children)
+            if (child.SchemaClassName == "Group")
+                groups.Add(child.Name);
+        return groups.ToArray();
+    }
 }

@@ -6,7 +6,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using ESRI.ArcGIS.ADF.Core.Serialization;
 using ESRI.ArcGIS.ADF.Web;
 using System.Collections.Generic;
 using ESRI.ArcGIS.ADF.Manager;

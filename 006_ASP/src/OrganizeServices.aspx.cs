@@ -233,7 +233,7 @@ public partial class Services_OrganizeServices : ManagerWebPage
 
             IExtensionManager extensionManager = ServerManagerFactory.GetExtensionManager();
 
-            System.Collections.Generic.List<ESRI.ArcGIS.Server.IServerObjectType> types = extensionManager.GetServerObjectTypes();
+            System.Collections.Generic.List<IServerObjectType> types = extensionManager.GetServerObjectTypes();
 
             rpt.DataSource = pagedServiceInfos;
 
@@ -243,7 +243,7 @@ public partial class Services_OrganizeServices : ManagerWebPage
             {
                 IDirectoryManager directoryManager = ServerManagerFactory.GetDirectoryManager();
 
-                ESRI.ArcGIS.ServerManager.IDirectoryInfo[]
+                IDirectoryInfo[]
                     directories = directoryManager.GetDirectories(DirectoryTypeEnum.Services);
 
                 if (directories != null && directories.Length > 0)
@@ -399,7 +399,7 @@ public partial class Services_OrganizeServices : ManagerWebPage
 
         if (isValid)
         {   // validate only characters we allow     
-            Regex regEx = new Regex(@"[^\/:*?'&quot;<>|\s]+");
+            Regex regEx = new Regex(@"^[^\/:*?'""<>|\s]+$");
             if (!regEx.IsMatch(folderName))
             {
                 isValid = false;

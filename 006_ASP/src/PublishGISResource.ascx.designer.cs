@@ -36,6 +36,14 @@ public partial class Modules_Services_Wizard_PublishGISResource
     protected Panel browserPanel;
     protected AjaxControlToolkit.ModalPopupExtender browserModalDialogExtender;
 
+    /// <summary>The controls are built during Init, so that the callback buttons are in the tree when their callbacks
+    /// are raised.</summary>
+    protected override void OnInit(EventArgs e)
+    {
+        base.OnInit(e);
+        BuildControls();
+    }
+
     private string GetResourceText(string key)
     {
         return Convert.ToString(GetGlobalResourceObject(ResourceClass, key), CultureInfo.CurrentCulture);

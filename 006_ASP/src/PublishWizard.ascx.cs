@@ -14,13 +14,13 @@ using ESRI.ArcGIS.ADF.Web.DataSources;
 using ESRI.ArcGIS.ADF.Web.DataSources.ArcGISServer;
 using ESRI.ArcGIS.ADF.Connection.AGS;
 using ESRI.ArcGIS.Server;
-using ESRI.ArcGIS.System;
 using ESRI.ArcGIS.Mobile;
 using ESRI.ArcGIS.ADF.ArcGISServer;
 using ESRI.ArcGIS.ADF;
 using ESRI.ArcGIS.ServerManager;
 using ESRI.ArcGIS.ADF.Manager;
-using ESRI.ArcGIS.ADF.Web.UI.WebControls.FileBrowser;
+using Path = System.IO.Path;
+using ImageServiceInfo = ESRI.ArcGIS.ServerManager.ImageServiceInfo;
 
 
 public partial class Modules_Services_Wizard_PublishGISResource : System.Web.UI.UserControl

@@ -10,8 +10,6 @@ using ESRI.ArcGIS.ADF.Web.UI.WebControls;
 using ESRI.ArcGIS.ADF.Manager;
 using ESRI.ArcGIS.ADF.Connection.AGS;
 using ESRI.ArcGIS.ADF.Web.DataSources;
-using ESRI.ArcGIS.ADF.Web.Display.Graphics;
-using ESRI.ArcGIS.ADF.Web.UI.WebControls.ScriptWays;
 
 public partial class Modules_Services_Wizard_ServiceCaching : System.Web.UI.UserControl
 {
@@ -38,7 +36,7 @@ public partial class Modules_Services_Wizard_ServiceCaching : System.Web.UI.User
         dataSourceDiscovery.ResourceTypes = new ResourceType[] { ResourceType.MapServer };
     }
 
-    private void shareBrowser_ResourcePicked(CompositeControl sender, BrowserItem item)
+    private void shareBrowser_ResourcePicked(ESRI.ArcGIS.ADF.Web.UI.WebControls.CompositeControl sender, BrowserItem item)
     {
         string filePath = item.ItemValue;
 
@@ -87,7 +85,7 @@ public partial class Modules_Services_Wizard_ServiceCaching : System.Web.UI.User
         }
     }
 
-    protected void dataSourceDiscovery_ServicePicked(CompositeControl sender, ResourceInfo rsInfo, string resourceName, DataSourceInfo dsInfo)
+    protected void dataSourceDiscovery_ServicePicked(ESRI.ArcGIS.ADF.Web.UI.WebControls.CompositeControl sender, ResourceInfo rsInfo, string resourceName, DataSourceInfo dsInfo)
     {
         // A pick with no resource, or a definition without a service name, sends no callback
         // result.

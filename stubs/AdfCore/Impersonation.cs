@@ -27,15 +27,17 @@ namespace ESRI.ArcGIS.ADF
             return valid;
         }
 
-        public void Impersonate(string user, string password, string domain)
+        /// <summary>Whether the logon succeeded (and the impersonation started).</summary>
+        public bool Impersonate(string user, string password, string domain)
         {
-            Impersonate(user, password, domain, LogonSessionType.Interactive);
+            return Impersonate(user, password, domain, LogonSessionType.Interactive);
         }
 
-        public void Impersonate(string user, string password, string domain, LogonSessionType logonType)
+        public bool Impersonate(string user, string password, string domain, LogonSessionType logonType)
         {
             IntPtr token;
             impersonating = LogonUser(user, password, domain, logonType, out token);
+            return impersonating;
         }
 
         public void UndoImpersonation()

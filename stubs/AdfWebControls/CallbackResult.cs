@@ -15,6 +15,12 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
             Parameters = parameters ?? new object[0];
         }
 
+        /// <summary>An instruction for the element of the given server control.</summary>
+        public CallbackResult(System.Web.UI.Control control, string eventArg, params object[] parameters)
+            : this("div", control.ClientID, eventArg, parameters)
+        {
+        }
+
         public string ControlType { get; private set; }
         public string ControlID { get; private set; }
         public string EventArg { get; private set; }

@@ -36,6 +36,16 @@ namespace WindowsHost.DirectoryServices
 
         public void Close() { }
 
+        /// <summary>The children of a computer or domain entry (WinNT://domain) that the accounts file knows: its groups.</summary>
+        internal DirectoryEntry[] AccountGroups()
+        {
+            List<DirectoryEntry> groups = new List<DirectoryEntry>();
+            if (Segments.Length == 1)
+                foreach (string group in HostAccounts.GetGroupNames())
+                    groups.Add(new DirectoryEntry(WinNT + Name + "/" + group + ",group"));
+            return groups.ToArray();
+        }
+
         private DirectoryEntry[] GroupMembers()
         {
             string[] segments = Segments;
@@ -51,7 +61,7 @@ namespace WindowsHost.DirectoryServices
     {
         public IEnumerator GetEnumerator()
         {
-            return (parent.IsIis ? parent.IisChildren() : new DirectoryEntry[0]).GetEnumerator();
+            return (parent.IsIis ? parent.IisChildren() : parent.AccountGroups()).GetEnumerator();
         }
     }
 

@@ -58,6 +58,19 @@ namespace WindowsHost
             return account.GetAttribute("groups").Split(',');
         }
 
+        /// <summary>Every group that a user of the file is in.</summary>
+        public static string[] GetGroupNames()
+        {
+            XmlElement root = Load();
+            List<string> groups = new List<string>();
+            if (root != null)
+                foreach (XmlElement account in root.GetElementsByTagName("user"))
+                    foreach (string name in account.GetAttribute("groups").Split(','))
+                        if (name.Trim().Length > 0 && !groups.Exists(g => string.Equals(g, name.Trim(), StringComparison.OrdinalIgnoreCase)))
+                            groups.Add(name.Trim());
+            return groups.ToArray();
+        }
+
         /// <summary>The users whose groups include the given group.</summary>
         public static string[] GetMembers(string group)
         {

@@ -11,7 +11,7 @@ public modules_gisserver_viewlogfiles_aspx() {
 string[] dependencies;
 this.AppRelativeVirtualPath = "~/Modules/GISServer/ViewLogFiles.aspx";
 if ((global::ASP.modules_gisserver_viewlogfiles_aspx.@__initialized == false)) {
-global::ASP.modules_gisserver_viewlogfiles_aspx.@__stringResource = this.ReadStringResource();
+global::ASP.modules_gisserver_viewlogfiles_aspx.@__stringResource = null; // The page's string resource (its static HTML) is lost: its fragments are left blank.
 dependencies = new string[2];
 dependencies[0] = "~/Modules/GISServer/ViewLogFiles.aspx";
 dependencies[1] = "~/Modules/GISServer/ViewLogFiles.aspx.cs";
@@ -252,7 +252,7 @@ System.Web.UI.IParserAccessor @__parser = ((System.Web.UI.IParserAccessor)(@__ct
 "            \r\n            <tr class=\"modalDialogHeaderRow\">\r\n                <td>\r\n " +
 "                   "));
 @__parser.AddParsedSubObject(this.@__BuildControlLabel2());
-@__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(45886, 314, true));
+@__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
 @__parser.AddParsedSubObject(this.@__BuildControllblInstruction());
 @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                            </td>\r\n                        </tr>\r\n    " +
 "                    <tr>\r\n                            <td style=\"white-space: nowr" +
@@ -261,7 +261,7 @@ System.Web.UI.IParserAccessor @__parser = ((System.Web.UI.IParserAccessor)(@__ct
 @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                            </td>\r\n                            <td style=\"wid" +
 "th: 200px\">\r\n                                "));
 @__parser.AddParsedSubObject(this.@__BuildControltxtLogFilePath());
-@__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(46200, 257, true));
+@__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
 @__parser.AddParsedSubObject(this.@__BuildControllblLogFileSize());
 @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                            </td>\r\n                            <td style=\"wid" +
 "th: 200px\">\r\n                                "));
@@ -279,7 +279,7 @@ System.Web.UI.IParserAccessor @__parser = ((System.Web.UI.IParserAccessor)(@__ct
 "                    <tr>\r\n                            <td colspan=\"2\" style=\"height: 5" +
 "7px\">\r\n                                "));
 @__parser.AddParsedSubObject(this.@__BuildControllblErrLogSettingsOperation());
-@__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(46457, 272, true));
+@__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
 @__parser.AddParsedSubObject(this.@__BuildControlbtnOk());
 @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                    "));
 @__parser.AddParsedSubObject(this.@__BuildControlbtnCancel());
@@ -390,11 +390,11 @@ System.Web.UI.IParserAccessor @__parser = ((System.Web.UI.IParserAccessor)(@__ct
 ";\">            \r\n            <tr class=\"modalDialogHeaderRow\">\r\n                " +
 "<td>\r\n                    "));
 @__parser.AddParsedSubObject(this.@__BuildControlLabel6());
-@__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(46729, 314, true));
+@__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
 @__parser.AddParsedSubObject(this.@__BuildControlLabel4());
 @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                                "));
 @__parser.AddParsedSubObject(this.@__BuildControlcblColumns());
-@__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(47043, 264, true));
+@__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
 @__parser.AddParsedSubObject(this.@__BuildControlbtnSave());
 @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                    "));
 @__parser.AddParsedSubObject(this.@__BuildControlbtnCancelSave());
@@ -600,22 +600,22 @@ System.Web.UI.IParserAccessor @__parser = ((System.Web.UI.IParserAccessor)(@__ct
 @__parser.AddParsedSubObject(this.@__BuildControlLogColumnsEditPanel());
 @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(" \r\n    \r\n    "));
 @__parser.AddParsedSubObject(this.@__BuildControlLogColumnsPopupExtender());
-@__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(47307, 280, true));
+@__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
 @__parser.AddParsedSubObject(this.@__BuildControlImage1());
 @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                " +
 "    </td>\r\n                    <td>\r\n                        "));
 @__parser.AddParsedSubObject(this.@__BuildControlbtnLogColumns());
-@__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(47587, 277, true));
+@__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
 @__parser.AddParsedSubObject(this.@__BuildControlImage2());
 @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                " +
 "    </td>\r\n                    <td>\r\n                        "));
 @__parser.AddParsedSubObject(this.@__BuildControlbtnLogProperties());
-@__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(47864, 277, true));
+@__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
 @__parser.AddParsedSubObject(this.@__BuildControlImage3());
 @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                " +
 "    </td>\r\n                    <td>\r\n                        "));
 @__parser.AddParsedSubObject(this.@__BuildControlbtnRefresh());
-@__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(48141, 287, true));
+@__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
 @__parser.AddParsedSubObject(this.@__BuildControlLabel1());
 @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n         " +
 "               &nbsp;\r\n                        "));
@@ -660,7 +660,6 @@ System.Web.UI.HtmlControls.HtmlForm @__ctrl2 = this.@__BuildControlform1();
 }
 protected override void FrameworkInitialize() {
 base.FrameworkInitialize();
-base.SetStringResourcePointer(global::ASP.modules_gisserver_viewlogfiles_aspx.@__stringResource, 0);
 this.@__BuildControlTree(this);
 this.AddWrappedFileDependencies(global::ASP.modules_gisserver_viewlogfiles_aspx.@__fileDependencies);
 this.Request.ValidateInput();

@@ -35,7 +35,7 @@ namespace ASP
             // The static fields are set up once per type. Every later instance reuses the same
             // string resource and dependency list.
             if ((global::ASP.modules_services_servicewizard_aspx.@__initialized == false)) {
-                global::ASP.modules_services_servicewizard_aspx.@__stringResource = ((System.Web.UI.TemplateControl)(this)).ReadStringResource();
+                global::ASP.modules_services_servicewizard_aspx.@__stringResource = null; // The page's string resource (its static HTML) is lost: its fragments are left blank.
                 // The array size must match the number of paths assigned below, or an assignment
                 // will throw IndexOutOfRangeException.
                 dependencies = new string[16];
@@ -78,9 +78,7 @@ namespace ASP
             System.Web.UI.HtmlControls.HtmlTitle @__ctrl1 = this.@__BuildControl__control3();
             System.Web.UI.IParserAccessor @__parser = ((System.Web.UI.IParserAccessor)(@__ctrl));
             @__parser.AddParsedSubObject(@__ctrl1);
-            // The arguments are an offset and a length into the string resource set in
-            // FrameworkInitialize. They must stay in step with that resource.
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(8026, 1173, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             return @__ctrl;
         }
 
@@ -1096,12 +1094,11 @@ namespace ASP
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n\t\t\t\t\t\t\t\t<br />\r\n                                &nbsp;"));
             System.Web.UI.WebControls.Label @__ctrl1 = this.@__BuildControlLabel37();
             @__parser.AddParsedSubObject(@__ctrl1);
-            // The start option markup between these labels comes from the string resource by
-            // offset and length.
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(9199, 406, true));
+            // The start option markup between these labels came from the lost string resource: left blank.
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Label @__ctrl2 = this.@__BuildControlLabel2();
             @__parser.AddParsedSubObject(@__ctrl2);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(9605, 437, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Label @__ctrl3 = this.@__BuildControlLabel3();
             @__parser.AddParsedSubObject(@__ctrl3);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("   \r\n                                        </td>\r\n                                    </tr>  \r\n                                </table>                          \r\n                            "));
@@ -1359,7 +1356,7 @@ namespace ASP
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("    \r\n    \r\n    <div id=\"divServiceWizard\" style=\"padding-left:15px; padding-right: 10px\">\r\n        "));
             AjaxControlToolkit.TabContainer @__ctrl15 = this.@__BuildControlServiceWizardTabContainer();
             @__parser.AddParsedSubObject(@__ctrl15);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(10042, 327, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Button @__ctrl16 = this.@__BuildControlbtnPrevious();
             @__parser.AddParsedSubObject(@__ctrl16);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("        \r\n                    "));
@@ -1414,9 +1411,6 @@ namespace ASP
         [System.Diagnostics.DebuggerNonUserCodeAttribute()]
         protected override void FrameworkInitialize() {
             base.FrameworkInitialize();
-            // This must run before the control tree is built, because the resource-based literals
-            // read from this pointer.
-            base.SetStringResourcePointer(global::ASP.modules_services_servicewizard_aspx.@__stringResource, 0);
             this.@__BuildControlTree(this);
             this.AddWrappedFileDependencies(global::ASP.modules_services_servicewizard_aspx.@__fileDependencies);
             // Request validation applies when form, query string and cookie values are first read.

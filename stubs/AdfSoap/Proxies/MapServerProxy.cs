@@ -77,6 +77,34 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
             };
         }
 
+        /// <summary>The name of the service's map (its document's data frame).</summary>
+        public string GetDefaultMapName()
+        {
+            MapDocument document = Store.GetDocument(Service);
+            if (document == null)
+                throw Fault("The map service '" + ServiceName + "' has no map document.");
+            return document.Name;
+        }
+
+        /// <summary>The tiling scheme of the map's cache; a fault when the map has no cache.</summary>
+        public TileCacheInfo GetTileCacheInfo(string mapName)
+        {
+            return CacheOf(mapName).TileCacheInfo;
+        }
+
+        public TileImageInfo GetTileImageInfo(string mapName)
+        {
+            return CacheOf(mapName).TileImageInfo;
+        }
+
+        private CacheDescriptionInfo CacheOf(string mapName)
+        {
+            CacheDescriptionInfo info = GetCacheDescriptionInfo(mapName);
+            if (info.TileCacheInfo == null)
+                throw Fault("The map '" + mapName + "' of '" + ServiceName + "' has no cache.");
+            return info;
+        }
+
         /// <summary>The cache's URL, when the server's cache directory is published at an absolute URL; else null.</summary>
         public string GetVirtualCacheDirectory(string mapName, int layerID)
         {

@@ -154,6 +154,8 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
     {
         public string CacheTileFormat { get; set; }
         public int CompressionQuality { get; set; }
+        /// <summary>"true" when the tiles are drawn antialiased (the store's schemes do not say: null).</summary>
+        public string Antialiasing { get; set; }
     }
 
     [Serializable]

@@ -1,7 +1,6 @@
 // Stand-in for the GIS server's COM cartography interfaces that the manager's map-cache code calls: a map server's
 // maps, layers and layer infos, its tiled map cache (levels of detail, tile size, origin, image format), and the
-// map cooker that writes a cache's tiling scheme. The stand-in server makes none of these objects (its contexts
-// refuse their program ids and its server objects are not map servers), so that code finds no cache.
+// map cooker that writes a cache's tiling scheme. Their stand-in objects over the store are in MapServerObject.cs.
 using ESRI.ArcGIS.Geometry;
 
 namespace ESRI.ArcGIS.Carto

@@ -22,18 +22,30 @@ namespace ESRI.ArcGIS.ServerManager
 
         public string[] GetDirectories(string path)
         {
-            return Directory.GetDirectories(Store.Resolve(path));
+            return Directory.GetDirectories(LocalPath(path));
         }
 
         /// <summary>The files of a folder with one of the extensions (".mxd"); no extensions gives every file.</summary>
         public string[] GetFiles(string path, string[] fileExts)
         {
             List<string> files = new List<string>();
-            foreach (string file in Directory.GetFiles(Store.Resolve(path)))
+            foreach (string file in Directory.GetFiles(LocalPath(path)))
                 if (fileExts == null || fileExts.Length == 0 ||
                     Array.Exists(fileExts, e => string.Equals("." + e.TrimStart('.'), Path.GetExtension(file), StringComparison.OrdinalIgnoreCase)))
                     files.Add(file);
             return files.ToArray();
+        }
+
+        /// <summary>A folder as the browsers name it, on this host: a UNC path "\\host\share\..." (whose share is a local
+        /// folder here), a local path, or one relative to the store.</summary>
+        private string LocalPath(string path)
+        {
+            if (path.StartsWith(@"\\"))
+            {
+                int share = path.IndexOf('\\', 2);
+                path = share < 0 ? string.Empty : path.Substring(share + 1);
+            }
+            return Store.Resolve(path.TrimEnd('\\'));
         }
 
         public string GetCurrentDomainName()

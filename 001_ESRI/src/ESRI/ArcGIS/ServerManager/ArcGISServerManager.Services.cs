@@ -95,7 +95,7 @@ namespace ESRI.ArcGIS.ServerManager
 
         public void StartService(string serviceName, string typeName)
         {
-            Store.SetServiceStatus(serviceName, typeName, ServiceStatusEnum.Started.ToString());
+            Store.SetServiceStatus(serviceName, typeName, "Started");
         }
 
         public void StopService(string serviceName, string typeName)
@@ -201,7 +201,8 @@ namespace ESRI.ArcGIS.ServerManager
             configuration.Name = info.Name;
             configuration.Type = info.TypeName;
             configuration.Description = info.Description;
-            configuration.Status = info.Status.ToString();
+            // Started has other names too (Running), which the store does not know.
+            configuration.Status = info.Status == ServiceStatusEnum.Started ? "Started" : info.Status.ToString();
             configuration.StartupType = info.StartupType == StartupTypeEnum.Automatic ? "Automatic" : "Manual";
             configuration.IsPooled = info.IsPooled;
             configuration.MinInstances = info.MinInstances;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using System.Web.Script.Serialization;
 
@@ -144,6 +145,30 @@ namespace ESRI.ArcGIS.ServerManager
             if (dict.ContainsKey("MaxBufferCount")) MaxBufferCount = JSONHelper.GetIntegerValueFromDictionary(dict, "MaxBufferCount");
             if (dict.ContainsKey("MaxImageWidth")) MaxImageWidth = JSONHelper.GetIntegerValueFromDictionary(dict, "MaxImageWidth");
             if (dict.ContainsKey("MaxImageHeight")) MaxImageHeight = JSONHelper.GetIntegerValueFromDictionary(dict, "MaxImageHeight");
+            if (dict.ContainsKey("TilingScheme")) TilingScheme = TilingSchemeFromJSON(dict["TilingScheme"] as Dictionary<string, object>);
+        }
+
+        /// <summary>The tiling scheme that the wizard's caching step defined (as GetTilingSchemeInfo sent it); null for none.</summary>
+        private static ITilingSchemeInfo TilingSchemeFromJSON(Dictionary<string, object> dict)
+        {
+            if (dict == null)
+                return null;
+            JavaScriptSerializer serializer = new JavaScriptSerializer();
+            TilingSchemeInfo scheme = new TilingSchemeInfo();
+            object[] scales = dict.ContainsKey("ScaleLevels") ? dict["ScaleLevels"] as object[] : null;
+            if (scales != null)
+                scheme.ScaleLevels = new List<object>(scales).ConvertAll(Convert.ToDouble);
+            if (dict.ContainsKey("TileImageInfo")) scheme.TileImageInfo = serializer.ConvertToType<TileImageInfo>(dict["TileImageInfo"]);
+            if (dict.ContainsKey("TileCacheInfo")) scheme.TileCacheInfo = serializer.ConvertToType<TileCacheInfo>(dict["TileCacheInfo"]);
+            object[] layers = dict.ContainsKey("CacheLayerInfo") ? dict["CacheLayerInfo"] as object[] : null;
+            if (layers != null)
+            {
+                scheme.CacheLayerInfo = new List<CachedLayerInfo>();
+                foreach (Dictionary<string, object> layer in layers)
+                    scheme.CacheLayerInfo.Add(new CachedLayerInfo(Convert.ToString(layer["LayerName"]), Convert.ToBoolean(layer["IsCachedLayer"])));
+            }
+            if (dict.ContainsKey("HasSingleFusedMapCache")) scheme.HasSingleFusedMapCache = Convert.ToBoolean(dict["HasSingleFusedMapCache"]);
+            return scheme;
         }
 
         public override string GetAsJSONString()

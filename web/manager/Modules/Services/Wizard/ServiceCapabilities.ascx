@@ -1,4 +1,4 @@
-<%@ Control Language="C#" AutoEventWireup="true" CodeFile="ServiceCapabilities.ascx.cs" Inherits="Services_UserControls_ServiceCapabilities" %>
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="Services_UserControls_ServiceCapabilities" %>
 <div id="divServiceCapabilities" style="height:400px;" class="managerWizardStep">
     <asp:Label ID="Label38" runat="server" Text="<%$ Resources:ManagerResources, ServiceCapabilitiesLabel2 %>"></asp:Label>
     <table class="dataEntryTable">

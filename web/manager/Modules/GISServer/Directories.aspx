@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="Directories.aspx.cs" Inherits="GISServer_Directories" Theme="SiteBuilder" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="GISServer_Directories" Theme="SiteBuilder" %>
 
 <%@ Register Assembly="ESRI.ArcGIS.ADF.Web.UI.WebControls" Namespace="ESRI.ArcGIS.ADF.Web.UI.WebControls" TagPrefix="esri" %>
 <%@ Register Assembly="AjaxControlToolkit" Namespace="AjaxControlToolkit" TagPrefix="ajaxToolkit" %>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" Theme="SiteBuilder" AutoEventWireup="true" Inherits="Services_OrganizeServices" CodeFile="OrganizeServices.aspx.cs" %>
+<%@ Page Language="C#" Theme="SiteBuilder" AutoEventWireup="true" Inherits="Services_OrganizeServices" %>
 
 <%@ Register Assembly="ESRI.ArcGIS.ADF.Web.UI.WebControls" Namespace="ESRI.ArcGIS.ADF.Web.UI.WebControls"
     TagPrefix="esri" %>

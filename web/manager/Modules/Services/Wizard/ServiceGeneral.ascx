@@ -1,4 +1,4 @@
-<%@ Control Language="C#" AutoEventWireup="true" CodeFile="ServiceGeneral.ascx.cs" Inherits="Services_UserControls_ServiceGeneral" %>
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="Services_UserControls_ServiceGeneral" %>
 <div id="divServiceGeneral" style="height:400px; padding-left: 0px" class="managerWizardStep">
     <asp:Label id="ServiceGeneralLabel" runat="server" Text="<%$ Resources:ManagerResources, ServiceGeneralLabel1 %>"></asp:Label>
     <table id="tblServiceGeneral" class="dataEntryTable" cellpadding="5px">

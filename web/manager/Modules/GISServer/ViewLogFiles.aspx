@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="ASP.modules_gisserver_viewlogfiles_aspx" ClassName="ViewLogFilesPage" %>
