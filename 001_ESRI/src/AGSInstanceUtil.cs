@@ -57,7 +57,7 @@ public abstract class AGSInstanceUtil
     {
         Site site = new Site();
         site.Name = (root ?? string.Empty).Trim('/');
-        site.Path = VirtualPathOf(root).TrimEnd('/');
+        site.Path = VirtualPathOf(root);
         site.PhysicalPath = PhysicalPathOf(site.Path);
         site.ID = "1";
         if (HttpContext.Current != null)

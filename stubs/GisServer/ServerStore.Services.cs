@@ -113,6 +113,7 @@ namespace GisServer
             if (!FolderExists(FolderOf(service.Name)))
                 throw new ArgumentException("No such folder: " + FolderOf(service.Name));
             Write(Path.Combine(ServicesFolder, FileOf(service.Name, service.Type)), service);
+            Log(3, 0, service.Name + "." + service.Type, "The service was added.");
         }
 
         public void UpdateService(ServiceConfiguration service)
@@ -127,6 +128,7 @@ namespace GisServer
             if (!ServiceExists(name, type))
                 throw new ArgumentException("No such service: " + name + "." + type);
             File.Delete(Path.Combine(ServicesFolder, FileOf(name, type)));
+            Log(3, 0, name + "." + type, "The service was deleted.");
         }
 
         /// <summary>Sets a service's status: Started, Stopped or Paused.</summary>
@@ -137,6 +139,7 @@ namespace GisServer
                 throw new ArgumentException("No such service: " + name + "." + type);
             service.Status = status;
             UpdateService(service);
+            Log(3, 0, name + "." + type, "The service was " + status.ToLowerInvariant() + ".");
         }
 
         /// <summary>The map document that a service's "FilePath" property names, or null.</summary>

@@ -148,6 +148,12 @@ namespace GisServer
             get { return Read<LogRecordList>("log.xml").Items; }
         }
 
+        /// <summary>The host machine the server runs its services on: its first (the stand-in has one host).</summary>
+        private string HostMachineName
+        {
+            get { List<Machine> machines = Machines; return machines.Count > 0 ? machines[0].Name : Environment.MachineName; }
+        }
+
         /// <summary>Adds a record to the server's log when its level is within the log settings' level.</summary>
         public void Log(int type, int code, string source, string message)
         {
@@ -155,7 +161,7 @@ namespace GisServer
                 return;
             Update<LogRecordList>("log.xml", list => list.Items.Add(new LogRecord
             {
-                Time = DateTime.Now, Type = type, Code = code, Machine = Environment.MachineName,
+                Time = DateTime.Now, Type = type, Code = code, Machine = HostMachineName,
                 Source = source, Process = System.Diagnostics.Process.GetCurrentProcess().Id.ToString(),
                 Thread = System.Threading.Thread.CurrentThread.ManagedThreadId.ToString(), Message = message
             }));

@@ -48,7 +48,6 @@ System.Web.UI.ScriptManager @__ctrl;
 
 
 @__ctrl = new System.Web.UI.ScriptManager();
-System.Web.UI.IAttributeAccessor @__attrAccessor = ((System.Web.UI.IAttributeAccessor)(@__ctrl));
 this.ScriptManager1 = @__ctrl;
 @__ctrl.ID = "ScriptManager1";
 return  @__ctrl;}
@@ -294,7 +293,6 @@ AjaxControlToolkit.ModalPopupExtender @__ctrl;
 
 @__ctrl = new AjaxControlToolkit.ModalPopupExtender();
 ((System.Web.UI.Control)(@__ctrl)).ApplyStyleSheetSkin(this);
-System.Web.UI.IAttributeAccessor @__attrAccessor = ((System.Web.UI.IAttributeAccessor)(@__ctrl));
 this.LogSettingsPopupExtender = @__ctrl;
 @__ctrl.ID = "LogSettingsPopupExtender";
 @__ctrl.X = 140;
@@ -409,7 +407,6 @@ AjaxControlToolkit.ModalPopupExtender @__ctrl;
 
 @__ctrl = new AjaxControlToolkit.ModalPopupExtender();
 ((System.Web.UI.Control)(@__ctrl)).ApplyStyleSheetSkin(this);
-System.Web.UI.IAttributeAccessor @__attrAccessor = ((System.Web.UI.IAttributeAccessor)(@__ctrl));
 this.LogColumnsPopupExtender = @__ctrl;
 @__ctrl.ID = "LogColumnsPopupExtender";
 @__ctrl.X = 140;
@@ -556,7 +553,6 @@ System.Web.UI.WebControls.Repeater @__ctrl;
 
 
 @__ctrl = new System.Web.UI.WebControls.Repeater();
-System.Web.UI.IAttributeAccessor @__attrAccessor = ((System.Web.UI.IAttributeAccessor)(@__ctrl));
 this.dtlLogRecords = @__ctrl;
 @__ctrl.ID = "dtlLogRecords";
 @__ctrl.EnableViewState = false;

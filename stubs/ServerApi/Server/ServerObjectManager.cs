@@ -24,7 +24,10 @@ namespace ESRI.ArcGIS.Server
             {
                 ServiceConfiguration service = ServerObjectAdmin.Find(store, name, typeName);
                 if (service.Status != "Started")
+                {
+                    store.Log(1, 0, name + "." + typeName, "A context was asked for, but the service is not started.");
                     throw new COMException("The service is not started: " + name + "." + typeName);
+                }
             }
             return new ServerContext(store, name, typeName);
         }

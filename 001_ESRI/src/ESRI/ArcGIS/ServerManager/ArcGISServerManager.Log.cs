@@ -20,12 +20,12 @@ namespace ESRI.ArcGIS.ServerManager
             return GetLogRecords(LogLevelEnum.Verbose, null, null, DateTime.MinValue, DateTime.MaxValue, int.MaxValue);
         }
 
-        /// <summary>Records at the level or more severe, of the host and the service ("Name.Type") when
-        /// given, between the two times, at most maxRecords of them.</summary>
+        /// <summary>Records at the level or more severe (None: every level), of the host and the service
+        /// ("Name.Type") when given, between the two times, at most maxRecords of them.</summary>
         public string GetLogRecords(LogLevelEnum level, string host, string service, DateTime startTime, DateTime endTime, int maxRecords)
         {
             List<StoreLogRecord> records = Store.LogRecords.FindAll(r =>
-                r.Type <= (int)level && r.Time >= startTime && r.Time <= endTime &&
+                (level == LogLevelEnum.None || r.Type <= (int)level) && r.Time >= startTime && r.Time <= endTime &&
                 (string.IsNullOrEmpty(host) || string.Equals(r.Machine, host, StringComparison.OrdinalIgnoreCase)) &&
                 (string.IsNullOrEmpty(service) || string.Equals(r.Source, service, StringComparison.OrdinalIgnoreCase)));
             records.Sort((a, b) => b.Time.CompareTo(a.Time));

@@ -130,6 +130,7 @@ namespace ESRI.ArcGIS.ServerManager
             CacheOnDemand = false;
             ClientCachingAllowed = true;
             IgnoreCache = false;
+            OutputDir = Constants.UseFirst;
             this.Info["WebCapabilities"] = "Map,Query,Data";
         }
 
