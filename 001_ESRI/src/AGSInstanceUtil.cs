@@ -89,10 +89,6 @@ public abstract class AGSInstanceUtil
     public static string GetMobileVirtualPath() { return VirtualPathOf(AppSettings.MobileRoot); }
     public static string GetMobileRoot() { return RequestRoot + GetMobileVirtualPath(); }
 
-    /// <summary>Whether the GIS server's security is on, so that a web application can offer its web GIS
-    /// permission options.</summary>
-    public static bool IsSecurityEnabled(ISite site) { return SecurityHelper.IsSecurityEnabled(); }
-
     public static ISite GetWebApplicationForServicesDirectory() { return SiteOf(AppSettings.ServicesRoot); }
     /// <summary>A site object of the services web application of its own, whose Name a caller sets to a folder or service.</summary>
     public static ISite GetClonedWritableSiteObjectForServicesDirectory() { return SiteOf(AppSettings.ServicesRoot); }

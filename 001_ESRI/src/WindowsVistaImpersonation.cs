@@ -21,16 +21,6 @@ public class WindowsVistaImpersonation : IDisposable
         _impersonate = impersonate;
     }
 
-    public WindowsVistaImpersonation()
-    {
-    }
-
-    /// <summary>impersonateCOM: the work reaches a GIS server on another host through its objects, which run as the
-    /// impersonated account too; the same account is used either way.</summary>
-    public WindowsVistaImpersonation(bool impersonateCOM)
-    {
-    }
-
     public bool IsImpersonating
     {
         get { return _impersonation.IsImpersonating; }

@@ -11,6 +11,7 @@ using System.IO;
 using System.Data.SqlClient;
 using System.Configuration;
 using Resources;
+using ESRI.ArcGIS.ADF.ApplicationBuilder.Configuration;
 
 public partial class Manager_Framework_Permissions : System.Web.UI.UserControl
 {

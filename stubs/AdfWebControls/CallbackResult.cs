@@ -15,24 +15,18 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
             Parameters = parameters ?? new object[0];
         }
 
-        /// <summary>An instruction for the element of the given server control.</summary>
-        public CallbackResult(System.Web.UI.Control control, string eventArg, params object[] parameters)
-            : this("div", control.ClientID, eventArg, parameters)
-        {
-        }
-
         public string ControlType { get; private set; }
         public string ControlID { get; private set; }
         public string EventArg { get; private set; }
         public object[] Parameters { get; private set; }
 
-        /// <summary>A script for the browser to run.</summary>
         /// <summary>A result for a control of the page (its client id), e.g. "innercontent" with the new HTML.</summary>
         public CallbackResult(System.Web.UI.Control control, string eventArg, params object[] parameters)
             : this(control == null ? null : control.GetType().Name.ToLowerInvariant(), control == null ? null : control.ClientID, eventArg, parameters)
         {
         }
 
+        /// <summary>A script for the browser to run.</summary>
         public static CallbackResult CreateJavaScript(string script)
         {
             return new CallbackResult(null, null, "javascript", script);
