@@ -112,7 +112,7 @@ public class ApplicationSettings : IXmlSerializable
         // Read through the data sources
         while (true)
         {
-            if (reader.Name == "Services")
+            if (reader.Name == "DataSources")
             {
                 if (m_dataSourceSettings == null)
                     m_dataSourceSettings = new List<DataSourceSettings>();
@@ -125,13 +125,17 @@ public class ApplicationSettings : IXmlSerializable
                 {
                     if (reader.Name == "MobileService")			// ArcGIS Server 9.3 Local Data, ArcIMS, User Basemap
                     {
-
+                        MobileServiceSettings serviceSettings = new MobileServiceSettings(string.Empty);
+                        serviceSettings.ReadXml(reader);
+                        m_dataSourceSettings.Add(serviceSettings);
                     }
                     else if (reader.Name == "TileService")		// ArcGIS Server 9.3 Cached Data
                     {
-
+                        TileServiceSettings serviceSettings = new TileServiceSettings(string.Empty);
+                        serviceSettings.ReadXml(reader);
+                        m_dataSourceSettings.Add(serviceSettings);
                     }
-                    else if (reader.Name == "SdcService")		// ArcGIS Server 9.3 Local Data
+                    else if (reader.Name == "SdcMapLayer")		// ArcGIS Server 9.3 Local Data
                     {
                         SdcServiceSettings serviceSettings = new SdcServiceSettings(string.Empty);
                         serviceSettings.ReadXml(reader);
@@ -139,7 +143,9 @@ public class ApplicationSettings : IXmlSerializable
                     }
                     else if (reader.Name == "RasterService")	// ArcGIS Server 9.3 Raster
                     {
-
+                        RasterServiceSettings serviceSettings = new RasterServiceSettings(string.Empty);
+                        serviceSettings.ReadXml(reader);
+                        m_dataSourceSettings.Add(serviceSettings);
                     }
                     else
                     {
@@ -158,8 +164,8 @@ public class ApplicationSettings : IXmlSerializable
             }
             else if (reader.Name == "Tasks")
             {
-                if (m_taskSettings == null)
-                    m_taskSettings = new List<TaskSettings>();
+                // The project's tasks replace the default ones
+                m_taskSettings = new List<TaskSettings>();
 
                 // Move to next child
                 reader.Read();
@@ -168,10 +174,6 @@ public class ApplicationSettings : IXmlSerializable
                 {
                     if (reader.Name == "Task")
                     {
-                        // Move to next child
-                        reader.Read();
-
-                        while (true)
                         {
                             // Task attributes
                             string taskTypeName = reader.GetAttribute("type");
@@ -194,23 +196,31 @@ public class ApplicationSettings : IXmlSerializable
                                 taskSetting.ReadXml(reader);
                                 m_taskSettings.Add(taskSetting);
                             }
-                            else if (taskTypeName == "ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor.SynchronizeMenuPage")
+                            else if (taskTypeName == "ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor.SynchronizePage")
                             {
                                 SynchronizeTaskSettings taskSetting = new SynchronizeTaskSettings(string.Empty);
                                 taskSetting.ReadXml(reader);
                                 m_taskSettings.Add(taskSetting);
                             }
-                            else if (taskTypeName == "ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor.StatusMenuPage")
+                            else if (taskTypeName == "ESRI.ArcGIS.Mobile.ApplicationLibrary.Status.StatusMenuPage")
                             {
                                 StatusTaskSettings taskSetting = new StatusTaskSettings(string.Empty);
+                                taskSetting.ReadXml(reader);
+                                m_taskSettings.Add(taskSetting);
+                            }
+                            else if (taskTypeName == "ESRI.ArcGIS.Mobile.ApplicationLibrary.MapPage")
+                            {
+                                MapPageTaskSettings taskSetting = new MapPageTaskSettings(string.Empty);
                                 taskSetting.ReadXml(reader);
                                 m_taskSettings.Add(taskSetting);
                             }
                             else
                             {
                                 // Not supported in this version
+                                reader.Skip();
                             }
                         }
+                        continue;
                     }
 
 
@@ -259,6 +269,9 @@ public class ApplicationSettings : IXmlSerializable
         writer.WriteAttributeString("version", m_projectVersion.ToString());
         writer.WriteAttributeString("updateMode", "Optional");
         writer.WriteAttributeString("schemaVersion", m_schemaVersion.ToString());
+        writer.WriteAttributeString("host", m_host);
+        writer.WriteAttributeString("name", m_name);
+        writer.WriteAttributeString("description", m_description);
 
         // Write out data-sources
         if ((m_dataSourceSettings != null) && (m_dataSourceSettings.Count > 0))

@@ -65,7 +65,10 @@ public class MobileServiceSettings : DataSourceSettings, IXmlSerializable
         this.Name = reader.GetAttribute("name");
 
         // Move to next child
+        bool empty = reader.IsEmptyElement;
         reader.Read();
+        if (empty)
+            return;
 
         while (true)
         {
@@ -85,6 +88,13 @@ public class MobileServiceSettings : DataSourceSettings, IXmlSerializable
                         featureLayerSettings.ReadXml(reader);
                         m_featureLayerSettings.Add(featureLayerSettings);
                     }
+                    else if (reader.NodeType == XmlNodeType.EndElement)
+                    {
+                        reader.Read();
+                        break;
+                    }
+                    else
+                        reader.Skip();
                 }
             }
 
@@ -105,6 +115,7 @@ public class MobileServiceSettings : DataSourceSettings, IXmlSerializable
     {
         writer.WriteStartElement("MobileService");
 
+        writer.WriteAttributeString("name", Name);
         writer.WriteAttributeString("url", m_url);
         writer.WriteAttributeString("transparency", m_transparency);
 

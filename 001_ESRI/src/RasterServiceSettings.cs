@@ -29,7 +29,8 @@ public class RasterServiceSettings : DataSourceSettings, IXmlSerializable
 
     public void ReadXml(XmlReader reader)
     {
-
+        m_path = reader.GetAttribute("path");
+        reader.Skip();
     }
 
     public void WriteXml(XmlWriter writer)

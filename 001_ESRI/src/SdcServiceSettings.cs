@@ -30,7 +30,8 @@ public class SdcServiceSettings : DataSourceSettings, IXmlSerializable
     public void ReadXml(XmlReader reader)
     {
         m_path = reader.GetAttribute("path");
-        Name = reader.GetAttribute("name");
+        Name = reader.GetAttribute("folder");
+        reader.Skip();
     }
 
     public void WriteXml(XmlWriter writer)

@@ -2,12 +2,16 @@ using System;
 using System.Xml;
 
 /// <summary>
-/// A task of a mobile project: its name and description, kept in the project file as a Task element
-/// whose type attribute names the mobile application's task class.
+/// A task of a mobile project: its name and description. In the project file it is the mobile
+/// application's &lt;Task assembly type&gt; element, type naming the application's class for the task,
+/// holding that class's own element (named as the class) with the name and description attributes.
 /// </summary>
 [Serializable]
 public abstract class TaskSettings
 {
+    /// <summary>The mobile application's assembly, which holds the task classes.</summary>
+    private const string TaskAssemblyName = "ESRI.ArcGIS.Mobile.ApplicationLibrary";
+
     protected TaskSettings(string name)
     {
         Name = name;
@@ -23,30 +27,30 @@ public abstract class TaskSettings
     /// <summary>Reads a Task element and moves the reader past it.</summary>
     public virtual void ReadXml(XmlReader reader)
     {
-        bool empty = reader.IsEmptyElement;
-        reader.ReadStartElement("Task");
-        if (empty)
-            return;
-        while (reader.NodeType != XmlNodeType.EndElement && !reader.EOF)
+        using (XmlReader task = reader.ReadSubtree())
         {
-            if (reader.NodeType != XmlNodeType.Element)
-                reader.Read();
-            else if (reader.Name == "Name")
-                Name = reader.ReadElementContentAsString();
-            else if (reader.Name == "Description")
-                Description = reader.ReadElementContentAsString();
-            else
-                reader.Skip();
+            task.Read();
+            while (task.Read() && task.NodeType != XmlNodeType.Element)
+            {
+            }
+            if (task.NodeType == XmlNodeType.Element)
+            {
+                Name = task.GetAttribute("name");
+                Description = task.GetAttribute("description");
+            }
         }
-        reader.ReadEndElement();
+        reader.Read();
     }
 
     public virtual void WriteXml(XmlWriter writer)
     {
         writer.WriteStartElement("Task");
+        writer.WriteAttributeString("assembly", TaskAssemblyName);
         writer.WriteAttributeString("type", TaskTypeName);
-        writer.WriteElementString("Name", Name ?? string.Empty);
-        writer.WriteElementString("Description", Description ?? string.Empty);
+        writer.WriteStartElement(TaskTypeName.Substring(TaskTypeName.LastIndexOf('.') + 1));
+        writer.WriteAttributeString("name", Name ?? string.Empty);
+        writer.WriteAttributeString("description", Description ?? string.Empty);
+        writer.WriteEndElement();
         writer.WriteEndElement();
     }
 }
@@ -80,7 +84,7 @@ public class FeatureListTaskSettings : TaskSettings
 public class SynchronizeTaskSettings : TaskSettings
 {
     public SynchronizeTaskSettings(string name) : base(name) { }
-    protected override string TaskTypeName { get { return "ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor.SynchronizeMenuPage"; } }
+    protected override string TaskTypeName { get { return "ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor.SynchronizePage"; } }
 }
 
 /// <summary>The task that shows the device's status.</summary>
@@ -88,7 +92,7 @@ public class SynchronizeTaskSettings : TaskSettings
 public class StatusTaskSettings : TaskSettings
 {
     public StatusTaskSettings(string name) : base(name) { }
-    protected override string TaskTypeName { get { return "ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor.StatusMenuPage"; } }
+    protected override string TaskTypeName { get { return "ESRI.ArcGIS.Mobile.ApplicationLibrary.Status.StatusMenuPage"; } }
 }
 
 /// <summary>The task that shows the map.</summary>
@@ -96,5 +100,5 @@ public class StatusTaskSettings : TaskSettings
 public class MapPageTaskSettings : TaskSettings
 {
     public MapPageTaskSettings(string name) : base(name) { }
-    protected override string TaskTypeName { get { return "ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor.MapPage"; } }
+    protected override string TaskTypeName { get { return "ESRI.ArcGIS.Mobile.ApplicationLibrary.MapPage"; } }
 }

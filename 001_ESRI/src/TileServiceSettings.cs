@@ -43,7 +43,9 @@ public class TileServiceSettings : DataSourceSettings, IXmlSerializable
 
     public void ReadXml(XmlReader reader)
     {
-
+        m_url = reader.GetAttribute("url");
+        m_transparency = reader.GetAttribute("transparency");
+        reader.Skip();
     }
 
     public void WriteXml(XmlWriter writer)

@@ -8,10 +8,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
-using ESRI.ArcGIS.ADF.Web.Serialization;
 using Resources;
 
-using AgsServerManager;
 using ESRI.ArcGIS.ADF.Web.UI.WebControls;
 using ESRI.ArcGIS.ADF.Web.DataSources.ArcGISServer;
 

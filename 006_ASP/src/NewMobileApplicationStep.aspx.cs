@@ -21,7 +21,6 @@ using ESRI.ArcGIS.ADF.ArcGISServer;
 using ESRI.ArcGIS.ADF.Web.DataSources;
 using ESRI.ArcGIS.ADF.Web.DataSources.ArcGISServer;
 using ESRI.ArcGIS.Server;
-using ESRI.ArcGIS.System;
 
 public partial class Modules_Applications_Wizard_Mobile_NewMobileApplicationStep : ESRI.ArcGIS.ADF.Manager.Framework.ManagerWebPage
 {
@@ -113,7 +112,7 @@ public partial class Modules_Applications_Wizard_Mobile_NewMobileApplicationStep
             this.buttonMobileStepConfigureCancel.OnClientClick = null;
           }
 
-          string tmpSiteName = Path.GetRandomFileName(); // for determining IIS permissions
+          string tmpSiteName = System.IO.Path.GetRandomFileName(); // for determining IIS permissions
           string status;
           if (!VerifyMobileSite(tmpSiteName, m_appSettings.Host, edit, out status))
           {

@@ -4,6 +4,7 @@ using System.Drawing;
 
 namespace ESRI.ArcGIS.ADF.Web
 {
+    [System.Serializable]
     public class CartoImage : MapImage
     {
         public Image GetImage()

@@ -29,7 +29,8 @@ namespace ASP
       AppRelativeVirtualPath = PageVirtualPath;
       if (!initialized)
       {
-        stringResource = ReadStringResource();
+        // The page's string resource (its static HTML) is not part of the site: there is none to read.
+        stringResource = null;
         // Both the page file and its code file are registered, so a change to either one
         // invalidates the compiled page.
         fileDependencies = GetWrappedFileDependencies(new string[] { PageVirtualPath, PageVirtualPath + ".cs" });
@@ -51,6 +52,15 @@ namespace ASP
       return Convert.ToString(Eval(field, "{0}"), CultureInfo.CurrentCulture);
     }
 
+    /// <summary>
+    /// Offset and size picked a slice of the page's string resource, which is lost: the slice of static HTML
+    /// is left blank, and the controls around it still work.
+    /// </summary>
+    private LiteralControl ResourceLiteral(int offset, int size)
+    {
+      return new LiteralControl(string.Empty);
+    }
+
     private HtmlTitle BuildTitle()
     {
       HtmlTitle title = new HtmlTitle();
@@ -67,7 +77,7 @@ namespace ASP
       head.ID = "head1";
       IParserAccessor parser = head;
       parser.AddParsedSubObject(BuildTitle());
-      parser.AddParsedSubObject(CreateResourceBasedLiteralControl(79662, 1236, true));
+      parser.AddParsedSubObject(ResourceLiteral(79662, 1236));
       return head;
     }
 
@@ -329,25 +339,25 @@ namespace ASP
       IParserAccessor parser = cell;
       parser.AddParsedSubObject(new LiteralControl("\r\n                                        <table id=\"detailRowElements\">\r\n                                          <tr>\r\n                                            <td>\r\n                                              "));
       parser.AddParsedSubObject(BuildPromptLabel("labelMobileDescriptionPrompt", "MobileAppCatalogDescription"));
-      parser.AddParsedSubObject(CreateResourceBasedLiteralControl(80898, 266, true));
+      parser.AddParsedSubObject(ResourceLiteral(80898, 266));
       parser.AddParsedSubObject(BuildBoundLabel("labelMobileDescription", new EventHandler(__DataBinding__control19)));
-      parser.AddParsedSubObject(CreateResourceBasedLiteralControl(81164, 301, true));
+      parser.AddParsedSubObject(ResourceLiteral(81164, 301));
       parser.AddParsedSubObject(BuildPromptLabel("labelMobileHostPrompt", "MobileAppCatalogHost"));
       parser.AddParsedSubObject(new LiteralControl(cellBreak));
       parser.AddParsedSubObject(BuildBoundLabel("labelMobileHost", new EventHandler(__DataBinding__control21)));
-      parser.AddParsedSubObject(CreateResourceBasedLiteralControl(81465, 290, true));
+      parser.AddParsedSubObject(ResourceLiteral(81465, 290));
       parser.AddParsedSubObject(BuildPromptLabel("labelMobileAuthorPrompt", "MobileAppCatalogAuthor"));
       parser.AddParsedSubObject(new LiteralControl(cellBreak));
       parser.AddParsedSubObject(BuildBoundLabel("labelMobileAuthor", new EventHandler(__DataBinding__control23)));
-      parser.AddParsedSubObject(CreateResourceBasedLiteralControl(81755, 291, true));
+      parser.AddParsedSubObject(ResourceLiteral(81755, 291));
       parser.AddParsedSubObject(BuildPromptLabel("labelMobileDateModPrompt", "MobileAppCatalogMod"));
       parser.AddParsedSubObject(new LiteralControl(cellBreak));
       parser.AddParsedSubObject(BuildBoundLabel("labelMobileDateMod", new EventHandler(__DataBinding__control25)));
-      parser.AddParsedSubObject(CreateResourceBasedLiteralControl(82046, 290, true));
+      parser.AddParsedSubObject(ResourceLiteral(82046, 290));
       parser.AddParsedSubObject(BuildPromptLabel("labelMobilePathPrompt", "MobileAppCatalogPath"));
-      parser.AddParsedSubObject(CreateResourceBasedLiteralControl(82336, 266, true));
+      parser.AddParsedSubObject(ResourceLiteral(82336, 266));
       parser.AddParsedSubObject(BuildBoundLabel("labelMobilePath", new EventHandler(__DataBinding__control27)));
-      parser.AddParsedSubObject(CreateResourceBasedLiteralControl(82602, 312, true));
+      parser.AddParsedSubObject(ResourceLiteral(82602, 312));
       parser.AddParsedSubObject(BuildRenameButton());
       parser.AddParsedSubObject(new LiteralControl(buttonBreak));
       parser.AddParsedSubObject(BuildHiddenCommandButton("buttonMobileUpdate", "Update", "MobileAppCatalogUpdate"));
@@ -422,7 +432,7 @@ namespace ASP
       IParserAccessor parser = form;
       parser.AddParsedSubObject(new LiteralControl("\r\n    \r\n    "));
       parser.AddParsedSubObject(BuildScriptManager());
-      parser.AddParsedSubObject(CreateResourceBasedLiteralControl(82914, 457, true));
+      parser.AddParsedSubObject(ResourceLiteral(82914, 457));
       parser.AddParsedSubObject(BuildCreateMobileAppImage());
       parser.AddParsedSubObject(new LiteralControl("\r\n                      "));
       parser.AddParsedSubObject(BuildCreateMobileAppLink());
@@ -430,11 +440,11 @@ namespace ASP
       parser.AddParsedSubObject(BuildViewMobileProjectsImage());
       parser.AddParsedSubObject(new LiteralControl("\r\n                      "));
       parser.AddParsedSubObject(BuildViewMobileProjectsLink());
-      parser.AddParsedSubObject(CreateResourceBasedLiteralControl(83371, 505, true));
+      parser.AddParsedSubObject(ResourceLiteral(83371, 505));
       parser.AddParsedSubObject(BuildErrorMessageLabel());
       parser.AddParsedSubObject(new LiteralControl("\r\n                      </td>\r\n                    </tr>\r\n                    \r\n                    <tr>\r\n                      <td>\r\n                        <table id=\"MobileAppsCatalog\" cellpadding=\"0\" cellspacing=\"0\">\r\n                          "));
       parser.AddParsedSubObject(BuildCatalogRepeater());
-      parser.AddParsedSubObject(CreateResourceBasedLiteralControl(83876, 275, true));
+      parser.AddParsedSubObject(ResourceLiteral(83876, 275));
       return form;
     }
 
@@ -458,10 +468,7 @@ namespace ASP
     protected override void FrameworkInitialize()
     {
       base.FrameworkInitialize();
-      // The string resource pointer must be set before BuildControlTree runs, because every
-      // CreateResourceBasedLiteralControl call reads its markup from that resource by offset and
-      // length.
-      SetStringResourcePointer(stringResource, 0);
+      // The page's string resource is lost (see ResourceLiteral), so there is no pointer to set.
       BuildControlTree(this);
       AddWrappedFileDependencies(fileDependencies);
       // Request input validation is turned on after the tree is built, so it applies to form,

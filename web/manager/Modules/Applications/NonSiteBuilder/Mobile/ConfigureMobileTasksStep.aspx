@@ -1,4 +1,4 @@
-<%@ Page language="C#" theme="SiteBuilder" CodeFile="ConfigureMobileTasksStep.aspx.cs" Inherits="Modules_Applications_Wizard_Mobile_ConfigureMobileTasksStep" meta:resourcekey="PageResource1" %>
+<%@ Page language="C#" theme="SiteBuilder" Inherits="Modules_Applications_Wizard_Mobile_ConfigureMobileTasksStep" meta:resourcekey="PageResource1" %>
 <%@ Register Src="~/Framework/UserControls/DataSourceDiscovery/DataSourceDiscovery.ascx" TagName="DataSourceDiscovery" TagPrefix="uc1" %>
 <%@ Import Namespace="System.Xml" %>
 <%@ Import Namespace="System.IO" %>

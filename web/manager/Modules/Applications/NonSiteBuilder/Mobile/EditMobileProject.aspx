@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="EditMobileProject.aspx.cs" Inherits="Modules_Applications_NonSiteBuilder_Mobile_EditMobileProject" Theme="SiteBuilder" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Modules_Applications_NonSiteBuilder_Mobile_EditMobileProject" Theme="SiteBuilder" %>
 <%@ Register Assembly="AjaxControlToolkit" Namespace="AjaxControlToolkit" TagPrefix="ajaxToolkit" %>
 
 <html xmlns="http://www.w3.org/1999/xhtml" >

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="NewMobileApplicationStep.aspx.cs" Inherits="Modules_Applications_Wizard_Mobile_NewMobileApplicationStep" Theme="SiteBuilder" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Modules_Applications_Wizard_Mobile_NewMobileApplicationStep" Theme="SiteBuilder" %>
 
 <!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd">
 
