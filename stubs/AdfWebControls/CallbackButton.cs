@@ -51,5 +51,12 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
             writer.AddAttribute(HtmlTextWriterAttribute.Value, Text ?? string.Empty);
             writer.AddAttribute(HtmlTextWriterAttribute.Onclick, CallbackScript.For(this, string.IsNullOrEmpty(CallbackArgumentsJavaScript) ? "''" : CallbackArgumentsJavaScript, "null") + ";return false;");
         }
+
+        /// <summary>Clicked, under the name that a markup's OnClick attribute binds.</summary>
+        public event CallbackButtonClickEventHandler Click
+        {
+            add { Clicked += value; }
+            remove { Clicked -= value; }
+        }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the maker's TreeViewPlus: a tree of nodes rendered as nested lists. Clicking a node sends a callback
 // "node=<index path>" (e.g. "0_2"); the server then selects that node and raises NodeSelected. Refresh adds a
 // callback result that redraws the tree in the browser. A node with a check box sends "check=<index path>&checked=
-// true|false", which sets it and raises NodeChecked. The nodes are kept in the user's session between requests.
+// true|false", which sets it and raises NodeChecked. The nodes (and the selected one) are kept in the user's session
+// between requests.
 using System.Web;
 using System.Web.UI;
 using System.Collections.Specialized;
@@ -13,7 +14,10 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
     {
         private TreeViewPlusNodeCollection nodes = new TreeViewPlusNodeCollection();
 
-        public TreeViewPlus() : base(HtmlTextWriterTag.Div) { }
+        public TreeViewPlus() : base(HtmlTextWriterTag.Div)
+        {
+            nodes.Tree = this;
+        }
 
         public event TreeViewPlusNodeSelectedEventHandler NodeSelected;
         public event TreeViewPlusNodeCheckedEventHandler NodeChecked;
@@ -32,7 +36,12 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
             base.OnLoad(e);
             TreeViewPlusNodeCollection kept = Page.IsPostBack && Page.Session != null ? Page.Session[SessionKey] as TreeViewPlusNodeCollection : null;
             if (kept != null)
+            {
                 nodes = kept;
+                foreach (TreeViewPlusNode node in nodes)
+                    node.Tree = nodes.Tree = this;
+                selectedNode = Page.Session[SessionKey + ":selected"] as TreeViewPlusNode;
+            }
         }
 
         protected override void OnPreRender(System.EventArgs e)
@@ -47,7 +56,19 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
             get { return nodes; }
         }
 
-        public TreeViewPlusNode SelectedNode { get; set; }
+        private TreeViewPlusNode selectedNode;
+
+        /// <summary>The selected node, kept with the nodes.</summary>
+        public TreeViewPlusNode SelectedNode
+        {
+            get { return selectedNode; }
+            set
+            {
+                selectedNode = value;
+                if (Page != null && Page.Session != null)
+                    Page.Session[SessionKey + ":selected"] = value;
+            }
+        }
 
         public override void RaiseCallbackEvent(string eventArgument)
         {

@@ -45,6 +45,21 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
 
         internal TreeViewPlus Tree { get; set; }
 
+        /// <summary>The tree the node is in (through its top node), or null.</summary>
+        public TreeViewPlus TreeViewPlus
+        {
+            get { return Parent != null ? Parent.TreeViewPlus : Tree; }
+        }
+
+        /// <summary>Takes the node out of its parent's (or its tree's) nodes.</summary>
+        public void Remove()
+        {
+            if (Parent != null)
+                Parent.Nodes.Remove(this);
+            else if (TreeViewPlus != null)
+                TreeViewPlus.Nodes.Remove(this);
+        }
+
         public string Text { get; set; }
         public string Value { get; set; }
         public object Data { get; set; }
@@ -75,10 +90,19 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
             this.owner = owner;
         }
 
+        /// <summary>The tree whose top nodes these are (none for a node's children).</summary>
+        internal TreeViewPlus Tree { get; set; }
+
         public new void Add(TreeViewPlusNode node)
         {
+            Insert(Count, node);
+        }
+
+        public new void Insert(int index, TreeViewPlusNode node)
+        {
             node.Parent = owner;
-            base.Add(node);
+            node.Tree = Tree;
+            base.Insert(index, node);
         }
     }
 

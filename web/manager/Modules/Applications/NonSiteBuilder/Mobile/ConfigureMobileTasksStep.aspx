@@ -1,5 +1,4 @@
-<%@ Page language="C#" theme="SiteBuilder" Inherits="Modules_Applications_Wizard_Mobile_ConfigureMobileTasksStep" meta:resourcekey="PageResource1" %>
-<%@ Register Src="~/Framework/UserControls/DataSourceDiscovery/DataSourceDiscovery.ascx" TagName="DataSourceDiscovery" TagPrefix="uc1" %>
+<%@ Page language="C#" theme="SiteBuilder" Inherits="Modules_Applications_Wizard_Mobile_ConfigureMobileTasksStep" %>
 <%@ Import Namespace="System.Xml" %>
 <%@ Import Namespace="System.IO" %>
 <!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd">
@@ -23,29 +22,29 @@
       <asp:Panel ID="panelAvailableTasks" 
                  height="238px" Width="241px"
                  style="display: none"
-                 runat="server" meta:resourcekey="panelAvailableTasksResource1">
+                 runat="server">
         <table id="panelAvailableTasksLayout" style="background-color: white; -moz-user-select:none" onselectstart="return false;" >
           <tr>
             <td class="modalDialogHeaderRow">
               <asp:Label ID="labelAvailableTasks" runat="server" 
-                         Text = <%$ Resources:MobileModuleResources, AddTaskPopupHeader %> meta:resourcekey="labelAvailableTasksResource1">
+                         Text = <%$ Resources:MobileModuleResources, AddTaskPopupHeader %>>
               </asp:Label> 
               <br />
               
               <asp:Label ID="labelNewCollectTask" runat="server" 
                          width="241px"
-                         Text = <%$ Resources:MobileModuleResources, DefaultCollectTaskAlias %> meta:resourcekey="labelNewCollectTaskResource1">
+                         Text = <%$ Resources:MobileModuleResources, DefaultCollectTaskAlias %>>
               </asp:Label> <br />
               
               <asp:Label ID="labelNewSearchTask" runat="server" 
                          width="241px"
-                         Text = <%$ Resources:MobileModuleResources, DefaultSearchTaskAlias %> meta:resourcekey="labelNewSearchTaskResource1">
+                         Text = <%$ Resources:MobileModuleResources, DefaultSearchTaskAlias %>>
               </asp:Label> 
               <br />
               
               <asp:Label ID="labelNewViewListTask" runat="server" 
                          width="241px"
-                         Text = <%$ Resources:MobileModuleResources, DefaultViewListTaskAlias %> meta:resourcekey="labelNewViewListTaskResource1">
+                         Text = <%$ Resources:MobileModuleResources, DefaultViewListTaskAlias %>>
               </asp:Label>
             </td>
           </tr>
@@ -69,11 +68,11 @@
                                    CssClass="button"
                                    UseDefaultWebResources="true"
                                    OnClick="callbackButtonAddTaskApply_Click" 
-                                   meta:resourcekey="callbackButtonAddTaskApplyResource1">
+>
               </esri:CallbackButton>
               <asp:Button ID="buttonAddTaskCancel" runat="server" 
                           OnClientClick="RemoveSelectedRow();top.ManagerApplication.StopModalPopUp();"
-                          Text = <%$ Resources:MobileModuleResources, AddTaskPopupCancel %> meta:resourcekey="buttonAddTaskCancelResource1"/>
+                          Text = <%$ Resources:MobileModuleResources, AddTaskPopupCancel %>/>
             </td>
           </tr>
         </table>
@@ -86,7 +85,7 @@
                                       PopupControlID="panelAvailableTasks"
                                       X="30"
                                       Y="90" 
-                                      OnCancelScript="top.ManagerApplication.StopModalPopUp();" meta:resourcekey="modalpopAvailableTasksResource1"/>
+                                      OnCancelScript="top.ManagerApplication.StopModalPopUp();"/>
     </div>
     
     <div class="wizardStep">
@@ -94,7 +93,7 @@
        <tr>
           <td style="height: 26px; vertical-align: middle;" colspan="2">
             <asp:Label ID="labelMobileStepPageDesc" runat="server"
-                       Text = <%$ Resources:MobileModuleResources, ConfigureMobileTasksDesc %> meta:resourcekey="labelMobileStepPageDescResource1">
+                       Text = <%$ Resources:MobileModuleResources, ConfigureMobileTasksDesc %>>
             </asp:Label>
           </td>
         </tr>
@@ -109,17 +108,17 @@
                    <asp:LinkButton ID="linkButtonAddTask" runat="server"  
                                    Text = <%$ Resources:MobileModuleResources, ConfigureMobileTasksAddLink %>
                                    OnClientClick="top.ManagerApplication.StartModalPopUp(true);"
-                                   meta:resourcekey="linkButtonAddTaskResource1"></asp:LinkButton> |
+></asp:LinkButton> |
                    <asp:updatepanel id="updatepanelAddRemoveTask" runat="server" 
                                     UpdateMode="Conditional"
                                     ChildrenAsTriggers="true" 
-                                    RenderMode="Inline" meta:resourcekey="updatepanelAddRemoveTaskResource1"> 
+                                    RenderMode="Inline"> 
                     <ContentTemplate>
-                      <asp:Image ID="imageRemoveTask" runat="server" ImageUrl="../../images/remove-task.gif" meta:resourcekey="imageRemoveTaskResource1" />
+                      <asp:Image ID="imageRemoveTask" runat="server" ImageUrl="../../images/remove-task.gif" />
                       <asp:LinkButton ID="linkButtonRemoveTask" runat="server" 
                                       CommandName="TaskRemove"
                                       Text = <%$ Resources:MobileModuleResources, ConfigureMobileTasksRemoveLink %>
-                                      OnCommand="Task_OnCommand" meta:resourcekey="linkButtonRemoveTaskResource1"></asp:LinkButton>
+                                      OnCommand="Task_OnCommand"></asp:LinkButton>
                     </ContentTemplate>
                  </asp:updatepanel>
                 </td>
@@ -132,14 +131,14 @@
                 <td>
                   <asp:Label ID="labelAddedTasks" runat="server"
                              Text = <%$ Resources:MobileModuleResources, ConfigureMobileTasksAddedTasksHeader %> 
-                             meta:resourcekey="labelAddedTasksResource1"></asp:Label>
+></asp:Label>
                 </td>
                 <td></td>
                 <td></td>
                 <td>
                   <asp:Label ID="labelTaskConfiguration" runat="server"
                              Text = <%$ Resources:MobileModuleResources, ConfigureMobileTasksSelectedTaskHeader %>
-                             meta:resourcekey="labelTaskConfigurationResource1"></asp:Label>
+></asp:Label>
                 </td>
               </tr>
               
@@ -163,7 +162,7 @@
                                              EnableViewState="False"
                                              UseDefaultWebResources="True"
                                              Style="overflow: auto"
-                                             OnNodeSelected="treeViewAddedTasks_nodeSelected" meta:resourcekey="treeViewAddedTasksResource1"/>
+                                             OnNodeSelected="treeViewAddedTasks_nodeSelected"/>
                         </td>
                       </tr>
                     </table>
@@ -173,21 +172,21 @@
                   <asp:updatepanel id="updatepanelTasksUpDown" runat="server" 
                                    UpdateMode="Conditional"
                                    ChildrenAsTriggers="true" 
-                                   RenderMode="Inline" meta:resourcekey="updatepanelTasksUpDownResource1"> 
+                                   RenderMode="Inline"> 
                     <ContentTemplate>
                       <asp:ImageButton ID="imageButtonNodeUp" runat="server" 
                                        ForeColor="#8080FF"
                                        ImageUrl="~/Modules/Applications/images/up-arrow_16x16.gif"
                                        CommandName="TaskNodeUp" 
                                        ToolTip = <%$ Resources:MobileModuleResources, SortTaskUp %> 
-                                       OnCommand="Task_OnCommand" meta:resourcekey="imageButtonNodeUpResource1"/>
+                                       OnCommand="Task_OnCommand"/>
                       <br /><br />
                       <asp:ImageButton ID="imageButtonNodeDown" runat="server" 
                                        ForeColor="#8080FF"
                                        ImageUrl="~/Modules/Applications/images/down-arrow_16x16.gif"
                                        CommandName="TaskNodeDown"
                                        ToolTip = <%$ Resources:MobileModuleResources, SortTaskDown %>  
-                                       OnCommand="Task_OnCommand" meta:resourcekey="imageButtonNodeDownResource1"/>
+                                       OnCommand="Task_OnCommand"/>
                     </ContentTemplate>
                  </asp:updatepanel>
                 </td>
@@ -203,7 +202,7 @@
                              ScrollBars="Auto"
                              BorderColor="#E0E0E0"
                              BorderStyle="Solid"
-                             BorderWidth="1px" meta:resourcekey="panelSelectedTaskConfigurationResource1">
+                             BorderWidth="1px">
                     
                     <div id="divEmptyConfig" runat="server" class="wizardStep" style="height: auto; width: auto">
                       <table id="tableEmptyConfig">
@@ -216,7 +215,7 @@
                           <td colspan="2">
                             <asp:Label ID="labelNoMapLayerSelected" runat="server" 
                                        Font-Bold="true"
-                                       Text = <%$ Resources:MobileModuleResources, NoTaskSelectedHeader %> meta:resourcekey="labelNoMapLayerSelectedResource1"></asp:Label>
+                                       Text = <%$ Resources:MobileModuleResources, NoTaskSelectedHeader %>></asp:Label>
                           </td>
                         </tr>
                       </table>
@@ -231,12 +230,12 @@
                             <asp:Label ID="labelTaskName" 
                                        runat="server" 
                                        Text = <%$ Resources:MobileModuleResources, SelectedTaskName %> 
-                                       Font-Bold="true" meta:resourcekey="labelTaskNameResource1"></asp:Label>
+                                       Font-Bold="true"></asp:Label>
                           </td>
                           <td align="left">
                             <asp:TextBox ID="textTaskName" runat="server" 
                                          Text="Synchronize"
-                                         style="width: 137px; vertical-align: middle" meta:resourcekey="textTaskNameResource1"></asp:TextBox>
+                                         style="width: 137px; vertical-align: middle"></asp:TextBox>
                           </td>
                         </tr>
                         <tr>
@@ -244,10 +243,10 @@
                             <asp:Label ID="labelTaskTypeHeader" 
                                        runat="server" 
                                        Text = <%$ Resources:MobileModuleResources, SelectedTaskType %>
-                                       Font-Bold="true" meta:resourcekey="labelTaskTypeHeaderResource1"></asp:Label>
+                                       Font-Bold="true"></asp:Label>
                           </td>
                           <td align="left">
-                            <asp:Label ID="labelTaskType" runat="server" style="color: GrayText" meta:resourcekey="labelTaskTypeResource1"></asp:Label> 
+                            <asp:Label ID="labelTaskType" runat="server" style="color: GrayText"></asp:Label> 
                           </td>
                         </tr>
                         <tr>
@@ -255,17 +254,17 @@
                             <asp:Label ID="labelTaskDescription" 
                                        runat="server" 
                                        Text = <%$ Resources:MobileModuleResources, SelectedTaskDesc %>
-                                       Font-Bold="true" meta:resourcekey="labelTaskDescriptionResource1"></asp:Label>
+                                       Font-Bold="true"></asp:Label>
                           </td>
                           <td align="right" style="width: 103px; height: 26px; vertical-align: top; padding-top: 4px">
                             <asp:TextBox ID="textboxTaskDescription" runat="server" 
-                                         Text="" TextMode="MultiLine" Rows="3" meta:resourcekey="textboxTaskDescriptionResource1"></asp:TextBox>
+                                         Text="" TextMode="MultiLine" Rows="3"></asp:TextBox>
                             <esri:CallbackButton ID="callbackButtonTaskConfigApply" runat="server"
                                                  Text = <%$ Resources:MobileModuleResources, SelectedTaskApply %>
                                                  CssClass="button"
                                                  UseDefaultWebResources="true"
                                                  OnClick="callbackButtonTaskConfigApply_Click" 
-                                                 meta:resourcekey="callbackButtonTaskConfigApplyResource1">
+>
                             </esri:CallbackButton>
                           </td>
                         </tr>
@@ -280,7 +279,7 @@
                 <td colspan="5">
                   <asp:Label ID="labelErrorMessage" runat="server" 
                            ForeColor="Red" 
-                           Font-Bold="true" meta:resourcekey="labelErrorMessageResource1"></asp:Label>
+                           Font-Bold="true"></asp:Label>
                 </td>
               </tr>
               <tr>
@@ -289,19 +288,19 @@
                                        Text = <%$ Resources:MobileModuleResources, MobileWizardStepPrevious %>
                                        CssClass="button"
                                        UseDefaultWebResources="false"
-                                       OnClick="callbackMobileStepConfigurePrevious_click" meta:resourcekey="callbackMobileStepConfigurePreviousResource1">
+                                       OnClick="callbackMobileStepConfigurePrevious_click">
                   </esri:CallbackButton>
                   <esri:CallbackButton ID="callbackMobileStepConfigureFinish" runat="server"
                                        Text = <%$ Resources:MobileModuleResources, MobileWizardStepFinish %> 
                                        CssClass="button"
                                        UseDefaultWebResources="false"
-                                       OnClick="callbackMobileStepConfigureFinish_click" meta:resourcekey="callbackMobileStepConfigureFinishResource1">
+                                       OnClick="callbackMobileStepConfigureFinish_click">
                   </esri:CallbackButton>
                   <esri:CallbackButton ID="callbackMobileStepConfigureCancel" runat="server"
                                        Text = <%$ Resources:MobileModuleResources, MobileWizardStepCancel %>
                                        CssClass="button"
                                        UseDefaultWebResources="false"
-                                       OnClick="callbackMobileStepConfigureCancel_click" meta:resourcekey="callbackMobileStepConfigureCancelResource1">
+                                       OnClick="callbackMobileStepConfigureCancel_click">
                   </esri:CallbackButton>
                 </td>
               </tr>
