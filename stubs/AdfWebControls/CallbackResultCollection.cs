@@ -6,6 +6,12 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
 {
     public class CallbackResultCollection : List<CallbackResult>
     {
+        /// <summary>Adds a result for the element of a server control.</summary>
+        public void Add(System.Web.UI.Control control, string eventArg, params object[] parameters)
+        {
+            Add(new CallbackResult(control, eventArg, parameters));
+        }
+
         public void CopyFrom(CallbackResultCollection results)
         {
             if (results != null && results != this)

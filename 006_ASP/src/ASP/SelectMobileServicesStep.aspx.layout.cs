@@ -35,28 +35,19 @@ namespace ASP
     /// </summary>
     private const string TabDescriptionSpan = "\r\n                                <span style=\"font-family: Verdana; font-size: 8pt\">\r\n                                  ";
 
-    /// <summary>
-    /// Read once, on the first instance, and reused by every later instance. Every offset and size
-    /// passed to ResourceLiteral indexes into this block.
-    /// </summary>
-    private static object s_stringResource;
-
     public modules_applications_nonsitebuilder_mobile_selectmobileservicesstep_aspx()
     {
       AppRelativeVirtualPath = "~/Modules/Applications/NonSiteBuilder/Mobile/SelectMobileServicesStep.aspx";
-      if (s_stringResource == null)
-        s_stringResource = ReadStringResource();
+      // The page's string resource (its static HTML) is not part of the site: there is none to read.
     }
 
     /// <summary>
-    /// Order matters. The resource pointer must be set before BuildPage, because ResourceLiteral
-    /// reads from it. ValidateInput makes the form, query string and cookies be checked for
-    /// dangerous input when they are first read.
+    /// ValidateInput makes the form, query string and cookies be checked for dangerous input when
+    /// they are first read.
     /// </summary>
     protected override void FrameworkInitialize()
     {
       base.FrameworkInitialize();
-      SetStringResourcePointer(s_stringResource, 0);
       BuildPage();
       Request.ValidateInput();
     }
@@ -652,12 +643,12 @@ namespace ASP
     }
 
     /// <summary>
-    /// Returns one slice of the string resource block. Slices run back to back: 85077 with size 317
-    /// ends just before 85394, where the next slice in BuildNewLayersPanel begins.
+    /// Offset and size picked a slice of the page's string resource, which is lost: the slice of
+    /// static HTML is left blank, and the controls around it still work.
     /// </summary>
     private LiteralControl ResourceLiteral(int offset, int size)
     {
-      return CreateResourceBasedLiteralControl(offset, size, true);
+      return new LiteralControl(string.Empty);
     }
 
     private string GetText(string key)

@@ -67,6 +67,35 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
             return services.ToArray();
         }
 
+        /// <summary>The started, web-enabled services of every folder, with each map service's mobile server (a
+        /// service of type MobileServer of its own).</summary>
+        public ServiceDescription[] GetServiceDescriptions()
+        {
+            List<ServiceDescription> services = new List<ServiceDescription>(GetServiceDescriptions(""));
+            foreach (string folder in GetFolders())
+                services.AddRange(GetServiceDescriptions(folder));
+            foreach (ServiceDescription map in services.ToArray())
+            {
+                ServiceConfiguration service = map.Type == "MapServer" ? Store.GetService(map.Name, map.Type) : null;
+                ServiceExtension mobile = service == null ? null : service.FindExtension("MobileServer");
+                if (mobile != null && mobile.Enabled)
+                    services.Add(new ServiceDescription { Name = map.Name, Type = "MobileServer", Description = map.Description });
+            }
+            return services.ToArray();
+        }
+
+        /// <summary>Whether the services need a token: the store names a token service (its "TokenServiceUrl").</summary>
+        public bool RequiresTokens()
+        {
+            return Store.TokenServiceUrl != null;
+        }
+
+        /// <summary>The message formats the catalog's services speak: SOAP and binary.</summary>
+        public esriServiceCatalogMessageFormat GetMessageFormats()
+        {
+            return esriServiceCatalogMessageFormat.esriSCMFSoapOrBin;
+        }
+
         public void Dispose()
         {
             store = null;

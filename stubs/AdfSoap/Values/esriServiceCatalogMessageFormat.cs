@@ -6,6 +6,10 @@ namespace ESRI.ArcGIS.ADF.ArcGISServer
     {
         esriSCMFSoap = 1,
         esriSCMFBin = 2,
-        esriSCMFSoapOrBin = 3
+        esriSCMFSoapOrBin = 3,
+        // The same formats under the names the manager's mobile pages use.
+        esriServiceCatalogMessageFormatSOAP = esriSCMFSoap,
+        esriServiceCatalogMessageFormatBIN = esriSCMFBin,
+        esriServiceCatalogMessageFormatSOAPOrBIN = esriSCMFSoapOrBin
     }
 }
