@@ -102,7 +102,4 @@ public abstract class AGSInstanceUtil
 
     /// <summary>Whether the GIS server's security (permissions on folders and services) is on.</summary>
     public static bool IsSecurityEnabled() { return SecurityHelper.IsSecurityEnabled(); }
-
-    /// <summary>Whether a web application is secured: its web.config has authorization rules that give access.</summary>
-    public static bool IsSecurityEnabled(ISite site) { return WebConfigHelper.HasPermissions(site); }
 }

@@ -1,31 +1,46 @@
-// Stand-in for the toolkit's TabContainer: tab panels, of which the active one shows. Rendered plainly: a header
-// row of the panels' headers, then each panel's content, hidden unless it is the active panel.
+// Stand-in for the toolkit's TabContainer and TabPanel: tab panels, each with a header template (the tab) and a
+// content template, rendered plainly one after the other; switching tabs is the toolkit's browser behaviour, which
+// the stand-in does not have.
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
 namespace AjaxControlToolkit
 {
-    [ParseChildren(false), PersistChildren(true)]
+    [ParseChildren(typeof(TabPanel)), PersistChildren(true)]
     public class TabContainer : WebControl, INamingContainer
     {
-        public TabContainer()
-            : base(HtmlTextWriterTag.Div)
+        public TabContainer() : base(HtmlTextWriterTag.Div) { }
+
+        /// <summary>The browser function called when another tab is chosen.</summary>
+        public string OnClientActiveTabChanged { get; set; }
+    }
+
+    [ParseChildren(true), PersistChildren(false)]
+    public class TabPanel : WebControl, INamingContainer
+    {
+        public TabPanel() : base(HtmlTextWriterTag.Div) { }
+
+        [PersistenceMode(PersistenceMode.InnerProperty), TemplateInstance(TemplateInstance.Single)]
+        public ITemplate HeaderTemplate { get; set; }
+
+        [PersistenceMode(PersistenceMode.InnerProperty), TemplateInstance(TemplateInstance.Single)]
+        public ITemplate ContentTemplate { get; set; }
+
+        /// <summary>The browser function called when the tab is clicked.</summary>
+        public string OnClientClick { get; set; }
+
+        protected override void CreateChildControls()
         {
+            if (HeaderTemplate != null)
+                HeaderTemplate.InstantiateIn(this);
+            if (ContentTemplate != null)
+                ContentTemplate.InstantiateIn(this);
         }
 
-        public int ActiveTabIndex { get; set; }
-        public string OnClientActiveTabChanged { get; set; }
-
-        protected override void Render(HtmlTextWriter writer)
+        protected override void OnInit(System.EventArgs e)
         {
-            int index = 0;
-            foreach (Control control in Controls)
-            {
-                TabPanel panel = control as TabPanel;
-                if (panel != null && panel.Visible)
-                    panel.Active = index++ == ActiveTabIndex;
-            }
-            base.Render(writer);
+            base.OnInit(e);
+            EnsureChildControls();
         }
     }
 }
