@@ -48,17 +48,78 @@ public partial class ADFWebApplication
         LoadWebPageFromPhysicalPath();
     }
 
-    /// <summary>Writes the mapping page into the folder (WebsitePhysicalPath).</summary>
+    /// <summary>Writes the mapping page into the folder (WebsitePhysicalPath): its form, its browser title, and in
+    /// the web.config its theme and, where the page uses local GIS server connections, the identity that reaches the
+    /// server; then runs the actions (task control folders copied or deleted).</summary>
     public void SaveToPhysicalPath()
     {
-        WebPage.Save(System.IO.Path.Combine(WebsitePhysicalPath, AspxFileName));
+        string page = System.IO.Path.Combine(WebsitePhysicalPath, AspxFileName);
+        WebPage.Save(page);
+        if (BrowserTitle != null)
+        {
+            string text = AspxXmlHelper.GetAspxFileContents(page);
+            AspxXmlHelper.SaveAspxFileContents(page, System.Text.RegularExpressions.Regex.Replace(text, "<title>[^<]*</title>",
+                "<title>" + HttpUtility.HtmlEncode(BrowserTitle) + "</title>", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
+        }
+        Site site = new Site();
+        site.PhysicalPath = WebsitePhysicalPath;
+        IWebConfigManager webConfig = ApplicationBuilderFactory.GetWebConfigManager();
+        if (!string.IsNullOrEmpty(ChosenThemeName))
+            webConfig.SetPageTheme(site, ChosenThemeName);
+        string status;
+        if (HasArcGISLocalDatasources() && WebApplicationIdentity != null && !string.IsNullOrEmpty(WebApplicationIdentity.UserName))
+            webConfig.SetIdentity(site, true, string.IsNullOrEmpty(WebApplicationIdentity.Domain) ? WebApplicationIdentity.UserName
+                : WebApplicationIdentity.Domain + "\\" + WebApplicationIdentity.UserName, WebApplicationIdentity.Password, false, out status);
+        foreach (ActionBase action in Actions)
+            if (action is TaskControlDirectoryCopyDelete)
+                ((TaskControlDirectoryCopyDelete)action).Execute(WebsitePhysicalPath);
+        Actions.Clear();
     }
 
-    /// <summary>Whether the page's task configurations are complete; the page model holds none (its tasks step is
-    /// not built), so there is nothing to find wrong.</summary>
+    /// <summary>The application's images folder (under its folder).</summary>
+    public string ImagesSubFolder
+    {
+        get { return "images"; }
+    }
+
+    /// <summary>The text of the page's title in the browser (null: as the page has it).</summary>
+    public string BrowserTitle { get; set; }
+
+    /// <summary>The themes of the application (the folders of its App_Themes), once loaded.</summary>
+    public System.Collections.Generic.List<string> Themes { get; private set; }
+
+    /// <summary>The theme of the application's pages (its web.config's pages theme; null or empty: as it is).</summary>
+    public string ChosenThemeName { get; set; }
+
+    public void LoadThemesForWebApp()
+    {
+        Themes = new System.Collections.Generic.List<string>();
+        string themes = System.IO.Path.Combine(WebsitePhysicalPath, "App_Themes");
+        if (System.IO.Directory.Exists(themes))
+            foreach (string folder in System.IO.Directory.GetDirectories(themes))
+                Themes.Add(System.IO.Path.GetFileName(folder));
+    }
+
+    public void LoadPageThemeForWebApp()
+    {
+        if (ChosenThemeName != null)
+            return;
+        Site site = new Site();
+        site.PhysicalPath = WebsitePhysicalPath;
+        ChosenThemeName = ApplicationBuilderFactory.GetWebConfigManager().GetPageTheme(site);
+    }
+
+    /// <summary>Whether every task of the page is configured (has its markup tag); else the title of the first that
+    /// is not.</summary>
     public bool AreTaskConfigurationsValid(out string reason)
     {
         reason = string.Empty;
+        foreach (ESRI.ArcGIS.ADF.ApplicationBuilder.TaskInfo task in WebPage.TaskInfos)
+            if (string.IsNullOrEmpty(task.Tag))
+            {
+                reason = task.Title;
+                return false;
+            }
         return true;
     }
 
@@ -69,10 +130,12 @@ public partial class ADFWebApplication
         ApplicationBuilderFactory.GetWebSiteValidator().HashWebPage(page, string.Empty, WebsitePhysicalPath);
     }
 
-    /// <summary>Whether the application uses a local connection to the GIS server; the model holds no
-    /// data sources until the builder's pages load them.</summary>
+    /// <summary>Whether a resource of the page comes from a local connection to the GIS server.</summary>
     public bool HasArcGISLocalDatasources()
     {
+        foreach (ESRI.ArcGIS.ADF.Web.UI.WebControls.GISResourceItem item in WebPage.GetResourceItemsEnumerator())
+            if (item.Definition != null && item.Definition.DataSourceType == "ArcGIS Server Local")
+                return true;
         return false;
     }
 

@@ -21,6 +21,10 @@ public partial class ADFWebPage
     /// <summary>The tag prefixes that the page and its web.config register.</summary>
     public TagPrefixCollection TagPrefixes { get { return _tagPrefixes; } }
 
+    /// <summary>The properties of the page's controls that its markup sets or the builder's steps changed: only
+    /// those are written back.</summary>
+    public ControlPropertiesCollection SetProperties { get { return _setProperties; } }
+
     /// <summary>Reads the page's web form into XML, with the prefixes that the page and its web.config register.</summary>
     public static ADFWebPage Load(string aspxFilePath, string webConfigFilePath)
     {
@@ -29,6 +33,7 @@ public partial class ADFWebPage
         string xml = AspxXmlHelper.ConvertAspxFileToValidXml(aspxFilePath, page._tagPrefixes);
         page._tagPrefixes.IncorporateAdditionalTagPrefixes(TagPrefixHelper.GetRegisteredTagPrefixes(AspxXmlHelper.GetAspxFileContents(aspxFilePath)));
         page._document = new XmlDocument();
+        page._document.PreserveWhitespace = true;
         XmlReaderSettings settings = new XmlReaderSettings();
         settings.DtdProcessing = DtdProcessing.Parse;
         using (XmlReader reader = XmlReader.Create(new StringReader(xml), settings))
@@ -80,6 +85,66 @@ public partial class ADFWebPage
             AspxXmlHelper.SerializeWebControlToXml(_document, node, control, instance, false, _setProperties);
     }
 
-    partial void LoadControls();
-    partial void SaveControls();
+    /// <summary>The first node of a control type (its tag's local name), or null.</summary>
+    private XmlElement FirstNode(string localName)
+    {
+        XmlNodeList nodes = _document.GetElementsByTagName(localName, "*");
+        return nodes.Count > 0 ? (XmlElement)nodes[0] : null;
+    }
+
+    /// <summary>A new node of a control (prefix "esri" unless given), with its ID, placed after the node given (the
+    /// end of the form when none).</summary>
+    private XmlElement NewControlNode(string localName, string id, XmlNode after, string prefix = "esri")
+    {
+        XmlElement node = _document.CreateElement(prefix, localName, _document.DocumentElement.GetNamespaceOfPrefix(prefix));
+        if (!string.IsNullOrEmpty(id))
+            node.SetAttribute("ID", id);
+        node.SetAttribute("runat", "server");
+        XmlNode parent = after != null ? after.ParentNode : (_document.GetElementsByTagName("form", "*").Count > 0 ? _document.GetElementsByTagName("form", "*")[0] : _document.DocumentElement);
+        if (after == null)
+            parent.AppendChild(node);
+        else
+            parent.InsertAfter(node, after);
+        parent.InsertBefore(_document.CreateTextNode("\n"), node);
+        return node;
+    }
+
+    /// <summary>A map element of the page: its control, or null when the page has none or has it commented out.</summary>
+    private T LoadElement<T>(string localName) where T : class
+    {
+        XmlElement node = FirstNode(localName);
+        return node == null || node.ParentNode.LocalName == "esriMapElementComment" ? null : CreateControl<T>(node, 0);
+    }
+
+    /// <summary>Writes a map element into the page: a removed one is commented out (its settings kept in the
+    /// markup), a new one is added after the map.</summary>
+    private void SaveElement(string localName, System.Web.UI.Control control)
+    {
+        XmlElement node = FirstNode(localName);
+        if (control == null)
+        {
+            if (node != null)
+                AspxXmlHelper.InsertCommentNodeAroundNode(_document, node);
+            return;
+        }
+        if (node == null)
+            node = NewControlNode(localName, control.ID, FirstNode("Map"));
+        else
+            AspxXmlHelper.RemoveCommentNodeAroundNode(_document, node);
+        SaveControl(node, control, 0);
+    }
+
+    private void LoadControls()
+    {
+        LoadMap();
+        LoadElements();
+        LoadTasks();
+    }
+
+    private void SaveControls()
+    {
+        SaveMap();
+        SaveElements();
+        SaveTasks();
+    }
 }

@@ -26,6 +26,12 @@ public class ActionList : System.Collections.Generic.List<ActionBase>, IXmlSeria
         }
     }
 
+    /// <summary>Adds an action of a group of actions (the list keeps them in the order they are added).</summary>
+    public void Add(ActionBase action, ActionCategory category)
+    {
+        Add(action);
+    }
+
     #region IXmlSerializable Members
 
     public XmlSchema GetSchema()

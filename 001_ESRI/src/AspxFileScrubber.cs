@@ -101,6 +101,9 @@ public abstract class AspxFileScrubber
             {
                 newOpenToken = "<esriComment><esriMapElementComment>";
                 newCloseToken = "</esriMapElementComment></esriComment>";
+                // Only the commented-out element goes inside: the marker and the comment's dashes are what
+                // DeScrubWebFormText writes back around it.
+                foundToken = foundToken.Substring(foundToken.IndexOf("MAP_ELEMENT_COMMENT") + "MAP_ELEMENT_COMMENT".Length).TrimEnd('-');
             }
 
             // Take out the open token '<%' from the string

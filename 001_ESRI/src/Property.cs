@@ -42,7 +42,8 @@ public class Property
         set { _labelText = value; }
     }
 
-    public string Value
+    /// <summary>The value as the property's text box shows it.</summary>
+    public string TextBoxValue
     {
         get { return _value; }
         set { _value = value; }

@@ -28,7 +28,6 @@ using ESRI.ArcGIS.ADF.Web.Rendering;
 using ESRI.ArcGIS.ADF.Web.UI.WebControls;
 using ESRI.ArcGIS.ADF.Web.UI.WebNavigation;
 
-using Resources = Resources.ManagerResources;
 
 using AjaxControlToolkit;
 
@@ -95,7 +94,7 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
 
             string ConfirmDelete = string.Format(
                 @"var ConfirmDeleteHost = '{0}';  
-                                                ", Resources.ConfirmRemoveHost);
+                                                ", Resources.ManagerResources.ConfirmRemoveHost);
             ScriptManager.RegisterClientScriptBlock(this, GetType(), "ClientIDs", ConfirmDelete, true);
         }
     }
@@ -382,7 +381,7 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
                 ClearDisplayedTask();
                 visibleDialog.Value = "fail";
 
-                configuratorMessage.Value = Resources.ConfiguratorExceptionMsg + " " + ex.Message;
+                configuratorMessage.Value = Resources.ManagerResources.ConfiguratorExceptionMsg + " " + ex.Message;
             }
             finally
             {
@@ -400,7 +399,7 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
         else
         {
             visibleDialog.Value = "fail";
-            configuratorMessage.Value = Resources.NoConfiguratorMsg;
+            configuratorMessage.Value = Resources.ManagerResources.NoConfiguratorMsg;
         }
     }
 
@@ -1451,7 +1450,7 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
     private void AddFolder(TreeViewPlusNode selectedNode)
     {
         TreeViewPlusNode parentNode = null;
-        TreeViewPlusNode newNode = CreateFolderNode(Resources.NewFolder);
+        TreeViewPlusNode newNode = CreateFolderNode(Resources.ManagerResources.NewFolder);
         newNode.Expanded = false;
 
         if (isFolderNode(selectedNode))
@@ -1762,13 +1761,13 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
         if (string.IsNullOrEmpty(minCandidateScore) || !int.TryParse(minCandidateScore, out value))
         {
             btn.CallbackResults.Add(CallbackResult.CreateJavaScript(
-                string.Format("alert('{0}');",Resources.GeocodeServiceMinCandidateScoreInvalidInput)));
+                string.Format("alert('{0}');",Resources.ManagerResources.GeocodeServiceMinCandidateScoreInvalidInput)));
         }
         else if (!(value >= 0 && value <= 100))
         {
             btn.CallbackResults.Add(CallbackResult.CreateJavaScript(
                 string.Format("alert('{0}');", 
-                    (Resources.GeocodeServiceMinMatchScoreOutOfRange + ": " + Resources.GeocodeServiceMinCandidateScoreRange))));            
+                    (Resources.ManagerResources.GeocodeServiceMinMatchScoreOutOfRange + ": " + Resources.ManagerResources.GeocodeServiceMinCandidateScoreRange))));            
         }
         else
         {
@@ -1778,7 +1777,7 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
                 if (!string.IsNullOrEmpty(errorMsg))
                 {
                     btn.CallbackResults.Add(CallbackResult.CreateJavaScript(
-                        string.Format("alert('{0}');",Resources.GeocodeServiceMinCandidateSaveFailed)));
+                        string.Format("alert('{0}');",Resources.ManagerResources.GeocodeServiceMinCandidateSaveFailed)));
                 }
             }
         }
@@ -1793,12 +1792,12 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
         if (string.IsNullOrEmpty(minMatchScore) || !int.TryParse(minMatchScore, out value))
         {
             btn.CallbackResults.Add(CallbackResult.CreateJavaScript(
-                string.Format("alert('{0}');", Resources.GeocodeServiceMinMatchScoreInvalidInput)));
+                string.Format("alert('{0}');", Resources.ManagerResources.GeocodeServiceMinMatchScoreInvalidInput)));
         }
         else if (!(value >= 0 && value <= 100))
         {
             btn.CallbackResults.Add(CallbackResult.CreateJavaScript(
-                string.Format("alert('{0}');", (Resources.GeocodeServiceMinMatchScoreOutOfRange + ": " + Resources.GeocodeServiceMinMatchScoreRange))));
+                string.Format("alert('{0}');", (Resources.ManagerResources.GeocodeServiceMinMatchScoreOutOfRange + ": " + Resources.ManagerResources.GeocodeServiceMinMatchScoreRange))));
         }
         else
         {
@@ -1808,7 +1807,7 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
                 if (!string.IsNullOrEmpty(errorMsg))
                 {
                     btn.CallbackResults.Add(CallbackResult.CreateJavaScript(
-                        string.Format("alert('{0}');", Resources.GeocodeServiceMinMatchScoreSaveFailed)));
+                        string.Format("alert('{0}');", Resources.ManagerResources.GeocodeServiceMinMatchScoreSaveFailed)));
                 }
             }
         }
@@ -1821,7 +1820,7 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
         if (string.IsNullOrEmpty(showAllCandidates))
         {
             btn.CallbackResults.Add(CallbackResult.CreateJavaScript(
-                string.Format("alert('{0}');", Resources.GeocodeServiceShowAllCandidatesInvalidInput)));
+                string.Format("alert('{0}');", Resources.ManagerResources.GeocodeServiceShowAllCandidatesInvalidInput)));
         }
         else
         {
@@ -1831,7 +1830,7 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
             if (!bool.TryParse(showAllCandidates, out value))
             {
                 btn.CallbackResults.Add(CallbackResult.CreateJavaScript(
-                    string.Format("alert('{0}');", Resources.GeocodeServiceShowAllCandidatesOutOfRange)));
+                    string.Format("alert('{0}');", Resources.ManagerResources.GeocodeServiceShowAllCandidatesOutOfRange)));
             }
             else
             {
@@ -1841,7 +1840,7 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
                     if (!string.IsNullOrEmpty(errorMsg))
                     {
                         btn.CallbackResults.Add(CallbackResult.CreateJavaScript(
-                            string.Format("alert('{0}');", Resources.GeocodeServiceShowAllCandidatesSaveFailed)));
+                            string.Format("alert('{0}');", Resources.ManagerResources.GeocodeServiceShowAllCandidatesSaveFailed)));
                     }
                 }
             }
@@ -1857,7 +1856,7 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
             if (!string.IsNullOrEmpty(errorMsg))
             {
                 btn.CallbackResults.Add(CallbackResult.CreateJavaScript(
-                    string.Format("alert('{0}');", Resources.GeocodeServiceSettingsResetFailed)));
+                    string.Format("alert('{0}');", Resources.ManagerResources.GeocodeServiceSettingsResetFailed)));
             }
         }
     }

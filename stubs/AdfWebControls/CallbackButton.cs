@@ -30,9 +30,6 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         /// argument.</summary>
         public string CallbackArgumentsJavaScript { get; set; }
 
-        /// <summary>Whether the control uses the framework's own client scripts (the stand-in has none to add).</summary>
-        public bool UseDefaultWebResources { get; set; }
-
         /// <summary>The names and values of the last callback's argument.</summary>
         public System.Collections.Specialized.NameValueCollection CallbackArguments { get; private set; }
 

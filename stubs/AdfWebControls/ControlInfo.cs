@@ -1,5 +1,8 @@
-// Stand-in for the maker's ControlInfo: a control's tag name and type, from which an instance is made.
+// Stand-in for the maker's ControlInfo: a control's markup tag (or only its tag name) and type, from which an
+// instance is made with the tag's attributes as its properties.
 using System;
+using System.ComponentModel;
+using System.Text.RegularExpressions;
 
 namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
 {
@@ -18,7 +21,17 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         {
             object control = Activator.CreateInstance(ControlType);
             System.Web.UI.Control webControl = control as System.Web.UI.Control;
-            if (webControl != null && string.IsNullOrEmpty(webControl.ID))
+            if (TagName != null && TagName.TrimStart().StartsWith("<"))
+            {
+                ESRI.ArcGIS.ADF.XmlHelper xml = new ESRI.ArcGIS.ADF.XmlHelper();
+                foreach (Match attribute in Regex.Matches(TagName, "\\s([\\w:.-]+)=\"([^\"]*)\""))
+                {
+                    PropertyDescriptor property = TypeDescriptor.GetProperties(control)[attribute.Groups[1].Value];
+                    if (property != null && !property.IsReadOnly)
+                        property.SetValue(control, property.Converter.ConvertFromInvariantString(xml.Decode(attribute.Groups[2].Value)));
+                }
+            }
+            else if (webControl != null && string.IsNullOrEmpty(webControl.ID))
                 webControl.ID = TagName;
             return control;
         }

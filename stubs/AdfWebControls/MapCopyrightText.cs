@@ -12,5 +12,11 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         public string CopyrightText { get; set; }
 
         public string BuddyControl { get; set; }
+
+        /// <summary>The map whose copyright it shows.</summary>
+        public string Map { get; set; }
+
+        /// <summary>The title of the callout that shows the full text.</summary>
+        public string CalloutWindowTitleText { get; set; }
     }
 }

@@ -15,6 +15,8 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         }
 
         public bool ShowLayerCheckBoxes { get; set; }
+        public bool ShowResourceCheckBoxes { get; set; }
+        public int ExpandDepth { get; set; }
         public TocType TocType { get; set; }
         public string BuddyControl { get; set; }
     }

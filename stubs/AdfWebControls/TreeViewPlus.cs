@@ -1,7 +1,8 @@
 // Stand-in for the maker's TreeViewPlus: a tree of nodes rendered as nested lists. Clicking a node sends a callback
-// "node=<index path>" (e.g. "0_2"); the server then selects that node and raises NodeSelected. Refresh adds a
-// callback result that redraws the tree in the browser. A node with a check box sends "check=<index path>&checked=
-// true|false", which sets it and raises NodeChecked. The nodes are kept in the user's session between requests.
+// "node=<index path>" (e.g. "0_2"); the server then selects that node and raises NodeSelected and NodeClicked.
+// Expanding one sends "expand=<index path>", which raises NodeExpanded. Refresh adds a callback result that redraws
+// the tree in the browser. A node with a check box sends "check=<index path>&checked=true|false", which sets it and
+// raises NodeChecked. The nodes and the selected node are kept in the user's session between requests.
 using System.Web;
 using System.Web.UI;
 using System.Collections.Specialized;
@@ -9,14 +10,32 @@ using System.Text;
 
 namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
 {
-    public class TreeViewPlus : WebControl
+    /// <summary>What holds tree nodes: the tree itself or a node.</summary>
+    public interface ITreeViewPlusNodeContainer
     {
-        private TreeViewPlusNodeCollection nodes = new TreeViewPlusNodeCollection();
+        TreeViewPlusNodeCollection Nodes { get; }
+    }
 
-        public TreeViewPlus() : base(HtmlTextWriterTag.Div) { }
+    public class TreeViewPlus : WebControl, ITreeViewPlusNodeContainer
+    {
+        /// <summary>The nodes and the selected one, as the session keeps them.</summary>
+        private class TreeState
+        {
+            public TreeViewPlusNodeCollection Nodes;
+            public TreeViewPlusNode Selected;
+        }
+
+        private TreeState state = new TreeState();
+
+        public TreeViewPlus() : base(HtmlTextWriterTag.Div)
+        {
+            state.Nodes = new TreeViewPlusNodeCollection(this);
+        }
 
         public event TreeViewPlusNodeSelectedEventHandler NodeSelected;
         public event TreeViewPlusNodeCheckedEventHandler NodeChecked;
+        public event TreeViewPlusNodeExpandedEventHandler NodeExpanded;
+        public event TreeViewPlusNodeClickedEventHandler NodeClicked;
 
         public string ClearImage { get; set; }
         public int ExpandDepth { get; set; }
@@ -30,31 +49,38 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         protected override void OnLoad(System.EventArgs e)
         {
             base.OnLoad(e);
-            TreeViewPlusNodeCollection kept = Page.IsPostBack && Page.Session != null ? Page.Session[SessionKey] as TreeViewPlusNodeCollection : null;
+            TreeState kept = Page.IsPostBack && Page.Session != null ? Page.Session[SessionKey] as TreeState : null;
             if (kept != null)
-                nodes = kept;
+            {
+                state = kept;
+                state.Nodes.Adopt(this);
+            }
         }
 
         protected override void OnPreRender(System.EventArgs e)
         {
             base.OnPreRender(e);
             if (Page.Session != null)
-                Page.Session[SessionKey] = nodes;
+                Page.Session[SessionKey] = state;
         }
 
         public TreeViewPlusNodeCollection Nodes
         {
-            get { return nodes; }
+            get { return state.Nodes; }
         }
 
-        public TreeViewPlusNode SelectedNode { get; set; }
+        public TreeViewPlusNode SelectedNode
+        {
+            get { return state.Selected; }
+            set { state.Selected = value; }
+        }
 
         public override void RaiseCallbackEvent(string eventArgument)
         {
             base.RaiseCallbackEvent(eventArgument);
             NameValueCollection values = CallbackUtility.ParseStringIntoNameValueCollection(eventArgument);
             if (Page.Session != null)
-                Page.Session[SessionKey] = nodes;
+                Page.Session[SessionKey] = state;
             TreeViewPlusNode node = Find(values["check"]);
             if (node != null)
             {
@@ -63,12 +89,22 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
                     NodeChecked(this, new TreeViewPlusNodeEventArgs(node));
                 return;
             }
+            node = Find(values["expand"]);
+            if (node != null)
+            {
+                node.Expanded = true;
+                if (NodeExpanded != null)
+                    NodeExpanded(this, new TreeViewPlusNodeEventArgs(node));
+                return;
+            }
             node = Find(values["node"]);
             if (node == null)
                 return;
             SelectedNode = node;
             if (NodeSelected != null)
                 NodeSelected(this, new TreeViewPlusNodeEventArgs(node));
+            if (NodeClicked != null)
+                NodeClicked(this, new TreeViewPlusNodeEventArgs(node));
         }
 
         /// <summary>The node at an index path such as "0_2", or null.</summary>
@@ -76,7 +112,7 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         {
             if (string.IsNullOrEmpty(path))
                 return null;
-            TreeViewPlusNodeCollection level = nodes;
+            TreeViewPlusNodeCollection level = Nodes;
             TreeViewPlusNode node = null;
             foreach (string part in path.Split('_'))
             {
@@ -84,7 +120,6 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
                 if (!int.TryParse(part, out index) || index < 0 || index >= level.Count)
                     return null;
                 node = level[index];
-                node.Tree = this;
                 level = node.Nodes;
             }
             return node;
@@ -104,7 +139,7 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         private string NodesHtml()
         {
             StringBuilder html = new StringBuilder();
-            AppendNodes(html, nodes, "");
+            AppendNodes(html, Nodes, "");
             return html.ToString();
         }
 
@@ -117,14 +152,16 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
             {
                 TreeViewPlusNode node = level[i];
                 string path = prefix + i;
-                html.Append("<li");
+                html.Append("<li id=\"" + HttpUtility.HtmlAttributeEncode(node.NodeID) + "\"");
                 if (node == SelectedNode)
                     html.Append(" class=\"selected\"");
                 html.Append(">");
+                if (node.Nodes.Count > 0 && !node.Expanded)
+                    html.Append("<a href=\"#\" onclick=\"" + HttpUtility.HtmlAttributeEncode(CallbackScript.For(this, "'expand=" + path + "'", "null") + ";return false;") + "\">+</a> ");
                 if (node.ShowCheckBox)
                     html.Append("<input type=\"checkbox\"" + (node.Checked ? " checked=\"checked\"" : "") + " onclick=\"" + HttpUtility.HtmlAttributeEncode(
                         CallbackScript.For(this, "'check=" + path + "&checked='+this.checked", "null")) + "\" />");
-                html.Append("<a href=\"#\" onclick=\"");
+                html.Append("<a href=\"#\" title=\"" + HttpUtility.HtmlAttributeEncode(node.ToolTip ?? "") + "\" onclick=\"");
                 html.Append(HttpUtility.HtmlAttributeEncode(CallbackScript.For(this, "'node=" + path + "'", "null") + ";return false;"));
                 html.Append("\">");
                 html.Append(HttpUtility.HtmlEncode(node.Text));

@@ -9,16 +9,23 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         None,
         Select,
         SelectAndClick,
-        ToggleExpand
+        ToggleExpand,
+        DisplayPropertiesPanel,
+        CheckBox,
+        CheckBoxAndExpandable
     }
 
-    public class TreeViewPlusNode
+    public class TreeViewPlusNode : ITreeViewPlusNodeContainer
     {
         private readonly TreeViewPlusNodeCollection nodes;
+        private readonly Dictionary<string, string> textCellAttributes = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> textCellStyleAttributes = new Dictionary<string, string>();
+        private string value;
 
         public TreeViewPlusNode()
         {
             nodes = new TreeViewPlusNodeCollection(this);
+            NodeID = "n" + Guid.NewGuid().ToString("N");
             ShowCheckBox = ShowClearButton = AlwaysShowExpandCollapseButton = false;
             ClickBehavior = TreeViewPlusNodeClickBehavior.Select;
         }
@@ -39,38 +46,76 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         /// <summary>Redraws the node's tree in the browser (with the callback's results).</summary>
         public void Refresh()
         {
-            if (Tree != null)
-                Tree.Refresh();
+            ITreeViewPlusNodeContainer container = Parent;
+            while (container is TreeViewPlusNode)
+                container = ((TreeViewPlusNode)container).Parent;
+            TreeViewPlus tree = container as TreeViewPlus;
+            if (tree != null)
+                tree.Refresh();
         }
 
-        internal TreeViewPlus Tree { get; set; }
-
         public string Text { get; set; }
-        public string Value { get; set; }
+
+        /// <summary>The node's value; its text when none was given.</summary>
+        public string Value
+        {
+            get { return value ?? Text; }
+            set { this.value = value; }
+        }
+
         public object Data { get; set; }
+        public string ToolTip { get; set; }
         public bool Expanded { get; set; }
         public bool Checked { get; set; }
         public bool ShowCheckBox { get; set; }
         public bool ShowClearButton { get; set; }
         public bool AlwaysShowExpandCollapseButton { get; set; }
         public string LegendCollapsedImage { get; set; }
+        public string LegendExpandedImage { get; set; }
         public TreeViewPlusNodeClickBehavior ClickBehavior { get; set; }
+
+        /// <summary>The node's id in the page (unique).</summary>
+        public string NodeID { get; private set; }
+
+        /// <summary>Attributes and style attributes of the node's text in the page.</summary>
+        public Dictionary<string, string> TextCellAttributes
+        {
+            get { return textCellAttributes; }
+        }
+
+        public Dictionary<string, string> TextCellStyleAttributes
+        {
+            get { return textCellStyleAttributes; }
+        }
 
         public TreeViewPlusNodeCollection Nodes
         {
             get { return nodes; }
         }
 
-        public TreeViewPlusNode Parent { get; internal set; }
+        /// <summary>The node or tree that holds the node.</summary>
+        public ITreeViewPlusNodeContainer Parent { get; internal set; }
+
+        /// <summary>1 for a node of the tree's first level, 2 for its children...</summary>
+        public int Depth
+        {
+            get { return Parent is TreeViewPlusNode ? ((TreeViewPlusNode)Parent).Depth + 1 : 1; }
+        }
+
+        /// <summary>The values of the node's ancestors and its own, "/"-separated.</summary>
+        public string ValuePath
+        {
+            get { return Parent is TreeViewPlusNode ? ((TreeViewPlusNode)Parent).ValuePath + "/" + Value : Value; }
+        }
     }
 
     public class TreeViewPlusNodeCollection : List<TreeViewPlusNode>
     {
-        private readonly TreeViewPlusNode owner;
+        private ITreeViewPlusNodeContainer owner;
 
         public TreeViewPlusNodeCollection() { }
 
-        internal TreeViewPlusNodeCollection(TreeViewPlusNode owner)
+        internal TreeViewPlusNodeCollection(ITreeViewPlusNodeContainer owner)
         {
             this.owner = owner;
         }
@@ -79,6 +124,20 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         {
             node.Parent = owner;
             base.Add(node);
+        }
+
+        /// <summary>Gives the nodes another holder (a tree that takes the nodes a former request's tree had).</summary>
+        internal void Adopt(ITreeViewPlusNodeContainer container)
+        {
+            owner = container;
+            foreach (TreeViewPlusNode node in this)
+                node.Parent = container;
+        }
+
+        public new void Insert(int index, TreeViewPlusNode node)
+        {
+            node.Parent = owner;
+            base.Insert(index, node);
         }
     }
 
@@ -94,4 +153,6 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
 
     public delegate void TreeViewPlusNodeSelectedEventHandler(object sender, TreeViewPlusNodeEventArgs args);
     public delegate void TreeViewPlusNodeCheckedEventHandler(object sender, TreeViewPlusNodeEventArgs args);
+    public delegate void TreeViewPlusNodeExpandedEventHandler(object sender, TreeViewPlusNodeEventArgs args);
+    public delegate void TreeViewPlusNodeClickedEventHandler(object sender, TreeViewPlusNodeEventArgs args);
 }

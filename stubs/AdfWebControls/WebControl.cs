@@ -13,6 +13,9 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
 
         public WebControl(HtmlTextWriterTag tag) : base(tag) { }
 
+        /// <summary>Whether the control uses the framework's own client scripts (the stand-in has none to add).</summary>
+        public bool UseDefaultWebResources { get; set; }
+
         public CallbackResultCollection CallbackResults
         {
             get { return callbackResults ?? (callbackResults = new CallbackResultCollection()); }

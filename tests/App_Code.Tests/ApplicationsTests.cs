@@ -103,25 +103,92 @@ namespace App_Code.Tests
             Assert.Contains("KMLLinksUIManager.Links = [\\\"WorldLink\\\"]", Callback(manage, list.Body, "btnDeleteKMLFiles", "pagenum=0&names=Uploaded"));
             Assert.False(File.Exists(Path.Combine(kml, "Uploaded.kmz")));
         }
-        [Fact]
-        public void WebApplicationIsMadeByTheWizardThenCopiedRenamedAndDeleted()
+        /// <summary>Calls a page's page method (as its browser script does); its JSON answer.</summary>
+        private string PageMethod(string path, string method, string arguments)
         {
-            WebResponse wizard = manager.Get(Applications + "WebApplicationWizard.aspx");
-            WebResponse step = manager.Get(Applications + "Wizard/NewWebSiteStep.aspx");
+            return manager.Host.Post(path + "/" + method, arguments, "Cookie: " + manager.Cookie, "Content-Type: application/json; charset=utf-8").Body;
+        }
+
+        /// <summary>Finishes the wizard with the web site as the new site step gave it (or, editing, the wizard page).</summary>
+        private string Finish(string wizard, string site, string template)
+        {
+            site = site ?? Regex.Match(wizard, "ApplicationBuilderWizard.WebSite = (\\{[^\\n]*\\});").Groups[1].Value;
+            return Callback(Applications + "WebApplicationWizard.aspx", wizard, "btnFinishWizardCallbackButton",
+                "opensite=false&website=" + WebUtility.UrlEncode(site) + "&templateDir=" + WebUtility.UrlEncode(template));
+        }
+
+        [Fact]
+        public void WebApplicationIsMadeByTheWizardEditedThenCopiedRenamedAndDeleted()
+        {
+            string wizardPath = Applications + "WebApplicationWizard.aspx", steps = Applications + "Wizard/";
+            WebResponse wizard = manager.Get(wizardPath);
+            WebResponse step = manager.Get(steps + "NewWebSiteStep.aspx");
             string validate = "hostName=localhost&portNum=8088&templateLanguage=MapViewer&templateLoaded=false&virtualDir=";
-            Assert.Contains("appNameError::", Callback(Applications + "Wizard/NewWebSiteStep.aspx", step.Body, "btnIsValidWebApplication", validate + "con"));
-            string valid = Callback(Applications + "Wizard/NewWebSiteStep.aspx", step.Body, "btnIsValidWebApplication", validate + "MyApp");
+            Assert.Contains("appNameError::", Callback(steps + "NewWebSiteStep.aspx", step.Body, "btnIsValidWebApplication", validate + "con"));
+            string valid = Callback(steps + "NewWebSiteStep.aspx", step.Body, "btnIsValidWebApplication", validate + "MyApp");
             string template = Regex.Match(valid, "success::[^:]*::([^\\\\]*)\\\\u0027").Groups[1].Value;
+
+            // Layers: the GIS server (local) added as a data source, its map service World picked; the service's map gives its layers.
+            string layers = steps + "SelectLayersStep.aspx";
+            string page = manager.Get(layers).Body;
+            const string browser = "dataSourceDiscovery$ServicesBrowser";
+            Callback(layers, page, browser, "EventArg=add&type=ArcGIS Server Local&definition=localhost");
+            Assert.Contains("World (MapServer)", Callback(layers, page, browser, "EventArg=services&index=0"));
+            Assert.Contains("onMapResourceAdded", Callback(layers, page, browser, "EventArg=pick&index=0&service=World&type=MapServer"));
+            Assert.Matches("Cities.*Countries", Callback(layers, page, "SelectedMapServicesTree", "expand=0"));
+            Callback(layers, page, "btnSetPrimaryMapResource", "primarymapresource=World");
+
+            // Tasks: Search Attributes added, then configured (its configurator posts back) to search World.
+            string tasks = steps + "SelectTasksStep.aspx";
+            page = manager.Get(tasks).Body;
+            Callback(tasks, page, "AvailableTasks", "node=0");
+            Callback(tasks, page, "btnAddTask", "");
+            string configurator = manager.Host.Post(tasks, ManagerHost.Form(page) + "&btnConfigure2=Configure", "Cookie: " + manager.Cookie).Body;
+            manager.Host.Post(tasks, ManagerHost.Form(configurator) + "&taskConfigurator%24txtTitle=Find+Cities&taskConfigurator%24lstResource=World&taskConfigurator%24btnOk=OK",
+                "Cookie: " + manager.Cookie);
+
+            // Map elements: a scale bar in metric units, no table of contents. Page properties: title, theme, a link.
+            string elements = steps + "SelectMapElementsStep.aspx", properties = steps + "SelectPagePropertiesStep.aspx";
+            page = manager.Get(elements).Body;
+            PageMethod(elements, "ToggleMapElementVisibility", "{\"mapElementName\":\"ScaleBar\",\"isVisible\":true,\"randomNumber\":\"1\"}");
+            PageMethod(elements, "ToggleMapElementVisibility", "{\"mapElementName\":\"Toc\",\"isVisible\":false,\"randomNumber\":\"1\"}");
+            Callback(elements, page, "ScaleBarConfigurator", "EventArg=unitConversionGroupChanged&ScaleBarUnitConversionGroup=Metric");
+            manager.Get(properties);
+            PageMethod(properties, "SetWebApplicationPageTitle", "{\"titleText\":\"World Viewer\",\"randomNumber\":\"1\"}");
+            PageMethod(properties, "SetWebApplicationTheme", "{\"themeName\":\"Default\",\"randomNumber\":\"1\"}");
+            PageMethod(properties, "UpdateWebSiteLink", "{\"index\":0,\"newText\":\"Home\",\"newUrl\":\"http://example.com/\",\"randomNumber\":\"1\"}");
+            manager.Get(steps + "SummaryStep.aspx");
+            Assert.Contains("\"valid\"", PageMethod(wizardPath, "IsWebApplicationInValidState", "{\"randomNumber\":\"1\"}"));
             string site = "{\"Name\":\"MyApp\",\"HttpScheme\":\"http://\",\"Host\":\"localhost\",\"Port\":8088,\"Path\":\"MyApp\",\"PhysicalPath\":\"\",\"InternetHost\":\"gis.example.com\"}";
-            Assert.Contains("OnSuccessfulPublish", Callback(Applications + "WebApplicationWizard.aspx", wizard.Body, "btnFinishWizardCallbackButton",
-                "opensite=false&website=" + WebUtility.UrlEncode(site) + "&templateDir=" + WebUtility.UrlEncode(template)));
+            Assert.Contains("OnSuccessfulPublish", Finish(wizard.Body, site, template));
+
             string folder = Path.Combine(applications, "MyApp");
-            Assert.Contains("<esri:Map ID=\"Map1\"", File.ReadAllText(Path.Combine(folder, "Default.aspx")));
-            Assert.True(File.Exists(Path.Combine(folder, "web.config")));
+            string app = File.ReadAllText(Path.Combine(folder, "Default.aspx"));
+            Assert.Contains("<title>World Viewer</title>", app);
+            Assert.Contains("Name=\"World\" Definition=\"DataSourceType=ArcGIS+Server+Local;DataSourceDefinition=localhost;Identity=;ResourceDefinition=(default)%40World\"", app);
+            Assert.Contains("PrimaryMapResource=\"World\"", app);
+            Assert.Matches("<esri:SearchAttributesTask ID=\"\\w+\" runat=\"server\" Title=\"Find Cities\" Resource=\"World\" />", app);
+            Assert.Contains("ScaleBarUnitConversionGroup=\"Metric\"", app);
+            Assert.Contains("<%--MAP_ELEMENT_COMMENT<esri:Toc", app);
+            Assert.Contains("<asp:MenuItem Text=\"Home\" NavigateUrl=\"http://example.com/\"", app);
+            Assert.Contains("<pages theme=\"Default\">", File.ReadAllText(Path.Combine(folder, "web.config")));
+
+            // Edit: the wizard reads the application back; the table of contents comes back and the title changes.
+            string id = Regex.Match(File.ReadAllText(Path.Combine(manager.Host.PhysicalPath, "App_Data/Sites.xml")), "<ID>(\\w+)</ID>").Groups[1].Value;
+            wizard = manager.Get(wizardPath + "?siteID=" + id);
+            Assert.Contains(">World</a>", manager.Get(layers).Body);
+            Assert.Contains("title=\"Find Cities\"", manager.Get(tasks).Body);
+            PageMethod(elements, "ToggleMapElementVisibility", "{\"mapElementName\":\"Toc\",\"isVisible\":true,\"randomNumber\":\"1\"}");
+            PageMethod(properties, "SetWebApplicationPageTitle", "{\"titleText\":\"World Viewer 2\",\"randomNumber\":\"1\"}");
+            Assert.Contains("OnSuccessfulPublish", Finish(wizard.Body, null, ""));
+            app = File.ReadAllText(Path.Combine(folder, "Default.aspx"));
+            Assert.Contains("<title>World Viewer 2</title>", app);
+            Assert.Contains("<esri:Toc ID=\"Toc1\"", app);
+            Assert.DoesNotContain("MAP_ELEMENT_COMMENT", app);
+            Assert.Contains("Title=\"Find Cities\"", app);
 
             string manage = Applications + "ManageWebApplications.aspx";
             WebResponse list = manager.Get(manage);
-            string id = Regex.Match(File.ReadAllText(Path.Combine(manager.Host.PhysicalPath, "App_Data/Sites.xml")), "<ID>(\\w+)</ID>").Groups[1].Value;
             string copied = Callback(manage, list.Body, "btnCopySite", "siteID=" + id + "&newname=MyCopy&pagenumber=0");
             Assert.True(copied.Contains("CopyWebApplication_OnSuccess"), copied);
             Assert.Contains("CopyWebApplication_OnError", Callback(manage, list.Body, "btnCopySite", "siteID=" + id + "&newname=MyCopy&pagenumber=0"));
@@ -129,6 +196,49 @@ namespace App_Code.Tests
             Assert.True(Directory.Exists(Path.Combine(applications, "MyMap")) && Directory.Exists(Path.Combine(applications, "MyCopy")));
             Callback(manage, list.Body, "btnDeleteSite", "siteID=" + id + "&pageNumber=0");
             Assert.False(Directory.Exists(Path.Combine(applications, "MyMap")));
+        }
+
+        /// <summary>A page in the form the application builder writes: server controls (a resource item, a map, a map
+        /// element turned off), resource, code and data binding expressions, a comment.</summary>
+        private const string BuilderPage = "<%@ Page Language=\"C#\" %>\n<html xmlns=\"http://www.w3.org/1999/xhtml\">\n<body>\n<form id=\"form1\" runat=\"server\">\n" +
+            "<asp:Label ID=\"PageTitle\" runat=\"server\" Text=\"<%$ Resources:ManagerResources, Yes %>\" />\n<%-- a note --%>\n" +
+            "<esri:MapResourceManager ID=\"MapResourceManager1\" runat=\"server\"><ResourceItems>\n<esri:MapResourceItem DisplaySettings=\"Visible=True;Transparency=0;" +
+            "ImageFormat=PNG24;TransparentBackground=False;TransparentColor=;EnableDynamicTiling=\" Name=\"World\" Definition=\"DataSourceType=ArcGIS+Server+Local;" +
+            "DataSourceDefinition=localhost;Identity=;ResourceDefinition=(default)%40World\" />\n</ResourceItems></esri:MapResourceManager>\n" +
+            "<esri:Map ID=\"Map1\" runat=\"server\" MapResourceManager=\"MapResourceManager1\" />\n<%--MAP_ELEMENT_COMMENT<esri:Toc ID=\"Toc1\" runat=\"server\" />--%>\n" +
+            "<p><%= DateTime.Now %> <%# Eval(\"Name\") %></p>\n</form>\n</body>\n</html>\n";
+
+        /// <summary>Reads a page into its XML form and writes it back, as the wizard's model does (inside the manager).</summary>
+        public static string ReadAndWriteBack(string text)
+        {
+            string page = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".aspx");
+            File.WriteAllText(page, text);
+            try
+            {
+                ADFWebPage.Load(page, System.Web.HttpContext.Current.Server.MapPath("~/Templates/MapViewer/web.config")).Save(page);
+                return File.ReadAllText(page).TrimStart('\uFEFF');
+            }
+            finally
+            {
+                File.Delete(page);
+            }
+        }
+
+        [Fact]
+        public void PageReadIntoXmlAndWrittenBackIsUnchanged()
+        {
+            string written = (string)manager.Host.Run("/manager/Login.aspx", typeof(ApplicationsTests), "ReadAndWriteBack", BuilderPage);
+            Assert.Equal(BuilderPage, written);
+            Assert.Equal(BuilderPage, (string)manager.Host.Run("/manager/Login.aspx", typeof(ApplicationsTests), "ReadAndWriteBack", written));
+        }
+
+        [Fact]
+        public void WebApplicationNamesFollowTheWebServersRules()
+        {
+            foreach (string name in new[] { "MyMap", "Maps/World", "Map-2_b" })
+                Assert.True(WebsiteNameValidator.IsValidSiteName(name), name);
+            foreach (string name in new[] { "con", "AUX", "Prn", "..", "my.map", "a&b", "50%", "#1", "tab\there" })
+                Assert.False(WebsiteNameValidator.IsValidSiteName(name), name);
         }
     }
 }

@@ -120,7 +120,7 @@ namespace TestSupport
 
     internal sealed class Request : SimpleWorkerRequest
     {
-        private readonly string verb, path, query;
+        private readonly string verb, path, pathInfo, query;
         private readonly byte[] body;
         private readonly Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public readonly MemoryStream Output = new MemoryStream();
@@ -131,7 +131,10 @@ namespace TestSupport
             : base(path.TrimStart('/'), query, TextWriter.Null)
         {
             this.verb = verb;
-            this.path = path;
+            // A page method's URL ("Page.aspx/Method") names the page; the rest is its path info.
+            System.Text.RegularExpressions.Match page = System.Text.RegularExpressions.Regex.Match(path, @"^(.*?\.as[hmp]x)(/.*)$");
+            this.path = page.Success ? page.Groups[1].Value : path;
+            pathInfo = page.Success ? page.Groups[2].Value : "";
             this.query = query;
             this.body = body == null ? null : Encoding.UTF8.GetBytes(body);
             foreach (string line in headerLines)
@@ -146,9 +149,9 @@ namespace TestSupport
         }
 
         public override string GetHttpVerbName() { return verb; }
-        public override string GetUriPath() { return path; }
+        public override string GetUriPath() { return path + pathInfo; }
         public override string GetFilePath() { return path; }
-        public override string GetPathInfo() { return ""; }
+        public override string GetPathInfo() { return pathInfo; }
 
         public override string GetFilePathTranslated()
         {
@@ -156,7 +159,7 @@ namespace TestSupport
             return Path.Combine(GetAppPathTranslated(), relative.Replace('/', Path.DirectorySeparatorChar));
         }
         public override string GetQueryString() { return query; }
-        public override string GetRawUrl() { return query.Length > 0 ? path + "?" + query : path; }
+        public override string GetRawUrl() { return query.Length > 0 ? path + pathInfo + "?" + query : path + pathInfo; }
         public override string GetRemoteAddress() { return "10.1.2.3"; }
         public override string GetLocalAddress() { return "127.0.0.1"; }
         public override bool IsSecure() { return headers.ContainsKey("X-Test-Https"); }

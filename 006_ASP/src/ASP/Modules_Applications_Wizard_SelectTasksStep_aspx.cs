@@ -18,8 +18,8 @@ namespace ASP {
     public class modules_applications_wizard_selecttasksstep_aspx : global::Modules_Applications_Wizard_SelectTasksStep, System.Web.IHttpHandler {
 
         /// <summary>
-        /// Static, so it is shared by every instance of the page. The first constructor run loads
-        /// the string resource and the dependency list. Later runs reuse them.
+        /// Static, so it is shared by every instance of the page. The first constructor run builds
+        /// the dependency list. Later runs reuse them.
         /// </summary>
         private static bool __initialized;
 
@@ -34,7 +34,7 @@ namespace ASP {
             // This check has no lock. Two concurrent first requests can both run the block, but
             // both assign the same values.
             if ((global::ASP.modules_applications_wizard_selecttasksstep_aspx.__initialized == false)) {
-                global::ASP.modules_applications_wizard_selecttasksstep_aspx.__stringResource = this.ReadStringResource();
+                global::ASP.modules_applications_wizard_selecttasksstep_aspx.__stringResource = null; // the page's string resource (its static HTML) is lost: there is none to read
                 // A change to any of these four files invalidates the page: the markup, its code
                 // file, and the user control with its code file. Add an entry here if the page
                 // starts embedding another user control.
@@ -294,14 +294,12 @@ namespace ASP {
             System.Web.UI.WebControls.Label @__ctrl1;
             @__ctrl1 = this.@__BuildControllblTasksPrompt();
             @__parser.AddParsedSubObject(@__ctrl1);
-            // This markup text is read from the page's string resource by offset and length, not
-            // stored inline. It depends on SetStringResourcePointer having run first in
-            // FrameworkInitialize.
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(33056, 366, true));
+            // This markup text came from the page's lost string resource: blank here.
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             ESRI.ArcGIS.ADF.Web.UI.WebControls.TreeViewPlus @__ctrl2;
             @__ctrl2 = this.@__BuildControlAvailableTasks();
             @__parser.AddParsedSubObject(@__ctrl2);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(33422, 258, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Button @__ctrl3;
             @__ctrl3 = this.@__BuildControlbtnAvailableTasksOk();
             @__parser.AddParsedSubObject(@__ctrl3);
@@ -612,7 +610,7 @@ namespace ASP {
             @__ctrl.Width = new System.Web.UI.WebControls.Unit(340, System.Web.UI.WebControls.UnitType.Pixel);
             @__ctrl.EnableTheming = false;
             System.Web.UI.IParserAccessor @__parser = ((System.Web.UI.IParserAccessor)(@__ctrl));
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(33680, 543, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Label @__ctrl1;
             @__ctrl1 = this.@__BuildControlLabel8();
             @__parser.AddParsedSubObject(@__ctrl1);
@@ -624,7 +622,7 @@ namespace ASP {
             System.Web.UI.WebControls.Label @__ctrl2;
             @__ctrl2 = this.@__BuildControlLabel9();
             @__parser.AddParsedSubObject(@__ctrl2);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(34223, 340, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Label @__ctrl3;
             @__ctrl3 = this.@__BuildControllblMinCandidateScore();
             @__parser.AddParsedSubObject(@__ctrl3);
@@ -663,7 +661,7 @@ namespace ASP {
             System.Web.UI.WebControls.DropDownList @__ctrl10;
             @__ctrl10 = this.@__BuildControlddlShowAll();
             @__parser.AddParsedSubObject(@__ctrl10);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(34563, 288, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Label @__ctrl11;
             @__ctrl11 = this.@__BuildControlLabel10();
             @__parser.AddParsedSubObject(@__ctrl11);
@@ -703,7 +701,7 @@ namespace ASP {
             System.Web.UI.WebControls.Label @__ctrl1;
             @__ctrl1 = this.@__BuildControllblContents();
             @__parser.AddParsedSubObject(@__ctrl1);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(34851, 272, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Image @__ctrl2;
             @__ctrl2 = this.@__BuildControlImage1();
             @__parser.AddParsedSubObject(@__ctrl2);
@@ -720,7 +718,7 @@ namespace ASP {
             System.Web.UI.WebControls.LinkButton @__ctrl5;
             @__ctrl5 = this.@__BuildControlcmdDeleteService();
             @__parser.AddParsedSubObject(@__ctrl5);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(35123, 316, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Panel @__ctrl6;
             @__ctrl6 = this.@__BuildControlServicesPanel();
             @__parser.AddParsedSubObject(@__ctrl6);
@@ -1780,7 +1778,7 @@ namespace ASP {
             System.Web.UI.WebControls.Label @__ctrl30;
             @__ctrl30 = this.@__BuildControlLabel1();
             @__parser.AddParsedSubObject(@__ctrl30);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(35439, 298, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Image @__ctrl31;
             @__ctrl31 = this.@__BuildControlImage2();
             @__parser.AddParsedSubObject(@__ctrl31);
@@ -1808,7 +1806,7 @@ namespace ASP {
             System.Web.UI.WebControls.HyperLink @__ctrl37;
             @__ctrl37 = this.@__BuildControlbtnShowSelectedServices();
             @__parser.AddParsedSubObject(@__ctrl37);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(35737, 728, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.HtmlControls.HtmlGenericControl @__ctrl38;
             @__ctrl38 = this.@__BuildControlNoTasksSelectedMsg();
             @__parser.AddParsedSubObject(@__ctrl38);
@@ -1816,7 +1814,7 @@ namespace ASP {
             ESRI.ArcGIS.ADF.Web.UI.WebControls.TreeViewPlus @__ctrl39;
             @__ctrl39 = this.@__BuildControlSelectedTasks();
             @__parser.AddParsedSubObject(@__ctrl39);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(36465, 311, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             ESRI.ArcGIS.ADF.Web.UI.WebControls.CallbackButton @__ctrl40;
             @__ctrl40 = this.@__BuildControlbtnEditPreviewNodeFinishCallback();
             @__parser.AddParsedSubObject(@__ctrl40);
@@ -1836,7 +1834,7 @@ namespace ASP {
             System.Web.UI.WebControls.Label @__ctrl44;
             @__ctrl44 = this.@__BuildControllblConfigureMsg();
             @__parser.AddParsedSubObject(@__ctrl44);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(36776, 398, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             ESRI.ArcGIS.ADF.Web.UI.WebControls.CallbackButton @__ctrl45;
             @__ctrl45 = this.@__BuildControlbtnReArrangeSelectedTasks();
             @__parser.AddParsedSubObject(@__ctrl45);
@@ -1864,7 +1862,7 @@ namespace ASP {
             System.Web.UI.WebControls.Image @__ctrl51;
             @__ctrl51 = this.@__BuildControlbtnRemoveFolder();
             @__parser.AddParsedSubObject(@__ctrl51);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(37174, 463, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Button @__ctrl52;
             @__ctrl52 = this.@__BuildControlbtnPrevious();
             @__parser.AddParsedSubObject(@__ctrl52);
@@ -1921,9 +1919,7 @@ namespace ASP {
         [System.Diagnostics.DebuggerNonUserCodeAttribute()]
         protected override void FrameworkInitialize() {
             base.FrameworkInitialize();
-            // This must come before the control tree is built. Every
-            // CreateResourceBasedLiteralControl call reads from this resource pointer.
-            base.SetStringResourcePointer(global::ASP.modules_applications_wizard_selecttasksstep_aspx.__stringResource, 0);
+            // the string resource is lost (see above): there is no pointer to set.
             this.@__BuildControlTree(this);
             // Registers the files listed in the constructor, so that editing any of them
             // recompiles the page.

@@ -24,12 +24,12 @@ namespace ASP {
         public modules_applications_wizard_selectlayersstep_aspx() {
             string[] dependencies;
             ((System.Web.UI.TemplateControl)(this)).AppRelativeVirtualPath = "~/Modules/Applications/Wizard/SelectLayersStep.aspx";
-            // The first request in the application domain reads the string resource and builds the
+            // The first request in the application domain builds the
             // dependency list once into static fields. Later instances reuse them. There is no
             // lock, so two first requests can both run this block, but each stores the same
             // values.
             if ((global::ASP.modules_applications_wizard_selectlayersstep_aspx.@__initialized == false)) {
-                global::ASP.modules_applications_wizard_selectlayersstep_aspx.@__stringResource = this.ReadStringResource();
+                global::ASP.modules_applications_wizard_selectlayersstep_aspx.@__stringResource = null; // the page's string resource (its static HTML) is lost: there is none to read
                 dependencies = new string[4];
                 dependencies[0] = "~/Modules/Applications/Wizard/SelectLayersStep.aspx";
                 dependencies[1] = "~/Modules/Applications/Wizard/SelectLayersStep.aspx.cs";
@@ -623,25 +623,23 @@ namespace ASP {
             // through another button.
             @__ctrl.DefaultButton = "btnClose";
             System.Web.UI.IParserAccessor @__parser = ((System.Web.UI.IParserAccessor)(@__ctrl));
-            // The two numbers are an offset and a length into the page's string resource. Together
-            // with the AddParsedSubObject calls they must stay in this exact order, or the markup
-            // around the child controls would be emitted in the wrong place.
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(19118, 718, true));
+            // The static markup around the child controls came from the lost string resource: blank here.
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             ESRI.ArcGIS.ADF.Web.UI.WebControls.Navigation @__ctrl1 = this.@__BuildControlNavigation1();
             @__parser.AddParsedSubObject(@__ctrl1);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(19836, 489, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Image @__ctrl2 = this.@__BuildControlimgZoomSliderTop();
             @__parser.AddParsedSubObject(@__ctrl2);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(20325, 316, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Image @__ctrl3 = this.@__BuildControlimgZoomSliderBottom();
             @__parser.AddParsedSubObject(@__ctrl3);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(20641, 391, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             ESRI.ArcGIS.ADF.Web.UI.WebControls.Map @__ctrl4 = this.@__BuildControlMap2();
             @__parser.AddParsedSubObject(@__ctrl4);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("                                      \r\n                    </div>\r\n                    "));
             ESRI.ArcGIS.ADF.Web.UI.WebControls.MapResourceManager @__ctrl5 = this.@__BuildControlMapResourceManager1();
             @__parser.AddParsedSubObject(@__ctrl5);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(21032, 436, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Label @__ctrl6 = this.@__BuildControlLabel4();
             @__parser.AddParsedSubObject(@__ctrl6);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("                                                                                                                \r\n                            </td> \r\n                            <td>\r\n                                "));
@@ -656,16 +654,16 @@ namespace ASP {
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("    \r\n                            </td>\r\n                        </tr>\r\n                        <tr id=\"RightCoOrdinateRow\">\r\n                            <td>\r\n                               "));
             System.Web.UI.WebControls.Label @__ctrl10 = this.@__BuildControlLabel5();
             @__parser.AddParsedSubObject(@__ctrl10);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(21468, 271, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.TextBox @__ctrl11 = this.@__BuildControltxtRightX();
             @__parser.AddParsedSubObject(@__ctrl11);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("                                \r\n                            </td>\r\n                            <td>\r\n                                "));
             System.Web.UI.WebControls.TextBox @__ctrl12 = this.@__BuildControltxtRightY();
             @__parser.AddParsedSubObject(@__ctrl12);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(21739, 739, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Label @__ctrl13 = this.@__BuildControllblRefreshingMap();
             @__parser.AddParsedSubObject(@__ctrl13);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(22478, 538, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Button @__ctrl14 = this.@__BuildControlbtnSetMapExtent();
             @__parser.AddParsedSubObject(@__ctrl14);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("                                                                                                        \r\n                                "));
@@ -1323,7 +1321,7 @@ namespace ASP {
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("    \r\n    "));
             ESRI.ArcGIS.ADF.Web.UI.WebControls.CallbackButton @__ctrl21 = this.@__BuildControlbtnDisplayPreviewMap();
             @__parser.AddParsedSubObject(@__ctrl21);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(23016, 403, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Label @__ctrl22 = this.@__BuildControlLabel1();
             @__parser.AddParsedSubObject(@__ctrl22);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                </td>\r\n            </tr>\r\n            <tr>\r\n                <td valign=\"top\">                      \r\n                    <div id=\"AddRemoveLayersControls\">\r\n                        "));
@@ -1338,7 +1336,7 @@ namespace ASP {
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                        "));
             System.Web.UI.WebControls.LinkButton @__ctrl26 = this.@__BuildControlLinkButton2();
             @__parser.AddParsedSubObject(@__ctrl26);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(23419, 582, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Label @__ctrl27 = this.@__BuildControllblCurrent();
             @__parser.AddParsedSubObject(@__ctrl27);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                                    <br />\r\n                                    "));
@@ -1347,28 +1345,28 @@ namespace ASP {
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                                    <div id=\"SelectedServicesSection\" style=\"display:none\">\r\n                                        "));
             ESRI.ArcGIS.ADF.Web.UI.WebControls.TreeViewPlus @__ctrl29 = this.@__BuildControlSelectedMapServicesTree();
             @__parser.AddParsedSubObject(@__ctrl29);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(24001, 417, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.ImageButton @__ctrl30 = this.@__BuildControlbtnUp();
             @__parser.AddParsedSubObject(@__ctrl30);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                                           <br /><br />                                                                    \r\n                                           "));
             System.Web.UI.WebControls.ImageButton @__ctrl31 = this.@__BuildControlbtnDown();
             @__parser.AddParsedSubObject(@__ctrl31);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(24418, 333, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Label @__ctrl32 = this.@__BuildControllblProperties();
             @__parser.AddParsedSubObject(@__ctrl32);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("                                     \r\n                                     <br />\r\n                                     "));
             System.Web.UI.WebControls.Panel @__ctrl33 = this.@__BuildControlLayerProperties();
             @__parser.AddParsedSubObject(@__ctrl33);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(24751, 556, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Label @__ctrl34 = this.@__BuildControlLabel2();
             @__parser.AddParsedSubObject(@__ctrl34);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(25307, 721, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Label @__ctrl35 = this.@__BuildControllblPrimaryMapResourcePrompt();
             @__parser.AddParsedSubObject(@__ctrl35);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(26028, 311, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.DropDownList @__ctrl36 = this.@__BuildControllstPrimaryMapResources();
             @__parser.AddParsedSubObject(@__ctrl36);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(26339, 585, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Label @__ctrl37 = this.@__BuildControlLabel3();
             @__parser.AddParsedSubObject(@__ctrl37);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("                                                        \r\n                                                            </td>\r\n                                                            <td>\r\n                                                                "));
@@ -1380,16 +1378,16 @@ namespace ASP {
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                                                            </td>\r\n                                                            <td>\r\n                                                                "));
             System.Web.UI.WebControls.Button @__ctrl40 = this.@__BuildControlbtnInitialExtentMapLaunch();
             @__parser.AddParsedSubObject(@__ctrl40);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(26924, 902, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Button @__ctrl41 = this.@__BuildControlbtnLaunchMapDialog();
             @__parser.AddParsedSubObject(@__ctrl41);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("                                                                                                                    \r\n                                                            "));
             System.Web.UI.WebControls.Button @__ctrl42 = this.@__BuildControlbtnPreviewMapDisplay();
             @__parser.AddParsedSubObject(@__ctrl42);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(27826, 319, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Image @__ctrl43 = this.@__BuildControlimgMapPreviewProgress();
             @__parser.AddParsedSubObject(@__ctrl43);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(28145, 1327, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Button @__ctrl44 = this.@__BuildControlbtnPrevious();
             @__parser.AddParsedSubObject(@__ctrl44);
             @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl("\r\n                        "));
@@ -1428,18 +1426,14 @@ namespace ASP {
                         "anged(document);$get(\'form1\').setAttribute(\'autocomplete\', \'off\');\">\r\n    "));
             System.Web.UI.HtmlControls.HtmlForm @__ctrl2 = this.@__BuildControlform1();
             @__parser.AddParsedSubObject(@__ctrl2);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(29472, 263, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
         }
         
         [System.Diagnostics.DebuggerNonUserCode()]
         protected override void FrameworkInitialize() {
-            // The base setup runs first, then the string resource pointer, then the tree, then the
-            // file dependencies.
+            // The base setup runs first, then the tree, then the file dependencies.
             base.FrameworkInitialize();
-            // This must run before the control tree is built. Every
-            // CreateResourceBasedLiteralControl call below reads markup from this resource by
-            // offset and length.
-            this.SetStringResourcePointer(global::ASP.modules_applications_wizard_selectlayersstep_aspx.@__stringResource, 0);
+            // the string resource is lost (see above): there is no pointer to set.
             this.@__BuildControlTree(this);
             this.AddWrappedFileDependencies(global::ASP.modules_applications_wizard_selectlayersstep_aspx.@__fileDependencies);
         }

@@ -6,10 +6,12 @@
 <body>
 <form id="form1" runat="server">
 <asp:Label ID="PageTitle" runat="server" Text="Map Viewer" />
+<asp:Menu ID="LinksMenu" runat="server" Orientation="Horizontal"><Items></Items></asp:Menu>
 <esri:MapResourceManager ID="MapResourceManager1" runat="server" />
 <esri:Map ID="Map1" runat="server" MapResourceManager="MapResourceManager1" Width="600px" Height="400px" />
 <esri:Toc ID="Toc1" runat="server" BuddyControl="Map1" />
 <esri:MapCopyrightText ID="MapCopyrightText1" runat="server" Map="Map1" />
+<div id="TaskPanel"></div>
 </form>
 </body>
 </html>

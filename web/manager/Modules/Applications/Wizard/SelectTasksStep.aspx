@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="ASP.modules_applications_wizard_selecttasksstep_aspx" ClassName="SelectTasksStepPage" %>
