@@ -330,7 +330,7 @@ public class Modules_Applications_Wizard_SelectPagePropertiesStep : ApplicationB
     {
         // Only Text and NavigateUrl trade places. Target and any other properties stay at their
         // position, so a moved link takes on the Target of the slot it lands in.
-        MenuItem tempItem = new MenuItem(link1.Text, link1.NavigateUrl);
+        MenuItem tempItem = new MenuItem(link1.Text, null, null, link1.NavigateUrl);
         link1.Text = link2.Text;
         link1.NavigateUrl = link2.NavigateUrl;
         link2.Text = tempItem.Text;

@@ -88,7 +88,6 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         public DisplaySettings DisplaySettings { get; set; }
 
         /// <summary>How the resource's layers are shown; UpdateLayerDefinitions reads them from the map.</summary>
-        [Browsable(false)]
         public LayerDefinitionCollection LayerDefinitions { get; set; }
 
         internal override string ServiceType

@@ -156,7 +156,9 @@ namespace App_Code.Tests
             manager.Get(properties);
             PageMethod(properties, "SetWebApplicationPageTitle", "{\"titleText\":\"World Viewer\",\"randomNumber\":\"1\"}");
             PageMethod(properties, "SetWebApplicationTheme", "{\"themeName\":\"Default\",\"randomNumber\":\"1\"}");
-            PageMethod(properties, "UpdateWebSiteLink", "{\"index\":0,\"newText\":\"Home\",\"newUrl\":\"http://example.com/\",\"randomNumber\":\"1\"}");
+            PageMethod(properties, "UpdateWebSiteLink", "{\"index\":0,\"newText\":\"Data\",\"newUrl\":\"http://example.com/data\",\"randomNumber\":\"1\"}");
+            PageMethod(properties, "UpdateWebSiteLink", "{\"index\":1,\"newText\":\"Home\",\"newUrl\":\"http://example.com/\",\"randomNumber\":\"1\"}");
+            PageMethod(properties, "MoveWebSiteLinkUp", "{\"index\":1,\"randomNumber\":\"1\"}");
             manager.Get(steps + "SummaryStep.aspx");
             Assert.Contains("\"valid\"", PageMethod(wizardPath, "IsWebApplicationInValidState", "{\"randomNumber\":\"1\"}"));
             string site = "{\"Name\":\"MyApp\",\"HttpScheme\":\"http://\",\"Host\":\"localhost\",\"Port\":8088,\"Path\":\"MyApp\",\"PhysicalPath\":\"\",\"InternetHost\":\"gis.example.com\"}";
@@ -170,7 +172,7 @@ namespace App_Code.Tests
             Assert.Matches("<esri:SearchAttributesTask ID=\"\\w+\" runat=\"server\" Title=\"Find Cities\" Resource=\"World\" />", app);
             Assert.Contains("ScaleBarUnitConversionGroup=\"Metric\"", app);
             Assert.Contains("<%--MAP_ELEMENT_COMMENT<esri:Toc", app);
-            Assert.Contains("<asp:MenuItem Text=\"Home\" NavigateUrl=\"http://example.com/\"", app);
+            Assert.Matches("<asp:MenuItem Text=\"Home\" NavigateUrl=\"http://example.com/\".*\\n<asp:MenuItem Text=\"Data\" NavigateUrl=\"http://example.com/data\"", app);
             Assert.Contains("<pages theme=\"Default\">", File.ReadAllText(Path.Combine(folder, "web.config")));
 
             // Edit: the wizard reads the application back; the table of contents comes back and the title changes.
