@@ -1,43 +1,31 @@
-// Stand-in for the toolkit's TabContainer and TabPanel: tab panels, each with a header template (the tab) and a
-// content template, rendered plainly one after the other; switching tabs is the toolkit's browser behaviour, which
-// the stand-in does not have.
+// Stand-in for the toolkit's TabContainer: tab panels, of which the active one shows. Rendered plainly: a header
+// row of the panels' headers, then each panel's content, hidden unless it is the active panel.
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
 namespace AjaxControlToolkit
 {
-    [ParseChildren(typeof(TabPanel)), PersistChildren(true)]
+    [ParseChildren(false), PersistChildren(true)]
     public class TabContainer : WebControl, INamingContainer
     {
-        public TabContainer() : base(HtmlTextWriterTag.Div) { }
-
-        /// <summary>The browser function called when another tab is chosen.</summary>
-        public string OnClientActiveTabChanged { get; set; }
-    }
-
-    [ParseChildren(true), PersistChildren(false)]
-    public class TabPanel : WebControl, INamingContainer
-    {
-        public TabPanel() : base(HtmlTextWriterTag.Div) { }
-
-        [PersistenceMode(PersistenceMode.InnerProperty), TemplateInstance(TemplateInstance.Single)]
-        public ITemplate HeaderTemplate { get; set; }
-
-        [PersistenceMode(PersistenceMode.InnerProperty), TemplateInstance(TemplateInstance.Single)]
-        public ITemplate ContentTemplate { get; set; }
-
-        protected override void CreateChildControls()
+        public TabContainer()
+            : base(HtmlTextWriterTag.Div)
         {
-            if (HeaderTemplate != null)
-                HeaderTemplate.InstantiateIn(this);
-            if (ContentTemplate != null)
-                ContentTemplate.InstantiateIn(this);
         }
 
-        protected override void OnInit(System.EventArgs e)
+        public int ActiveTabIndex { get; set; }
+        public string OnClientActiveTabChanged { get; set; }
+
+        protected override void Render(HtmlTextWriter writer)
         {
-            base.OnInit(e);
-            EnsureChildControls();
+            int index = 0;
+            foreach (Control control in Controls)
+            {
+                TabPanel panel = control as TabPanel;
+                if (panel != null && panel.Visible)
+                    panel.Active = index++ == ActiveTabIndex;
+            }
+            base.Render(writer);
         }
     }
 }
