@@ -47,19 +47,14 @@ namespace App_Code.Tests
         }
 
         /// <summary>The page's view state and event validation, as form fields.</summary>
-        /// <summary>The page's state and validation fields, and its checked radio buttons (which a browser posts).</summary>
         public static string Form(string page)
         {
             string form = "";
-            foreach (Match input in Regex.Matches(page, "<input[^>]*>"))
+            foreach (string name in new[] { "__VIEWSTATE", "__EVENTVALIDATION" })
             {
-                string tag = input.Value;
-                string name = Regex.Match(tag, "name=\"([^\"]*)\"").Groups[1].Value;
-                string type = Regex.Match(tag, "type=\"([^\"]*)\"").Groups[1].Value;
-                if (name != "__VIEWSTATE" && name != "__EVENTVALIDATION" && (type != "radio" || !tag.Contains("checked")))
-                    continue;
-                string value = WebUtility.HtmlDecode(Regex.Match(tag, "value=\"([^\"]*)\"").Groups[1].Value);
-                form += (form.Length > 0 ? "&" : "") + WebUtility.UrlEncode(name) + "=" + WebUtility.UrlEncode(value);
+                Match m = Regex.Match(page, "id=\"" + name + "\" value=\"([^\"]*)\"");
+                if (m.Success)
+                    form += (form.Length > 0 ? "&" : "") + name + "=" + WebUtility.UrlEncode(m.Groups[1].Value);
             }
             return form;
         }
