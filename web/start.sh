@@ -13,6 +13,8 @@ for root in "$web"/*/; do
   [ -f "$root/web.config" ] && apps="$apps${apps:+,}/$name:$web/$name"
 done
 export MONO_IOMAP=all
+# Mono swaps the framework's SQL Server membership and role providers for SQLite ones unless told not to.
+export MONO_ASPNET_INHIBIT_SETTINGSMAP=1
 # The GIS server stand-in's store: a copy of the sample store, kept across starts (delete it to start afresh).
 export GIS_SERVER_STORE=${GIS_SERVER_STORE:-$run/gisserver}
 [ -d "$GIS_SERVER_STORE" ] || cp -r "$web/../stubs/GisServer/sample" "$GIS_SERVER_STORE"

@@ -93,4 +93,7 @@ public abstract class AGSInstanceUtil
     public static ISite GetWebApplicationForSecurityDirectory() { return SiteOf(AppSettings.SecurityRoot); }
     public static ISite GetWebApplicationForTokensDirectory() { return SiteOf(AppSettings.TokensRoot); }
     public static ISite GetWebApplicationForRestDirectory() { return SiteOf(AppSettings.RestRoot); }
+
+    /// <summary>Whether a web application is secured: its web.config holds authorization rules.</summary>
+    public static bool IsSecurityEnabled(ISite site) { return WebConfigHelper.GetRulesForWebApplication(site).Count > 0; }
 }

@@ -222,9 +222,8 @@ internal class RemoteProvider : IRemoteProvider
     {
         get
         {
-            // The helper is not public, so it is found by name in the assembly that holds
-            // HttpRequest, with that assembly's full name so the same System.Web version loads.
-            return "System.Web.Administration.WebAdminConfigurationHelper, " + typeof(HttpRequest).Assembly.GetName().ToString();
+            // The helper is found by name. Mono's System.Web has none, so the stand-in's assembly holds it.
+            return "System.Web.Administration.WebAdminConfigurationHelper, WebAdministration";
         }
     }// AssemblyVersionString
 
@@ -242,7 +241,9 @@ internal class RemoteProvider : IRemoteProvider
         // pair reuses one domain while it lives.
         string appMgrAppId = (virtualPath + filePath).GetHashCode().ToString("x", CultureInfo.InvariantCulture);
 
-        object wahInstance = ApplicationManager.GetApplicationManager().CreateObject(appMgrAppId, webAdminConfigurationHelperType, virtualPath, filePath, false, true);
+        // Mono's application host reads no web.config for an application path that ends with "/".
+        string hostVirtualPath = virtualPath.Length > 1 ? virtualPath.TrimEnd('/') : virtualPath;
+        object wahInstance = ApplicationManager.GetApplicationManager().CreateObject(appMgrAppId, webAdminConfigurationHelperType, hostVirtualPath, filePath, false, true);
 
         return wahInstance;       
     }

@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using ESRI.ArcGIS.ADF.Manager;
 using WindowsHost.DirectoryServices;
 
 /// <summary>
 /// Security questions the manager's lists ask: whether the GIS server's security is on and a service
 /// or folder has permissions, how the security web application authenticates and keeps its roles, and
-/// the Windows domain, users and groups (through the Windows directory, WinNT://).
+/// the Windows domain, users and groups (through the Windows directory, WinNT://). Also the security
+/// settings the pages change: the server's security, and the token settings of the token, services and
+/// REST web applications.
 /// </summary>
 public abstract class SecurityHelper
 {
@@ -53,6 +56,85 @@ public abstract class SecurityHelper
     {
         DirectoryEntry domain = new DirectoryEntry("WinNT://" + machineName).Parent;
         return domain == null ? machineName : domain.Name;
+    }
+
+    public static void EnableSecurity(bool enableSecurity)
+    {
+        PermissionsManager.EnableSecurity(enableSecurity);
+    }
+
+    /// <summary>The user names of a machine or domain.</summary>
+    public static string[] GetUsers(string machineName)
+    {
+        return GetAccounts(machineName, "User");
+    }
+
+    /// <summary>The group names of a machine or domain.</summary>
+    public static string[] GetGroups(string machineName)
+    {
+        return GetAccounts(machineName, "Group");
+    }
+
+    private static string[] GetAccounts(string machineName, string schemaClassName)
+    {
+        List<string> accounts = new List<string>();
+        foreach (DirectoryEntry child in new DirectoryEntry("WinNT://" + machineName).Children)
+            if (child.SchemaClassName == schemaClassName)
+                accounts.Add(child.Name);
+        return accounts.ToArray();
+    }
+
+    /// <summary>Whether the services (the services and REST web applications) ask for a token; the token
+    /// web application keeps the setting too, where the settings page reads it.</summary>
+    public static void EnableTokens(bool useTokens)
+    {
+        foreach (ISite site in TokenApplications)
+            WebConfigHelper.SetAppSettingsKeyInConfig(site, "RequireToken", useTokens ? "true" : "false");
+    }
+
+    /// <summary>Writes the token lifetimes (minutes) and the shared key where the token service reads them,
+    /// and the key (with the token service's URL, when given) where the services check tokens.</summary>
+    public static void SaveTokenSettings(string longTokenTime, string shortTokenTime, string tokenKey, string tokenServiceUrl)
+    {
+        ISite[] sites = TokenApplications;
+        foreach (ISite site in sites)
+        {
+            NameValueCollection keys = new NameValueCollection();
+            keys["TokenKey"] = tokenKey ?? string.Empty;
+            if (site == sites[0])
+            {
+                keys["LongTokenTime"] = longTokenTime;
+                keys["ShortTokenTime"] = shortTokenTime;
+            }
+            else if (!string.IsNullOrEmpty(tokenServiceUrl))
+                keys["TokenServiceURL"] = tokenServiceUrl;
+            WebConfigManager.Instance.SetAppSettingKeysInConfig(site, keys);
+        }
+    }
+
+    /// <summary>The token web application, then the services and REST web applications.</summary>
+    private static ISite[] TokenApplications
+    {
+        get
+        {
+            return new ISite[] { AGSInstanceUtil.GetWebApplicationForTokensDirectory(),
+                AGSInstanceUtil.GetWebApplicationForServicesDirectory(), AGSInstanceUtil.GetWebApplicationForRestDirectory() };
+        }
+    }
+
+    /// <summary>The address that the security web application's password page mails from.</summary>
+    public static void UpdatePasswordPage(string fromAddress)
+    {
+        ISite site = AGSInstanceUtil.GetWebApplicationForSecurityDirectory();
+        SmtpInfo smtp = WebConfigHelper.GetSmtpSettings(site);
+        smtp.FromAddress = fromAddress;
+        WebConfigManager.Instance.SetSmtpSettings(site, smtp);
+    }
+
+    /// <summary>Adds the built-in anonymous role ("?") to the security store's roles.</summary>
+    public static void AddAnonymousRole()
+    {
+        new RoleHelper(AGSInstanceUtil.GetSecurityPhysicalPath(), AGSInstanceUtil.GetSecurityVirtualPath()).CreateRole("?");
     }
 
     public static string[] GetUsersInGroup(string groupName, string domainName)

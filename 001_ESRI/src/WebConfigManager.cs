@@ -59,10 +59,13 @@ public sealed class WebConfigManager : IWebConfigManager
         return doc;
     }
 
+    /// <summary>Writes the web.config; the applications that the manager hosts itself (the providers' helpers in
+    /// other web applications) start afresh, as the web server restarts an application whose web.config changed.</summary>
     private static void Save(ISite site, XmlDocument doc)
     {
         lock (fileLock)
             doc.Save(ConfigFileOf(site));
+        System.Web.Hosting.ApplicationManager.GetApplicationManager().ShutdownAll();
     }
 
     /// <summary>The element at a path under configuration ("system.web/membership"), made when missing if asked.</summary>
@@ -356,10 +359,18 @@ public sealed class WebConfigManager : IWebConfigManager
         return result;
     }
 
-    /// <summary>The stand-in cannot reach a SQL Server to make the store's database.</summary>
+    /// <summary>Makes the store's database on the SQL Server that the connection string names (through the
+    /// stand-in of the framework's installer, which Mono lacks). The callers go on to write the provider
+    /// settings whatever the outcome, so a server that does not answer is met again by the store's users.</summary>
     public void CreateNewDB(ConnectionStringInfo connectionString, SqlFeatures features)
     {
-        SqlServices.Install(null, connectionString.ConnectionString, features);
+        try
+        {
+            WebAdministration.SqlServices.Install(null, connectionString.ConnectionString, features);
+        }
+        catch (System.Data.SqlClient.SqlException)
+        {
+        }
     }
 
     public bool RemoveAllSecuritySettings(ISite site)

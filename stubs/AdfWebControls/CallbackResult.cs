@@ -15,6 +15,12 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
             Parameters = parameters ?? new object[0];
         }
 
+        /// <summary>An instruction for a control of the page, found in the browser by its client id.</summary>
+        public CallbackResult(System.Web.UI.Control control, string eventArg, params object[] parameters)
+            : this(control.GetType().Name.ToLowerInvariant(), control.ClientID, eventArg, parameters)
+        {
+        }
+
         public string ControlType { get; private set; }
         public string ControlID { get; private set; }
         public string EventArg { get; private set; }

@@ -1,6 +1,8 @@
-// Stand-in for the host's user and role store: one XML file, named by the provider's "usersFile" attribute
-// (an application-relative path such as ~/App_Data/users.xml):
-// <users><user name="alice" password="..." email="..." locked="false" roles="Admins,Viewers"/><role name="Viewers"/></users>
+// Stand-in for the host's user and role store: one XML file, named by the provider's "usersFile" attribute, relative
+// to the application's folder ("~/App_Data/users.xml"; "../security/App_Data/users.xml" shares another application's
+// store):
+// <users><user name="alice" password="..." email="..." question="..." answer="..." locked="false" failures="0"
+//   created="..." lastLogin="..." roles="Admins,Viewers"/><role name="Viewers"/></users>
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,14 +13,15 @@ namespace FileMembership
 {
     internal sealed class UserStore
     {
+        private static readonly object writing = new object();
         private readonly string path;
 
         public UserStore(string usersFile)
         {
             if (string.IsNullOrEmpty(usersFile))
                 usersFile = "~/App_Data/users.xml";
-            path = usersFile.StartsWith("~") && HostingEnvironment.IsHosted ? HostingEnvironment.MapPath(usersFile)
-                : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, usersFile.TrimStart('~', '/'));
+            string root = HostingEnvironment.IsHosted ? HostingEnvironment.ApplicationPhysicalPath : AppDomain.CurrentDomain.BaseDirectory;
+            path = Path.GetFullPath(Path.Combine(root, usersFile.TrimStart('~', '/')));
         }
 
         public XmlDocument Load()
@@ -29,6 +32,19 @@ namespace FileMembership
             else
                 doc.LoadXml("<users/>");
             return doc;
+        }
+
+        /// <summary>Reads the file, lets the change edit it, and writes it back, one writer at a time.</summary>
+        public T Update<T>(Func<XmlDocument, T> change)
+        {
+            lock (writing)
+            {
+                XmlDocument doc = Load();
+                T result = change(doc);
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                doc.Save(path);
+                return result;
+            }
         }
 
         public XmlElement FindUser(XmlDocument doc, string name)
@@ -44,15 +60,40 @@ namespace FileMembership
             return FindUser(Load(), name);
         }
 
+        public XmlElement FindRole(XmlDocument doc, string name)
+        {
+            foreach (XmlElement role in doc.DocumentElement.GetElementsByTagName("role"))
+                if (string.Equals(role.GetAttribute("name"), name, StringComparison.OrdinalIgnoreCase))
+                    return role;
+            return null;
+        }
+
+        public List<XmlElement> Users(XmlDocument doc)
+        {
+            List<XmlElement> users = new List<XmlElement>();
+            foreach (XmlElement user in doc.DocumentElement.GetElementsByTagName("user"))
+                users.Add(user);
+            return users;
+        }
+
         public string[] RolesOf(XmlElement user)
         {
             string roles = user.GetAttribute("roles");
             return roles.Length == 0 ? new string[0] : roles.Split(',');
         }
 
+        public void SetRoles(XmlElement user, IEnumerable<string> roles)
+        {
+            user.SetAttribute("roles", string.Join(",", new List<string>(roles).ToArray()));
+        }
+
         public string[] AllRoles()
         {
-            XmlDocument doc = Load();
+            return AllRoles(Load());
+        }
+
+        public string[] AllRoles(XmlDocument doc)
+        {
             List<string> roles = new List<string>();
             foreach (XmlElement role in doc.DocumentElement.GetElementsByTagName("role"))
                 roles.Add(role.GetAttribute("name"));

@@ -36,6 +36,19 @@ namespace WindowsHost.DirectoryServices
 
         public void Close() { }
 
+        /// <summary>A computer's or the domain's children: the users and the groups of the accounts file.</summary>
+        internal DirectoryEntry[] WinNTChildren()
+        {
+            List<DirectoryEntry> children = new List<DirectoryEntry>();
+            if (Segments.Length != 1)
+                return children.ToArray();
+            foreach (string user in HostAccounts.GetUserNames())
+                children.Add(new DirectoryEntry(WinNT + Name + "/" + user + ",user"));
+            foreach (string group in HostAccounts.GetGroupNames())
+                children.Add(new DirectoryEntry(WinNT + Name + "/" + group + ",group"));
+            return children.ToArray();
+        }
+
         private DirectoryEntry[] GroupMembers()
         {
             string[] segments = Segments;
@@ -51,7 +64,7 @@ namespace WindowsHost.DirectoryServices
     {
         public IEnumerator GetEnumerator()
         {
-            return (parent.IsIis ? parent.IisChildren() : new DirectoryEntry[0]).GetEnumerator();
+            return (parent.IsIis ? parent.IisChildren() : parent.WinNTChildren()).GetEnumerator();
         }
     }
 

@@ -71,6 +71,29 @@ namespace WindowsHost
             return members.ToArray();
         }
 
+        public static string[] GetUserNames()
+        {
+            XmlElement root = Load();
+            List<string> users = new List<string>();
+            if (root != null)
+                foreach (XmlElement account in root.GetElementsByTagName("user"))
+                    users.Add(account.GetAttribute("name"));
+            return users.ToArray();
+        }
+
+        /// <summary>The groups that any account belongs to.</summary>
+        public static string[] GetGroupNames()
+        {
+            XmlElement root = Load();
+            List<string> groups = new List<string>();
+            if (root != null)
+                foreach (XmlElement account in root.GetElementsByTagName("user"))
+                    foreach (string name in account.GetAttribute("groups").Split(','))
+                        if (name.Trim().Length > 0 && !groups.Contains(name.Trim()))
+                            groups.Add(name.Trim());
+            return groups.ToArray();
+        }
+
         private static XmlElement FindUser(string user, string domain)
         {
             XmlElement root = Load();

@@ -147,6 +147,20 @@ namespace TestSupport
 
         public override string GetHttpVerbName() { return verb; }
         public override string GetUriPath() { return path; }
+        /// <summary>The path up to the first segment with an extension (a page such as Modules/Security/User.aspx);
+        /// the rest is path info.</summary>
+        public override string GetFilePath() { return path.Substring(0, FilePathLength); }
+        public override string GetPathInfo() { return path.Substring(FilePathLength); }
+
+        private int FilePathLength
+        {
+            get
+            {
+                int dot = path.IndexOf('.');
+                int end = dot < 0 ? -1 : path.IndexOf('/', dot);
+                return end < 0 ? path.Length : end;
+            }
+        }
         public override string GetQueryString() { return query; }
         public override string GetRawUrl() { return query.Length > 0 ? path + "?" + query : path; }
         public override string GetRemoteAddress() { return "10.1.2.3"; }

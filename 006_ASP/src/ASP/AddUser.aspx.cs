@@ -1,4 +1,3 @@
-namespace ASP {
     using System;
     using System.Web;
     using System.Web.Caching;
@@ -11,6 +10,7 @@ namespace ASP {
     using System.Web.UI.WebControls.WebParts;
     
     
+    // The page class is in the global namespace, where the generated page (ASP.modules_security_user_aspx) finds it.
     /// <summary>
     ///AddUser 的类
     ///</summary>
@@ -513,4 +513,3 @@ namespace ASP {
         private string m_userName = HttpContext.Current.Request["User"];
         #endregion
     }
-}

@@ -18,7 +18,8 @@ public class modules_security_role_aspx : global::Security_Role, System.Web.IHtt
         public modules_security_role_aspx() {
             ((System.Web.UI.TemplateControl)(this)).AppRelativeVirtualPath = "~/Modules/Security/Role.aspx";
             if (__initialized == false) {
-                __stringResource = ((System.Web.UI.TemplateControl)(this)).ReadStringResource();
+                // The page's string resource (its static HTML) is not part of the site: there is none to read.
+                __stringResource = null;
                 string[] dependencies = new string[2];
                 dependencies[0] = "~/Modules/Security/Role.aspx";
                 dependencies[1] = "~/Modules/Security/Role.aspx.cs";
@@ -645,7 +646,7 @@ public class modules_security_role_aspx : global::Security_Role, System.Web.IHtt
 
             __parser.AddParsedSubObject(__ctrl2);
 
-            __parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(132259, 343, true));
+            __parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
 
             System.Web.UI.WebControls.Label __ctrl3;
             __ctrl3 = this.__BuildControlLabel2();
@@ -667,7 +668,7 @@ public class modules_security_role_aspx : global::Security_Role, System.Web.IHtt
 
             __parser.AddParsedSubObject(__ctrl5);
 
-            __parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(132602, 259, true));
+            __parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
 
             System.Web.UI.WebControls.Label __ctrl6;
             __ctrl6 = this.__BuildControlLabel3();
@@ -702,7 +703,7 @@ public class modules_security_role_aspx : global::Security_Role, System.Web.IHtt
 
             __parser.AddParsedSubObject(__ctrl10);
 
-            __parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(132861, 291, true));
+            __parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
 
             System.Web.UI.HtmlControls.HtmlInputButton __ctrl11;
             __ctrl11 = this.__BuildControlbtnAdd();
@@ -726,7 +727,7 @@ public class modules_security_role_aspx : global::Security_Role, System.Web.IHtt
 
             __parser.AddParsedSubObject(__ctrl13);
 
-            __parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(133152, 382, true));
+            __parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
 
             System.Web.UI.WebControls.Button __ctrl14;
             __ctrl14 = this.__BuildControlbtnOK();
@@ -775,7 +776,7 @@ public class modules_security_role_aspx : global::Security_Role, System.Web.IHtt
 
             System.Web.UI.IParserAccessor __parser = ((System.Web.UI.IParserAccessor)(__ctrl));
 
-            __parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(133534, 2780, true));
+            __parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
 
             System.Web.UI.HtmlControls.HtmlHead __ctrl1;
             __ctrl1 = this.__BuildControlHead1();
@@ -800,7 +801,7 @@ public class modules_security_role_aspx : global::Security_Role, System.Web.IHtt
 
             base.FrameworkInitialize();
 
-            this.SetStringResourcePointer(__stringResource, 0);
+            // The slices of static HTML that the lost string resource held are left blank (see the constructor).
             this.__BuildControlTree(this);
     
             this.AddWrappedFileDependencies(__fileDependencies);

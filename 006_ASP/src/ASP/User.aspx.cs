@@ -38,7 +38,8 @@ namespace ASP {
             // first construction sets the flag. Later requests reuse the cached resource and
             // dependencies.
             if ((ASP.modules_security_user_aspx.__initialized == false)) {
-                ASP.modules_security_user_aspx.__stringResource = this.ReadStringResource();
+                // The page's string resource (its static HTML) is not part of the site: there is none to read.
+                ASP.modules_security_user_aspx.__stringResource = null;
                 string[] dependencies;
                 // Both the markup file and its code file are listed, so editing either one marks
                 // the compiled page out of date and it is rebuilt on the next request.
@@ -1056,7 +1057,7 @@ namespace ASP {
             // Longer runs of markup are read from the page's string resource, not from inline
             // strings. This works only because FrameworkInitialize sets the resource pointer
             // before the tree is built.
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(136990, 335, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Label __ctrl2;
             __ctrl2 = this.__BuildControlLabel2();
             @__parser.AddParsedSubObject(__ctrl2);
@@ -1124,7 +1125,7 @@ namespace ASP {
             System.Web.UI.HtmlControls.HtmlSelect __ctrl17;
             __ctrl17 = this.__BuildControllstAvailableRoles();
             @__parser.AddParsedSubObject(__ctrl17);
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(137325, 287, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.HtmlControls.HtmlInputButton __ctrl18;
             __ctrl18 = this.__BuildControlbtnAdd();
             @__parser.AddParsedSubObject(__ctrl18);
@@ -1139,7 +1140,7 @@ namespace ASP {
             __ctrl20 = this.__BuildControllstAssignedRoles();
             @__parser.AddParsedSubObject(__ctrl20);
             // The resource block after the assigned list leads into the OK and Cancel buttons.
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(137612, 376, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.WebControls.Button __ctrl21;
             __ctrl21 = this.__BuildControlbtnOK();
             @__parser.AddParsedSubObject(__ctrl21);
@@ -1180,7 +1181,7 @@ namespace ASP {
             @__parser = ((System.Web.UI.IParserAccessor)(@__ctrl));
             // The doctype and opening html markup come from the string resource and are written
             // before the server head.
-            @__parser.AddParsedSubObject(this.CreateResourceBasedLiteralControl(137988, 2137, true));
+            @__parser.AddParsedSubObject(new System.Web.UI.LiteralControl(string.Empty));
             System.Web.UI.HtmlControls.HtmlHead __ctrl1;
             __ctrl1 = this.__BuildControlHead1();
             @__parser.AddParsedSubObject(__ctrl1);
@@ -1200,9 +1201,7 @@ namespace ASP {
         [System.Diagnostics.DebuggerNonUserCode()]
         protected override void FrameworkInitialize() {
             base.FrameworkInitialize();
-            // The string resource pointer must be set before the tree is built, because every
-            // resource-based literal reads from it.
-            this.SetStringResourcePointer(ASP.modules_security_user_aspx.__stringResource, 0);
+            // The slices of static HTML that the lost string resource held are left blank (see the constructor).
             this.__BuildControlTree(this);
             // Dependencies are registered after the tree exists, so a change to either listed file
             // invalidates the page.

@@ -1,4 +1,4 @@
-<%@ Control Language="C#" AutoEventWireup="true" CodeFile="UserCollapsibleListView.ascx.cs" Inherits="Security_UserControls_UserCollapsibleListView" %>
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="Security_UserControls_UserCollapsibleListView" %>
 <%@ Register Src="~/Modules/Security/UserControls/SearchFor.ascx" TagName="SearchFor" TagPrefix="uc1" %>
 <%@ Register Assembly="ESRI.ArcGIS.ADF.Web.UI.WebControls" Namespace="ESRI.ArcGIS.ADF.Web.UI.WebControls" TagPrefix="esri" %>
 <table id="tblUserCollapsibleListView" runat="server" cellpadding="0" cellspacing="0" border="0">

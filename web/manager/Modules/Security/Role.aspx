@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="ASP.modules_security_role_aspx" ClassName="SecurityRolePage" %>

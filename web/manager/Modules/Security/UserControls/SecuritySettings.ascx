@@ -1,0 +1,1 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="Modules_Security_UserControls_SecuritySettings" %>
