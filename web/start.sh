@@ -18,6 +18,9 @@ export MONO_ASPNET_INHIBIT_SETTINGSMAP=1
 # The GIS server stand-in's store: a copy of the sample store, kept across starts (delete it to start afresh).
 export GIS_SERVER_STORE=${GIS_SERVER_STORE:-$run/gisserver}
 [ -d "$GIS_SERVER_STORE" ] || cp -r "$web/../stubs/GisServer/sample" "$GIS_SERVER_STORE"
+# The web server stand-in's writable site root: the application builder's web applications and the KML folder.
+export IIS_APPLICATIONS_ROOT=${IIS_APPLICATIONS_ROOT:-$run/webapps}
+mkdir -p "$IIS_APPLICATIONS_ROOT/kml"
 fastcgi-mono-server4 /applications="$apps" /socket=tcp:127.0.0.1:$fcgi /printlog=true > "$run/fastcgi.log" 2>&1 &
 echo $! > "$run/fastcgi.pid"
 cat > "$run/nginx.conf" <<CONF
@@ -37,6 +40,8 @@ http {
     root $web;
     # The GIS server's output directory (exported map images), at the URL its directories.xml gives it.
     location /output/ { alias $GIS_SERVER_STORE/directories/output/; }
+    # The GIS server's SOAP catalog answers at /services itself, the root of the services application.
+    location = /services { rewrite ^ /services/ last; }
     location / {
       fastcgi_pass 127.0.0.1:$fcgi;
       include /etc/nginx/fastcgi_params;

@@ -63,25 +63,14 @@ public abstract class SecurityHelper
         PermissionsManager.EnableSecurity(enableSecurity);
     }
 
-    /// <summary>The user names of a machine or domain.</summary>
+    /// <summary>The users of a machine or of a domain.</summary>
     public static string[] GetUsers(string machineName)
     {
-        return GetAccounts(machineName, "User");
-    }
-
-    /// <summary>The group names of a machine or domain.</summary>
-    public static string[] GetGroups(string machineName)
-    {
-        return GetAccounts(machineName, "Group");
-    }
-
-    private static string[] GetAccounts(string machineName, string schemaClassName)
-    {
-        List<string> accounts = new List<string>();
+        List<string> users = new List<string>();
         foreach (DirectoryEntry child in new DirectoryEntry("WinNT://" + machineName).Children)
-            if (child.SchemaClassName == schemaClassName)
-                accounts.Add(child.Name);
-        return accounts.ToArray();
+            if (child.SchemaClassName == "User")
+                users.Add(child.Name);
+        return users.ToArray();
     }
 
     /// <summary>Whether the services (the services and REST web applications) ask for a token; the token
@@ -152,6 +141,16 @@ public abstract class SecurityHelper
         DirectoryEntry user = new DirectoryEntry(string.Format("WinNT://{0}/{1}", domainName, userName));
         foreach (object group in (System.Collections.IEnumerable)user.Invoke("groups", null))
             groups.Add(new DirectoryEntry(group).Name);
+        return groups.ToArray();
+    }
+
+    /// <summary>The groups of a machine or of a domain.</summary>
+    public static string[] GetGroups(string machineName)
+    {
+        List<string> groups = new List<string>();
+        foreach (DirectoryEntry child in new DirectoryEntry("WinNT://" + machineName).Children)
+            if (child.SchemaClassName == "Group")
+                groups.Add(child.Name);
         return groups.ToArray();
     }
 }

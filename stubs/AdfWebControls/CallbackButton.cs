@@ -1,7 +1,6 @@
 // Stand-in for the maker's CallbackButton: a button that sends a callback instead of a postback; on the server the
 // callback raises Clicked, whose handlers add to CallbackResults what the browser then does.
 using System;
-using System.Collections.Specialized;
 using System.Web.UI;
 
 namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
@@ -27,21 +26,20 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
 
         public string Text { get; set; }
 
-        /// <summary>The client script whose value the click sends as the callback's argument ("name=value&amp;...").</summary>
+        /// <summary>The browser expression whose value ("name=value&amp;...") the click sends as the callback's
+        /// argument.</summary>
         public string CallbackArgumentsJavaScript { get; set; }
 
-        /// <summary>Whether the maker's default client scripts are used (the stand-in sends none of its own).</summary>
+        /// <summary>Whether the control uses the framework's own client scripts (the stand-in has none to add).</summary>
         public bool UseDefaultWebResources { get; set; }
 
-        /// <summary>The argument of the callback being answered, as name/value pairs.</summary>
-        public NameValueCollection CallbackArguments
-        {
-            get { return CallbackUtility.ParseStringIntoNameValueCollection(CallbackEventArgument); }
-        }
+        /// <summary>The names and values of the last callback's argument.</summary>
+        public System.Collections.Specialized.NameValueCollection CallbackArguments { get; private set; }
 
         public override void RaiseCallbackEvent(string eventArgument)
         {
             base.RaiseCallbackEvent(eventArgument);
+            CallbackArguments = CallbackUtility.ParseStringIntoNameValueCollection(eventArgument);
             if (Clicked != null)
                 Clicked(this, new CallbackButtonClickEventArgs(eventArgument));
         }

@@ -9,7 +9,7 @@ using System.Xml;
 
 namespace WindowsHost
 {
-    public static class HostAccounts
+    public static partial class HostAccounts
     {
         private static string filePath;
 
@@ -58,6 +58,19 @@ namespace WindowsHost
             return account.GetAttribute("groups").Split(',');
         }
 
+        /// <summary>Every group that a user of the file is in.</summary>
+        public static string[] GetGroupNames()
+        {
+            XmlElement root = Load();
+            List<string> groups = new List<string>();
+            if (root != null)
+                foreach (XmlElement account in root.GetElementsByTagName("user"))
+                    foreach (string name in account.GetAttribute("groups").Split(','))
+                        if (name.Trim().Length > 0 && !groups.Exists(g => string.Equals(g, name.Trim(), StringComparison.OrdinalIgnoreCase)))
+                            groups.Add(name.Trim());
+            return groups.ToArray();
+        }
+
         /// <summary>The users whose groups include the given group.</summary>
         public static string[] GetMembers(string group)
         {
@@ -79,19 +92,6 @@ namespace WindowsHost
                 foreach (XmlElement account in root.GetElementsByTagName("user"))
                     users.Add(account.GetAttribute("name"));
             return users.ToArray();
-        }
-
-        /// <summary>The groups that any account belongs to.</summary>
-        public static string[] GetGroupNames()
-        {
-            XmlElement root = Load();
-            List<string> groups = new List<string>();
-            if (root != null)
-                foreach (XmlElement account in root.GetElementsByTagName("user"))
-                    foreach (string name in account.GetAttribute("groups").Split(','))
-                        if (name.Trim().Length > 0 && !groups.Contains(name.Trim()))
-                            groups.Add(name.Trim());
-            return groups.ToArray();
         }
 
         private static XmlElement FindUser(string user, string domain)

@@ -44,7 +44,7 @@ namespace TestSupport
 
         public WebResponse Get(string pathAndQuery, params string[] headers)
         {
-            return Send("GET", pathAndQuery, null, headers);
+            return Send("GET", pathAndQuery, (string)null, headers);
         }
 
         public WebResponse Post(string path, string form, params string[] headers)
@@ -54,6 +54,11 @@ namespace TestSupport
 
         /// <summary>headers: "Name: value" lines, e.g. "Cookie: a=b".</summary>
         public WebResponse Send(string verb, string pathAndQuery, string body, string[] headers)
+        {
+            return Send(verb, pathAndQuery, body == null ? null : Encoding.UTF8.GetBytes(body), headers);
+        }
+
+        public WebResponse Send(string verb, string pathAndQuery, byte[] body, string[] headers)
         {
             return worker.Process(verb, pathAndQuery, body, headers ?? new string[0]);
         }
@@ -84,7 +89,7 @@ namespace TestSupport
     {
         public override object InitializeLifetimeService() { return null; }
 
-        public WebResponse Process(string verb, string pathAndQuery, string body, string[] headers)
+        public WebResponse Process(string verb, string pathAndQuery, byte[] body, string[] headers)
         {
             string path = pathAndQuery, query = "";
             int q = pathAndQuery.IndexOf('?');
@@ -127,13 +132,13 @@ namespace TestSupport
         public readonly WebResponse Response = new WebResponse();
         public readonly System.Threading.ManualResetEvent Done = new System.Threading.ManualResetEvent(false);
 
-        public Request(string verb, string path, string query, string body, string[] headerLines)
+        public Request(string verb, string path, string query, byte[] body, string[] headerLines)
             : base(path.TrimStart('/'), query, TextWriter.Null)
         {
             this.verb = verb;
             this.path = path;
             this.query = query;
-            this.body = body == null ? null : Encoding.UTF8.GetBytes(body);
+            this.body = body;
             foreach (string line in headerLines)
             {
                 int colon = line.IndexOf(':');
@@ -147,19 +152,13 @@ namespace TestSupport
 
         public override string GetHttpVerbName() { return verb; }
         public override string GetUriPath() { return path; }
-        /// <summary>The path up to the first segment with an extension (a page such as Modules/Security/User.aspx);
-        /// the rest is path info.</summary>
-        public override string GetFilePath() { return path.Substring(0, FilePathLength); }
-        public override string GetPathInfo() { return path.Substring(FilePathLength); }
+        public override string GetFilePath() { return path; }
+        public override string GetPathInfo() { return ""; }
 
-        private int FilePathLength
+        public override string GetFilePathTranslated()
         {
-            get
-            {
-                int dot = path.IndexOf('.');
-                int end = dot < 0 ? -1 : path.IndexOf('/', dot);
-                return end < 0 ? path.Length : end;
-            }
+            string relative = path.Substring(Math.Min(GetAppPath().TrimEnd('/').Length, path.Length)).TrimStart('/');
+            return Path.Combine(GetAppPathTranslated(), relative.Replace('/', Path.DirectorySeparatorChar));
         }
         public override string GetQueryString() { return query; }
         public override string GetRawUrl() { return query.Length > 0 ? path + "?" + query : path; }
@@ -171,6 +170,16 @@ namespace TestSupport
         {
             string value;
             return headers.TryGetValue(GetKnownRequestHeaderName(index), out value) ? value : null;
+        }
+
+        /// <summary>The headers that are not known ones (as Request.Headers lists them).</summary>
+        public override string[][] GetUnknownRequestHeaders()
+        {
+            List<string[]> unknown = new List<string[]>();
+            foreach (KeyValuePair<string, string> header in headers)
+                if (GetKnownRequestHeaderIndex(header.Key) < 0)
+                    unknown.Add(new[] { header.Key, header.Value });
+            return unknown.ToArray();
         }
 
         public override string GetUnknownRequestHeader(string name)
