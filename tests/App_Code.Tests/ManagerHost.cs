@@ -64,6 +64,35 @@ namespace App_Code.Tests
             return form;
         }
 
+        /// <summary>The page's form fields that a browser posts with a callback, but the text boxes: hidden inputs,
+        /// checked boxes and radio buttons, each list's selected (else first) option.</summary>
+        public static string CallbackForm(string page)
+        {
+            string form = "";
+            foreach (Match input in Regex.Matches(page, "<input [^>]*>"))
+            {
+                string type = Attribute(input.Value, "type") ?? "text", name = Attribute(input.Value, "name");
+                if (name != null && (type == "hidden" ||
+                    ((type == "checkbox" || type == "radio") && input.Value.Contains("checked=\"checked\""))))
+                    form += (form.Length > 0 ? "&" : "") + WebUtility.UrlEncode(name) + "=" + WebUtility.UrlEncode(WebUtility.HtmlDecode(Attribute(input.Value, "value") ?? "on"));
+            }
+            foreach (Match select in Regex.Matches(page, "<select [^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+            {
+                Match option = Regex.Match(select.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+                if (!option.Success && !select.Value.Contains("multiple"))
+                    option = Regex.Match(select.Groups[2].Value, "<option[^>]* value=\"([^\"]*)\"");
+                if (option.Success)
+                    form += "&" + WebUtility.UrlEncode(select.Groups[1].Value) + "=" + WebUtility.UrlEncode(WebUtility.HtmlDecode(option.Groups[1].Value));
+            }
+            return form;
+        }
+
+        private static string Attribute(string tag, string name)
+        {
+            Match m = Regex.Match(tag, " " + name + "=\"([^\"]*)\"");
+            return m.Success ? m.Groups[1].Value : null;
+        }
+
         private void Keep(WebResponse response)
         {
             string setCookie;
