@@ -13,6 +13,7 @@ using ESRI.ArcGIS.ADF.Connection.AGS;
 using ESRI.ArcGIS.ADF.Connection.Local;
 using ESRI.ArcGIS.ADF.Connection;
 using System.Security.Principal;
+using ESRI.ArcGIS.ADF.ApplicationBuilder.Configuration;
 
 
 public partial class Modules_Security_Wizard_SecuritySettingsWizard : System.Web.UI.UserControl

@@ -36,14 +36,17 @@ namespace WindowsHost.DirectoryServices
 
         public void Close() { }
 
-        /// <summary>The children of a computer or domain entry (WinNT://domain) that the accounts file knows: its groups.</summary>
-        internal DirectoryEntry[] AccountGroups()
+        /// <summary>A computer's or the domain's children: the users and the groups of the accounts file.</summary>
+        internal DirectoryEntry[] WinNTChildren()
         {
-            List<DirectoryEntry> groups = new List<DirectoryEntry>();
-            if (Segments.Length == 1)
-                foreach (string group in HostAccounts.GetGroupNames())
-                    groups.Add(new DirectoryEntry(WinNT + Name + "/" + group + ",group"));
-            return groups.ToArray();
+            List<DirectoryEntry> children = new List<DirectoryEntry>();
+            if (Segments.Length != 1)
+                return children.ToArray();
+            foreach (string user in HostAccounts.GetUserNames())
+                children.Add(new DirectoryEntry(WinNT + Name + "/" + user + ",user"));
+            foreach (string group in HostAccounts.GetGroupNames())
+                children.Add(new DirectoryEntry(WinNT + Name + "/" + group + ",group"));
+            return children.ToArray();
         }
 
         private DirectoryEntry[] GroupMembers()
@@ -61,7 +64,7 @@ namespace WindowsHost.DirectoryServices
     {
         public IEnumerator GetEnumerator()
         {
-            return (parent.IsIis ? parent.IisChildren() : parent.AccountGroups()).GetEnumerator();
+            return (parent.IsIis ? parent.IisChildren() : parent.WinNTChildren()).GetEnumerator();
         }
     }
 

@@ -84,6 +84,16 @@ namespace WindowsHost
             return members.ToArray();
         }
 
+        public static string[] GetUserNames()
+        {
+            XmlElement root = Load();
+            List<string> users = new List<string>();
+            if (root != null)
+                foreach (XmlElement account in root.GetElementsByTagName("user"))
+                    users.Add(account.GetAttribute("name"));
+            return users.ToArray();
+        }
+
         private static XmlElement FindUser(string user, string domain)
         {
             XmlElement root = Load();
