@@ -870,10 +870,11 @@ namespace ESRI.ArcGIS.Mobile
       switch(m_unitSystem)
       {
         case ScaleBarUnitSystem.Metric:
-          // Convert.ToInt32 rounds the centimetre distance to the nearest whole number before the
-          // digits are counted. Example: 1234.6 cm becomes 1235, which has four digits, so
-          // kilometres are used; 8 cm has one digit, so centimetres are used.
-          int numberOfDigits = Convert.ToInt32(distance).ToString().Length;
+          // Convert.ToInt64 rounds the centimetre distance to the nearest whole number before the
+          // digits are counted (a bar across a world map is more centimetres than an Int32 holds).
+          // Example: 1234.6 cm becomes 1235, which has four digits, so kilometres are used; 8 cm
+          // has one digit, so centimetres are used.
+          int numberOfDigits = Convert.ToInt64(distance).ToString().Length;
           if (numberOfDigits >= 4)
             return Unit.Kilometers;
           else if (numberOfDigits >= 2 && numberOfDigits < 4)

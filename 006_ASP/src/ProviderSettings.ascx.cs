@@ -8,6 +8,7 @@ using System.Web.UI.HtmlControls;
 
 using ESRI.ArcGIS.ADF.Web.Utilities;
 using ESRI.ArcGIS.ADF.Web.Display.Services;
+using ESRI.ArcGIS.ADF.ApplicationBuilder.Configuration;
 
 public partial class Modules_Security_UserControls_ProviderSettings1 : System.Web.UI.UserControl
 {

@@ -26,9 +26,17 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
 
         public string Text { get; set; }
 
+        /// <summary>The browser expression whose value ("name=value&amp;...") the click sends as the callback's
+        /// argument.</summary>
+        public string CallbackArgumentsJavaScript { get; set; }
+
+        /// <summary>The names and values of the last callback's argument.</summary>
+        public System.Collections.Specialized.NameValueCollection CallbackArguments { get; private set; }
+
         public override void RaiseCallbackEvent(string eventArgument)
         {
             base.RaiseCallbackEvent(eventArgument);
+            CallbackArguments = CallbackUtility.ParseStringIntoNameValueCollection(eventArgument);
             if (Clicked != null)
                 Clicked(this, new CallbackButtonClickEventArgs(eventArgument));
         }
@@ -38,7 +46,14 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
             base.AddAttributesToRender(writer);
             writer.AddAttribute(HtmlTextWriterAttribute.Type, "button");
             writer.AddAttribute(HtmlTextWriterAttribute.Value, Text ?? string.Empty);
-            writer.AddAttribute(HtmlTextWriterAttribute.Onclick, CallbackScript.For(this, "''", "null") + ";return false;");
+            writer.AddAttribute(HtmlTextWriterAttribute.Onclick, CallbackScript.For(this, string.IsNullOrEmpty(CallbackArgumentsJavaScript) ? "''" : CallbackArgumentsJavaScript, "null") + ";return false;");
+        }
+
+        /// <summary>Clicked, under the name that a markup's OnClick attribute binds.</summary>
+        public event CallbackButtonClickEventHandler Click
+        {
+            add { Clicked += value; }
+            remove { Clicked -= value; }
         }
     }
 }

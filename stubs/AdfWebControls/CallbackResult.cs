@@ -20,6 +20,12 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         public string EventArg { get; private set; }
         public object[] Parameters { get; private set; }
 
+        /// <summary>A result for a control of the page (its client id), e.g. "innercontent" with the new HTML.</summary>
+        public CallbackResult(System.Web.UI.Control control, string eventArg, params object[] parameters)
+            : this(control == null ? null : control.GetType().Name.ToLowerInvariant(), control == null ? null : control.ClientID, eventArg, parameters)
+        {
+        }
+
         /// <summary>A script for the browser to run.</summary>
         public static CallbackResult CreateJavaScript(string script)
         {

@@ -44,7 +44,7 @@ namespace TestSupport
 
         public WebResponse Get(string pathAndQuery, params string[] headers)
         {
-            return Send("GET", pathAndQuery, null, headers);
+            return Send("GET", pathAndQuery, (string)null, headers);
         }
 
         public WebResponse Post(string path, string form, params string[] headers)
@@ -54,6 +54,11 @@ namespace TestSupport
 
         /// <summary>headers: "Name: value" lines, e.g. "Cookie: a=b".</summary>
         public WebResponse Send(string verb, string pathAndQuery, string body, string[] headers)
+        {
+            return Send(verb, pathAndQuery, body == null ? null : Encoding.UTF8.GetBytes(body), headers);
+        }
+
+        public WebResponse Send(string verb, string pathAndQuery, byte[] body, string[] headers)
         {
             return worker.Process(verb, pathAndQuery, body, headers ?? new string[0]);
         }
@@ -84,7 +89,7 @@ namespace TestSupport
     {
         public override object InitializeLifetimeService() { return null; }
 
-        public WebResponse Process(string verb, string pathAndQuery, string body, string[] headers)
+        public WebResponse Process(string verb, string pathAndQuery, byte[] body, string[] headers)
         {
             string path = pathAndQuery, query = "";
             int q = pathAndQuery.IndexOf('?');
@@ -120,20 +125,23 @@ namespace TestSupport
 
     internal sealed class Request : SimpleWorkerRequest
     {
-        private readonly string verb, path, query;
+        private readonly string verb, path, pathInfo, query;
         private readonly byte[] body;
         private readonly Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public readonly MemoryStream Output = new MemoryStream();
         public readonly WebResponse Response = new WebResponse();
         public readonly System.Threading.ManualResetEvent Done = new System.Threading.ManualResetEvent(false);
 
-        public Request(string verb, string path, string query, string body, string[] headerLines)
+        public Request(string verb, string path, string query, byte[] body, string[] headerLines)
             : base(path.TrimStart('/'), query, TextWriter.Null)
         {
             this.verb = verb;
-            this.path = path;
+            // A page method's URL ("Page.aspx/Method") names the page; the rest is its path info.
+            System.Text.RegularExpressions.Match page = System.Text.RegularExpressions.Regex.Match(path, @"^(.*?\.as[hmp]x)(/.*)$");
+            this.path = page.Success ? page.Groups[1].Value : path;
+            pathInfo = page.Success ? page.Groups[2].Value : "";
             this.query = query;
-            this.body = body == null ? null : Encoding.UTF8.GetBytes(body);
+            this.body = body;
             foreach (string line in headerLines)
             {
                 int colon = line.IndexOf(':');
@@ -146,9 +154,9 @@ namespace TestSupport
         }
 
         public override string GetHttpVerbName() { return verb; }
-        public override string GetUriPath() { return path; }
+        public override string GetUriPath() { return path + pathInfo; }
         public override string GetFilePath() { return path; }
-        public override string GetPathInfo() { return ""; }
+        public override string GetPathInfo() { return pathInfo; }
 
         public override string GetFilePathTranslated()
         {
@@ -156,7 +164,7 @@ namespace TestSupport
             return Path.Combine(GetAppPathTranslated(), relative.Replace('/', Path.DirectorySeparatorChar));
         }
         public override string GetQueryString() { return query; }
-        public override string GetRawUrl() { return query.Length > 0 ? path + "?" + query : path; }
+        public override string GetRawUrl() { return query.Length > 0 ? path + pathInfo + "?" + query : path + pathInfo; }
         public override string GetRemoteAddress() { return "10.1.2.3"; }
         public override string GetLocalAddress() { return "127.0.0.1"; }
         public override bool IsSecure() { return headers.ContainsKey("X-Test-Https"); }
