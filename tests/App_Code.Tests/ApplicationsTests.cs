@@ -40,8 +40,7 @@ namespace App_Code.Tests
         /// <summary>Sends a callback of a page's callback button, with the page's state.</summary>
         private string Callback(string path, string page, string button, string argument)
         {
-            return manager.Host.Post(path, ManagerHost.CallbackForm(page) + "&__CALLBACKID=" + button + "&__CALLBACKPARAM=" + WebUtility.UrlEncode(argument),
-                "Cookie: " + manager.Cookie).Body;
+            return manager.Callback(path, page, button, argument);
         }
 
         [Fact]

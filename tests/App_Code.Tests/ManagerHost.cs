@@ -15,13 +15,14 @@ namespace App_Code.Tests
         public readonly AspNetHost Host;
         public string Cookie = "";
 
-        public ManagerHost()
+        /// <param name="siteRoot">The web site's root (the instance's applications, with its services config); by default
+        /// the repository's web folder.</param>
+        public ManagerHost(string siteRoot = null)
         {
-            // The web site's root (the instance's applications, with its services config) is the repository's web folder.
             Host = new AspNetHost(Path.Combine(Web, "manager"), "/manager", root =>
             {
                 string config = Path.Combine(root, "web.config");
-                File.WriteAllText(config, File.ReadAllText(config).Replace("key=\"IISWebSiteRoot\" value=\"..\"", "key=\"IISWebSiteRoot\" value=\"" + Web + "\""));
+                File.WriteAllText(config, File.ReadAllText(config).Replace("key=\"IISWebSiteRoot\" value=\"..\"", "key=\"IISWebSiteRoot\" value=\"" + (siteRoot ?? Web) + "\""));
             });
         }
 
@@ -80,6 +81,13 @@ namespace App_Code.Tests
                     form += "&" + WebUtility.UrlEncode(select.Groups[1].Value) + "=" + WebUtility.UrlEncode(WebUtility.HtmlDecode(option.Groups[1].Value));
             }
             return form;
+        }
+
+        /// <summary>Sends a callback of a page's callback button (its unique id), with the page's state; the callback's answer.</summary>
+        public string Callback(string path, string page, string button, string argument)
+        {
+            return Host.Post(path, CallbackForm(page) + "&__CALLBACKID=" + WebUtility.UrlEncode(button) + "&__CALLBACKPARAM=" +
+                WebUtility.UrlEncode(argument), "Cookie: " + Cookie).Body;
         }
 
         private static string Attribute(string tag, string name)
