@@ -37,15 +37,10 @@ namespace App_Code.Tests
 
         private const string Applications = "/manager/Modules/Applications/";
 
-        /// <summary>Sends a callback of a page's callback button, with the page's state (and its checked radio buttons, as a
-        /// browser's callback posts them).</summary>
+        /// <summary>Sends a callback of a page's callback button, with the form fields a browser's callback posts.</summary>
         private string Callback(string path, string page, string button, string argument)
         {
-            string radios = "";
-            foreach (Match radio in Regex.Matches(page, "type=\"radio\" name=\"([^\"]*)\" value=\"([^\"]*)\" checked=\"checked\""))
-                radios += "&" + WebUtility.UrlEncode(radio.Groups[1].Value) + "=" + WebUtility.UrlEncode(radio.Groups[2].Value);
-            return manager.Host.Post(path, ManagerHost.Form(page) + radios + "&__CALLBACKID=" + button + "&__CALLBACKPARAM=" + WebUtility.UrlEncode(argument),
-                "Cookie: " + manager.Cookie).Body;
+            return manager.Callback(path, page, button, argument);
         }
 
         [Fact]
