@@ -477,7 +477,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                         this.OnSelectedIndexChanged(EventArgs.Empty);
                     }
 
-                    if (m_bindingSource != null)
+                    // Mono: an emptied list keeps its old position, and setting one there throws.
+                    if (m_bindingSource != null && m_bindingSource.Count > 0)
                     {
                         // Keeps the BindingSource position in step with the selection.
                         // DataSourcePositionChanged assigns SelectedIndex back, and the equality

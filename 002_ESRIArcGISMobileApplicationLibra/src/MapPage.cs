@@ -641,7 +641,9 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
     public void RemoveBrowseMode(BrowseMode browseMode)
     {
       m_browseModes.Remove(browseMode);
-      BrowseMenuItem.MenuItems.Remove(browseMode.MenuItem);
+      // Mono: Remove throws for an item the menu no longer holds (the page's menus go when it is disposed).
+      if (browseMode.MenuItem.Parent == BrowseMenuItem)
+        BrowseMenuItem.MenuItems.Remove(browseMode.MenuItem);
       // Removing the active browse mode clears it so the page never keeps a mode that is no longer
       // listed.
       if (m_mapPageMode == browseMode)

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
+// The tests run one after the other (the CollectionBehavior attribute is in the linked StandInServer.cs).
 
 namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
 {
@@ -119,7 +119,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
             DateTime end = DateTime.Now.AddSeconds(30);
             while (!Run(condition))
             {
-                Assert.True(DateTime.Now < end, "timed out");
+                Assert.True(DateTime.Now < end, "timed out on " + Run(() => Top == null ? "no page" : Top.GetType().Name + " " + Top.Text + " " + Texts(Top)));
                 Thread.Sleep(100);
             }
         }

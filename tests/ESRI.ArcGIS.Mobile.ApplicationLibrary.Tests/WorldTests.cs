@@ -1,0 +1,157 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor;
+using ESRI.ArcGIS.Mobile.Geometries;
+using ESRI.ArcGIS.Mobile.MobileServices;
+using ESRI.ArcGIS.Mobile.Tests;
+using Xunit;
+
+namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
+{
+    /// <summary>The shipped World project over the mobile server stand-in (a fresh copy of the sample store).</summary>
+    public class WorldTests
+    {
+        private static FeatureLayer Cities
+        {
+            get { return ProjectManager.Project.FindFeatureLayer("Cities"); }
+        }
+
+        /// <summary>Starts the modal action, waits for its message box, clicks OK and returns the message.</summary>
+        private static string MessageOf(AppHost app, Action action)
+        {
+            app.Post(action);
+            Form box = null;
+            app.WaitFor(() => (box = app.Top) != null && box.GetType().Name == "MessageBoxForm");
+            return app.Run(() =>
+            {
+                string text = AppHost.Field<string>(box, "msgbox_text");
+                Click(box, "OK");
+                return text;
+            });
+        }
+
+        private static void Click(Form box, string button)
+        {
+            foreach (Control control in box.Controls)
+                if (control is Button && control.Text.Replace("&", "") == button)
+                    ((Button)control).PerformClick();
+        }
+
+        /// <summary>Collects a city with the given name and population (the attributes page's Save; Cancel when Save refuses).</summary>
+        private static void Collect(AppHost app, string name, string population, Action<Action> save)
+        {
+            app.Run(() =>
+            {
+                Flow.GoBack(ProjectManager.Project.TasksPage);
+                foreach (ITask task in ProjectManager.Project.Tasks)
+                    if (task is CollectFeaturesModule)
+                        Flow.GoForward((CollectFeaturesModule)task);
+            });
+            app.WaitFor(() => app.Top is CollectFeaturesPage);
+            app.Run(() =>
+            {
+                EsriTreeView types = AppHost.Field<EsriTreeView>(app.Top, "ListView");
+                types.SelectedNode = types.Nodes[0].Nodes.Count > 0 ? types.Nodes[0].Nodes[0] : types.Nodes[0];
+                AppHost.Call(app.Top, "ListView_ItemActivated", null, EventArgs.Empty);
+            });
+            app.Run(() =>
+            {
+                Map map = ProjectManager.Project.MapPage.Map;
+                System.Drawing.Point point = map.ToClient(new Coordinate(10, 10));
+                MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0);
+                AppHost.Call(map, "OnMouseDown", e);
+                AppHost.Call(map, "OnMouseUp", e);
+                ProjectManager.Project.MapPage.Menu.MenuItems[0].PerformClick();
+            });
+            app.WaitFor(() => app.Top is EditAttributesPage);
+            Form page = app.Top;
+            app.Run(() =>
+            {
+                foreach (Control control in AppHost.Field<Control>(page, "DynamicPanel").Controls)
+                {
+                    EsriTextBox box = control as EsriTextBox;
+                    if (box != null)
+                        box.Text = box.Mode == EsriTextBoxMode.Numeric ? population : name;
+                }
+            });
+            save(() => AppHost.Call(page, "LeftSoftKeyClick", null, EventArgs.Empty));
+            if (app.Run(() => page.Visible))
+                app.Run(() => AppHost.Call(page, "RightSoftKey_Click", null, EventArgs.Empty));
+        }
+
+        [Fact]
+        public void World_GetsData_Searches_CollectsWithinTheDomains_AndPostsToTheServer()
+        {
+            using (StandInServer server = new StandInServer())
+            {
+                AppHost.PrepareProjects(null);
+                string folder = Directory.CreateDirectory(Path.Combine(AppHost.Projects, "World")).FullName;
+                string shipped = File.ReadAllText(Path.Combine(AppHost.Bin, "../../../../../web/mobile/Projects/World/World.amp"));
+                File.WriteAllText(Path.Combine(folder, "World.amp"), shipped.Replace("http://127.0.0.1:8080", server.Url));
+                using (AppHost app = new AppHost())
+                {
+                    // The new project's empty cache: the application offers Get Data; Yes, both layers, the entire map.
+                    Form question = null;
+                    app.WaitFor(() => (question = app.Top) != null && question.GetType().Name == "MessageBoxForm");
+                    Assert.Equal("Get data", app.Run(() => question.Text));
+                    app.Run(() => Click(question, "Yes"));
+                    app.WaitFor(() => app.Top is GetDataLayersPage && app.Top.Enabled);
+                    Assert.Contains("[Cities][Countries]", app.Run(() => AppHost.Texts(app.Top)));
+                    app.Run(() => AppHost.Call(app.Top, "RightSoftKeyClick", null, EventArgs.Empty));
+                    app.WaitFor(() => app.Top is RefreshAreaMenuPage);
+                    app.Run(() =>
+                    {
+                        EsriListView areas = (EsriListView)typeof(ListViewPage).GetProperty("ListView", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(app.Top, null);
+                        areas.SelectedIndex = 0;
+                        AppHost.Call(app.Top, "OnItemActivated", EventArgs.Empty);
+                    });
+                    SynchronizePage sync = app.Run(() => ProjectManager.Project.SynchronizePage);
+                    app.WaitFor(() => sync.State.LastGetDataTime != DateTime.MinValue);
+                    Assert.Null(app.Run(() => sync.State.LastGetDataErrors));
+                    Assert.Equal(4, app.Run(() => Cities.GetFeatureCount()));
+                    Assert.Equal(2, app.Run(() => ProjectManager.Project.FindFeatureLayer("Countries").GetFeatureCount()));
+
+                    // Search: the cities named Paris.
+                    app.Run(() =>
+                    {
+                        foreach (ITask task in ProjectManager.Project.Tasks)
+                        {
+                            SearchFeaturesModule search = task as SearchFeaturesModule;
+                            if (search == null)
+                                continue;
+                            search.SearchFeaturesPage.SetupSearch(Cities, null);
+                            Flow.GoForward(search.SearchFeaturesPage);
+                            AppHost.Field<EsriTextBox>(search.SearchFeaturesPage, "SearchText").Text = "Paris";
+                            AppHost.Call(search.SearchFeaturesPage, "FindClick", null, EventArgs.Empty);
+                        }
+                    });
+                    Assert.Contains("[1 features found]", app.Run(() => AppHost.Texts(app.Top)));
+
+                    // Collect: a population out of the layer's domain is refused (and the edit cancelled), a valid city is kept.
+                    string message = null;
+                    Collect(app, "Nowhere", "200000000", save => message = MessageOf(app, save));
+                    // The layer's range domain marks the row, and Save keeps the page open with the cache's refusal.
+                    Assert.StartsWith("Error updating cache.", message);
+                    Assert.Equal(4, app.Run(() => Cities.GetFeatureCount()));
+                    Collect(app, "Testville", "1234", save => app.Run(save));
+                    Assert.Equal(5, app.Run(() => Cities.GetFeatureCount()));
+
+                    // Post Updates: the server's store holds the new city.
+                    app.Run(() =>
+                    {
+                        Flow.GoForward(sync);
+                        AppHost.Call(sync, "PostUpdates");
+                    });
+                    app.WaitFor(() => sync.State.LastPostUpdatesTime != DateTime.MinValue);
+                    Assert.Null(app.Run(() => sync.State.LastPostUpdatesErrors));
+                    Assert.False(app.Run(() => Cities.HasEdits));
+                    bool stored = false;
+                    foreach (string file in Directory.GetFiles(server.Store.Folder, "*", SearchOption.AllDirectories))
+                        stored |= File.ReadAllText(file).Contains("Testville");
+                    Assert.True(stored);
+                }
+            }
+        }
+    }
+}
