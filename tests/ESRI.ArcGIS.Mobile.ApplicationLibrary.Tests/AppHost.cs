@@ -140,9 +140,11 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
             }
         }
 
+        /// <summary>Exits the application, unless the test did.</summary>
         public void Dispose()
         {
-            Run(() => ApplicationManager.ExitApplication());
+            if (m_thread.IsAlive && ApplicationManager.ChooseProjectPage.IsHandleCreated)
+                Run(() => ApplicationManager.ExitApplication());
             Assert.True(m_thread.Join(TimeSpan.FromSeconds(30)), "the application did not exit");
         }
 

@@ -12,7 +12,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
     public class StartTests
     {
         [Fact]
-        public void TheOnlyProjectOpensByItself_AndExitSavesAndClosesIt()
+        public void TheOnlyProjectOpensByItself_About_CloseSavesIt_AndExit()
         {
             string amp = AppHost.PrepareProjects("Town");
             using (AppHost app = new AppHost())
@@ -20,8 +20,25 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                 app.WaitFor(() => ProjectManager.Project != null && ProjectManager.Project.IsInitialized && ProjectManager.Project.TasksPage.Visible);
                 Assert.Equal(4, app.Run(() => ProjectManager.Project.Tasks.Count));
                 Assert.Equal("Hydrants", app.Run(() => ProjectManager.Project.MapPage.Map.MapLayers[0].Name));
+
+                // About, from the task list's menu: the product and its version.
+                TasksPage tasks = app.Run(() => ProjectManager.Project.TasksPage);
+                app.Run(() => AppHost.Call(tasks, "AboutMenuItem_Click", null, EventArgs.Empty));
+                Assert.Contains("[Mobile field application 9.3.0.0]", app.Run(() => AppHost.Texts(app.Top)));
+                app.Run(() => AppHost.Call(app.Top, "LeftSoftKeyClick", null, EventArgs.Empty));
+                Assert.Same(tasks, app.Top);
+
+                // Close the project, from the project list (menu Open project).
+                app.Run(() =>
+                {
+                    AppHost.Call(tasks, "OpenProjectMenuItemClick", null, EventArgs.Empty);
+                    AppHost.Call(ApplicationManager.ChooseProjectPage, "CloseProjectMenuItemClick", null, EventArgs.Empty);
+                });
+                Assert.Null(app.Run(() => ProjectManager.Project));
+
+                // Exit, from the project list's menu.
+                app.Run(() => AppHost.Call(ApplicationManager.ChooseProjectPage, "ExitApplicationMenuItemClick", null, EventArgs.Empty));
             }
-            Assert.Null(ProjectManager.Project);
             // The project file is written back whole, with the map's extent and each task's settings.
             XmlDocument saved = new XmlDocument();
             saved.Load(amp);

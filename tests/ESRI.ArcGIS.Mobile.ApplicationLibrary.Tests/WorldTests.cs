@@ -17,8 +17,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
             get { return ProjectManager.Project.FindFeatureLayer("Cities"); }
         }
 
-        /// <summary>Starts the modal action, waits for its message box, clicks OK and returns the message.</summary>
-        private static string MessageOf(AppHost app, Action action)
+        /// <summary>Starts the modal action, waits for its message box, clicks the button and returns the message.</summary>
+        private static string MessageOf(AppHost app, Action action, string button = "OK")
         {
             app.Post(action);
             Form box = null;
@@ -26,7 +26,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
             return app.Run(() =>
             {
                 string text = AppHost.Field<string>(box, "msgbox_text");
-                Click(box, "OK");
+                Click(box, button);
                 return text;
             });
         }
@@ -38,8 +38,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     ((Button)control).PerformClick();
         }
 
-        /// <summary>Collects a city with the given name and population (the attributes page's Save; Cancel when Save refuses).</summary>
-        private static void Collect(AppHost app, string name, string population, Action<Action> save)
+        /// <summary>Sketches a new city on the map (collect task, first feature type) and returns its attributes page.</summary>
+        private static Form Collect(AppHost app)
         {
             app.Run(() =>
             {
@@ -65,7 +65,12 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                 ProjectManager.Project.MapPage.Menu.MenuItems[0].PerformClick();
             });
             app.WaitFor(() => app.Top is EditAttributesPage);
-            Form page = app.Top;
+            return app.Top;
+        }
+
+        /// <summary>Types the name and population into the attributes page and saves it (its Save; Cancel when Save refuses).</summary>
+        private static void Fill(AppHost app, Form page, string name, string population, Action<Action> save)
+        {
             app.Run(() =>
             {
                 foreach (Control control in AppHost.Field<Control>(page, "DynamicPanel").Controls)
@@ -81,7 +86,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
         }
 
         [Fact]
-        public void World_GetsData_Searches_CollectsWithinTheDomains_AndPostsToTheServer()
+        public void World_GetsData_SearchesAndEdits_CollectsWithinTheDomains_Deletes_AndPostsToTheServer()
         {
             using (StandInServer server = new StandInServer())
             {
@@ -112,7 +117,9 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     Assert.Equal(4, app.Run(() => Cities.GetFeatureCount()));
                     Assert.Equal(2, app.Run(() => ProjectManager.Project.FindFeatureLayer("Countries").GetFeatureCount()));
 
-                    // Search: the cities named Paris.
+                    // Search, from the project's task list: the cities named Paris.
+                    app.Run(() => Flow.GoBack(ProjectManager.Project.TasksPage));
+                    app.WaitFor(() => ProjectManager.Project.TasksPage.Visible);
                     app.Run(() =>
                     {
                         foreach (ITask task in ProjectManager.Project.Tasks)
@@ -128,28 +135,59 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     });
                     Assert.Contains("[1 features found]", app.Run(() => AppHost.Texts(app.Top)));
 
+                    // Edit the found city: its population is saved into the cache; it goes on the work list too.
+                    Form results = app.Top;
+                    app.Run(() =>
+                    {
+                        AppHost.Field<EsriListView>(results, "ListView").SelectedIndex = 0;
+                        AppHost.Call(results, "AddSelectedItemMenuItemClick", null, EventArgs.Empty);
+                        AppHost.Call(results, "EditAttributesMenuItemClick", null, EventArgs.Empty);
+                    });
+                    Fill(app, app.Top, "Paris", "2200000", save => app.Run(save));
+                    Assert.Equal(2200000, app.Run(() => Cities.GetDataTable(new QueryFilter("NAME = 'Paris'", true)).Rows[0]["POP"]));
+
                     // Collect: a population out of the layer's domain is refused (and the edit cancelled), a valid city is kept.
                     string message = null;
-                    Collect(app, "Nowhere", "200000000", save => message = MessageOf(app, save));
+                    Fill(app, Collect(app), "Nowhere", "200000000", save => message = MessageOf(app, save));
                     // The layer's range domain marks the row, and Save keeps the page open with the cache's refusal.
                     Assert.StartsWith("Error updating cache.", message);
                     Assert.Equal(4, app.Run(() => Cities.GetFeatureCount()));
-                    Collect(app, "Testville", "1234", save => app.Run(save));
+                    Fill(app, Collect(app), "Testville", "1234", save => app.Run(save));
                     Assert.Equal(5, app.Run(() => Cities.GetFeatureCount()));
 
-                    // Post Updates: the server's store holds the new city.
+                    // Delete: Paris, from the work list (confirmed).
+                    FeatureListPage workList = app.Run(() => ProjectManager.Project.FeatureListPage);
+                    app.Run(() =>
+                    {
+                        Flow.GoBack(ProjectManager.Project.TasksPage);
+                        Flow.GoForward(workList);
+                        AppHost.Field<EsriListView>(workList, "ListView").SelectedIndex = 0;
+                    });
+                    Assert.Equal("Delete this feature?", MessageOf(app, () => AppHost.Call(workList, "DeleteFeatureMenuItemClick", null, EventArgs.Empty), "Yes"));
+                    app.WaitFor(() => Cities.GetFeatureCount() == 4);
+
+                    // Post Updates with the server offline: the error is kept and shown by View errors.
+                    GisServer.ServerStore.Open().UpdateState(state => state.Online = false);
                     app.Run(() =>
                     {
                         Flow.GoForward(sync);
                         AppHost.Call(sync, "PostUpdates");
                     });
-                    app.WaitFor(() => sync.State.LastPostUpdatesTime != DateTime.MinValue);
+                    app.WaitFor(() => !sync.IsSynchronizing);
+                    Assert.NotNull(app.Run(() => sync.State.LastPostUpdatesErrors));
+                    app.Run(() => AppHost.Call(sync, "ViewPostUpdatesErrorsLinkLabelClick", null, EventArgs.Empty));
+                    Assert.Equal(app.Run(() => sync.State.LastPostUpdatesErrors), app.Run(() => AppHost.Field<TextBox>(app.Top, "ErrorsTextBox").Text));
+                    app.Run(() => Flow.GoBack());
+
+                    // Online again: the server's store holds the new city and no longer Paris.
+                    GisServer.ServerStore.Open().UpdateState(state => state.Online = true);
+                    app.Run(() => AppHost.Call(sync, "PostUpdates"));
+                    app.WaitFor(() => !sync.IsSynchronizing);
                     Assert.Null(app.Run(() => sync.State.LastPostUpdatesErrors));
                     Assert.False(app.Run(() => Cities.HasEdits));
-                    bool stored = false;
-                    foreach (string file in Directory.GetFiles(server.Store.Folder, "*", SearchOption.AllDirectories))
-                        stored |= File.ReadAllText(file).Contains("Testville");
-                    Assert.True(stored);
+                    string document = File.ReadAllText(Path.Combine(server.Store.Folder, "input", "World.mxd"));
+                    Assert.Contains("<value>Testville</value>", document);
+                    Assert.DoesNotContain("<value>Paris</value>", document);
                 }
             }
         }
