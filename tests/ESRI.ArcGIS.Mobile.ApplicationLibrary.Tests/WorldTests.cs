@@ -85,6 +85,18 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                 app.Run(() => AppHost.Call(page, "RightSoftKey_Click", null, EventArgs.Empty));
         }
 
+        /// <summary>Picks the area on the Get Data area page: 0 the entire map, 2 a location chosen on the map.</summary>
+        private static void ChooseArea(AppHost app, int index)
+        {
+            app.WaitFor(() => app.Top is RefreshAreaMenuPage);
+            app.Run(() =>
+            {
+                EsriListView areas = (EsriListView)typeof(ListViewPage).GetProperty("ListView", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(app.Top, null);
+                areas.SelectedIndex = index;
+                AppHost.Call(app.Top, "OnItemActivated", EventArgs.Empty);
+            });
+        }
+
         [Fact]
         public void World_GetsData_SearchesAndEdits_CollectsWithinTheDomains_Deletes_AndPostsToTheServer()
         {
@@ -104,13 +116,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     app.WaitFor(() => app.Top is GetDataLayersPage && app.Top.Enabled);
                     Assert.Contains("[Cities][Countries]", app.Run(() => AppHost.Texts(app.Top)));
                     app.Run(() => AppHost.Call(app.Top, "RightSoftKeyClick", null, EventArgs.Empty));
-                    app.WaitFor(() => app.Top is RefreshAreaMenuPage);
-                    app.Run(() =>
-                    {
-                        EsriListView areas = (EsriListView)typeof(ListViewPage).GetProperty("ListView", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(app.Top, null);
-                        areas.SelectedIndex = 0;
-                        AppHost.Call(app.Top, "OnItemActivated", EventArgs.Empty);
-                    });
+                    ChooseArea(app, 0);
                     SynchronizePage sync = app.Run(() => ProjectManager.Project.SynchronizePage);
                     app.WaitFor(() => sync.State.LastGetDataTime != DateTime.MinValue);
                     Assert.Null(app.Run(() => sync.State.LastGetDataErrors));
@@ -188,6 +194,21 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     string document = File.ReadAllText(Path.Combine(server.Store.Folder, "input", "World.mxd"));
                     Assert.Contains("<value>Testville</value>", document);
                     Assert.DoesNotContain("<value>Paris</value>", document);
+
+                    // Get Data again, for the map's extent chosen on the map (around Europe; accepted with the left key).
+                    DateTime last = app.Run(() => sync.State.LastGetDataTime);
+                    app.Run(() => AppHost.Call(sync, "GetDataMenuItemClick", null, EventArgs.Empty));
+                    app.WaitFor(() => app.Top is GetDataLayersPage && app.Top.Enabled);
+                    app.Run(() => AppHost.Call(app.Top, "RightSoftKeyClick", null, EventArgs.Empty));
+                    ChooseArea(app, 2);
+                    app.Run(() =>
+                    {
+                        ProjectManager.Project.MapPage.Map.SetExtent(new Envelope(new Coordinate(15, 45), 50, 30));
+                        ProjectManager.Project.MapPage.Menu.MenuItems[0].PerformClick();
+                    });
+                    app.WaitFor(() => sync.State.LastGetDataTime != last && !sync.IsSynchronizing);
+                    Assert.Null(app.Run(() => sync.State.LastGetDataErrors));
+                    Assert.Equal(4, app.Run(() => Cities.GetFeatureCount()));
                 }
             }
         }
