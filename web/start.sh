@@ -15,6 +15,8 @@ done
 export MONO_IOMAP=all
 # Mono swaps the framework's SQL Server membership and role providers for SQLite ones unless told not to.
 export MONO_ASPNET_INHIBIT_SETTINGSMAP=1
+# Native libraries in the web roots' bin/ (ASP.NET loads the assemblies from shadow copies, without them).
+for bin in "$web"/*/bin; do export LD_LIBRARY_PATH="$bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"; done
 # The GIS server stand-in's store: a copy of the sample store, kept across starts (delete it to start afresh).
 export GIS_SERVER_STORE=${GIS_SERVER_STORE:-$run/gisserver}
 [ -d "$GIS_SERVER_STORE" ] || cp -r "$web/../stubs/GisServer/sample" "$GIS_SERVER_STORE"

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// A field of a mobile project's feature layer, as the mobile services step lists it: its name, its
 /// .NET data type, whether the service keeps it read-only, the alias the mobile application shows,
-/// and whether it is viewed and edited there.
+/// and whether it is viewed and edited there. Two settings of one name are the same field.
 /// </summary>
 [Serializable]
 public class FieldSettings
@@ -30,4 +30,16 @@ public class FieldSettings
     public bool ReadOnly { get; set; }
     public bool View { get; set; }
     public bool Edit { get; set; }
+
+    /// <summary>Settings of the same field: the lists of viewed and edited fields hold copies, found by the name.</summary>
+    public override bool Equals(object obj)
+    {
+        FieldSettings other = obj as FieldSettings;
+        return other != null && other.Name == Name;
+    }
+
+    public override int GetHashCode()
+    {
+        return Name == null ? 0 : Name.GetHashCode();
+    }
 }

@@ -16,6 +16,18 @@ namespace ESRI.ArcGIS.ADF.Web
             TransparentColor = System.Drawing.Color.Empty;
         }
 
+        /// <summary>An image of the format and size (in pixels).</summary>
+        public ImageDescriptor(ImageFormat imageFormat, int width, int height)
+            : this()
+        {
+            ImageFormat = imageFormat;
+            Width = width;
+            Height = height;
+        }
+
+        public int Width { get; set; }
+        public int Height { get; set; }
+
         public ImageFormat ImageFormat { get; set; }
         public bool TransparentBackground { get; set; }
         public System.Drawing.Color TransparentColor { get; set; }

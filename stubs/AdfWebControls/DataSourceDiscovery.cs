@@ -13,7 +13,8 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
     {
         None,
         Definer,
-        Composite
+        Composite,
+        Map
     }
 
     /// <summary>Defines resource items of one type of data source.</summary>

@@ -28,6 +28,9 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         [Browsable(false)]
         public Exception InitializationFailure { get; private set; }
 
+        /// <summary>Whether the resource was asked for (InitializeResource ran since it was made).</summary>
+        internal bool Initialized { get; private set; }
+
         /// <summary>The server's type of the services this kind of item names.</summary>
         internal abstract string ServiceType { get; }
 
@@ -37,6 +40,7 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
             GISDataSource source = new GISDataSource(Definition.DataSourceDefinition, Definition.Identity, Definition.DataSourceType);
             Resource = ServiceType == "MapServer" ? new MapResource(Name, source, Definition.ResourceDefinition, ((MapResourceItem)this).DisplaySettings)
                 : new GISResource(Name, source, Definition.ResourceDefinition, ServiceType);
+            Initialized = false;
         }
 
         /// <summary>Makes the resource if need be and asks the server for it; FailedToInitialize tells the outcome.</summary>
@@ -55,11 +59,13 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
                 FailedToInitialize = true;
                 InitializationFailure = failure;
             }
+            Initialized = true;
         }
 
         public virtual void DisposeResource()
         {
             Resource = null;
+            Initialized = false;
         }
 
         /// <summary>A copy of the item with its own resource, initialized as this one is.</summary>
@@ -69,6 +75,7 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
             copy.Definition = GISResourceItemDefinition.Parse(Definition.ToString());
             CopySettingsTo(copy);
             copy.Resource = null;
+            copy.Initialized = false;
             if (Resource != null)
                 copy.InitializeResource();
             return copy;

@@ -111,7 +111,7 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         public void Initialize()
         {
             foreach (T item in resourceItems)
-                if (item.Resource == null)
+                if (!item.Initialized)
                     item.InitializeResource();
         }
     }

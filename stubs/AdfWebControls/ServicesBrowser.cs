@@ -4,7 +4,8 @@
 //   add&type=&definition=&user=&password=&domain=   a new data source (DataSourceAdd; the list is read again)
 //   remove&index=                                   removes a data source (DataSourceRemove)
 //   services&index=                                 lists the data source's services of the asked resource types
-//   pick&index=&service=&type=                      picks a service (ServicePicked with its resource)
+//   pick&index=&service=&type=                      picks a service (ServicePicked with its resource; type=Folder
+//                                                   picks the service itself, the folder of its data frames)
 //   cancel                                          closes the browser (ServicePickCancelled)
 using System;
 using System.Collections.Generic;
@@ -85,7 +86,9 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
                     break;
                 case "pick":
                     ResourceType type;
-                    if (source != null && ServicePicked != null && TryResourceTypeOf(values["type"], out type))
+                    if (source != null && ServicePicked != null && values["type"] == ResourceType.Folder.ToString())
+                        ServicePicked(this, new ResourceInfo(values["service"], ResourceType.Folder), NameOf(values["service"]), source);
+                    else if (source != null && ServicePicked != null && TryResourceTypeOf(values["type"], out type))
                         ServicePicked(this, new ResourceInfo(IsMapType(type) ? "(default)@" + values["service"] : values["service"], type), NameOf(values["service"]), source);
                     break;
                 case "cancel":
@@ -132,7 +135,8 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         /// <summary>The data source's services of the asked types (from the server's catalog), as a tree.</summary>
         private TreeViewPlusNode Services(DataSourceInfo source)
         {
-            TreeViewPlusNode root = new TreeViewPlusNode(source.DataSourceDefinition);
+            // The data source's node holds the data source; each service's node, the service (the folder of its data frames).
+            TreeViewPlusNode root = new TreeViewPlusNode(source.DataSourceDefinition) { Data = source };
             using (Catalog catalog = Catalog.Create(source.DataSourceDefinition, source.Identity))
             {
                 List<string> folders = new List<string> { "" };
@@ -142,7 +146,7 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
                     {
                         ResourceType type;
                         if (TryResourceTypeOf(service.Type, out type))
-                            root.Nodes.Add(new TreeViewPlusNode(service.Type, service.Name));
+                            root.Nodes.Add(new TreeViewPlusNode(service.Type, service.Name) { Data = new ResourceInfo(service.Name, ResourceType.Folder) });
                     }
             }
             if (FilterServices != null)
@@ -154,8 +158,9 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         {
             StringBuilder html = new StringBuilder("<ul>");
             foreach (TreeViewPlusNode service in Services(source).Nodes)
-                html.AppendFormat("<li><a href=\"#\" ondblclick=\"{0}\">{1} ({2})</a></li>", HttpUtility.HtmlAttributeEncode(CallbackScript.For(this,
-                    "'EventArg=pick&index=" + index + "&service=" + HttpUtility.UrlEncode(service.Text) + "&type=" + service.Value + "'", "null")), HttpUtility.HtmlEncode(service.Text), service.Value);
+                html.AppendFormat("<li><a href=\"#\" ondblclick=\"{0}\">{1} ({2})</a> <a href=\"#\" onclick=\"{3};return false;\">[service]</a></li>", HttpUtility.HtmlAttributeEncode(CallbackScript.For(this,
+                    "'EventArg=pick&index=" + index + "&service=" + HttpUtility.UrlEncode(service.Text) + "&type=" + service.Value + "'", "null")), HttpUtility.HtmlEncode(service.Text), service.Value,
+                    HttpUtility.HtmlAttributeEncode(CallbackScript.For(this, "'EventArg=pick&index=" + index + "&service=" + HttpUtility.UrlEncode(service.Text) + "&type=Folder'", "null")));
             return html.Append("</ul>").ToString();
         }
 

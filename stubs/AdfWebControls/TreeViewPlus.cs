@@ -1,6 +1,6 @@
 // Stand-in for the maker's TreeViewPlus: a tree of nodes rendered as nested lists. Clicking a node sends a callback
 // "node=<index path>" (e.g. "0_2"); the server then selects that node and raises NodeSelected and NodeClicked.
-// Expanding one sends "expand=<index path>", which raises NodeExpanded. Refresh adds a callback result that redraws
+// Expanding one sends "expand=<index path>", which raises NodeExpanded (collapsing, "collapse=", NodeCollapsed). Refresh adds a callback result that redraws
 // the tree in the browser. A node with a check box sends "check=<index path>&checked=true|false", which sets it and
 // raises NodeChecked. The nodes and the selected node are kept in the user's session between requests.
 using System.Web;
@@ -35,6 +35,7 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         public event TreeViewPlusNodeSelectedEventHandler NodeSelected;
         public event TreeViewPlusNodeCheckedEventHandler NodeChecked;
         public event TreeViewPlusNodeExpandedEventHandler NodeExpanded;
+        public event TreeViewPlusNodeExpandedEventHandler NodeCollapsed;
         public event TreeViewPlusNodeClickedEventHandler NodeClicked;
 
         public string ClearImage { get; set; }
@@ -97,6 +98,14 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
                     NodeExpanded(this, new TreeViewPlusNodeEventArgs(node));
                 return;
             }
+            node = Find(values["collapse"]);
+            if (node != null)
+            {
+                node.Expanded = false;
+                if (NodeCollapsed != null)
+                    NodeCollapsed(this, new TreeViewPlusNodeEventArgs(node));
+                return;
+            }
             node = Find(values["node"]);
             if (node == null)
                 return;
@@ -156,8 +165,8 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
                 if (node == SelectedNode)
                     html.Append(" class=\"selected\"");
                 html.Append(">");
-                if (node.Nodes.Count > 0 && !node.Expanded)
-                    html.Append("<a href=\"#\" onclick=\"" + HttpUtility.HtmlAttributeEncode(CallbackScript.For(this, "'expand=" + path + "'", "null") + ";return false;") + "\">+</a> ");
+                if (node.Nodes.Count > 0)
+                    html.Append("<a href=\"#\" onclick=\"" + HttpUtility.HtmlAttributeEncode(CallbackScript.For(this, "'" + (node.Expanded ? "collapse=" : "expand=") + path + "'", "null") + ";return false;") + "\">" + (node.Expanded ? "-" : "+") + "</a> ");
                 if (node.ShowCheckBox)
                     html.Append("<input type=\"checkbox\"" + (node.Checked ? " checked=\"checked\"" : "") + " onclick=\"" + HttpUtility.HtmlAttributeEncode(
                         CallbackScript.For(this, "'check=" + path + "&checked='+this.checked", "null")) + "\" />");

@@ -12,7 +12,9 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         ToggleExpand,
         DisplayPropertiesPanel,
         CheckBox,
-        CheckBoxAndExpandable
+        CheckBoxAndExpandable,
+        Selectable,
+        Unselectable
     }
 
     public class TreeViewPlusNode : ITreeViewPlusNodeContainer
@@ -153,6 +155,18 @@ namespace ESRI.ArcGIS.ADF.Web.UI.WebControls
         {
             node.Parent = owner;
             base.Insert(index, node);
+        }
+
+        /// <summary>The first node (of these or their descendants) of the value, or null.</summary>
+        public TreeViewPlusNode FindByValue(string value)
+        {
+            foreach (TreeViewPlusNode node in this)
+            {
+                TreeViewPlusNode found = node.Value == value ? node : node.Nodes.FindByValue(value);
+                if (found != null)
+                    return found;
+            }
+            return null;
         }
     }
 

@@ -13,6 +13,9 @@ namespace AjaxControlToolkit
 
         /// <summary>The browser function called when another tab is chosen.</summary>
         public string OnClientActiveTabChanged { get; set; }
+
+        /// <summary>The tab shown first (the browser behaviour that switches tabs is not part of the stand-in).</summary>
+        public int ActiveTabIndex { get; set; }
     }
 
     [ParseChildren(true), PersistChildren(false)]
@@ -29,10 +32,15 @@ namespace AjaxControlToolkit
         /// <summary>The browser function called when the tab is clicked.</summary>
         public string OnClientClick { get; set; }
 
+        /// <summary>The tab's text, when it has no header template.</summary>
+        public string HeaderText { get; set; }
+
         protected override void CreateChildControls()
         {
             if (HeaderTemplate != null)
                 HeaderTemplate.InstantiateIn(this);
+            else if (HeaderText != null)
+                Controls.Add(new LiteralControl(System.Web.HttpUtility.HtmlEncode(HeaderText)));
             if (ContentTemplate != null)
                 ContentTemplate.InstantiateIn(this);
         }

@@ -9,8 +9,8 @@ using Xunit;
 
 namespace App_Code.Tests
 {
-    /// <summary>The web manager with the web server's site on a scratch folder (the services config, and a mobile
-    /// application with an empty project list), where the mobile projects are written.</summary>
+    /// <summary>The web manager with the web server's site on a scratch folder (the services config, and the mobile
+    /// catalog's project list), where the mobile projects are written.</summary>
     public sealed class MobileSite : IDisposable
     {
         public readonly string Root = Path.Combine(Path.GetTempPath(), "mobilesite-" + Guid.NewGuid().ToString("N"));
@@ -19,9 +19,9 @@ namespace App_Code.Tests
         public MobileSite()
         {
             Directory.CreateDirectory(Path.Combine(Root, "services"));
-            Directory.CreateDirectory(Path.Combine(Root, "mobile"));
+            Directory.CreateDirectory(Path.Combine(Root, "Mobile"));
             File.Copy(Path.Combine(ManagerHost.Web, "services", "services.config"), Path.Combine(Root, "services", "services.config"));
-            File.WriteAllText(Path.Combine(Root, "mobile", "MobileProjects.xml"), "<MobileProjects><Projects /></MobileProjects>");
+            File.Copy(Path.Combine(ManagerHost.Web, "Mobile", "MobileProjects.xml"), Path.Combine(Root, "Mobile", "MobileProjects.xml"));
             Host = new AspNetHost(Path.Combine(ManagerHost.Web, "manager"), "/manager", root =>
             {
                 string config = Path.Combine(root, "web.config");
@@ -62,7 +62,7 @@ namespace App_Code.Tests
 
         private static string MobileFolder
         {
-            get { return Path.Combine(WindowsHost.DirectoryServices.DirectoryEntry.WebSiteRoot, "mobile"); }
+            get { return Path.Combine(WindowsHost.DirectoryServices.DirectoryEntry.WebSiteRoot, "Mobile"); }
         }
 
         /// <summary>A project as the wizard builds it: the World service's Cities layer with its fields (NAME
@@ -164,7 +164,7 @@ namespace App_Code.Tests
             DataRow[] rows = Sites().Select("Name IN ('ListedA', 'ListedB')");
             Assert.Equal(2, rows.Length);
             Assert.Equal("Cities of the world", rows[0]["Description"]);
-            Assert.EndsWith("/mobile/Projects/ListedA/ListedA.amp", (string)rows[0]["Path"]);
+            Assert.EndsWith("/Mobile/Projects/ListedA/ListedA.amp", (string)rows[0]["Path"]);
             XmlDocument list = new XmlDocument();
             list.Load(Path.Combine(MobileFolder, "MobileProjects.xml"));
             Assert.Equal(1, list.SelectNodes("/MobileProjects/Projects/MobileProject[@name='ListedB']").Count);

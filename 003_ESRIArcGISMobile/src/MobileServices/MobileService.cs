@@ -547,7 +547,9 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
                 {
                     // Create wipes any existing cache first. CreateCache itself throws when
                     // MapSchema.bin already exists, so the DeleteCache call must come before it.
+                    // A temporary cache (a short-lived service's) is made afresh the same way.
                     case CacheOpenMode.Create:
+                    case CacheOpenMode.Temporary:
                         if (CacheExists)
                             DeleteCache();
                         CreateCache();

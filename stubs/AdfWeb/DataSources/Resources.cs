@@ -21,12 +21,16 @@ namespace ESRI.ArcGIS.ADF.Web.DataSources
     {
         DisplaySettings DisplaySettings { get; }
         MapInformation MapInformation { get; }
+
+        /// <summary>A functionality of the resource (of the type asked for: IMapFunctionality).</summary>
+        IGISFunctionality CreateFunctionality(System.Type functionalityType, string functionalityName);
     }
 
     /// <summary>What a map resource tells of its map: the extent it first shows, and its layers.</summary>
     public class MapInformation
     {
         public Envelope DefaultExtent { get; set; }
+        public Envelope FullExtent { get; set; }
         public ESRI.ArcGIS.ADF.ArcGISServer.MapLayerInfo[] Layers { get; set; }
     }
 

@@ -77,6 +77,13 @@ namespace ESRI.ArcGIS.ADF.Web.DataSources.ArcGISServer
         public DisplaySettings DisplaySettings { get; private set; }
         public MapInformation MapInformation { get; private set; }
 
+        public IGISFunctionality CreateFunctionality(Type functionalityType, string functionalityName)
+        {
+            if (functionalityType != typeof(IMapFunctionality))
+                throw new NotSupportedException("A map resource has no functionality of the type " + functionalityType + ".");
+            return new MapFunctionality(this, functionalityName);
+        }
+
         /// <summary>Reads the service's map ("(default)" its first): its extent and layers.</summary>
         public override void Initialize()
         {
@@ -86,9 +93,11 @@ namespace ESRI.ArcGIS.ADF.Web.DataSources.ArcGISServer
             {
                 MapServerInfo info = proxy.GetServerInfo(map == "(default)" ? null : map);
                 EnvelopeN extent = info.Extent as EnvelopeN;
+                EnvelopeN fullExtent = info.FullExtent as EnvelopeN;
                 MapInformation = new MapInformation
                 {
                     DefaultExtent = extent == null ? null : new Envelope(extent.XMin, extent.YMin, extent.XMax, extent.YMax),
+                    FullExtent = fullExtent == null ? null : new Envelope(fullExtent.XMin, fullExtent.YMin, fullExtent.XMax, fullExtent.YMax),
                     Layers = info.MapLayerInfos ?? new MapLayerInfo[0]
                 };
             }
