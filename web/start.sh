@@ -42,6 +42,8 @@ http {
     root $web;
     # The GIS server's output directory (exported map images), at the URL its directories.xml gives it.
     location /output/ { alias $GIS_SERVER_STORE/directories/output/; }
+    # The mobile application asks for the project catalog at /Mobile/ (the web server's paths ignore case).
+    rewrite ^/Mobile/(.*)\$ /mobile/\$1 last;
     # The GIS server's SOAP catalog answers at /services itself, the root of the services application.
     location = /services { rewrite ^ /services/ last; }
     location / {

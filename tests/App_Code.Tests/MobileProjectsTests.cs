@@ -19,9 +19,9 @@ namespace App_Code.Tests
         public MobileSite()
         {
             Directory.CreateDirectory(Path.Combine(Root, "services"));
-            Directory.CreateDirectory(Path.Combine(Root, "Mobile"));
+            Directory.CreateDirectory(Path.Combine(Root, "mobile"));
             File.Copy(Path.Combine(ManagerHost.Web, "services", "services.config"), Path.Combine(Root, "services", "services.config"));
-            File.Copy(Path.Combine(ManagerHost.Web, "Mobile", "MobileProjects.xml"), Path.Combine(Root, "Mobile", "MobileProjects.xml"));
+            File.Copy(Path.Combine(ManagerHost.Web, "mobile", "MobileProjects.xml"), Path.Combine(Root, "mobile", "MobileProjects.xml"));
             Host = new AspNetHost(Path.Combine(ManagerHost.Web, "manager"), "/manager", root =>
             {
                 string config = Path.Combine(root, "web.config");
@@ -62,7 +62,7 @@ namespace App_Code.Tests
 
         private static string MobileFolder
         {
-            get { return Path.Combine(WindowsHost.DirectoryServices.DirectoryEntry.WebSiteRoot, "Mobile"); }
+            get { return Path.Combine(WindowsHost.DirectoryServices.DirectoryEntry.WebSiteRoot, "mobile"); }
         }
 
         /// <summary>A project as the wizard builds it: the World service's Cities layer with its fields (NAME
@@ -164,7 +164,7 @@ namespace App_Code.Tests
             DataRow[] rows = Sites().Select("Name IN ('ListedA', 'ListedB')");
             Assert.Equal(2, rows.Length);
             Assert.Equal("Cities of the world", rows[0]["Description"]);
-            Assert.EndsWith("/Mobile/Projects/ListedA/ListedA.amp", (string)rows[0]["Path"]);
+            Assert.EndsWith("/mobile/Projects/ListedA/ListedA.amp", (string)rows[0]["Path"]);
             XmlDocument list = new XmlDocument();
             list.Load(Path.Combine(MobileFolder, "MobileProjects.xml"));
             Assert.Equal(1, list.SelectNodes("/MobileProjects/Projects/MobileProject[@name='ListedB']").Count);
