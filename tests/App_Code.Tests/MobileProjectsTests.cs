@@ -9,8 +9,8 @@ using Xunit;
 
 namespace App_Code.Tests
 {
-    /// <summary>The web manager with the web server's site on a scratch folder (the services config, and a mobile
-    /// application with an empty project list), where the mobile projects are written.</summary>
+    /// <summary>The web manager with the web server's site on a scratch folder (the services config, and the mobile
+    /// catalog's project list), where the mobile projects are written.</summary>
     public sealed class MobileSite : IDisposable
     {
         public readonly string Root = Path.Combine(Path.GetTempPath(), "mobilesite-" + Guid.NewGuid().ToString("N"));
@@ -21,7 +21,7 @@ namespace App_Code.Tests
             Directory.CreateDirectory(Path.Combine(Root, "services"));
             Directory.CreateDirectory(Path.Combine(Root, "mobile"));
             File.Copy(Path.Combine(ManagerHost.Web, "services", "services.config"), Path.Combine(Root, "services", "services.config"));
-            File.WriteAllText(Path.Combine(Root, "mobile", "MobileProjects.xml"), "<MobileProjects><Projects /></MobileProjects>");
+            File.Copy(Path.Combine(ManagerHost.Web, "mobile", "MobileProjects.xml"), Path.Combine(Root, "mobile", "MobileProjects.xml"));
             Host = new AspNetHost(Path.Combine(ManagerHost.Web, "manager"), "/manager", root =>
             {
                 string config = Path.Combine(root, "web.config");
