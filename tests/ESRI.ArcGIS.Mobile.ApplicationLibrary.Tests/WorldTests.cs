@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor;
+using ESRI.ArcGIS.Mobile.ApplicationLibrary.Status;
 using ESRI.ArcGIS.Mobile.Geometries;
 using ESRI.ArcGIS.Mobile.MobileServices;
 using ESRI.ArcGIS.Mobile.Tests;
@@ -38,7 +39,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     ((Button)control).PerformClick();
         }
 
-        /// <summary>Sketches a new city on the map (collect task, first feature type) and returns its attributes page.</summary>
+        /// <summary>Locates a new city (collect task, first feature type) and returns its attributes page: sketched on the
+        /// map, or with the GPS open averaged from its positions (Enter starts, and after the layer's minimum stops it).</summary>
         private static Form Collect(AppHost app)
         {
             app.Run(() =>
@@ -55,15 +57,29 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                 types.SelectedNode = types.Nodes[0].Nodes.Count > 0 ? types.Nodes[0].Nodes[0] : types.Nodes[0];
                 AppHost.Call(app.Top, "ListView_ItemActivated", null, EventArgs.Empty);
             });
-            app.Run(() =>
+            Map map = ProjectManager.Project.MapPage.Map;
+            if (app.Run(() => ApplicationManager.Gps.Connection.IsOpen))
             {
-                Map map = ProjectManager.Project.MapPage.Map;
-                System.Drawing.Point point = map.ToClient(new Coordinate(10, 10));
-                MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0);
-                AppHost.Call(map, "OnMouseDown", e);
-                AppHost.Call(map, "OnMouseUp", e);
-                ProjectManager.Project.MapPage.Menu.MenuItems[0].PerformClick();
-            });
+                Action enter = () =>
+                {
+                    AppHost.Call(map, "OnKeyDown", new KeyEventArgs(Keys.Return));
+                    AppHost.Call(map, "OnKeyUp", new KeyEventArgs(Keys.Return));
+                };
+                InfoWidget info = app.Run(() => AppHost.Field<InfoWidget>(ProjectManager.Project.MapPage, "m_infoWidget"));
+                app.Run(enter);
+                app.WaitFor(() => info.Text == "Averaging: 5 of 5 positions");
+                app.Run(enter);
+                Assert.Equal("GPS averaging of the point is finished.", app.Run(() => info.Text));
+            }
+            else
+                app.Run(() =>
+                {
+                    System.Drawing.Point point = map.ToClient(new Coordinate(10, 10));
+                    MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0);
+                    AppHost.Call(map, "OnMouseDown", e);
+                    AppHost.Call(map, "OnMouseUp", e);
+                });
+            app.Run(() => ProjectManager.Project.MapPage.Menu.MenuItems[0].PerformClick());
             app.WaitFor(() => app.Top is EditAttributesPage);
             return app.Top;
         }
@@ -160,6 +176,13 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     Assert.Equal(4, app.Run(() => Cities.GetFeatureCount()));
                     Fill(app, Collect(app), "Testville", "1234", save => app.Run(save));
                     Assert.Equal(5, app.Run(() => Cities.GetFeatureCount()));
+                    // Collect with the GPS (the recorded track, in Redlands): the averaged position is the city's.
+                    app.Run(() => Assert.True(GpsStatusPage.StartGps(true)));
+                    Fill(app, Collect(app), "Gpsville", "10", save => app.Run(save));
+                    app.Run(() => GpsStatusPage.StopGps());
+                    Point gpsville = app.Run(() => (Point)Cities.GetDataTable(new QueryFilter("NAME = 'Gpsville'", true)).Rows[0]["Shape"]);
+                    Assert.InRange(gpsville.Coordinate.X, -117.3, -117.1);
+                    Assert.InRange(gpsville.Coordinate.Y, 34.0, 34.1);
 
                     // Delete: Paris, from the work list (confirmed).
                     FeatureListPage workList = app.Run(() => ProjectManager.Project.FeatureListPage);
@@ -170,7 +193,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                         AppHost.Field<EsriListView>(workList, "ListView").SelectedIndex = 0;
                     });
                     Assert.Equal("Delete this feature?", MessageOf(app, () => AppHost.Call(workList, "DeleteFeatureMenuItemClick", null, EventArgs.Empty), "Yes"));
-                    app.WaitFor(() => Cities.GetFeatureCount() == 4);
+                    app.WaitFor(() => Cities.GetFeatureCount() == 5);
 
                     // Post Updates with the server offline: the error is kept and shown by View errors.
                     GisServer.ServerStore.Open().UpdateState(state => state.Online = false);
@@ -185,7 +208,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     Assert.Equal(app.Run(() => sync.State.LastPostUpdatesErrors), app.Run(() => AppHost.Field<TextBox>(app.Top, "ErrorsTextBox").Text));
                     app.Run(() => Flow.GoBack());
 
-                    // Online again: the server's store holds the new city and no longer Paris.
+                    // Online again: the server's store holds the new cities and no longer Paris.
                     GisServer.ServerStore.Open().UpdateState(state => state.Online = true);
                     app.Run(() => AppHost.Call(sync, "PostUpdates"));
                     app.WaitFor(() => !sync.IsSynchronizing);
@@ -193,6 +216,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     Assert.False(app.Run(() => Cities.HasEdits));
                     string document = File.ReadAllText(Path.Combine(server.Store.Folder, "input", "World.mxd"));
                     Assert.Contains("<value>Testville</value>", document);
+                    Assert.Contains("<value>Gpsville</value>", document);
                     Assert.DoesNotContain("<value>Paris</value>", document);
 
                     // Get Data again, for the map's extent chosen on the map (around Europe; accepted with the left key).
@@ -208,7 +232,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     });
                     app.WaitFor(() => sync.State.LastGetDataTime != last && !sync.IsSynchronizing);
                     Assert.Null(app.Run(() => sync.State.LastGetDataErrors));
-                    Assert.Equal(4, app.Run(() => Cities.GetFeatureCount()));
+                    Assert.Equal(5, app.Run(() => Cities.GetFeatureCount()));
                 }
             }
         }
