@@ -107,7 +107,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
             app.WaitFor(() => app.Top is RefreshAreaMenuPage);
             app.Run(() =>
             {
-                EsriListView areas = (EsriListView)typeof(ListViewPage).GetProperty("ListView", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(app.Top, null);
+                EsriListView areas = AppHost.Field<EsriListView>(app.Top, "m_listView");
                 areas.SelectedIndex = index;
                 AppHost.Call(app.Top, "OnItemActivated", EventArgs.Empty);
             });
