@@ -94,6 +94,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             if (File.Exists(GpsSettingsFile))
                 Gps.Open(GpsSettingsFile);
 
+            m_startupProject = null;
             if (args != null && args.Length > 0 && !string.IsNullOrEmpty(args[0]))
                 m_startupProject = new ProjectFileInfo(new FileInfo(args[0]));
 

@@ -73,6 +73,23 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
         }
 
         [Fact]
+        public void AProjectFileGivenAtTheStart_IsMovedToTheChosenStorage_AndOpens()
+        {
+            string amp = AppHost.PrepareProjects("Town");
+            string given = Path.Combine(Path.GetTempPath(), "Town.amp");
+            File.Delete(given);
+            File.Move(amp, given);
+            using (AppHost app = new AppHost(given))
+            {
+                app.WaitFor(() => app.Top is ListViewDialog);
+                app.Run(() => AppHost.Call(app.Top, "ListViewItemActivated", null, EventArgs.Empty));
+                app.WaitFor(() => ProjectManager.Project != null && ProjectManager.Project.IsInitialized && ProjectManager.Project.TasksPage.Visible);
+                Assert.Equal(amp, app.Run(() => ProjectManager.Project.ProjectFileInfo.ProjectFile.FullName));
+            }
+            Assert.False(File.Exists(given));
+        }
+
+        [Fact]
         public void WithoutProjects_AProjectIsDownloadedFromTheServersCatalog()
         {
             AppHost.PrepareProjects(null);
