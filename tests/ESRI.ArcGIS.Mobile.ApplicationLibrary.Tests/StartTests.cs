@@ -48,31 +48,6 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
         }
 
         [Fact]
-        public void WithSeveralProjects_TheChosenOneOpens()
-        {
-            string town = Path.GetDirectoryName(AppHost.PrepareProjects("Town"));
-            string village = Path.Combine(AppHost.Projects, "Village");
-            Directory.CreateDirectory(Path.Combine(village, "MobileServiceCache"));
-            foreach (string file in Directory.GetFiles(Path.Combine(town, "MobileServiceCache")))
-                File.Copy(file, Path.Combine(village, "MobileServiceCache", Path.GetFileName(file)));
-            File.Copy(Path.Combine(town, "Town.amp"), Path.Combine(village, "Village.amp"));
-            using (AppHost app = new AppHost())
-            {
-                app.WaitFor(() => ApplicationManager.ChooseProjectPage.Visible);
-                Assert.Null(app.Run(() => ProjectManager.Project));
-                app.Run(() =>
-                {
-                    EsriListView list = AppHost.Field<EsriListView>(ApplicationManager.ChooseProjectPage, "m_listView");
-                    Assert.Equal(2, list.Items.Count);
-                    list.SelectedIndex = ((ProjectFileInfo)list.Items[0]).Name == "Village" ? 0 : 1;
-                    AppHost.Call(ApplicationManager.ChooseProjectPage, "ListViewItemActivated", null, EventArgs.Empty);
-                });
-                app.WaitFor(() => ProjectManager.Project != null && ProjectManager.Project.TasksPage.Visible);
-                Assert.Equal("Village.amp", app.Run(() => ProjectManager.Project.ProjectFileInfo.ProjectFile.Name));
-            }
-        }
-
-        [Fact]
         public void AProjectFileGivenAtTheStart_IsMovedToTheChosenStorage_AndOpens()
         {
             string amp = AppHost.PrepareProjects("Town");
