@@ -48,6 +48,8 @@ namespace ESRI.ArcGIS.REST.Tests
                 Get("Geometry/GeometryServer/project?inSR=4326&outSR=102113&geometries={\"geometryType\":\"esriGeometryCircle\",\"geometries\":[]}&f=json"));
             Assert.Contains("Invalid geometry format", Get("Geometry/GeometryServer/project?inSR=4326&outSR=102113&geometries=1,2,3&f=json"));
             Assert.Contains("Parameter 'inSR' is invalid", Get("Geometry/GeometryServer/project?inSR=4326.0&outSR=102113&geometries=1,2&f=json"));
+            Assert.Contains("\"The relation parameter has no nine-character intersection pattern: bogus\"]",
+                Get("Geometry/GeometryServer/relation?sr=4326&relation=esriSpatialRelRelation&relationParam=bogus&geometries1=" + Points + "&geometries2=" + Points + "&f=json"));
         }
 
         [Fact]
@@ -68,7 +70,10 @@ namespace ESRI.ArcGIS.REST.Tests
             Assert.True(Directory.Exists(Path.Combine(store.Folder, "directories/jobs", job.Substring(job.LastIndexOf('/') + 1).Split('?')[0])));
             string result = job.Replace("?", "/results/Output_Polygons?");
             Assert.Contains("\"rings\":[[[-117.0715669", host.Get(result + "&returnType=data").Body);
-            Assert.Contains("\"mapImage\":{\"href\":\"/output/_ags_map", host.Get(result).Body);
+            Assert.Contains("\"extent\":{\"xmin\":1,\"ymin\":2,", host.Get(result + "&bbox=1,2,3,4").Body);
+            string map = host.Get(result).Body;
+            Assert.Contains("\"mapImage\":{\"href\":\"/output/_ags_map", map);
+            Assert.Contains("\"extent\":{\"xmin\":-180,", map);
             Assert.Equal("image/png", host.Get(result.Replace("f=json", "f=image")).Headers["Content-Type"]);
             Assert.Contains("jobs/", RestTests.KmlOf(host.Get(job.Replace("?f=json", "/kml/job.kmz")).BodyBytes));
         }

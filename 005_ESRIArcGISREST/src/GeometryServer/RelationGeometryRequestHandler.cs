@@ -28,6 +28,8 @@ namespace ESRI.ArcGIS.REST.GeometryServer
       switch (Format)
       {
         case Constants.FORMAT_JSON:
+          // The relation is computed here, so that its error is in Errors when the formatter looks.
+          _ = OutRelation;
           return new RelationGeometryJsonFormatter(this);
         default:
           return new GeometryServerHtmlFormatter(this) { RestException = RestUtils.GetInvalidFormatException() };
@@ -66,6 +68,7 @@ namespace ESRI.ArcGIS.REST.GeometryServer
           catch (Exception ex)
           {
             Errors.Add(GetString("Rest_RelationGeomError"));
+            Errors.Add(ex.Message);
             Logger.Error(GetString("Rest_RelationGeomError"), ex);
           }
         }

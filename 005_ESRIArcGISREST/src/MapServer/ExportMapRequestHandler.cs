@@ -67,8 +67,8 @@ namespace ESRI.ArcGIS.REST.MapServer
         public ExportMapRequestHandler(GPParameterRequestHandler gpHandler)
             : base(gpHandler.Context, gpHandler.FolderName, gpHandler.ResultMapServerName)
         {
-            // initialize extent to initial extent of map
-            bbox = MapInfo.InitialExtent;
+            // initialize extent to a copy of the initial extent of map (a bbox edits it in place)
+            bbox = RestUtils.Copy(MapInfo.InitialExtent);
 
             foreach (string key in Context.Request.QueryString.AllKeys)
             {
