@@ -31,6 +31,7 @@ pid $run/nginx.pid;
 error_log $run/nginx-error.log;
 events { worker_connections 64; }
 http {
+  include /etc/nginx/mime.types;
   access_log $run/nginx-access.log;
   client_body_temp_path $run/temp/body;
   fastcgi_temp_path $run/temp/fastcgi;

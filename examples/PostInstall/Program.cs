@@ -27,6 +27,8 @@ namespace PostInstall
             IWPISilentConfig config = new WPISilentConfig();
             bool result = config.Configure(a[0], a[1], a[2], a[3], a[4], a[5], a[6]);
             Console.WriteLine("Configure: {0}", result);
+            if (!result)
+                return 1;
 
             string instance = Path.Combine(run, "wwwroot", a[1]);
             ServicesConfig services = ServicesConfig.LoadServicesConfig(Path.Combine(instance, "services", "services.config"));
