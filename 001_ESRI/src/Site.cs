@@ -30,14 +30,16 @@ public class Site : ISite
     public string Author { get; set; }
     public string ADFVersion { get; set; }
 
-    /// <summary>The application's URL: scheme://host[:port]/path.</summary>
+    /// <summary>The application's URL: scheme://host[:port]/path (the scheme may be stored as "http" or "http://",
+    /// the path with or without its leading "/").</summary>
     [ScriptIgnore]
     public string Url
     {
         get
         {
-            bool defaultPort = (Port == 80 && HttpScheme == "http") || (Port == 443 && HttpScheme == "https");
-            return string.Format("{0}://{1}{2}{3}", HttpScheme, Host, defaultPort ? "" : ":" + Port, Path);
+            string scheme = HttpScheme.Replace("://", "");
+            bool defaultPort = (Port == 80 && scheme == "http") || (Port == 443 && scheme == "https");
+            return string.Format("{0}://{1}{2}/{3}", scheme, Host, defaultPort ? "" : ":" + Port, Path.TrimStart('/'));
         }
     }
 

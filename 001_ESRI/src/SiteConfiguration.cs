@@ -65,9 +65,15 @@ public class SiteConfiguration
         return null;
     }
 
+    /// <summary>Adds the site; one whose ID is already listed (a copy of a listed site) gets an ID of its own.</summary>
     public static void AddSite(Site site)
     {
-        Change(sites => sites.Add(site));
+        Change(sites =>
+        {
+            if (sites.Exists(s => s.ID == site.ID))
+                site.ID = Guid.NewGuid().ToString("N");
+            sites.Add(site);
+        });
     }
 
     public static void UpdateSiteInfo(Site site)

@@ -173,6 +173,7 @@ namespace App_Code.Tests
             Assert.Contains("<%--MAP_ELEMENT_COMMENT<esri:Toc", app);
             Assert.Matches("<asp:MenuItem Text=\"Home\" NavigateUrl=\"http://example.com/\".*\\n<asp:MenuItem Text=\"Data\" NavigateUrl=\"http://example.com/data\"", app);
             Assert.Contains("<pages theme=\"Default\">", File.ReadAllText(Path.Combine(folder, "web.config")));
+            Assert.True(File.Exists(Path.Combine(folder, "App_Themes/Default/Default.css")));
 
             // Edit: the wizard reads the application back; the table of contents comes back and the title changes.
             string id = Regex.Match(File.ReadAllText(Path.Combine(manager.Host.PhysicalPath, "App_Data/Sites.xml")), "<ID>(\\w+)</ID>").Groups[1].Value;
@@ -190,12 +191,14 @@ namespace App_Code.Tests
 
             string manage = Applications + "ManageWebApplications.aspx";
             WebResponse list = manager.Get(manage);
+            Assert.Contains("href=\\\"http://localhost:8088/MyApp\\\"", Callback(manage, list.Body, "btnSwitchPageNumber", "pagenum=0"));
             string copied = Callback(manage, list.Body, "btnCopySite", "siteID=" + id + "&newname=MyCopy&pagenumber=0");
             Assert.True(copied.Contains("CopyWebApplication_OnSuccess"), copied);
             Assert.Contains("CopyWebApplication_OnError", Callback(manage, list.Body, "btnCopySite", "siteID=" + id + "&newname=MyCopy&pagenumber=0"));
             Assert.Contains("SiteManager.UpdateSiteDetails", Callback(manage, list.Body, "btnRenameSite", "siteID=" + id + "&newname=MyMap"));
-            Assert.True(Directory.Exists(Path.Combine(applications, "MyMap")) && Directory.Exists(Path.Combine(applications, "MyCopy")));
-            Callback(manage, list.Body, "btnDeleteSite", "siteID=" + id + "&pageNumber=0");
+            Assert.True(Directory.Exists(Path.Combine(applications, "MyMap")) && File.Exists(Path.Combine(applications, "MyCopy/App_Themes/Default/Default.css")));
+            // The copy is an application of its own: it stays listed when the original is deleted.
+            Assert.Contains("MyCopy", Callback(manage, list.Body, "btnDeleteSite", "siteID=" + id + "&pageNumber=0"));
             Assert.False(Directory.Exists(Path.Combine(applications, "MyMap")));
         }
 

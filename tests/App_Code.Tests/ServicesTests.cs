@@ -135,9 +135,18 @@ namespace App_Code.Tests
             manager.Get(Services + "OrganizeServices.aspx");
             WebResponse preview = manager.Get(Services + "preview.ashx?service=World&serviceType=MapServer&width=120&height=80");
             Assert.Equal("image/png", preview.Headers["Content-Type"]);
-            using (System.Drawing.Image image = System.Drawing.Image.FromStream(new MemoryStream(preview.BodyBytes)))
+            using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(new MemoryStream(preview.BodyBytes)))
+            {
                 Assert.Equal(new System.Drawing.Size(120, 80), image.Size);
+                // The map's features are drawn: some pixel is neither blank nor white.
+                bool drawn = false;
+                for (int x = 0; x < image.Width; x++)
+                    for (int y = 0; y < image.Height; y++)
+                        drawn |= image.GetPixel(x, y).A > 0 && image.GetPixel(x, y).ToArgb() != System.Drawing.Color.White.ToArgb();
+                Assert.True(drawn);
+            }
             Assert.EndsWith("images/no_preview.gif", manager.Get(Services + "preview.ashx?service=None&serviceType=MapServer").Headers["Location"]);
+            Assert.EndsWith("images/no_preview.gif", manager.Get(Services + "preview.ashx?service=Geometry&serviceType=GeometryServer").Headers["Location"]);
 
             string path = Services + "Settings.aspx";
             string page = manager.Get(path).Body;

@@ -31,8 +31,10 @@ namespace App_Web.Tests
             Assert.Contains(">Passwords dont match<", AddUser("carol", "carol.1", "carol.2", "carol@example.org", "Editors").Body);
             Assert.Contains(">Invalid email<", AddUser("carol", "carol.1", "carol.1", "not-an-address", "Editors").Body);
             Assert.Equal(302, AddUser("carol", "carol.1", "carol.1", "carol@example.org", "Editors").Status);
+            // A user without roles is made, then his e-mail changed, with no role added or removed.
             for (int i = 1; i <= 9; i++)
-                AddUser("page" + i, "page.1", "page.1", "page@example.org", "");
+                Assert.Equal(302, AddUser("page" + i, "page.1", "page.1", "page@example.org", "").Status);
+            Assert.Equal(302, site.Post("Modules/Security/User.aspx?User=page1", "txtEmail=page1%40example.org&listBox2Values=&listBox1Values=&btnOK=Update").Status);
 
             string found = site.Callback(Users, "userListView$cbtnSearch", "arg1=car&arg2=false");
             Assert.Contains("1 - 1 of 1", found);

@@ -414,7 +414,8 @@
                     addToRoles += ",";
                 addToRoles += role;
             }
-            string[] rolesToAdd = converter.ConvertFrom(addToRoles) as string[];
+            // Mono: StringArrayConverter.ConvertFrom("") gives [""] (the framework an empty array): no roles then.
+            string[] rolesToAdd = addToRoles.Length == 0 ? new string[0] : converter.ConvertFrom(addToRoles) as string[];
             if (rolesToAdd.Length > 0)
                 m_roleProvider.AddUsersToRoles(users, rolesToAdd);
 
@@ -437,7 +438,8 @@
                     removeFromRoles += ",";
                 removeFromRoles += role;
             }
-            string[] rolesFrom = converter.ConvertFrom(removeFromRoles) as string[];
+            // Mono: as above, no roles for "".
+            string[] rolesFrom = removeFromRoles.Length == 0 ? new string[0] : converter.ConvertFrom(removeFromRoles) as string[];
             if (rolesFrom.Length > 0)
                 m_roleProvider.RemoveUsersFromRoles(users, rolesFrom);
         }

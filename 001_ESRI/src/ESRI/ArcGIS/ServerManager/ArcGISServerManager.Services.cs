@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.Web.Script.Serialization;
+using ESRI.ArcGIS.ADF.ArcGISServer;
 using GisServer;
 
 namespace ESRI.ArcGIS.ServerManager
@@ -131,18 +132,23 @@ namespace ESRI.ArcGIS.ServerManager
             store.UpdateService(configuration);
         }
 
-        /// <summary>A PNG of the asked size: the stand-in server draws blank maps.</summary>
+        /// <summary>A map service's map at its full extent, drawn as a PNG of the asked size by the service's
+        /// export; null for a service that has no map.</summary>
         public byte[] GetPreviewImage(string serviceType, string serviceName, int height, int width)
         {
             if (Store.GetService(serviceName, serviceType) == null)
                 throw new ArgumentException("No such service: " + serviceName + "." + serviceType);
-            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(Math.Max(width, 1), Math.Max(height, 1)))
-            using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
+            if (serviceType != "MapServer")
+                return null;
+            using (MapServerProxy proxy = MapServerProxy.Create(_host, serviceName, null))
             {
-                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
-                    graphics.Clear(System.Drawing.Color.White);
-                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
-                return stream.ToArray();
+                MapDescription map = proxy.GetServerInfo(proxy.GetDefaultMapName()).DefaultMapDescription;
+                ImageDescription image = new ImageDescription
+                {
+                    ImageType = new ImageType { ImageFormat = esriImageFormat.esriImagePNG, ImageReturnType = esriImageReturnType.esriImageReturnMimeData },
+                    ImageDisplay = new ImageDisplay { ImageWidth = width, ImageHeight = height, ImageDPI = 96 }
+                };
+                return proxy.ExportMapImage(map, image).ImageData;
             }
         }
 

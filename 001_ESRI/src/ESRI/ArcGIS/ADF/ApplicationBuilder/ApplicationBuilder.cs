@@ -22,7 +22,8 @@ namespace ESRI.ArcGIS.ADF.ApplicationBuilder
             try
             {
                 Directory.CreateDirectory(newSitePhysicalPath);
-                IOHelper.CopyDirectoryContents(templatePhysDir, newSitePhysicalPath, true, true);
+                // The copy joins its folders to the destination by concatenation: it ends with a separator.
+                IOHelper.CopyDirectoryContents(templatePhysDir, newSitePhysicalPath + Path.DirectorySeparatorChar, true, true);
                 return true;
             }
             catch (Exception ex)
@@ -120,7 +121,7 @@ namespace ESRI.ArcGIS.ADF.ApplicationBuilder
                 return false;
             }
             Directory.CreateDirectory(newSitePhysPath);
-            IOHelper.CopyDirectoryContents(path, newSitePhysPath, true, true);
+            IOHelper.CopyDirectoryContents(path, newSitePhysPath + Path.DirectorySeparatorChar, true, true);
             return true;
         }
 
