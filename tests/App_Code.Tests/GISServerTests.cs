@@ -27,8 +27,8 @@ namespace App_Code.Tests
             string page = manager.Get(path).Body;
             Assert.Contains("HostMachinesUIManager.Machines = [{\\\"Name\\\":\\\"localhost\\\"", manager.Callback(path, page, "btnSwitchPageNumber", "pageNum=0"));
             string details = "&pageNum=0&description=Second host&name=";
-            Assert.Contains("OnHostMachineOperationFailure(\\u0027Host required", manager.Callback(path, page, "btnUpdateHostDetails", "isAdd=true&capacity=50" + details));
-            Assert.Contains("OnHostMachineOperationFailure(\\u0027Cannot add localhost", manager.Callback(path, page, "btnUpdateHostDetails", "isAdd=true&capacity=50" + details + "localhost"));
+            Assert.Contains("OnHostMachineOperationFailure(\\u0027Enter the name of the host machine.", manager.Callback(path, page, "btnUpdateHostDetails", "isAdd=true&capacity=50" + details));
+            Assert.Contains("OnHostMachineOperationFailure(\\u0027The GIS server machine is already in the list", manager.Callback(path, page, "btnUpdateHostDetails", "isAdd=true&capacity=50" + details + "localhost"));
             Assert.Contains("OnHostMachineOperationSuccess", manager.Callback(path, page, "btnUpdateHostDetails", "isAdd=true&capacity=50" + details + "gishost2"));
             manager.Callback(path, page, "btnUpdateHostDetails", "isAdd=false&capacity=-1" + details + "gishost2");
             Assert.Contains("<machine name=\"gishost2\" capacity=\"-1\" description=\"Second host\" />", StoreFile("machines.xml"));
@@ -50,7 +50,7 @@ namespace App_Code.Tests
             update = update.Replace("Second", "Edited");
             Assert.Contains("Edited", manager.Callback(path, page, "btnEditDirectoryDetails", update + "true"));
             // A directory that a service writes to stays.
-            Assert.Contains("ShowOperationError(\\u0027Dir in use", manager.Callback(path, page, "btnDeleteServerDirectories", "pageNum=0&dirtype=Output&names=directories/output"));
+            Assert.Contains("ShowOperationError(\\u0027This directory is in use", manager.Callback(path, page, "btnDeleteServerDirectories", "pageNum=0&dirtype=Output&names=directories/output"));
             manager.Callback(path, page, "btnDeleteServerDirectories", "pageNum=0&dirtype=Output&names=directories/output2");
             Assert.DoesNotContain("output2", StoreFile("directories.xml"));
         }

@@ -48,15 +48,15 @@ namespace App_Code.Tests
             Assert.Contains(">Samples</a>", page);
             Assert.Contains("WorldTiles", manager.Callback(path, page, "btnShowServicesInFolder", "foldername=Samples"));
 
-            Assert.Contains("DisplayFolderCreationError(\\u0027Invalid name message\\u0027", manager.Callback(path, page, "btnNewFolderOkCallback", "newfolder=bad:name"));
+            Assert.Contains("DisplayFolderCreationError(\\u0027A folder name cannot contain spaces", manager.Callback(path, page, "btnNewFolderOkCallback", "newfolder=bad:name"));
             Assert.Contains("FolderName\\\":\\\"Maps\\\"", manager.Callback(path, page, "btnNewFolderOkCallback", "newfolder=Maps"));
             Assert.Contains("The folder already exists: Maps", manager.Callback(path, page, "btnNewFolderOkCallback", "newfolder=Maps"));
             Assert.DoesNotContain("FolderName\\\":\\\"Maps\\\"", manager.Callback(path, page, "btnDeleteCurrentSelectedFolder", "foldername=Maps"));
 
             string command = "foldername=&pagenumber=0&names=World_MapServer&operation=";
-            Assert.Contains("Service status stopped", manager.Callback(path, page, "btnExecuteCommandOnServices", command + "stop"));
+            Assert.Contains("ServiceStatus_World_MapServer_1\\\"\\u003eStopped\\u003c", manager.Callback(path, page, "btnExecuteCommandOnServices", command + "stop"));
             Assert.Contains("status=\"Stopped\"", StoreFile("services/World.MapServer.xml"));
-            Assert.Contains("Service status started", manager.Callback(path, page, "btnExecuteCommandOnServices", command + "start"));
+            Assert.Contains("ServiceStatus_World_MapServer_1\\\"\\u003eStarted\\u003c", manager.Callback(path, page, "btnExecuteCommandOnServices", command + "start"));
             Assert.Contains("status=\"Started\"", StoreFile("services/World.MapServer.xml"));
             Assert.DoesNotContain("ServiceName_World_MapServer", manager.Callback(path, page, "btnExecuteCommandOnServices", command + "delete"));
             Assert.False(File.Exists(Path.Combine(manager.Store.Folder, "services/World.MapServer.xml")));
@@ -67,9 +67,9 @@ namespace App_Code.Tests
         {
             string path = Services + "ServiceWizard.aspx";
             string page = manager.Get(path).Body;
-            Assert.Contains("DisplayServiceNameError(\\u0027Name required", manager.Callback(path, page, "btnValidateServiceName", "name="));
-            Assert.Contains("DisplayServiceNameError(\\u0027Invalid service name", manager.Callback(path, page, "btnValidateServiceName", "name=bad name"));
-            Assert.Contains("DisplayServiceNameError(\\u0027Service resource err", manager.Callback(path, page, "btnValidateServiceName", "name=World"));
+            Assert.Contains("DisplayServiceNameError(\\u0027Enter a name.", manager.Callback(path, page, "btnValidateServiceName", "name="));
+            Assert.Contains("DisplayServiceNameError(\\u0027A service name may contain only letters, digits and underscores", manager.Callback(path, page, "btnValidateServiceName", "name=bad name"));
+            Assert.Contains("DisplayServiceNameError(\\u0027A service with this name already exists in the folder.", manager.Callback(path, page, "btnValidateServiceName", "name=World"));
             Assert.Contains("GoToNextStepWithDelay", manager.Callback(path, page, "btnValidateServiceName", "name=Samples/NewMap"));
             string document = Path.Combine(manager.Store.Folder, "input", "World.mxd");
             Assert.Contains("ValidationError(DisplayResourcePathError)", manager.Callback(path, page, "btnValidateResourceBeforeNext",
@@ -118,7 +118,7 @@ namespace App_Code.Tests
             string page = manager.Get(path).Body;
             string document = Uri.EscapeDataString(Path.Combine(manager.Store.Folder, "input", "World.mxd"));
             string resource = "path=" + document + "&folder=Samples&isNewFolder=false&isRDS=false&isToolbox=false&serviceJSON=&name=";
-            Assert.Contains("DisplayResourceError(\\u0027Service resource err", manager.Callback(path, page, "PublishWizard$btnValidateGISResource", resource + "WorldTiles"));
+            Assert.Contains("DisplayResourceError(\\u0027A service with this name already exists in the folder.", manager.Callback(path, page, "PublishWizard$btnValidateGISResource", resource + "WorldTiles"));
             string validated = manager.Callback(path, page, "PublishWizard$btnValidateGISResource", resource + "Published");
             string service = Regex.Match(Regex.Unescape(validated), "OnValidationSuccess\\('MapServer',(\\{.*\\}), '").Groups[1].Value;
             Assert.Contains("OnSuccessfulPublish", manager.Callback(path, page, "PublishWizard$btnFinishWizard", "path=" + document +

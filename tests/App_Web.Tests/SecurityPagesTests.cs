@@ -28,8 +28,8 @@ namespace App_Web.Tests
         [Fact]
         public void UsersAreAddedFoundPagedEditedAndDeleted()
         {
-            Assert.Contains(">Passwords dont match<", AddUser("carol", "carol.1", "carol.2", "carol@example.org", "Editors").Body);
-            Assert.Contains(">Invalid email<", AddUser("carol", "carol.1", "carol.1", "not-an-address", "Editors").Body);
+            Assert.Contains(">The passwords do not match.<", AddUser("carol", "carol.1", "carol.2", "carol@example.org", "Editors").Body);
+            Assert.Contains(">Enter a valid e-mail address.<", AddUser("carol", "carol.1", "carol.1", "not-an-address", "Editors").Body);
             Assert.Equal(302, AddUser("carol", "carol.1", "carol.1", "carol@example.org", "Editors").Status);
             for (int i = 1; i <= 9; i++)
                 AddUser("page" + i, "page.1", "page.1", "page@example.org", "");
@@ -58,11 +58,11 @@ namespace App_Web.Tests
         [Fact]
         public void UserIsLockedOutAfterWrongPasswords()
         {
-            Assert.Contains("User unlocked", site.Get("Modules/Security/User.aspx?User=analyst"));
+            Assert.Contains(">Not locked<", site.Get("Modules/Security/User.aspx?User=analyst"));
             for (int i = 0; i < 5; i++)
                 Assert.False((bool)site.Host.Run("/", typeof(SecurityPagesTests), "LogOn", "analyst", "wrong"));
             Assert.False((bool)site.Host.Run("/", typeof(SecurityPagesTests), "LogOn", "analyst", "analyst.1"));
-            Assert.Contains("User locked", site.Get("Modules/Security/User.aspx?User=analyst"));
+            Assert.Contains(">Locked<", site.Get("Modules/Security/User.aspx?User=analyst"));
         }
 
         /// <summary>The user page's list of the user's roles holds Surveyors.</summary>
@@ -84,9 +84,9 @@ namespace App_Web.Tests
         [Fact]
         public void SecurityIsEnabledAndTheTokenServiceFollowsTheTokenSettings()
         {
-            Assert.Contains("Service security disabled", site.Get(Settings));
+            Assert.Contains(">Security is not enabled.<", site.Get(Settings));
             site.Callback(Settings, "SecuritySettings1$EnableSecurity1$btnOk", "");
-            Assert.Contains("Service security enabled", site.Get(Settings));
+            Assert.Contains(">Security is enabled.<", site.Get(Settings));
 
             string saved = site.Callback(Settings, "SecuritySettings1$TokenSettings1$btnSaveTokenSettings", "shorttokentime=7&longtokentime=1&tokenkey=TestSharedKey");
             Assert.Contains("hideTokenSettingsModalDialog('')", saved);

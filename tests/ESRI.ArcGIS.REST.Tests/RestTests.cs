@@ -119,7 +119,7 @@ namespace ESRI.ArcGIS.REST.Tests
             WebResponse login = host.Post("/rest/admin/login", "username=gisadmin&password=gisadmin.1");
             string cookie = "Cookie: " + login.Headers["Set-Cookie"].Split(';')[0];
             Assert.Contains("/rest/admin/cache", host.Get("/rest/admin", cookie).Body);
-            Assert.Contains("Cache cleared", host.Get("/rest/admin/cache/clear", cookie).Body);
+            Assert.Contains("The cache was cleared.", host.Get("/rest/admin/cache/clear", cookie).Body);
 
             string config = Path.Combine(host.PhysicalPath, "rest.config");
             host.Get("/rest/admin/cache/policy?mode=periodic&delay=30", cookie);

@@ -46,7 +46,7 @@ namespace ESRI.ArcGIS.REST.Tests
         {
             Assert.Contains("Invalid geometry type: esriGeometryCircle",
                 Get("Geometry/GeometryServer/project?inSR=4326&outSR=102113&geometries={\"geometryType\":\"esriGeometryCircle\",\"geometries\":[]}&f=json"));
-            Assert.Contains("Invalid geometry format", Get("Geometry/GeometryServer/project?inSR=4326&outSR=102113&geometries=1,2,3&f=json"));
+            Assert.Contains("The geometry is not in a valid format.", Get("Geometry/GeometryServer/project?inSR=4326&outSR=102113&geometries=1,2,3&f=json"));
             Assert.Contains("Parameter 'inSR' is invalid", Get("Geometry/GeometryServer/project?inSR=4326.0&outSR=102113&geometries=1,2&f=json"));
         }
 
@@ -79,7 +79,7 @@ namespace ESRI.ArcGIS.REST.Tests
             string found = Get("Samples/Addresses/GeocodeServer/findAddressCandidates?Address=380+New+York+Street&City=Redlands&outFields=Zip&f=json");
             Assert.Equal("{\"candidates\":[{\"address\":\"380 New York St, Redlands, 92373\",\"location\":{\"x\":-117.1956,\"y\":34.0572," +
                 "\"spatialReference\":{\"wkid\":4326}},\"score\":80,\"attributes\":{\"Zip\":\"92373\"}}]}", found);
-            Assert.Contains("Required field req: Street", Get("Samples/Addresses/GeocodeServer/findAddressCandidates?City=Redlands&f=json"));
+            Assert.Contains("The field Street is required.", Get("Samples/Addresses/GeocodeServer/findAddressCandidates?City=Redlands&f=json"));
             Assert.Contains("\"Address\":\"1 Kenyatta Avenue\"", Get("Samples/Addresses/GeocodeServer/reverseGeocode?location=36.82,-1.29&distance=1000&f=json"));
         }
 
@@ -120,7 +120,7 @@ namespace ESRI.ArcGIS.REST.Tests
             Assert.Contains("[-117.18,34.05],[-117.18,34.07]", route);
             string blocked = Get("Samples/Network/NAServer/Route/solve?stops=-117.219,34.0503;-117.1602,34.06&barriers=-117.19,34.05&f=json");
             Assert.Contains("[-117.2,34.05],[-117.2,34.07]", blocked);
-            Assert.Contains("Solve operation not supported", Get("Samples/Network/NAServer/ClosestFacility/solve?stops=-117.219,34.0503&f=json"));
+            Assert.Contains("This layer does not support the solve operation.", Get("Samples/Network/NAServer/ClosestFacility/solve?stops=-117.219,34.0503&f=json"));
         }
     }
 }
