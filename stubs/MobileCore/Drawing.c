@@ -852,6 +852,8 @@ static int map_set_extent(Map *map, const Env *env)
     map->cx = cx;
     map->cy = cy;
     map->resolution = resolution;
+    if (changed)
+        map->renderStatus = 0;
     return changed;
 }
 
@@ -901,7 +903,15 @@ uint8_t Map_SetSize(Map *map, const Sz *size)
 }
 
 void Map_QuerySize(Map *map, Sz *size) { size->w = map->width; size->h = map->height; }
-void Map_Clear(Map *map) { RGBImage_FillColor(map->image, &map->background, NULL); }
+/* blanks the map picture; the labels and graphics image drawn over the old picture goes with it */
+void Map_Clear(Map *map)
+{
+    core_lock();
+    RGBImage_FillColor(map->image, &map->background, NULL);
+    image_release(map->extended);
+    map->extended = NULL;
+    core_unlock();
+}
 
 uint8_t Map_SetExtendedImage(Map *map, Image *image)
 {
@@ -990,10 +1000,11 @@ void Map_SetScale(Map *map, const double *scale)
 {
     if (*scale > 0 && map->inchesPerUnit > 0)
         map->resolution = *scale / (map->inchesPerUnit * GetDPI());
+    map->renderStatus = 0;
 }
 
 void Map_QueryScale(Map *map, double *scale) { *scale = map->resolution * map->inchesPerUnit * GetDPI(); }
-void Map_SetRotationAngle(Map *map, const double *angle) { map->angle = *angle; }
+void Map_SetRotationAngle(Map *map, const double *angle) { map->angle = *angle; map->renderStatus = 0; }
 void Map_QueryRotationAngle(Map *map, double *angle) { *angle = map->angle; }
 void Map_SetOptimizedRedraw(Map *map, int optimized) { map->optimized = (uint8_t)optimized; }
 uint8_t Map_GetOptimizedRedraw(Map *map) { return map->optimized; }
@@ -1007,6 +1018,7 @@ uint8_t Map_Pan(Map *map, int dx, int dy)
     rotate(map->angle, &x, &y);
     map->cx += x * map->resolution;
     map->cy += y * map->resolution;
+    map->renderStatus = 0;
     return 1;
 }
 

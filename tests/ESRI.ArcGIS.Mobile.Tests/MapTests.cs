@@ -5,6 +5,7 @@ using System.IO;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Mobile;
 using ESRI.ArcGIS.Mobile.Geometries;
+using ESRI.ArcGIS.Mobile.Gps;
 using ESRI.ArcGIS.Mobile.MapActions;
 using ESRI.ArcGIS.Mobile.MobileServices;
 using ESRI.ArcGIS.Mobile.Sketch;
@@ -61,6 +62,30 @@ public class MapTests : IDisposable
 
     private sealed class TestMap : Map
     {
+        private bool m_drawing;
+
+        public TestMap()
+        {
+            LayersDrawingStarted += delegate { m_drawing = true; };
+            LayersDrawingCompleted += delegate { m_drawing = false; };
+        }
+
+        /// <summary>Paints the map as its window does, once more when a drawing thread has drawn the layers.</summary>
+        public Bitmap Picture()
+        {
+            if (!IsHandleCreated)
+                CreateHandle(); // the drawing thread posts its progress to the window
+            Bitmap picture = new Bitmap(Width, Height);
+            using (Graphics graphics = Graphics.FromImage(picture))
+            {
+                OnPaint(new PaintEventArgs(graphics, ClientRectangle));
+                for (int i = 0; i < 250 && m_drawing; i++)
+                    Wait(20);
+                OnPaint(new PaintEventArgs(graphics, ClientRectangle));
+            }
+            return picture;
+        }
+
         public void Click(int x, int y)
         {
             Drag(x, y, x, y);
@@ -116,6 +141,57 @@ public class MapTests : IDisposable
         Assert.Equal(3000, m_map.GetRotatedExtent().Width, 6);
         Assert.Equal(new System.Drawing.Point(10, 20), m_map.ToClient(m_map.ToMap(10, 20)));
         Assert.Equal(461000 - 150 * 10, m_map.ToMap(200, 0).X, 6);
+    }
+
+    /// <summary>Lets the map's thread and the GPS connection's post to the map.</summary>
+    private static void Wait(int milliseconds)
+    {
+        System.Threading.Thread.Sleep(milliseconds);
+        Application.DoEvents();
+    }
+
+    /// <summary>The GPS display pans the map along the sample track (east, course 90, to 461800, 4980750): the map
+    /// draws its layers at the new extent, where the road ends at x 462000, and the arrow points east.</summary>
+    [Fact]
+    public void GpsDisplayPansTheMapThatDrawsItsLayersAgain()
+    {
+        m_map.SetExtent(Extent(460000, 4980000, 461000, 4980750));
+        m_map.Picture().Dispose();
+        using (FileGpsConnection gps = new FileGpsConnection())
+        using (GpsDisplay display = new GpsDisplay())
+        {
+            gps.FileName = "SampleTrack.nmea";
+            gps.ReadInterval = 1;
+            display.GpsConnection = gps;
+            display.Map = m_map;
+            gps.Open();
+            for (int i = 0; i < 250 && (display.Position == null || display.Position.X < 461800); i++)
+                Wait(20);
+            Assert.Equal(461300, m_map.GetExtent().MinX, 0);
+            using (Bitmap picture = m_map.Picture())
+            {
+                Assert.True(picture.GetPixel(270, 150).R < 128, "road");
+                Assert.True(picture.GetPixel(300, 150).R > 200, "beyond the road");
+                Color tip = picture.GetPixel(206, 150), tail = picture.GetPixel(194, 150);
+                Assert.True(tip.R > 200 && tip.G < 100, "tip " + tip);
+                Assert.True(tail.R < 128, "tail " + tail);
+            }
+        }
+    }
+
+    /// <summary>With threaded drawing, a map panned by a map action draws its layers at the new extent.</summary>
+    [Fact]
+    public void ThreadedMapDrawsItsLayersAtTheExtentAMapActionSets()
+    {
+        m_map.UseThreadedDrawing = true;
+        Assert.True(m_map.Picture().GetPixel(200, 50).R < 128, "First Avenue");
+        m_map.CurrentMapAction = new PanMapAction();
+        m_map.Drag(200, 150, 100, 150);
+        using (Bitmap picture = m_map.Picture())
+        {
+            Assert.True(picture.GetPixel(100, 50).R < 128, "First Avenue panned");
+            Assert.True(picture.GetPixel(200, 50).R > 200, "parcel");
+        }
     }
 
     [Fact]

@@ -259,7 +259,7 @@ namespace ESRI.ArcGIS.Mobile.Gps
             }
             if (!double.IsNaN(m_course) && m_speed >= m_courseSpeedThreshold)
             {
-                m_arrowSymbol.Angle = m_course - m_map.RotationAngle;
+                m_arrowSymbol.Angle = -(m_course + m_map.RotationAngle);
                 m_arrowSymbol.DrawPoint(display, m_position);
             }
             else
