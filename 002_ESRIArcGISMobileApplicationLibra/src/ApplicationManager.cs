@@ -216,10 +216,9 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
         private static void ApplicationThreadException(object sender, ThreadExceptionEventArgs e)
         {
             Console.Error.WriteLine(e.Exception);
-            using (ErrorPage errorPage = new ErrorPage(e.Exception))
-            {
-                errorPage.ShowDialog();
-            }
+            // Mono: Application.Exit inside a dialog's message loop closes the windows but leaves
+            // the application's loop running, so the page is shown in that loop, not as a dialog.
+            new ErrorPage(e.Exception).Show();
         }
     }
 }

@@ -55,6 +55,9 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
         #endregion
 
         private bool m_alwaysShowSecondaryItems;
+        // Whether the selected row was last painted highlighted (expanded), and whether a tap is being placed.
+        private bool m_paintedHighlight;
+        private bool m_placingTap;
         private EventHandler m_ItemActivated;
         private EventHandler m_SelectedIndexChanged;
         /// <summary>
@@ -97,7 +100,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
         {
             // The selected row is highlighted and expanded while the control has focus, or at all
             // times when HideSelection is false.
-            get { return Focused || !HideSelection; }
+            get { return m_placingTap ? m_paintedHighlight : Focused || !HideSelection; }
         }
 
         /// <summary>
@@ -608,6 +611,10 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 
         private void DataSourceListChanged(object sender, System.ComponentModel.ListChangedEventArgs e)
         {
+            // Mono: the binding source raises ListChanged while its events are stopped, when Bind gives it a new data
+            // source: the rows of the new list would be painted with the old list's descriptor. Bind refreshes itself.
+            if (!m_bindingSource.RaiseListChangedEvents)
+                return;
             // redraw just the one item if possible, otherwise call Refresh
             if (e.ListChangedType == System.ComponentModel.ListChangedType.ItemChanged)
             {
@@ -1079,8 +1086,11 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             base.OnMouseDown(e);
 
             // A tap below the rows gives -1, which clears the selection, and no activation
-            // follows.
+            // follows. The focus (given above, or by Mono before OnMouseDown) expands the selected
+            // row: the tapped row is found among the rows as they were painted.
+            m_placingTap = true;
             int index = GetItemIndexAtCoordinate(e.Y);
+            m_placingTap = false;
             this.SelectedIndex = index;
             EnsureVisible(this.SelectedIndex);
             // The new selection is painted before ItemActivated handlers run, since they may open
@@ -1148,6 +1158,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 
                 return;
             }
+            m_paintedHighlight = ShouldHighlightSelectedItem;
             Graphics g = Graphics.FromImage(this.OffScreenBitmap);
             g.FillRectangle(BackgroundBrush, ClientRectangle);
 

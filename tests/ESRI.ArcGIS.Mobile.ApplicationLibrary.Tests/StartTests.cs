@@ -21,8 +21,21 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                 Assert.Equal(4, app.Run(() => ProjectManager.Project.Tasks.Count));
                 Assert.Equal("Hydrants", app.Run(() => ProjectManager.Project.MapPage.Map.MapLayers[0].Name));
 
-                // About, from the task list's menu: the product and its version.
+                // A tap on the task list as the start draws it (the list without the focus, the first task selected but
+                // not expanded) opens the task of the tapped row: the third, the work list.
                 TasksPage tasks = app.Run(() => ProjectManager.Project.TasksPage);
+                app.Run(() =>
+                {
+                    EsriListView list = AppHost.Field<EsriListView>(tasks, "ListView");
+                    int row = list.Font.Height + 2 * list.UsableVerticleSpace;
+                    IntPtr point = (IntPtr)((2 * row + row / 2) << 16 | 50);
+                    AppHost.Call(list, "WndProc", System.Windows.Forms.Message.Create(list.Handle, 0x201, (IntPtr)1, point));
+                    AppHost.Call(list, "WndProc", System.Windows.Forms.Message.Create(list.Handle, 0x202, IntPtr.Zero, point));
+                });
+                Assert.IsType<Editor.FeatureListPage>(app.Top);
+                app.Run(() => Flow.GoBack());
+
+                // About, from the task list's menu: the product and its version.
                 app.Run(() => AppHost.Call(tasks, "AboutMenuItem_Click", null, EventArgs.Empty));
                 Assert.Contains("[Mobile field application 9.3.0.0]", app.Run(() => AppHost.Texts(app.Top)));
                 app.Run(() => AppHost.Call(app.Top, "LeftSoftKeyClick", null, EventArgs.Empty));

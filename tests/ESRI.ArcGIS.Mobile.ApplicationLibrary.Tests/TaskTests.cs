@@ -113,6 +113,29 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
         }
 
         [Fact]
+        public void MapPage_ZoomInOrOut_ThenATapZoomsAroundTheTappedPoint()
+        {
+            MapPage page = ProjectManager.Project.MapPage;
+            app.Run(() => Flow.GoForward(page));
+            app.Run(() => AppHost.Field<MenuItem>(page, "ZoomFullExtentMenuItem").PerformClick());
+            double fullScale = app.Run(() => Map.Scale);
+            foreach (string zoom in new[] { "ZoomInMenuItem", "ZoomOutMenuItem" })
+            {
+                double scale = app.Run(() => Map.Scale);
+                Envelope extent = app.Run(() =>
+                {
+                    AppHost.Field<MenuItem>(page, zoom).PerformClick();
+                    Tap(460600, 4980600);
+                    return Map.GetExtent();
+                });
+                Assert.Equal(zoom == "ZoomInMenuItem" ? scale / 2 : scale * 2, app.Run(() => Map.Scale), 3);
+                Assert.InRange(extent.XCenter, 460600 - extent.Width / 50, 460600 + extent.Width / 50);
+                Assert.InRange(extent.YCenter, 4980600 - extent.Height / 50, 4980600 + extent.Height / 50);
+            }
+            Assert.Equal(fullScale, app.Run(() => Map.Scale), 3);
+        }
+
+        [Fact]
         public void Identify_ListsTheFeaturesAtAPoint_ShowsAttributes_AndAddsToTheWorkList()
         {
             app.Run(() => Flow.GoForward(ProjectManager.Project.MapPage));

@@ -139,7 +139,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     Assert.Equal(4, app.Run(() => Cities.GetFeatureCount()));
                     Assert.Equal(2, app.Run(() => ProjectManager.Project.FindFeatureLayer("Countries").GetFeatureCount()));
 
-                    // Search, from the project's task list: the cities named Paris.
+                    // Search, from the project's task list: the cities with an "a", then (a second search) those named Paris.
                     app.Run(() => Flow.GoBack(ProjectManager.Project.TasksPage));
                     app.WaitFor(() => ProjectManager.Project.TasksPage.Visible);
                     app.Run(() =>
@@ -151,9 +151,15 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                                 continue;
                             search.SearchFeaturesPage.SetupSearch(Cities, null);
                             Flow.GoForward(search.SearchFeaturesPage);
-                            AppHost.Field<EsriTextBox>(search.SearchFeaturesPage, "SearchText").Text = "Paris";
+                            AppHost.Field<EsriTextBox>(search.SearchFeaturesPage, "SearchText").Text = "a";
                             AppHost.Call(search.SearchFeaturesPage, "FindClick", null, EventArgs.Empty);
                         }
+                    });
+                    Assert.Contains("[3 features found]", app.Run(() => AppHost.Texts(app.Top)));
+                    app.Run(() =>
+                    {
+                        AppHost.Field<EsriTextBox>(app.Top, "SearchText").Text = "Paris";
+                        AppHost.Call(app.Top, "FindClick", null, EventArgs.Empty);
                     });
                     Assert.Contains("[1 features found]", app.Run(() => AppHost.Texts(app.Top)));
 
@@ -176,6 +182,18 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     Assert.Equal(4, app.Run(() => Cities.GetFeatureCount()));
                     Fill(app, Collect(app), "Testville", "1234", save => app.Run(save));
                     Assert.Equal(5, app.Run(() => Cities.GetFeatureCount()));
+                    // View collected features (from the collect page): the new city and the edited Paris; the new one opens.
+                    app.Run(() => AppHost.Call(app.Top, "ViewCollectedFeaturesMenuItemClick", null, EventArgs.Empty));
+                    Assert.Contains("[2 features collected]", app.Run(() => AppHost.Texts(app.Top)));
+                    app.Run(() =>
+                    {
+                        EsriListView collected = AppHost.Field<EsriListView>(app.Top, "ListView");
+                        for (int i = 0; i < collected.Items.Count; i++)
+                            if (((Feature)collected.Items[i]).DisplayName == "Testville")
+                                collected.SelectedIndex = i;
+                        AppHost.Call(app.Top, "ListViewItemActivated", null, EventArgs.Empty);
+                    });
+                    Assert.Contains("[Testville]", app.Run(() => AppHost.Texts(app.Top)));
                     // Collect with the GPS (the recorded track, in Redlands): the averaged position is the city's.
                     app.Run(() => Assert.True(GpsStatusPage.StartGps(true)));
                     Fill(app, Collect(app), "Gpsville", "10", save => app.Run(save));

@@ -85,12 +85,15 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
 
              foreach (FeatureLayer layer in ProjectManager.Project.EnumerateFeatureLayers())
              {
-                 // Only rows in the Modified edit state are loaded; rows in other states never
-                 // appear in this list.
-                 DataTable table = layer.GetDataTable(null, EditState.Modified, null);
-                 foreach (FeatureDataRow row in table.Rows)
+                 // The collected (added) and the edited (modified) rows are loaded; rows in other
+                 // states never appear in this list.
+                 foreach (EditState state in new EditState[] { EditState.Added, EditState.Modified })
                  {
-                     m_featureCollection.Add(new Feature(row));
+                     DataTable table = layer.GetDataTable(null, state, null);
+                     foreach (FeatureDataRow row in table.Rows)
+                     {
+                         m_featureCollection.Add(new Feature(row));
+                     }
                  }
 
                  // The view is rebuilt and rebound on every layer pass. The one left bound wraps

@@ -75,10 +75,16 @@ namespace ESRI.ArcGIS.Mobile.MapActions
 				!ActionInProgress)
 				return;
 
-			// A click without a drag leaves the extent unchanged.
+			// A tap without a drag zooms out two times around the tapped point.
 			if (m_anchor != m_last)
 			{
 				Map.SetExtent(GetZoomOutExtent());
+			}
+			else
+			{
+				Envelope extent = Map.GetExtent().Resize(2);
+				extent.CenterAt(e.MapCoordinate.X, e.MapCoordinate.Y);
+				Map.SetExtent(extent);
 			}
 			Map.SuspendDrawing = false;
 			ActionInProgress = false;

@@ -7,7 +7,8 @@ using Envelope = ESRI.ArcGIS.Mobile.Geometries.Envelope;
 namespace ESRI.ArcGIS.Mobile.MapActions
 {
     /// <summary>
-    /// Dragging a box zooms the map to that box; a click without a drag leaves the extent unchanged.
+    /// Dragging a box zooms the map to that box; a tap without a drag zooms in two times around the
+    /// tapped point.
     /// </summary>
     [DesignerCategory("Code")]
     public class ZoomInMapAction : MapAction
@@ -84,6 +85,12 @@ namespace ESRI.ArcGIS.Mobile.MapActions
                 return;
             if (m_anchor != m_last)
                 Map.SetExtent(Map.ToMap(new Rectangle(Box.X, Box.Y, Box.Width + 1, Box.Height + 1)));
+            else
+            {
+                Envelope extent = Map.GetExtent().Resize(0.5);
+                extent.CenterAt(e.MapCoordinate.X, e.MapCoordinate.Y);
+                Map.SetExtent(extent);
+            }
             Map.SuspendDrawing = false;
             ActionInProgress = false;
             OnStatusChanged(Completed);

@@ -8,8 +8,9 @@ namespace ESRI.ArcGIS.Mobile.Native
     /// <summary>
     /// Abstract holder of static device queries and of the few window-system calls the SDK makes,
     /// so it cannot be instantiated itself. This build runs on a desktop: the device flags describe
-    /// a desktop, a window's device context comes from System.Drawing, and BitBlt copies between
-    /// device contexts through the native core (mapped in the assembly's .config).
+    /// a desktop whose mouse is the stylus of a touch screen, a window's device context comes from
+    /// System.Drawing, and BitBlt copies between device contexts through the native core (mapped in
+    /// the assembly's .config).
     /// </summary>
     public abstract class WindowsApi
     {
@@ -48,7 +49,7 @@ namespace ESRI.ArcGIS.Mobile.Native
 
         public static bool IsTouchScreen
         {
-            get { return false; }
+            get { return true; }
         }
 
         /// <summary>
