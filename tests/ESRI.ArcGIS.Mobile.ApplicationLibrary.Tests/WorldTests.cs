@@ -84,8 +84,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
             return app.Top;
         }
 
-        /// <summary>Types the name and population into the attributes page and saves it (its Save; Cancel when Save refuses).</summary>
-        private static void Fill(AppHost app, Form page, string name, string population, Action<Action> save)
+        /// <summary>Types the name and population into the attributes page and returns its Save.</summary>
+        private static Action Fill(AppHost app, Form page, string name, string population)
         {
             app.Run(() =>
             {
@@ -96,9 +96,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                         box.Text = box.Mode == EsriTextBoxMode.Numeric ? population : name;
                 }
             });
-            save(() => AppHost.Call(page, "LeftSoftKeyClick", null, EventArgs.Empty));
-            if (app.Run(() => page.Visible))
-                app.Run(() => AppHost.Call(page, "RightSoftKey_Click", null, EventArgs.Empty));
+            return () => AppHost.Call(page, "LeftSoftKeyClick", null, EventArgs.Empty);
         }
 
         /// <summary>Picks the area on the Get Data area page: 0 the entire map, 2 a location chosen on the map.</summary>
@@ -171,17 +169,20 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                         AppHost.Call(results, "AddSelectedItemMenuItemClick", null, EventArgs.Empty);
                         AppHost.Call(results, "EditAttributesMenuItemClick", null, EventArgs.Empty);
                     });
-                    Fill(app, app.Top, "Paris", "2200000", save => app.Run(save));
+                    app.Run(Fill(app, app.Top, "Paris", "2200000"));
                     Assert.Equal(2200000, app.Run(() => Cities.GetDataTable(new QueryFilter("NAME = 'Paris'", true)).Rows[0]["POP"]));
 
-                    // Collect: a population out of the layer's domain is refused (and the edit cancelled), a valid city is kept.
-                    string message = null;
-                    Fill(app, Collect(app), "Nowhere", "200000000", save => message = MessageOf(app, save));
-                    // The layer's range domain marks the row, and Save keeps the page open with the cache's refusal.
-                    Assert.StartsWith("Error updating cache.", message);
-                    Assert.Equal(4, app.Run(() => Cities.GetFeatureCount()));
-                    Fill(app, Collect(app), "Testville", "1234", save => app.Run(save));
-                    Assert.Equal(5, app.Run(() => Cities.GetFeatureCount()));
+                    // Collect: Population cleared, then out of its domain: Save warns with the range and the page stays;
+                    // then a valid city is kept.
+                    Form page = Collect(app);
+                    foreach (string population in new[] { "", "150000000" })
+                    {
+                        Assert.Equal("Enter a value between 0 and 100000000.", MessageOf(app, Fill(app, page, "Testville", population)));
+                        Assert.True(app.Run(() => page.Visible));
+                        Assert.Equal(4, app.Run(() => Cities.GetFeatureCount()));
+                    }
+                    app.Run(Fill(app, page, "Testville", "2800000"));
+                    Assert.Equal(2800000, app.Run(() => Cities.GetDataTable(new QueryFilter("NAME = 'Testville'", true)).Rows[0]["POP"]));
                     // View collected features (from the collect page): the new city and the edited Paris; the new one opens.
                     app.Run(() => AppHost.Call(app.Top, "ViewCollectedFeaturesMenuItemClick", null, EventArgs.Empty));
                     Assert.Contains("[2 features collected]", app.Run(() => AppHost.Texts(app.Top)));
@@ -196,7 +197,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     Assert.Contains("[Testville]", app.Run(() => AppHost.Texts(app.Top)));
                     // Collect with the GPS (the recorded track, in Redlands): the averaged position is the city's.
                     app.Run(() => Assert.True(GpsStatusPage.StartGps(true)));
-                    Fill(app, Collect(app), "Gpsville", "10", save => app.Run(save));
+                    app.Run(Fill(app, Collect(app), "Gpsville", "10"));
                     app.Run(() => GpsStatusPage.StopGps());
                     Point gpsville = app.Run(() => (Point)Cities.GetDataTable(new QueryFilter("NAME = 'Gpsville'", true)).Rows[0]["Shape"]);
                     Assert.InRange(gpsville.Coordinate.X, -117.3, -117.1);

@@ -403,6 +403,12 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
                 {
                     bnd.DataSourceNullValue = DBNull.Value;
                 }
+                // Mono: a binding that formats keeps a text that is no number yet (empty, "-") from
+                // throwing out of TextChanged; and the box keeps what was typed, as the row's column
+                // check would otherwise write the row's previous value back, so it is filled once here.
+                bnd.FormattingEnabled = true;
+                bnd.ControlUpdateMode = ControlUpdateMode.Never;
+                textBox.Text = m_featureDataRow[dc].ToString();
                 textBox.DataBindings.Add(bnd);
                 control = textBox;
             }
