@@ -61,24 +61,25 @@ public abstract class ApplicationBuilderFactory
     private static object GetRemoteAppBuilderObject()
     {
         // remote singleton appBuilder
-        appBuilder = HttpContext.Current.Application["ApplicationBuilder"];
+        object builder = HttpContext.Current.Application["ApplicationBuilder"];
         // A null here means no request has stored a builder yet. The check is repeated inside the
         // lock, so two concurrent first requests store only one instance.
-        if (appBuilder == null)
+        if (builder == null)
         {
             //Avoid locking unless needed
             lock (lockObject)
             {
-                if (appBuilder == null)
+                builder = HttpContext.Current.Application["ApplicationBuilder"];
+                if (builder == null)
                 {
                     // The new instance goes into Application state as well as the static field, so
                     // it can be found under the "ApplicationBuilder" key.
-                    appBuilder = new ESRI.ArcGIS.ADF.ApplicationBuilder.ApplicationBuilder();
-                    HttpContext.Current.Application["ApplicationBuilder"] = appBuilder;
+                    builder = new ESRI.ArcGIS.ADF.ApplicationBuilder.ApplicationBuilder();
+                    HttpContext.Current.Application["ApplicationBuilder"] = builder;
                 }
             }
         }
-        return appBuilder;
+        return builder;
     }
     /// <summary>
     /// Creates a remote ApplicationBuilder object if one doesn't exist and stores it as a class member.

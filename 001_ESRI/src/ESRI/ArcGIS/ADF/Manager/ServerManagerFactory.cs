@@ -139,27 +139,27 @@ namespace ESRI.ArcGIS.ADF.Manager
         }
 
         /// <summary>
-        /// The application-level entry always overwrites the static field first, so clearing the
-        /// entry in application state forces a new connection.
+        /// The manager kept in application state, made there first if it has none.
         /// </summary>
         private static object GetRemoteServerManagerObject(string host)
         {
-            serverManager = HttpContext.Current.Application["ArcGISServerManager"];
-            if (serverManager == null)
+            object manager = HttpContext.Current.Application["ArcGISServerManager"];
+            if (manager == null)
             {
                 // Double-checked under a lock so that concurrent requests create only one manager.
                 lock (lockObject)
                 {
-                    if (serverManager == null)
+                    manager = HttpContext.Current.Application["ArcGISServerManager"];
+                    if (manager == null)
                     {
                         if (string.IsNullOrEmpty(host))
                             host = GetSOMServerHost();
-                        serverManager = new ESRI.ArcGIS.ServerManager.ArcGISServerManager(host);
-                        HttpContext.Current.Application["ArcGISServerManager"] = serverManager;
+                        manager = new ESRI.ArcGIS.ServerManager.ArcGISServerManager(host);
+                        HttpContext.Current.Application["ArcGISServerManager"] = manager;
                     }
                 }
             }
-            return serverManager;
+            return manager;
         }
 
         private static void EnsureRemoteServerManagerObject()
