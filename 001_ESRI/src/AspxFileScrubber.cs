@@ -79,6 +79,12 @@ public abstract class AspxFileScrubber
                     newOpenToken = "<esriComment><![CDATA[";
                     newCloseToken = "]]></esriComment>";
                     break;
+
+                // Plain code blocks and directives keep their type character inside the placeholder
+                default:
+                    newOpenToken = "<esriCodeBlock><![CDATA[" + tokenType;
+                    newCloseToken = "]]></esriCodeBlock>";
+                    break;
             }
 
             // Skips "<%" plus the type character, so the inner text starts right after it.
@@ -134,6 +140,7 @@ public abstract class AspxFileScrubber
         webformText = webformText.Replace("<esriDataBindindExpression><![CDATA[", "<%#");
         webformText = webformText.Replace("<esriDataEvalExpression><![CDATA[", "<%=");
         webformText = webformText.Replace("[esriExpression]", "<%$");
+        webformText = webformText.Replace("<esriCodeBlock><![CDATA[", "<%");
 
         webformText = webformText.Replace("<esriMapElementComment>", "MAP_ELEMENT_COMMENT");
         webformText = webformText.Replace("</esriMapElementComment>", string.Empty);
@@ -144,6 +151,7 @@ public abstract class AspxFileScrubber
         webformText = webformText.Replace("]]></esriDataBindindExpression>", "%>");
         webformText = webformText.Replace("]]></esriDataEvalExpression>", "%>");
         webformText = webformText.Replace("[/esriExpression]", "%>");
+        webformText = webformText.Replace("]]></esriCodeBlock>", "%>");
         webformText = webformText.Replace("]]></esriComment>", "%>");
 
 

@@ -619,6 +619,7 @@ public abstract class AspxXmlHelper
                node.LocalName.Equals("esriXmlComment") ||
                node.LocalName.Equals("esriExpression") ||
                node.LocalName.Equals("esriDataEvalExpression") ||
+               node.LocalName.Equals("esriCodeBlock") ||
                node.LocalName.Equals("esriDataBindindExpression");
     }
 

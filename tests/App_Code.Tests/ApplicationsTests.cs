@@ -234,6 +234,8 @@ namespace App_Code.Tests
             string written = (string)manager.Host.Run("/manager/Login.aspx", typeof(ApplicationsTests), "ReadAndWriteBack", BuilderPage);
             Assert.Equal(BuilderPage, written);
             Assert.Equal(BuilderPage, (string)manager.Host.Run("/manager/Login.aspx", typeof(ApplicationsTests), "ReadAndWriteBack", written));
+            string code = BuilderPage.Replace("<p>", "<p><% if (true) { %>").Replace("</p>", "<% } %></p>");
+            Assert.Equal(code, (string)manager.Host.Run("/manager/Login.aspx", typeof(ApplicationsTests), "ReadAndWriteBack", code));
         }
 
         [Fact]
