@@ -97,7 +97,7 @@ public abstract class AspxXmlHelper
         // get the current aspx contents of the file
         string fileContents = GetAspxFileContents(filePath);
 
-        int start_formTag = fileContents.IndexOf("<form");
+        int start_formTag = fileContents.IndexOf("<form", StringComparison.InvariantCultureIgnoreCase);
         // A page with no form is left unchanged.
         if (start_formTag == -1) return;
 
@@ -105,7 +105,7 @@ public abstract class AspxXmlHelper
         string preFormContents = fileContents.Substring(0, start_formTag);
 
         // extract all of the rest of the aspx file into a string
-        start_formTag = fileContents.LastIndexOf("</form>");
+        start_formTag = fileContents.LastIndexOf("</form>", StringComparison.InvariantCultureIgnoreCase);
         // Seven is the length of "</form>", so the kept tail starts just after the closing tag.
         string postFormContents = fileContents.Substring(start_formTag + 7);
 
@@ -382,10 +382,9 @@ public abstract class AspxXmlHelper
                         MethodInfo mi = prop.PropertyType.GetMethod("Parse", BindingFlags.Public | BindingFlags.Static, null, new Type[] { typeof(string) }, null);
                         if (mi != null)
                         {
-                            // Parse is invoked with the property value rather than a string, so it
-                            // fails for non-string values and the property is skipped.
-                            object o = mi.Invoke(null, new object[] { propval });
-                            propValueString = Convert.ToString(prop.GetValue(o, null));
+                            // A type with a static Parse(string) is written as its string form,
+                            // which Parse reads back when the control is created.
+                            propValueString = Convert.ToString(propval);
                         }
                         else
                         {
@@ -542,8 +541,8 @@ public abstract class AspxXmlHelper
     public static void RemoveSimpleXmlCommentAroundNode(XmlDocument xDoc, XmlNode node)
     {
         XmlNode parentCommentNode = node.ParentNode;
-        // This tests the node's own name, not its parent's.
-        if (parentCommentNode != null && string.Compare(node.Name, "esriXmlComment", true) == 0)
+        // This tests the parent's name.
+        if (parentCommentNode != null && string.Compare(parentCommentNode.Name, "esriXmlComment", true) == 0)
         {
             XmlNode grandparent = parentCommentNode.ParentNode;
             if (grandparent != null)
