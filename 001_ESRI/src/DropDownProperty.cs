@@ -84,9 +84,8 @@ public class DropDownProperty : Property
             int length = DropDownOptions.Length;
             foreach (string s in DropDownOptions)
             {
-                // Options are written without escaping, so a quote inside an option would break
-                // the JSON.
-                sb.AppendFormat("\"{0}\"", s);
+                // Each option is serialized so that quotes and backslashes are escaped.
+                sb.Append(serializer.Serialize(s ?? String.Empty));
                 if (count != length - 1)
                     sb.Append(",");
                 count++;
