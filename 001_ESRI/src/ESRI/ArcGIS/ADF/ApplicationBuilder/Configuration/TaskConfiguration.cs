@@ -134,14 +134,18 @@ namespace ESRI.ArcGIS.ADF.ApplicationBuilder.Configuration
         }
 
         /// <summary>
-        /// Runs without the lock or ensureTasks, so it throws if the cache is null, for example
+        /// Runs under the lock and reloads the cache first if it is null, for example
         /// just after a file change.
         /// </summary>
         public static TaskInfo FindTaskInfoByName(string taskName)
         {
-            foreach (TaskInfo task in _tasks)
+            lock (_lockobject)
             {
-                if (String.Compare(task.Name, taskName, true) == 0) return task; 
+                ensureTasks();
+                foreach (TaskInfo task in _tasks)
+                {
+                    if (String.Compare(task.Name, taskName, true) == 0) return task; 
+                }
             }
             return null;
         }
@@ -183,9 +187,13 @@ namespace ESRI.ArcGIS.ADF.ApplicationBuilder.Configuration
             StringBuilder xmlBuilder = new StringBuilder();
 
             List<TaskInfo> t = new List<TaskInfo>();
-            foreach (TaskInfo ti in _tasks)
+            lock (_lockobject)
             {
-                t.Add(ti);
+                ensureTasks();
+                foreach (TaskInfo ti in _tasks)
+                {
+                    t.Add(ti);
+                }
             }
 
             using (StringWriter sw = new StringWriter(xmlBuilder))
