@@ -102,6 +102,18 @@ namespace App_Code.Tests
             Assert.Contains("KMLLinksUIManager.Links = [\\\"WorldLink\\\"]", Callback(manage, list.Body, "btnDeleteKMLFiles", "pagenum=0&names=Uploaded"));
             Assert.False(File.Exists(Path.Combine(kml, "Uploaded.kmz")));
         }
+
+        [Fact]
+        public void KmzFileKeepsTheKmlText()
+        {
+            string file = Path.Combine(applications, "kml", "Places.kmz");
+            ESRI.ArcGIS.ADF.Manager.KmzFile kmz = new ESRI.ArcGIS.ADF.Manager.KmzFile(file);
+            kmz.Kml = "<name>Z\u00fcrich</name>";
+            kmz.WriteFile();
+            using (ZipArchive archive = ZipFile.OpenRead(file))
+            using (StreamReader doc = new StreamReader(archive.GetEntry("doc.kml").Open()))
+                Assert.Equal("<name>Z\u00fcrich</name>", doc.ReadToEnd());
+        }
         /// <summary>Calls a page's page method (as its browser script does); its JSON answer.</summary>
         private string PageMethod(string path, string method, string arguments)
         {

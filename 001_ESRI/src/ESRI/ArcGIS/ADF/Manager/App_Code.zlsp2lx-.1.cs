@@ -30,9 +30,9 @@ namespace ESRI.ArcGIS.ADF.Manager
             // The one entry is named doc.kml, the usual main document name inside a KMZ archive.
             ZipEntry zea = new ZipEntry("doc.kml");
             za.AddEntry(zea);
-            ASCIIEncoding asci = new ASCIIEncoding();
-            // Kml must be set first, since GetBytes throws on null. Characters outside ASCII
-            // become '?'.
+            UTF8Encoding asci = new UTF8Encoding(false);
+            // Kml must be set first, since GetBytes throws on null. The text is written as
+            // UTF-8.
             byte[] data = asci.GetBytes(_kml);
             za.Write( data, 0, data.Length);
             za.Close(); 
