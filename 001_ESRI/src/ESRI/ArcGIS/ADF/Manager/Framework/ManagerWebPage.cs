@@ -51,9 +51,8 @@ namespace ESRI.ArcGIS.ADF.Manager.Framework
                 string _scriptToRun = string.Format("if(top.ManagerApplication){{ top.ManagerApplication.StopModalPopUp();top.ManagerApplication.HighlightMenuItem('{0}','{1}');}}", ModuleId,MenuItemId);
                 if (this.PageTitle != null)
                 {
-                    // PageTitle is inserted into a quoted script literal unescaped, so a title
-                    // containing a single quote ends the string early.
-                    _scriptToRun = _scriptToRun + string.Format("if(top.ManagerApplication) top.ManagerApplication.SetPageTitle('{0}');", this.PageTitle);
+                    // PageTitle is escaped before it is inserted into a quoted script literal.
+                    _scriptToRun = _scriptToRun + string.Format("if(top.ManagerApplication) top.ManagerApplication.SetPageTitle('{0}');", EscapeForScriptLiteral(this.PageTitle));
                 }
 
                 ClientScript.RegisterStartupScript(this.GetType(), "NavPanelSynch", _scriptToRun, true);
@@ -94,6 +93,12 @@ namespace ESRI.ArcGIS.ADF.Manager.Framework
                  TrackCurrentPageBeingViewed();
 
             }            
+        }
+
+        private static string EscapeForScriptLiteral(string value)
+        {
+            return value.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\"", "\\\"")
+                .Replace("\r", "\\r").Replace("\n", "\\n").Replace("</", "<\\/");
         }
 
         private void AssertServerLevelAndEditionForMenuItem(IManagerMenuItem menuItem, ServerLevel somLevel, ServerEdition somEdition)
