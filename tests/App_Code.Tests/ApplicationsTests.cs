@@ -81,6 +81,7 @@ namespace App_Code.Tests
             using (StreamReader doc = new StreamReader(kmz.GetEntry("doc.kml").Open()))
             {
                 string text = doc.ReadToEnd();
+                Assert.StartsWith("<?xml version=\"1.0\" encoding=\"utf-8\"?>", text);
                 Assert.Contains("<name>WorldLink</name>", text);
                 Assert.Contains("<href>http://gis.example.com/services/World/MapServer/KmlServer?Composite=true</href>", text);
             }

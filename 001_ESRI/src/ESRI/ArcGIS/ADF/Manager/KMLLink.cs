@@ -493,7 +493,7 @@ namespace ESRI.ArcGIS.ADF.Manager
             xmlSettings.Encoding = Encoding.UTF8;
             xmlSettings.Indent = true;
 
-            XmlWriter kmlDocument = XmlWriter.Create(kmlBuilder, xmlSettings);
+            XmlWriter kmlDocument = XmlWriter.Create(new Utf8StringWriter(kmlBuilder), xmlSettings);
 
             kmlDocument.WriteStartDocument();
             
@@ -579,6 +579,18 @@ namespace ESRI.ArcGIS.ADF.Manager
             // Get the HostName value only
             System.UriBuilder builder = new System.UriBuilder(AGSInstanceUtil.GetServicesRoot());
             return builder.Host;
+        }
+
+        private sealed class Utf8StringWriter : System.IO.StringWriter
+        {
+            public Utf8StringWriter(StringBuilder sb) : base(sb)
+            {
+            }
+
+            public override Encoding Encoding
+            {
+                get { return Encoding.UTF8; }
+            }
         }
     }
 }
