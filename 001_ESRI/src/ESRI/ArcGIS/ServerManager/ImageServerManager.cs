@@ -148,6 +148,8 @@ namespace ESRI.ArcGIS.ServerManager
                 // null if an earlier step threw.
                 ServerManagerBase.ReleaseComObject(ims);
                 ServerManagerBase.ReleaseComObject(svrProps);
+                if (svrCtxt != null)
+                    svrCtxt.ReleaseContext();
                 ServerManagerBase.ReleaseComObject(svrCtxt);
             }
 
