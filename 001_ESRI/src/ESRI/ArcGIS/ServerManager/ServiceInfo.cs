@@ -562,8 +562,9 @@ namespace ESRI.ArcGIS.ServerManager
             sb.AppendFormat("\"WebEnabled\":{0},", sbValue);
 
             // WebCapabilities is recomputed from the first extension on every serialization,
-            // replacing any value set earlier. Serializing therefore needs at least one extension.
-            this.WebCapabilities = Extensions[0].WebCapabilitesToString();
+            // replacing any value set earlier. With no extensions the value already set is kept.
+            if (Extensions.Count > 0)
+                this.WebCapabilities = Extensions[0].WebCapabilitesToString();
             sbValue = serializer.Serialize(this.WebCapabilities);
             sb.AppendFormat("\"WebCapabilities\":{0},", sbValue);
             
