@@ -62,7 +62,7 @@ public class MachineInfoItemTemplate : ITemplate
         tableCell.CssClass = "list-item";
         lbl = new Label();
         // A non-breaking space keeps an empty description cell from collapsing in the browser.
-        string desc = (string.IsNullOrEmpty(machineInfo.Description) ? "&nbsp;" : machineInfo.Description);
+        string desc = (string.IsNullOrEmpty(machineInfo.Description) ? "&nbsp;" : System.Web.HttpUtility.HtmlEncode(machineInfo.Description));
         lbl.Text = desc;
         tableCell.Controls.Add(lbl);
         tableCell.Width = new Unit(300);
