@@ -74,7 +74,7 @@ public class MobileFieldConfigurationItemTemplate : ITemplate
         cell.CssClass = "list-item";
         cell.Width = Unit.Pixel(50);
         CheckBox update = new CheckBox();
-        update.ID = "checkboxCollect";
+        update.ID = "checkboxUpdate";
         update.DataBinding += new EventHandler(checkboxRepeaterUpdate_DataBinding);
         cell.Controls.Add(update);
         row.Controls.Add(cell);
