@@ -436,6 +436,10 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                 // Only the new highlighted dot and the one it left are repainted; x2 is the
                 // previous step, one back against the direction.
                 int x2 = m_step + m_direction * -1;
+                if (x2 < 0 || x2 >= m_numDots)
+                {
+                    x2 = x1;
+                }
                 Rectangle r = Rectangle.Union(m_circleRects[x1], m_circleRects[x2]);
                 // Grows the rectangle by a pixel so the ellipse's right and bottom edges are
                 // repainted too.
