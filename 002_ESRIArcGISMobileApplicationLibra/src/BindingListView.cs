@@ -88,9 +88,12 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             try
             {
                 m_refreshingListFromParentList = true;
-                // Clear and Add pass through RemoveItem and InsertItem, which keep the per-item
+                // RemoveAt and Add pass through RemoveItem and InsertItem, which keep the per-item
                 // change subscriptions in step with the list's contents.
-                this.Clear();
+                for (int i = this.Count - 1; i >= 0; i--)
+                {
+                    this.RemoveAt(i);
+                }
                 foreach (T item in m_parentList)
                 {
                     this.Add(item);
@@ -155,7 +158,10 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                         m_filter = new Filter<T>(m_filterString);
                     }
 
-                    this.Clear();
+                    for (int i = this.Count - 1; i >= 0; i--)
+                    {
+                        this.RemoveAt(i);
+                    }
                     foreach (T item in m_parentList)
                     {
                         if (m_filter.MeetsFilterCriteria(item))
@@ -328,8 +334,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             for (int i = 0; i < this.Count; i++)
             {
                 T item = this[i];
-                // Throws if a property value is null.
-                if (prop.GetValue(item).Equals(key))
+                // A null property value matches only a null key.
+                if (object.Equals(prop.GetValue(item), key))
                 {
                     return i;
                 }
@@ -465,6 +471,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                     ApplySortInternal(null);
                 }
                 m_filtered = false;
+                m_filterString = null;
+                m_filter = null;
             }
             finally
             {
