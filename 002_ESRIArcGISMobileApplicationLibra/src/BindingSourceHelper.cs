@@ -142,7 +142,14 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                 return null;
             }
 
-            return propertyDescriptor.GetValue(dataItem).ToString();
+            object value = propertyDescriptor.GetValue(dataItem);
+
+            if (value == null)
+            {
+                return string.Empty;
+            }
+
+            return value.ToString();
         }
     }
 }
