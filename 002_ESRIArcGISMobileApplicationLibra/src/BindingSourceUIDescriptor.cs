@@ -138,7 +138,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             if (m_secondaryListProp == null)
                 return m_secondaryDisplayMembers.Count;
             object value = m_secondaryListProp.GetValue(m_bindingSource.List[index]);
-            return ((IList)value).Count;
+            return value == null ? 0 : ((IList)value).Count;
         }
         /// <summary>
         /// String items are shown as they are. Other values are cut at the first carriage return so
@@ -171,9 +171,9 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             if (m_secondaryProp != null)
             {
                 object o = m_secondaryProp.GetValue(m_bindingSource.List[index]);
-                if (m_secondaryProp2 != null)
+                if (m_secondaryProp2 != null && o != null)
                     o = m_secondaryProp2.GetValue(o);
-                str = o.ToString();
+                str = o == null ? String.Empty : o.ToString();
             }
             else if (m_secondaryListProp != null)
             {
@@ -182,7 +182,10 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                 str = list[row].ToString();
             }
             else if (m_secondaryProps != null)
-                str = m_secondaryProps[row].GetValue(m_bindingSource.List[index]).ToString();
+            {
+                object value = m_secondaryProps[row] == null ? null : m_secondaryProps[row].GetValue(m_bindingSource.List[index]);
+                str = value == null ? String.Empty : value.ToString();
+            }
             else
                 return string.Empty;
             if (str.IndexOf('\r') >= 0)
@@ -263,7 +266,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 
         public bool HasConsistentRowCount
         {
-            get { return true; }
+            get { return m_secondaryListProp == null; }
         }
         #endregion
     }
