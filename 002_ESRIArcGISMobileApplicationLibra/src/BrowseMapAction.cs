@@ -59,7 +59,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
     /// </summary>
     /// <param name="container">The container.</param>
     public BrowseMapAction( System.ComponentModel.IContainer container )
-      : this( (BrowseLayer)null )
+      : base( true )
     {
       if ( container == null )
       {
