@@ -272,15 +272,18 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor.CollectFeatures
       m_gpsConnection.GpsChanged -= new EventHandler(GpsChangedAveragingListener);
 
       // Add the point of the geometry construction to match the average
-      double x_avg = m_runningXTotal / m_goodPositionsAcquired;
-      // This is the mean of the accepted fixes. For example, longitudes -117.1 and -117.3 give
-      // -234.4 / 2 = -117.2.
-      double y_avg = m_runningYTotal / m_goodPositionsAcquired;
-      Coordinate c = new Coordinate();
-      // The average is in WGS84 longitude/latitude. It is converted into the construction's
-      // coordinate system before being added.
-      m_spatialReference.FromWgs84(x_avg, y_avg, c);
-      m_geometryConstruction.AddCoordinate(c);
+      if (m_goodPositionsAcquired > 0)
+      {
+        double x_avg = m_runningXTotal / m_goodPositionsAcquired;
+        // This is the mean of the accepted fixes. For example, longitudes -117.1 and -117.3 give
+        // -234.4 / 2 = -117.2.
+        double y_avg = m_runningYTotal / m_goodPositionsAcquired;
+        Coordinate c = new Coordinate();
+        // The average is in WGS84 longitude/latitude. It is converted into the construction's
+        // coordinate system before being added.
+        m_spatialReference.FromWgs84(x_avg, y_avg, c);
+        m_geometryConstruction.AddCoordinate(c);
+      }
 
       // Clear the averaging variables
       ResetAveragingVariables();
