@@ -144,9 +144,33 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
       else
       {
         // Matches names containing the trimmed text anywhere, e.g. "hyd" gives Name LIKE '*hyd*'.
-        this.m_nameFilter = "Name LIKE '*" + this.FilterTextBox.Text.Trim() + "*'";
+        this.m_nameFilter = "Name LIKE '*" + EscapeLikeValue(this.FilterTextBox.Text.Trim()) + "*'";
       }
       this.ApplyFilter();
+    }
+
+    private static string EscapeLikeValue(string value)
+    {
+      System.Text.StringBuilder sb = new System.Text.StringBuilder(value.Length);
+      foreach (char c in value)
+      {
+        switch (c)
+        {
+          case '[':
+          case ']':
+          case '*':
+          case '%':
+            sb.Append('[').Append(c).Append(']');
+            break;
+          case '\'':
+            sb.Append("''");
+            break;
+          default:
+            sb.Append(c);
+            break;
+        }
+      }
+      return sb.ToString();
     }
 
     private void ChooseLayersMenuItemClick(object sender, System.EventArgs e)
