@@ -188,17 +188,25 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
 		protected override void LeftSoftKeyClick(object sender, EventArgs e)
 		{
 			Coordinate coord = new Coordinate();
+      try
+      {
       if (CoordinateTypeCombo.SelectedIndex == 0)
       {
         // X is longitude and Y is latitude. FromWgs84 writes the projected result into coord. Text
         // is parsed with the same UI culture SetCoordinateText used to write it, so a value such
-        // as "12,5" round-trips in a comma-decimal culture. Empty or non-numeric text throws
-        // FormatException before anything is added.
+        // as "12,5" round-trips in a comma-decimal culture. Empty or non-numeric text is
+        // reported and nothing is added.
         ProjectManager.Project.SpatialReference.FromWgs84(Convert.ToDouble(XText.Text, System.Globalization.CultureInfo.CurrentUICulture.NumberFormat), Convert.ToDouble(YText.Text, System.Globalization.CultureInfo.CurrentUICulture.NumberFormat), coord);
       }
 			else if(CoordinateTypeCombo.SelectedIndex == 1)
       {
         coord.Assign(Convert.ToDouble(XText.Text, System.Globalization.CultureInfo.CurrentUICulture.NumberFormat), Convert.ToDouble(YText.Text, System.Globalization.CultureInfo.CurrentUICulture.NumberFormat));
+      }
+      }
+      catch (FormatException)
+      {
+        MessageBox.Show("Please enter valid numeric coordinates.");
+        return;
       }
 			
 			// The point is added to the shape under construction, then the page returns to the

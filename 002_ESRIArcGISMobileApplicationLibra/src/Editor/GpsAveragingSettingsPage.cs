@@ -46,7 +46,15 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
 		{
 			// Only the left soft key stores the value; the right soft key goes back without
 			// storing.
-			m_gpsAveragingSettings.MinimumPositions = MinimumPositionsText.IntValue;
+			try
+			{
+				m_gpsAveragingSettings.MinimumPositions = MinimumPositionsText.IntValue;
+			}
+			catch (FormatException)
+			{
+				MessageBox.Show("The minimum number of positions must be a whole number.");
+				return;
+			}
 			Flow.GoBack();
 		}
 
