@@ -175,7 +175,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
                                     this.Add(new Feature(aFdr));
 
                             //Dispose the FeatureDataTable after use
-                            fcs.Dispose();
+                            if (fcs != null)
+                                fcs.Dispose();
                             fcs = null;
                         }
                     }
@@ -258,9 +259,9 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
                 {
                     // Set first so that Clear below raises no notifications to bound controls.
                     m_suspendChangeEvents = true;
+                    this.Clear();
                     ProjectManager.Project.FeatureChanged -= m_featureChangedEventHandler;
                     ProjectManager.Project.FeatureDeleted -= m_featureDeletedEventHandler;
-                    this.Clear();
                 }
             }
             finally
