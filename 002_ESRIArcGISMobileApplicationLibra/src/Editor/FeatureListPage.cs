@@ -283,7 +283,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
       EditAttributesMenuItem.Enabled =
           (ListView.SelectedIndex >= 0 && ((Feature)ListView.SelectedItem).FeatureLayer.AllowModify);
       ViewAttributesMenuItem.Enabled = (ListView.SelectedIndex >= 0);
-      DeleteFeatureMenuItem.Enabled = ListView.SelectedIndex >= 0 && ListView.SelectedIndex >= 0 && ((Feature)ListView.SelectedItem).FeatureLayer.AllowNew;
+      DeleteFeatureMenuItem.Enabled = ListView.SelectedIndex >= 0 && ListView.SelectedIndex >= 0 && ((Feature)ListView.SelectedItem).FeatureLayer.AllowModify;
       // Keeps the map browse layer on the same item as the list.
       // BrowseFeatureLayerSelectedIndexChanged does the reverse, so either side can drive the
       // selection. m_browseFeatureLayer exists only after LoadState.
