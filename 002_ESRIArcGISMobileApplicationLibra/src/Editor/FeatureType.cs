@@ -98,7 +98,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
 				if (disposing)
 				{
 					// Dispose of managed resources here
-					m_swatch.Dispose();
+					if (m_swatch != null)
+						m_swatch.Dispose();
 				}
 			}
 			finally
