@@ -86,7 +86,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
             if (m_gpsQualityFilter.AllowOverride)
             {
                 m_gpsQualityFilter.MaximumPdop = PdopText.DoubleValue;
-                m_gpsQualityFilter.FixStatus = (ESRI.ArcGIS.Mobile.Gps.GpsFixStatus)FixTypeCombo.SelectedValue;
+                if (FixTypeCombo.SelectedValue != null)
+                    m_gpsQualityFilter.FixStatus = (ESRI.ArcGIS.Mobile.Gps.GpsFixStatus)FixTypeCombo.SelectedValue;
             }
             Flow.GoBack();
         }
