@@ -223,7 +223,19 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
             Coordinate currentCoordinate = m_geometryConstruction.CurrentPart[m_geometryConstruction.CurrentCoordinateIndex];
             // Text is parsed with the current UI culture, the same one used to write it in
             // ActivateModule, so decimal separators round-trip.
-            Coordinate newCoordinate = OffsetCoordinate(currentCoordinate, ProjectManager.Project.SpatialReference.Unit, Convert.ToDouble(DistanceText.Text, CultureInfo.CurrentUICulture.NumberFormat), Convert.ToDouble(this.BearingText.Text, CultureInfo.CurrentUICulture.NumberFormat), distanceUnit);
+            double distance;
+            double bearing;
+            try
+            {
+                distance = Convert.ToDouble(DistanceText.Text, CultureInfo.CurrentUICulture.NumberFormat);
+                bearing = Convert.ToDouble(this.BearingText.Text, CultureInfo.CurrentUICulture.NumberFormat);
+            }
+            catch (FormatException)
+            {
+                MessageBox.Show("The distance and bearing must be numbers.");
+                return;
+            }
+            Coordinate newCoordinate = OffsetCoordinate(currentCoordinate, ProjectManager.Project.SpatialReference.Unit, distance, bearing, distanceUnit);
             m_geometryConstruction.MoveCurrentCoordinate(newCoordinate);
 
             // Values are saved only after the coordinate has been moved, so a parse failure above
