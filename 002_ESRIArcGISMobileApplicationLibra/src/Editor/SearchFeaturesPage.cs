@@ -1121,9 +1121,9 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
                     m_featureDataTable.DefaultView.RowFilter = m_filter.ToString();
                 }
 
-                // Browse mode is rebuilt only when at least one row passes the row filter; an
+                // Browse mode is rebuilt only when the cache returns at least one row; an
                 // empty result leaves the old browse layer in place.
-                if (m_featureDataTable != null && m_featureDataTable.DefaultView.Count > 0)
+                if (m_featureDataTable != null && m_featureDataTable.Rows.Count > 0)
                 {
                     PrepFeatureDataTable(m_featureDataTable);
                     ListView.DataSource = m_featureDataTable;
