@@ -700,10 +700,11 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
 			// A Post Updates completion finishes the post in a single step. When credentials are
 			// needed, a prompt is queued and the request is resubmitted on OK. The code below
 			// still records the errors, sets the time and clears the request at once, so the
-			// dialog reads m_postFeaturesRequest after it may already be null.
+			// dialog works on a local copy of the request and restores it on OK.
 			if (e.Request == this.m_postFeaturesRequest)
 			{
 				WebException webEx = e.Error as WebException;
+				PostFeaturesRequest postRequest = this.m_postFeaturesRequest;
 				if (ProjectManager.CheckForWebServiceSecurity(webEx))
 				{
 					this.BeginInvoke(new ThreadStart(delegate()
@@ -712,7 +713,12 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
 						DialogResult dlgResult = webServiceSettingsPage.ActivateModuleDialog();
 						if (dlgResult == DialogResult.OK)
 						{
-							this.m_postFeaturesRequest.Resubmit();
+							this.m_postFeaturesRequest = postRequest;
+							this.m_postingUpdates = true;
+							this.State.LastPostUpdatesErrors = null;
+							this.UpdateSynchronizingUI();
+							this.UpdateStatusUI();
+							postRequest.Resubmit();
 						}
 					}));
 				}
@@ -724,7 +730,12 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
 						DialogResult dlgResult = tokenSettingsPage.ActivateModuleDialog();
 						if (dlgResult == DialogResult.OK)
 						{
-							this.m_postFeaturesRequest.Resubmit();
+							this.m_postFeaturesRequest = postRequest;
+							this.m_postingUpdates = true;
+							this.State.LastPostUpdatesErrors = null;
+							this.UpdateSynchronizingUI();
+							this.UpdateStatusUI();
+							postRequest.Resubmit();
 						}
 					}));
 				}
