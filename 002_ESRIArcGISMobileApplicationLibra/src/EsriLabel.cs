@@ -125,6 +125,25 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 		}
 
 		/// <summary>
+		/// Gets or sets the color of the text displayed by the label.
+		/// <seealso cref="System.Drawing.Color"/>.
+		/// </summary>
+		public override Color ForeColor 
+		{
+			get { return base.ForeColor; }
+			// The cached brush is dropped so the next paint creates one in the new colour.
+			set 
+			{
+				if (m_textBrush != null) 
+				{
+					m_textBrush.Dispose();
+				}
+				m_textBrush = null;
+				base.ForeColor = value;
+			}
+		}
+
+		/// <summary>
 		/// Gets or sets the color of the text displayed when the label is focused or highlighted.
 		/// <seealso cref="System.Drawing.Color"/>.
 		/// </summary>
