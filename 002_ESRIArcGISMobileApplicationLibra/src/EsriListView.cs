@@ -291,6 +291,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                 // The cached brush is dropped here and recreated with the new colour the next time
                 // BackgroundBrush is read.
                 Utility.DisposeAndClearObject(m_backgroundBrush);
+                m_backgroundBrush = null;
                 base.BackColor = value; 
             }
         }
@@ -307,6 +308,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 
                 // Cleared so TextBrush is rebuilt from the new ForeColor on its next use.
                 Utility.DisposeAndClearObject(m_textBrush);
+                m_textBrush = null;
                 base.ForeColor = value;
             }
         }
@@ -322,6 +324,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                 }
 
                 Utility.DisposeAndClearObject(m_textBrush);
+                m_textBrush = null;
                 base.ForeColor = value;
             }
         }
@@ -337,6 +340,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                 }
 
                 Utility.DisposeAndClearObject(m_selectedTextBrush);
+                m_selectedTextBrush = null;
                 m_selectedTextColor = value;
             }
         }
