@@ -125,7 +125,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 			
 			
 			Rectangle destRect = Rectangle.Empty;
-			if (destRect == Rectangle.Empty)
+			if (destRect == Rectangle.Empty && m_image != null)
 			{
 				// Centres the image. Math.Abs keeps the offset positive: a 40-pixel-high image in
 				// the default 30-pixel control gets y = 5, not -5.
@@ -136,11 +136,12 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 			System.Drawing.Imaging.ImageAttributes attr = new System.Drawing.Imaging.ImageAttributes();
 			// Pixels exactly Fuchsia are not drawn, so the BackColor from Clear shows through.
 			attr.SetColorKey( Color.Fuchsia,Color.Fuchsia );
-			offGraph.DrawImage( m_image, 
-				destRect,
-				0, 0, m_image.Width, m_image.Height,
-				GraphicsUnit.Pixel,
-				attr );
+			if (m_image != null)
+				offGraph.DrawImage( m_image, 
+					destRect,
+					0, 0, m_image.Width, m_image.Height,
+					GraphicsUnit.Pixel,
+					attr );
 
 			if (Focused)
 			{
