@@ -303,7 +303,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
         base.Text = value;
 
         // Show the tip text if it is set
-        if (!m_tipTextSet && String.IsNullOrEmpty(value))
+        if (!m_tipTextSet && String.IsNullOrEmpty(value) && !Focused && !String.IsNullOrEmpty(m_tipText))
         {
           SetTipText();
         }
@@ -398,10 +398,21 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
         {
           throw new InvalidOperationException();
         }
-        // Empty text gives NaN rather than throwing, so range checks treat it as out of range; any
-        // other text that fails to parse still throws.
+        // Empty text, or text that is no number (such as "-" or "1.2.3"), gives NaN rather than
+        // throwing, so range checks treat it as out of range.
         if (String.IsNullOrEmpty(Text)) return double.NaN;
-        return double.Parse(Text, System.Globalization.CultureInfo.CurrentUICulture.NumberFormat);
+        try
+        {
+          return double.Parse(Text, System.Globalization.CultureInfo.CurrentCulture.NumberFormat);
+        }
+        catch (FormatException)
+        {
+          return double.NaN;
+        }
+        catch (OverflowException)
+        {
+          return double.NaN;
+        }
       }
     }
 

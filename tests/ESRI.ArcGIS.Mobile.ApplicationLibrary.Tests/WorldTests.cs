@@ -172,10 +172,10 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     app.Run(Fill(app, app.Top, "Paris", "2200000"));
                     Assert.Equal(2200000, app.Run(() => Cities.GetDataTable(new QueryFilter("NAME = 'Paris'", true)).Rows[0]["POP"]));
 
-                    // Collect: Population cleared, then out of its domain: Save warns with the range and the page stays;
-                    // then a valid city is kept.
+                    // Collect: Population cleared, no number, then out of its domain: Save warns with the range and the page
+                    // stays; then a valid city is kept.
                     Form page = Collect(app);
-                    foreach (string population in new[] { "", "150000000" })
+                    foreach (string population in new[] { "", "-", "150000000" })
                     {
                         Assert.Equal("Enter a value between 0 and 100000000.", MessageOf(app, Fill(app, page, "Testville", population)));
                         Assert.True(app.Run(() => page.Visible));

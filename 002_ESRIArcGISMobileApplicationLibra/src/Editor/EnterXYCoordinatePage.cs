@@ -193,14 +193,14 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
       if (CoordinateTypeCombo.SelectedIndex == 0)
       {
         // X is longitude and Y is latitude. FromWgs84 writes the projected result into coord. Text
-        // is parsed with the same UI culture SetCoordinateText used to write it, so a value such
-        // as "12,5" round-trips in a comma-decimal culture. Empty or non-numeric text is
-        // reported and nothing is added.
-        ProjectManager.Project.SpatialReference.FromWgs84(Convert.ToDouble(XText.Text, System.Globalization.CultureInfo.CurrentUICulture.NumberFormat), Convert.ToDouble(YText.Text, System.Globalization.CultureInfo.CurrentUICulture.NumberFormat), coord);
+        // is parsed with the current culture, which SetCoordinateText used to write it and the
+        // boxes' keys follow, so a value such as "12,5" round-trips in a comma-decimal culture.
+        // Empty or non-numeric text is reported and nothing is added.
+        ProjectManager.Project.SpatialReference.FromWgs84(Convert.ToDouble(XText.Text, System.Globalization.CultureInfo.CurrentCulture.NumberFormat), Convert.ToDouble(YText.Text, System.Globalization.CultureInfo.CurrentCulture.NumberFormat), coord);
       }
 			else if(CoordinateTypeCombo.SelectedIndex == 1)
       {
-        coord.Assign(Convert.ToDouble(XText.Text, System.Globalization.CultureInfo.CurrentUICulture.NumberFormat), Convert.ToDouble(YText.Text, System.Globalization.CultureInfo.CurrentUICulture.NumberFormat));
+        coord.Assign(Convert.ToDouble(XText.Text, System.Globalization.CultureInfo.CurrentCulture.NumberFormat), Convert.ToDouble(YText.Text, System.Globalization.CultureInfo.CurrentCulture.NumberFormat));
       }
       }
       catch (FormatException)
@@ -256,13 +256,13 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
       {//convert from map coords to geog
         // Stored coordinates are in map units; degrees mode shows them converted to WGS84.
         Coordinate coordWgs84 = ProjectManager.Project.SpatialReference.ToWgs84(coord);
-        XText.Text = coordWgs84.X.ToString(CultureInfo.CurrentUICulture.NumberFormat);
-        YText.Text = coordWgs84.Y.ToString(CultureInfo.CurrentUICulture.NumberFormat);
+        XText.Text = coordWgs84.X.ToString(CultureInfo.CurrentCulture.NumberFormat);
+        YText.Text = coordWgs84.Y.ToString(CultureInfo.CurrentCulture.NumberFormat);
       }
       else if (CoordinateTypeCombo.SelectedIndex == 1)
       {//just use map coords
-        XText.Text = coord.X.ToString(CultureInfo.CurrentUICulture.NumberFormat);
-        YText.Text = coord.Y.ToString(CultureInfo.CurrentUICulture.NumberFormat);
+        XText.Text = coord.X.ToString(CultureInfo.CurrentCulture.NumberFormat);
+        YText.Text = coord.Y.ToString(CultureInfo.CurrentCulture.NumberFormat);
       }
 		}
 

@@ -72,9 +72,9 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
             this.RestoreDefaultsButton.Visible = m_gpsQualityFilter.AllowOverride;
             this.RightSoftKey.Enabled = m_gpsQualityFilter.AllowOverride;
 
-            // Formatted with the UI culture so the numeric box reads back the same decimal
+            // Formatted with the current culture so the numeric box reads back the same decimal
             // separator.
-            PdopText.Text = m_gpsQualityFilter.MaximumPdop.ToString(System.Globalization.CultureInfo.CurrentUICulture.NumberFormat);
+            PdopText.Text = m_gpsQualityFilter.MaximumPdop.ToString(System.Globalization.CultureInfo.CurrentCulture.NumberFormat);
 
             base.OnLoad(e);
         }
@@ -102,7 +102,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
         /// </summary>
         void RestoreDefaultsButton_Click(object sender, EventArgs e)
         {
-            PdopText.Text = m_defaultQualityFilter.MaximumPdop.ToString(System.Globalization.CultureInfo.CurrentUICulture.NumberFormat);
+            PdopText.Text = m_defaultQualityFilter.MaximumPdop.ToString(System.Globalization.CultureInfo.CurrentCulture.NumberFormat);
             FixTypeCombo.SelectedValue = m_defaultQualityFilter.FixStatus;
         }
 

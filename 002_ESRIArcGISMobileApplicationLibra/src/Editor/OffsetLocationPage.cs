@@ -205,8 +205,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
             {
                 this.UnitsCombo.SelectedItem = Unit.Miles;
             }
-            this.DistanceText.Text = m_savedDistance.ToString(CultureInfo.CurrentUICulture.NumberFormat);
-            this.BearingText.Text = m_savedBearing.ToString(CultureInfo.CurrentUICulture.NumberFormat);
+            this.DistanceText.Text = m_savedDistance.ToString(CultureInfo.CurrentCulture.NumberFormat);
+            this.BearingText.Text = m_savedBearing.ToString(CultureInfo.CurrentCulture.NumberFormat);
             // A unit index saved by an earlier accept overrides the default above. -1 means
             // nothing has been saved yet.
             if (m_savedUnitsIndex >= 0)
@@ -221,14 +221,14 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
             Unit distanceUnit = (Unit)this.UnitsCombo.SelectedValue;
 
             Coordinate currentCoordinate = m_geometryConstruction.CurrentPart[m_geometryConstruction.CurrentCoordinateIndex];
-            // Text is parsed with the current UI culture, the same one used to write it in
-            // ActivateModule, so decimal separators round-trip.
+            // Text is parsed with the current culture, the same one used to write it in
+            // ActivateModule and the one the boxes' keys follow, so decimal separators round-trip.
             double distance;
             double bearing;
             try
             {
-                distance = Convert.ToDouble(DistanceText.Text, CultureInfo.CurrentUICulture.NumberFormat);
-                bearing = Convert.ToDouble(this.BearingText.Text, CultureInfo.CurrentUICulture.NumberFormat);
+                distance = Convert.ToDouble(DistanceText.Text, CultureInfo.CurrentCulture.NumberFormat);
+                bearing = Convert.ToDouble(this.BearingText.Text, CultureInfo.CurrentCulture.NumberFormat);
             }
             catch (FormatException)
             {
@@ -240,8 +240,8 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
 
             // Values are saved only after the coordinate has been moved, so a parse failure above
             // saves nothing.
-            m_savedBearing = Convert.ToDouble(this.BearingText.Text, CultureInfo.CurrentUICulture.NumberFormat);
-            m_savedDistance = Convert.ToDouble(this.DistanceText.Text, CultureInfo.CurrentUICulture.NumberFormat);
+            m_savedBearing = Convert.ToDouble(this.BearingText.Text, CultureInfo.CurrentCulture.NumberFormat);
+            m_savedDistance = Convert.ToDouble(this.DistanceText.Text, CultureInfo.CurrentCulture.NumberFormat);
             m_savedUnitsIndex = this.UnitsCombo.SelectedIndex;
 
             Flow.GoBack();
