@@ -218,13 +218,13 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 
 				// Rows per screenful, used as the page step. Example: 30 rows over 3 pages gives
 				// LargeChange 10.
-				int largeChangeV = Convert.ToInt32((double)YMappings.Count / pageSize);
+				int largeChangeV = Math.Max(1, Convert.ToInt32((double)YMappings.Count / pageSize));
 
 				m_vScrollBar.LargeChange = largeChangeV;
 				m_vScrollBar.SmallChange = 1;
-				// Maximum is the row count; with LargeChange subtracted, the top row can reach
-				// only Count - LargeChange + 1.
-				m_vScrollBar.Maximum = YMappings.Count;
+				// Maximum is the last row index; with LargeChange subtracted, the top row can reach
+				// only Count - LargeChange.
+				m_vScrollBar.Maximum = YMappings.Count - 1;
 			}
 			else
 			{
@@ -746,6 +746,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 				// The cached brush is disposed so the next TextBrush access picks up the new
 				// colour.
 				Utility.DisposeAndClearObject(m_textBrush);
+				m_textBrush = null;
 				base.ForeColor = value;
 			}
 		}
@@ -772,6 +773,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 					return;
 
 				Utility.DisposeAndClearObject(m_selectedTextBrush);
+				m_selectedTextBrush = null;
 				m_selectedTextColor = value;
 			}
 		}
@@ -797,6 +799,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 				if (base.BackColor == value)
 					return;
 				Utility.DisposeAndClearObject(m_backgroundBrush);
+				m_backgroundBrush = null;
 				base.BackColor = value;
 			}
 		}
@@ -822,6 +825,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 				if (m_selectionColor == value)
 					return;
 				Utility.DisposeAndClearObject(m_highlightBrush);
+				m_highlightBrush = null;
 				m_selectionColor = value;
 			}
 		}
