@@ -122,7 +122,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             object value = this.m_propertyDescriptor.GetValue(item);
             bool thisFilterMeetsCriteria = false;
 
-            if (!string.IsNullOrEmpty(m_nestedPropName))
+            if (!string.IsNullOrEmpty(m_nestedPropName) && value != null)
             {
                 // The nested property is looked up again for each item, on the runtime type of the
                 // outer value.
@@ -210,7 +210,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             }
             else
             {
-                string stringVal = value.ToString();
+                string stringVal = (value != null) ? value.ToString() : string.Empty;
 
                 // For strings only equality, inequality and a case-insensitive "contains" are
                 // supported; an empty value with like matches everything.
