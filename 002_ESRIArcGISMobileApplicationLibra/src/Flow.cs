@@ -11,11 +11,12 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 	{
 		/// <summary>
 		/// Replaces the whole stack. The top module is deactivated and every stacked module is
-		/// disposed before the new ones are pushed.
+		/// disposed after the new ones are shown.
 		/// </summary>
 		internal static void Start(IModule startMod, params IModule[] jump)
 		{
 			IModule oldModule = null;
+			List<IModule> removeThese = new List<IModule>();
 			if (m_stack.Count > 0)
 			{
 				oldModule = m_stack.Peek();
@@ -24,7 +25,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 
 				while (m_stack.Count > 0)
 				{
-					DisposeIfNecessary(m_stack.Pop());
+					removeThese.Add(m_stack.Pop());
 				}
 			}
 
@@ -40,6 +41,11 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 
 			startMod.ActivateModule();
 			Transition(oldModule, startMod);
+
+			foreach (IModule mod in removeThese)
+			{
+				DisposeIfNecessary(mod);
+			}
 		}
 
 		/// <summary>
@@ -218,7 +224,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
 		private static void Transition(IModule from, IModule to)
 		{
 			to.Show();
-			if (from != null)
+			if (from != null && from != to)
 			{
 				from.Hide();
 			}
