@@ -170,10 +170,10 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             {
                connection.PortName = "AUTO";
             }
-            else
+            else if (m_portNamesCombo.SelectedValue != null)
             {
-               // Throws if no port is selected (for example when no ports were found); the finally
-               // block still navigates on.
+               // If no port is selected (for example when no ports were found), the stored port
+               // name is kept.
                connection.PortName = m_portNamesCombo.SelectedValue.ToString();
             }
             
