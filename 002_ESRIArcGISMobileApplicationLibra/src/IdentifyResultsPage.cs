@@ -235,6 +235,11 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
         private void AscendingMenuItemClick(object sender, EventArgs e)
         {
             string currentSort;
+            if (string.IsNullOrEmpty(ListView.BindingSource.Sort))
+            {
+                AscendingMenuItem.Checked = !AscendingMenuItem.Checked;
+                return;
+            }
             if (AscendingMenuItem.Checked)
             {
                 AscendingMenuItem.Checked = false;

@@ -146,6 +146,9 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
             // Hydrant 1 and the parcel under it.
             app.WaitFor(() => AppHost.Texts(results).Contains("features identified"));
             Assert.Contains("[2 features identified]", app.Run(() => AppHost.Texts(results)));
+            // Ascending, before any sort was chosen, keeps the list.
+            app.Run(() => AppHost.Call(results, "AscendingMenuItemClick", null, EventArgs.Empty));
+            Assert.Contains("[2 features identified]", app.Run(() => AppHost.Texts(results)));
 
             app.Run(() => AppHost.Call(results, "ViewAttributesMenuItemClick", null, EventArgs.Empty));
             Assert.Contains("[Hydrant 1]", app.Run(() => AppHost.Texts(app.Top)));
