@@ -887,10 +887,12 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                 // WriteXml for the attributes and children.
                 XmlSerializer serializer = new XmlSerializer(typeof (Project));
 
-                // FileMode.Create truncates an existing file as soon as the stream opens, so the
-                // previous contents are gone before serialization starts.
+                // The project is serialized into memory first, so FileMode.Create truncates the
+                // existing file only after serialization has succeeded.
+                MemoryStream memoryStream = new MemoryStream();
+                serializer.Serialize(memoryStream, this);
                 fileStream = new FileStream(ProjectFileInfo.ProjectFile.FullName, FileMode.Create);
-                serializer.Serialize(fileStream, this);
+                memoryStream.WriteTo(fileStream);
             }
             catch (InvalidOperationException)
             {
