@@ -166,24 +166,11 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                             {
                                 throw new ProjectUpdateException(string.Format("{0}: {1}", Resources.ErrorDownloadingProjectUpdate, Resources.ErrorInProjectWebServiceMethod), ex);
                             }
-                            try
-                            {
-                                // replace old file by first deleting off the local project file, and then dumping out updated project file.
-                                File.Delete(projectFile.ProjectFile.FullName);
-                            }
-                            catch (IOException io)
-                            {
-                                throw new ProjectUpdateException(Resources.ErrorDeletingOldProjectFile, io);
-                            }
-                            catch (UnauthorizedAccessException ua)
-                            {
-                                throw new ProjectUpdateException(Resources.ErrorDeletingOldProjectFile, ua);
-                            }
-
+                            string tempProjectFile = projectFile.ProjectFile.FullName + ".tmp";
                             StreamWriter writer = null;
                             try
                             {
-                                writer = new StreamWriter(projectFile.ProjectFile.FullName);
+                                writer = new StreamWriter(tempProjectFile);
                                 writer.Write(updatedProject);
                             }
                             catch (UnauthorizedAccessException ua)
@@ -204,6 +191,21 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                                 {
                                     writer.Close();
                                 }
+                            }
+
+                            try
+                            {
+                                // replace old file by first deleting off the local project file, and then moving the updated project file into place.
+                                File.Delete(projectFile.ProjectFile.FullName);
+                                File.Move(tempProjectFile, projectFile.ProjectFile.FullName);
+                            }
+                            catch (IOException io)
+                            {
+                                throw new ProjectUpdateException(Resources.ErrorDeletingOldProjectFile, io);
+                            }
+                            catch (UnauthorizedAccessException ua)
+                            {
+                                throw new ProjectUpdateException(Resources.ErrorDeletingOldProjectFile, ua);
                             }
 
                             // open up the new project :)
