@@ -66,9 +66,9 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             }
             else if (yComparable != null)
             {
-                retVal = yComparable.CompareTo(xValue);
+                retVal = -yComparable.CompareTo(xValue);
             }
-            else if (!xValue.Equals(yValue))
+            else if (!object.Equals(xValue, yValue))
             {
                 // As a last resort the values are compared by their string forms.
                 retVal = xValue.ToString().CompareTo(yValue.ToString());
