@@ -86,6 +86,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
             // Both attributes must be read before advancing past the start tag.
             string strType = reader.GetAttribute("type");
             string assembly = reader.GetAttribute("assembly");
+            int depth = reader.Depth;
             reader.Read(); // Advance from start element			
 
             XmlSerializer serializer = null;
@@ -167,7 +168,10 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary
                 }
                 catch (Exception) { }
             }
-            // Deserialize leaves the reader on the Task end tag; this steps past it.
+            // Deserialize leaves the reader on the Task end tag; content that was not read is
+            // skipped up to it, and this steps past it.
+            while (reader.Depth > depth && !reader.EOF)
+                reader.Skip();
             reader.Read(); // Advance from closing element			
             return (task);
         }

@@ -62,6 +62,22 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
         }
 
         [Fact]
+        public void Tasks_AfterATaskOfAnUnknownTypeAreBuilt()
+        {
+            Project project = Open(@"<Project version=""3"" updateMode=""mandatory"" host=""server:8080"">
+  <DataSources><MobileService url=""http://server/World/MapServer/MobileServer"" webClientProtocolType=""BINARYWEBSERVICE"" /></DataSources>
+  <Tasks>
+    <Task type=""Other.InspectionPage"" assembly=""Other"">
+      <InspectionPage name=""Inspect""><Step /></InspectionPage>
+    </Task>
+    <Task type=""ESRI.ArcGIS.Mobile.ApplicationLibrary.Status.StatusMenuPage""><StatusMenuPage name=""Device"" /></Task>
+  </Tasks>
+</Project>");
+            Assert.Equal("Device", ((StatusMenuPage)Assert.Single(project.Tasks)).TaskName);
+            app.Run(() => project.Dispose());
+        }
+
+        [Fact]
         public void AMissingOrUnreadableProjectFileIsRefused()
         {
             ProjectOpenException missing = Assert.Throws<ProjectOpenException>(() => app.Run(() =>
