@@ -46,6 +46,15 @@ public class GeometryTests
     }
 
     [Fact]
+    public void ExtentFollowsAMovedCoordinate()
+    {
+        Polygon square = new Polygon(Ring(0, 0, 10, 10));
+        Assert.Equal("0, 0, 10, 10", square.GetExtent().ToString());
+        square.Parts[0][2].X = 20;
+        Assert.Equal("0, 0, 20, 10", square.GetExtent().ToString());
+    }
+
+    [Fact]
     public void RelatesAreasWithHolesAndEnvelopes()
     {
         Polygon donut = new Polygon(Ring(0, 0, 10, 10));

@@ -79,6 +79,10 @@ namespace ESRI.ArcGIS.Mobile.Geometries
                     // This path copies references directly and does not go through Add.
                     existing.CopyTo(this.m_items, 0);
                     this.m_size = count;
+                    for (int i = 0; i < count; i++)
+                    {
+                        AttachedCoordinatePropertyChanged(this.m_items[i]);
+                    }
                 }
                 else
                 {
@@ -198,7 +202,7 @@ namespace ESRI.ArcGIS.Mobile.Geometries
                 // only trusted when the slot still holds a coordinate equal to the sender;
                 // otherwise the index is searched again.
                 int index = m_lastChangeIndex;
-                bool changed = false;
+                bool changed = index < 0 || index >= Count;
 
                 if (index >= 0 && index < Count)
                 {
