@@ -192,16 +192,16 @@ namespace ESRI.ArcGIS.Mobile.Geometries
             {
                 throw new ArgumentNullException("args");
             }
+            base.OnAddingNew(args);
             CoordinateCollection part = args.NewObject as CoordinateCollection;
             if (part == null)
             {
-                throw new ArgumentNullException("args.NewObject");
+                return;
             }
 
             // The new part's changes are relayed so that vertex edits also reset the cached
             // polygon structure.
             part.ListChanged += new EventHandler<CoordinatesChangedEventArgs>(PartChanged);
-            base.OnAddingNew(args);
         }
         protected override void InsertItem(int index, CoordinateCollection item)
         {
