@@ -187,7 +187,7 @@ namespace ESRI.ArcGIS.Mobile.Geometries
 					coordinates.Add(new Coordinate(x, y));
 				}
 
-				Parts.Add(coordinates);
+				Coordinates.AddRange(coordinates);
 			}
 			finally
 			{
