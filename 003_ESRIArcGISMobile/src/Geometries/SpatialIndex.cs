@@ -79,7 +79,7 @@ namespace ESRI.ArcGIS.Mobile.Geometries {
         /// Items can be inserted only while this is false. The first Query or Remove builds the
         /// tree and sets it permanently.
         /// </summary>
-        private bool m_built;
+        private volatile bool m_built;
         private TreeNode m_root;
 
         private List<IBoundable> m_children = new List<IBoundable>(NodeCapacity);
@@ -288,13 +288,18 @@ namespace ESRI.ArcGIS.Mobile.Geometries {
         /// A root is always set, so Query and Remove can dereference it after Build.
         /// </summary>
         private void Build() {
-            if (m_children.Count == 0) {
-                m_root = new TreeNode();
-            } else {
-				m_root = CreateHigherLevels(m_children, -1);
-            }
+            lock (m_children) {
+                if (m_built) {
+                    return;
+                }
+                if (m_children.Count == 0) {
+                    m_root = new TreeNode();
+                } else {
+				    m_root = CreateHigherLevels(m_children, -1);
+                }
 
-            m_built = true;
+                m_built = true;
+            }
         }
 
         #endregion
