@@ -196,14 +196,22 @@ namespace ESRI.ArcGIS.Mobile
 
     private Rectangle GetArea()
     {
-      if (m_geometryArray == null || m_geometryArray.Length < 1)
+      IGeometry[] geometryArray;
+      Pen pen;
+      lock (this)
+      {
+        geometryArray = m_geometryArray;
+        pen = m_pen;
+      }
+
+      if (geometryArray == null || geometryArray.Length < 1)
         return Rectangle.Empty;
 
       // The pen width is rounded and added on every side so strokes are not clipped. For points,
       // pointSize 5 adds 2 on each side horizontally and 3 on each side vertically.
-      int width = m_pen != null ? Convert.ToInt32(m_pen.Width) : 0;
+      int width = pen != null ? Convert.ToInt32(pen.Width) : 0;
 
-      IGeometry geometry = m_geometryArray[0];
+      IGeometry geometry = geometryArray[0];
       Envelope envelope = geometry.GetExtent();
       Rectangle rect = m_map.ToClient(envelope);
 
@@ -218,9 +226,9 @@ namespace ESRI.ArcGIS.Mobile
           break;
       }
 
-      for (int i = 1; i < m_geometryArray.Length; i++)
+      for (int i = 1; i < geometryArray.Length; i++)
       {
-        geometry = m_geometryArray[i];
+        geometry = geometryArray[i];
         envelope = geometry.GetExtent();
         Rectangle inflated = m_map.ToClient(envelope);
 
