@@ -1160,6 +1160,7 @@ namespace ESRI.ArcGIS.Mobile
             // if we're flashing, stop & set is back to normal
             m_geometryFlasher.StopFlashing();
             ResetDrawnScale();
+            m_viewPolygon = null;
             Redraw(RedrawOptions.MapLayer | RedrawOptions.Invalidate | RedrawOptions.MarkAsDirty);
             if (RotationAngleChanged != null)
             {
@@ -2175,6 +2176,7 @@ namespace ESRI.ArcGIS.Mobile
                 return;
             }
 
+            StopDrawing();
             IsValid = false;
             // Clearing the spatial reference makes InternalIsValid false before the native map is
             // deleted.
