@@ -694,15 +694,14 @@ namespace ESRI.ArcGIS.Mobile.MapActions
 					return;
 				}
 
-				m_feedbackExtent = null;
-
-				// Cancel can come from the timer thread, so the repaint is posted to the UI thread
-				// when needed.
+				// Cancel can come from the timer thread, so clearing the box and the repaint are
+				// posted to the UI thread when needed.
 				if (this.Map.InvokeRequired)
 				{
 					this.Map.BeginInvoke(new ThreadStart(
 						delegate
 						{
+							m_feedbackExtent = null;
 							this.Map.Invalidate();
 						}
 						)
@@ -710,6 +709,7 @@ namespace ESRI.ArcGIS.Mobile.MapActions
 				}
 				else
 				{
+					m_feedbackExtent = null;
 					this.Map.Invalidate();
 				}
 			}
