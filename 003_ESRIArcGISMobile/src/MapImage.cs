@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 
 namespace ESRI.ArcGIS.Mobile
 {
@@ -58,8 +59,17 @@ namespace ESRI.ArcGIS.Mobile
         /// </summary>
         public MapImage(Bitmap bitmap)
         {
-            // The GDI bitmap produced by GetHbitmap is passed straight to the native call.
-            IntPtr imageHandle = MobileCoreApi.RGBImage_CreateFromHBitmap(bitmap.GetHbitmap());
+            // The GDI bitmap produced by GetHbitmap is passed to the native call and deleted afterwards.
+            IntPtr hBitmap = bitmap.GetHbitmap();
+            IntPtr imageHandle;
+            try
+            {
+                imageHandle = MobileCoreApi.RGBImage_CreateFromHBitmap(hBitmap);
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+            }
             if (imageHandle != IntPtr.Zero)
             {
                 Initialize(imageHandle);
@@ -74,6 +84,9 @@ namespace ESRI.ArcGIS.Mobile
         {
             Initialize(image);
         }
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         /// <summary>
         /// MapImage finalizer.

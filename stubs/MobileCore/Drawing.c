@@ -2,7 +2,8 @@
  * Stand-in for the mobile SDK's native core engine (ESRIMobileCore.dll), drawing half: the map
  * view (extent, scale, rotation, map/screen conversions), images, canvases, pens, brushes, fonts
  * and the label engine, drawn with GDI+ (libgdiplus). Also the BitBlt that the SDK's WindowsApi
- * calls, mapped here from gdi32 by the assembly's .config. Labels are not placed.
+ * calls and the DeleteObject that its MapImage calls, mapped here from gdi32 by the assembly's
+ * .config. Labels are not placed.
  */
 #include <math.h>
 #include <pthread.h>
@@ -332,6 +333,12 @@ int BitBlt(void *target, int x, int y, int width, int height, GpGraphics *source
     }
     core_unlock();
     return graphics != NULL;
+}
+
+/* on Mono an HBITMAP is a GDI+ bitmap of its own (see RGBImage_CreateFromHBitmap) */
+int DeleteObject(GpImage *object)
+{
+    return object && GdipDisposeImage(object) == 0;
 }
 
 void OutputImageToDevice(void *target, Image *image, const IEnv *rect)
