@@ -258,8 +258,9 @@ namespace ESRI.ArcGIS.Mobile
             if (m_imageHandle == IntPtr.Zero)
                 return true;
 
-            // The cache is valid only for the exact extent and rotation it was drawn at.
-            return m_drawnEnvelope != Map.GetExtent() ||
+            // The cache is valid only for the exact extent and rotation it was drawn at, and only
+            // while RefreshOnDataChange is off.
+            return Map.RefreshOnDataChange || m_drawnEnvelope != Map.GetExtent() ||
                 m_drawnAngle != Map.RotationAngle;
         }
 
@@ -296,10 +297,11 @@ namespace ESRI.ArcGIS.Mobile
             MobileCoreApi.CoreColor transColor = new MobileCoreApi.CoreColor(0, 0, 0, (byte)trans, false);
 
             // The cached image is reused only when both extent and rotation match what it was
-            // drawn with.
+            // drawn with, and only while RefreshOnDataChange is off: an image cached before it
+            // was turned on may show old data.
             if (m_imageHandle != IntPtr.Zero)
             {
-                if (m_drawnEnvelope == Map.GetExtent() && m_drawnAngle == Map.RotationAngle)
+                if (!Map.RefreshOnDataChange && m_drawnEnvelope == Map.GetExtent() && m_drawnAngle == Map.RotationAngle)
                 {
                     // reuse the cached bitmap
                     MobileCoreApi.Map_OverlayImage(Map.NativeHandle, m_imageHandle, transColor, null, false);
@@ -323,9 +325,9 @@ namespace ESRI.ArcGIS.Mobile
 
                 MobileCoreApi.Map_OverlayImage(Map.NativeHandle, display.OffscreenImage.CoreImage, transColor, null, false);
 
-                // Nothing is cached if drawing was cancelled or RefreshOnDataChange is off, so the
+                // Nothing is cached if drawing was cancelled or RefreshOnDataChange is on, so the
                 // next Draw renders again.
-                if (!Map.DrawingCancelled && Map.RefreshOnDataChange)
+                if (!Map.DrawingCancelled && !Map.RefreshOnDataChange)
                 {
                     // if the drawing succeeds and it is not cancelled: cache the drawn bitmap
                     m_imageHandle = display.OffscreenImage.CoreImage;
