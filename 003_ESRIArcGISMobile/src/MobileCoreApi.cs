@@ -787,11 +787,10 @@ namespace ESRI.ArcGIS.Mobile
         internal static extern TransactionErrors FeatureLayer_AddNewFeature(IntPtr featureLayerHandle, IntPtr featureHandle);
 
         /// <summary>
-        /// This overload binds to the native export of the same name and passes a feature handle
-        /// instead of a data block, so the native side must accept both argument forms under that
-        /// one entry point.
+        /// This overload binds to the native FeatureLayer_ModifyFeature export and passes a feature
+        /// handle instead of a data block.
         /// </summary>
-        [DllImport(c_mobileCoreDllName)]
+        [DllImport(c_mobileCoreDllName, EntryPoint = "FeatureLayer_ModifyFeature")]
         internal static extern TransactionErrors FeatureLayer_ModifyFeatureFromDataBlock(IntPtr featureLayerHandle, IntPtr featureHandle);
         
         [DllImport(c_mobileCoreDllName)]
