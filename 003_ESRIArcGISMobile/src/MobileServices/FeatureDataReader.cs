@@ -671,9 +671,9 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
 
                 DataRow r = schemaTable.NewRow();
                 r["ColumnName"] = col.ColumnName;
-                // Schema ordinals are written one-based, while every index elsewhere in this
-                // reader is zero-based. The column at index 0 gets ColumnOrdinal 1.
-                r["ColumnOrdinal"] = i1 + 1;
+                // Schema ordinals are written zero-based, like every index elsewhere in this
+                // reader. The column at index 0 gets ColumnOrdinal 0.
+                r["ColumnOrdinal"] = i1;
                 r["ColumnSize"] = col.MaxLength;
                 r["NumericPrecision"] = 0;
                 r["NumericScale"] = 0;
