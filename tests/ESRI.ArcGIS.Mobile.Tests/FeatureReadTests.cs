@@ -36,6 +36,7 @@ namespace ESRI.ArcGIS.Mobile.Tests
                 FeatureDataTable capitals = cities.GetDataTable(new QueryFilter("TYPE = 2 AND NAME NOT LIKE 'N%'", false));
                 Assert.Equal("Paris", ((DataRow)Assert.Single(capitals.Rows))["NAME"]);
                 Assert.Equal(2.35, ((Point)capitals.Rows[0]["Shape"]).Coordinate.X, 5);
+                Assert.Equal(2, cities.GetDataTable(null).Select(oldWorld).Length);
                 Assert.Throws<InvalidOperationException>(() => cities.GetDataReader(new QueryFilter("NOSUCHFIELD > 1", true)));
 
                 CodedValueDomain subtypes = cities.GetSubtypes();

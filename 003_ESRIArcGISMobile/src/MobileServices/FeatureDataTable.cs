@@ -66,8 +66,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
             m_geometryIndex = Columns.IndexOf(m_featureLayer.GeometryColumnName);
             m_subtypeIndex = Columns.IndexOf(m_featureLayer.SubtypeColumnName);
             m_displayIndex = Columns.IndexOf(m_featureLayer.DisplayColumnName);
-            // Lets the table reset its stored column positions when key or geometry columns are
-            // removed.
+            // Lets the table find its stored column positions again when a column is removed.
             Columns.CollectionChanged += OnColumnsCollectionChanged;
         }
 
@@ -521,8 +520,8 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
                 m_index = null;
                 return;
             }
-            // The index stores FIDs and Select maps them back with Rows.Find, so it is built only
-            // when the FID column is unique.
+            // The index stores the rows themselves and Select returns them directly. It is built
+            // only when the FID column is unique.
             if (!Columns[m_fidIndex].Unique)
             {
                 m_index = null;
@@ -556,7 +555,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
                 {
                     m_envelope.Union(envelope);
                 }
-                m_index.Insert(envelope, row[m_fidIndex]);
+                m_index.Insert(envelope, row);
             }
         }
 
@@ -581,8 +580,8 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
                 // geometry before it is returned.
                 foreach(object fid in m_index.Query(envelope))
                 {
-                    DataRow row = Rows.Find(fid);
-                    if (row == null)
+                    DataRow row = fid as DataRow;
+                    if (row == null || row.RowState == DataRowState.Detached || row.RowState == DataRowState.Deleted)
                     {
                         continue;
                     }
@@ -619,20 +618,34 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
             if (e.Action == CollectionChangeAction.Remove)
             {
                 // update special indices
-                if (m_fidIndex >= 0 && e.Element == Columns[m_fidIndex])
+                if (m_fidIndex >= 0)
                 {
-                    m_index = null;
-                    m_fidIndex = -1;
+                    m_fidIndex = Columns.IndexOf(m_featureLayer.FidColumnName);
+                    if (m_fidIndex < 0)
+                    {
+                        m_index = null;
+                    }
                 }
-                if (m_gidIndex >= 0 && e.Element == Columns[m_gidIndex])
+                if (m_gidIndex >= 0)
                 {
-                    m_gidIndex = -1;
+                    m_gidIndex = Columns.IndexOf(m_featureLayer.GlobalIdColumnName);
                 }
-                if (m_geometryIndex >= 0 && e.Element == Columns[m_geometryIndex])
+                if (m_geometryIndex >= 0)
                 {
-                    m_index = null;
-                    m_envelope = null;
-                    m_geometryIndex = -1;
+                    m_geometryIndex = Columns.IndexOf(m_featureLayer.GeometryColumnName);
+                    if (m_geometryIndex < 0)
+                    {
+                        m_index = null;
+                        m_envelope = null;
+                    }
+                }
+                if (m_subtypeIndex >= 0)
+                {
+                    m_subtypeIndex = Columns.IndexOf(m_featureLayer.SubtypeColumnName);
+                }
+                if (m_displayIndex >= 0)
+                {
+                    m_displayIndex = Columns.IndexOf(m_featureLayer.DisplayColumnName);
                 }
             }
         }
