@@ -28,6 +28,12 @@ namespace ESRI.ArcGIS.Mobile.Tests
                 Assert.True(cities.HasEdits);
                 Assert.Equal(EditState.Added, lima.CachedEditSate);
                 Assert.Equal(1, cities.GetFeatureCount(new QueryFilter("NAME = 'Lima' AND POP = 0 AND TYPE = 1", true)));
+                FeatureDataRow unplaced = table.NewRow();
+                table.Rows.Add(unplaced);
+                Assert.Equal(0, table.SaveInFeatureLayer());
+                Assert.True(unplaced.HasErrors);
+                table.Select("NAME = 'Redlands'")[0]["POP"] = 72000;
+                Assert.Equal(1, table.SaveInFeatureLayer());
 
                 service.Close();
                 service.Open(CacheOpenMode.Open);
@@ -38,6 +44,10 @@ namespace ESRI.ArcGIS.Mobile.Tests
                 Assert.Equal(2200000, paris["POP"]);
                 cities.CancelEdits((int)paris["OBJECTID"]);
                 Assert.Equal(2100000, cities.GetDataTable(new QueryFilter("NAME = 'Paris'", true)).Rows[0]["POP"]);
+                FeatureDataTable limaTable = cities.GetDataTable(new QueryFilter("NAME = 'Lima'", true));
+                limaTable.Rows[0].Delete();
+                cities.CancelEdits(limaTable);
+                Assert.Equal(0, cities.GetFeatureCount(new QueryFilter("NAME = 'Lima'", true)));
                 Assert.True(cities.HasEdits);
                 cities.CancelAllEdits();
                 Assert.False(cities.HasEdits);

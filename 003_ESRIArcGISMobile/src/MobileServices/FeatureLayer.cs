@@ -548,6 +548,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
             // Rows that already carry errors are not counted, because the save steps skip them as
             // well.
             int createCount = CountUpdatedRows(rows);
+            int pendingCount = rows == null ? 0 : rows.Length;
 
             // New rows need AllowNew. Changes and deletes need AllowModify, checked below. This is
             // checked before anything is written, so a refused save changes nothing.
@@ -556,9 +557,11 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
 
             rows = featureDataTable.Select(null, null, DataViewRowState.ModifiedCurrent);
             int updateCount = CountUpdatedRows(rows);
+            pendingCount += rows == null ? 0 : rows.Length;
 
             rows = featureDataTable.Select(null, null, DataViewRowState.Deleted);
             int deleteCount = CountUpdatedRows(rows);
+            pendingCount += rows == null ? 0 : rows.Length;
 
             if (!this.AllowModify && updateCount + deleteCount > 0)
                 throw new InvalidOperationException(Resources.InvalidOperationException_FeatureLayerNonEditable);
@@ -594,7 +597,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
             if (rows != null)
                 updateErrors += rows.Length;
 
-            return actionsCount - updateErrors;
+            return pendingCount - updateErrors;
         }
 
         private static string GetTransactionErrorString(TransactionErrors transactionErrorCode)
@@ -840,7 +843,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
             {
                 // Every row's fid is sent, whatever the row's state. The cast requires a non-null
                 // int in each row.
-                fids[rowIndex] = (int)dataRow[fidCol];
+                fids[rowIndex] = (int)dataRow[fidCol, dataRow.RowState == DataRowState.Deleted ? DataRowVersion.Original : DataRowVersion.Default];
                 rowIndex++;
             }
 
