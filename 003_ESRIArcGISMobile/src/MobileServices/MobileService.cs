@@ -1074,6 +1074,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
 
             m_spatialReference = null;
             m_fullExtent = null;
+            m_workspaces = null;
             // The native cache is deleted last, after all managed wrappers that hold native layer
             // handles have been released.
             MobileCoreApi.MobileServiceCache_Delete(nativeHandle);
@@ -1120,8 +1121,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
                 if (!IsOpen)
                     return null;
                 // Workspaces are created once per open, one for each native index from 0 to count
-                // - 1. Close does not clear this list, so it can outlive the handle it was read
-                // from.
+                // - 1. Close clears this list, so the next open reads it again.
                 if (m_workspaces == null)
                 {
                     int count = MobileCoreApi.MobileServiceCache_GetWorkspaceCount(NativeHandle);
@@ -1185,19 +1185,20 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
 
         /// <summary>
         /// The raster list is cached on first use and cleared only by Close. Calling it before Open
-        /// caches an empty list, because Layers is null then, and iterating it throws.
+        /// throws, because Layers is null then, and nothing is cached.
         /// </summary>
         internal List<MobileServiceLayer> GetRasterLayers()
         {
             if (m_rasterLayers == null)
             {
-                m_rasterLayers = new List<MobileServiceLayer>();
+                List<MobileServiceLayer> rasterLayers = new List<MobileServiceLayer>();
                 foreach (MobileServiceLayer layer in Layers)
                 {
                     RasterLayer rasterLayer = layer as RasterLayer;
                     if (rasterLayer != null)
-                        m_rasterLayers.Add(rasterLayer);
+                        rasterLayers.Add(rasterLayer);
                 }
+                m_rasterLayers = rasterLayers;
             }
             return m_rasterLayers;
         }
