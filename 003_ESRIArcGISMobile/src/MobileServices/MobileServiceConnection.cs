@@ -167,6 +167,11 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
                     m_protocol.Abort();
                     m_protocol = null;                    
                 }
+                lock (m_tokenLock)
+                {
+                    m_token = "";
+                    m_tokenUrl = null;
+                }
                 if (string.IsNullOrEmpty(value))
                 {
                     m_url = "";
