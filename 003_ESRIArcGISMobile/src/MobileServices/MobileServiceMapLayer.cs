@@ -219,6 +219,14 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
 
 				if (disposing)
 				{
+					if (m_mobileServiceLayer != null)
+					{
+						m_mobileServiceLayer.Closing -= OnLayerClosing;
+						m_mobileServiceLayer.DataChanged -= OnLayerDataChanged;
+						RasterLayer rasterLayer = m_mobileServiceLayer as RasterLayer;
+						if (rasterLayer != null)
+							rasterLayer.DeletedTile -= OnLayerTileDeleted;
+					}
 					m_mobileServiceLayer = null;
 				}
 			}
