@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Threading;
 using GisServer;
 using ESRI.ArcGIS.Mobile.Geometries;
 using ESRI.ArcGIS.Mobile.MobileServices;
@@ -58,6 +59,32 @@ namespace ESRI.ArcGIS.Mobile.Tests
                 Assert.Equal(-77.04, ((Point)otherCities.GetDataTable(new QueryFilter("NAME = 'Lima'", true)).Rows[0]["Shape"]).Coordinate.X, 5);
                 Assert.Equal(0, otherCities.GetFeatureCount(new QueryFilter("NAME = 'Sydney'", true)));
                 other.Close();
+                service.Close();
+            }
+        }
+
+        [Fact]
+        public void AFailedPostIsResubmitted()
+        {
+            using (StandInServer server = new StandInServer())
+            {
+                MobileService service = FeatureReadTests.Download(server);
+                FeatureDataTable table = ((FeatureLayer)service.Layers[0]).GetDataTable(new QueryFilter("NAME = 'Paris'", true));
+                table.Rows[0]["POP"] = 2200000;
+                table.SaveInFeatureLayer();
+                string url = service.Url;
+                service.Url = server.Url + "/services/Nowhere/MapServer/MobileServer";
+                ManualResetEvent failed = new ManualResetEvent(false);
+                service.RequestCompleted += (sender, e) => failed.Set();
+                PostFeaturesRequest post = service.PostFeaturesAsync(null);
+                Assert.True(failed.WaitOne(20000));
+                Assert.NotNull(post.Exception);
+
+                service.Url = url;
+                post.Resubmit();
+                Wait(post);
+                Assert.Equal(new[] { 2 }, post.ModifiedFeatures["Cities"]);
+                Assert.Equal("2200000", PopulationOf("Paris"));
                 service.Close();
             }
         }

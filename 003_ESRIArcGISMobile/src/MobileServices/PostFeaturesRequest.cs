@@ -81,6 +81,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
             m_deletedFeatures.Clear();
             m_modifiedFeatures.Clear();
             m_addedFeatures.Clear();
+            m_gidFidDictionaries.Clear();
             base.Resubmit();
         }
         #endregion
