@@ -99,18 +99,28 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
                 return;
             }
 
+            bool closed = false;
             m_pendingTransactionsSync.WaitOne();
             try
             {
-                //queue the request
-                m_pendingTransactions.Enqueue(new TransactionCallback(transactionHandler, transaction));
-                // An AutoResetEvent folds several Sets into one wake. That is enough because the
-                // worker drains the queue before it waits again.
-                m_startProcessingTransactions.Set();
+                // Checked again under the sync event, since Close may have run after the check above.
+                closed = m_transactionsThread == null;
+                if (!closed)
+                {
+                    //queue the request
+                    m_pendingTransactions.Enqueue(new TransactionCallback(transactionHandler, transaction));
+                    // An AutoResetEvent folds several Sets into one wake. That is enough because the
+                    // worker drains the queue before it waits again.
+                    m_startProcessingTransactions.Set();
+                }
             }
             finally
             {
                 m_pendingTransactionsSync.Set();
+            }
+            if (closed)
+            {
+                transaction.Complete(false);
             }
         }
 
