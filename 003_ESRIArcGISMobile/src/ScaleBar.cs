@@ -281,6 +281,7 @@ namespace ESRI.ArcGIS.Mobile
       set
       {
         m_fixedWidth = value;
+        m_mapScale = 0;
         InvalidateMap();
       }
     }
@@ -703,6 +704,7 @@ namespace ESRI.ArcGIS.Mobile
         }
 
         m_barWidth = width;
+        m_mapScale = 0;
         InvalidateMap();
       }
     }

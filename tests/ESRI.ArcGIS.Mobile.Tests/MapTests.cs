@@ -302,6 +302,9 @@ public class MapTests : IDisposable
         m_map.Scale *= 2;
         Assert.Equal(SpatialUnit.Kilometers, scaleBar.SpatialUnit);
         Assert.True(scaleBar.RoundedWidth > 0);
+        scaleBar.FixedWidth = true;
+        m_map.Pan(1, 0);
+        Assert.Equal(scaleBar.Width, scaleBar.RoundedWidth);
         scaleBar.UnitSystem = ScaleBarUnitSystem.US;
         m_map.Pan(1, 0);
         Assert.Equal(SpatialUnit.Yards, scaleBar.SpatialUnit);
