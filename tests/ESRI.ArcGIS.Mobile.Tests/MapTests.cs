@@ -276,6 +276,21 @@ public class MapTests : IDisposable
     }
 
     [Fact]
+    public void MoveVertexSketchToolMovesTheCornerOfAPolygonBuiltWhileItIsActive()
+    {
+        SketchGraphicLayer sketch = new SketchGraphicLayer();
+        m_map.MapGraphicLayers.Add(sketch);
+        m_map.CurrentMapAction = new MoveVertexSketchTool();
+        Polygon square = new Polygon();
+        sketch.Geometry = square;
+        square.AddCoordinates(GeometryTests.Ring(460100, 4980100, 400, 400));
+
+        m_map.Click(20, 280);
+        m_map.Click(40, 280);
+        Assert.Equal(new Coordinate(460200, 4980100), square.Parts[0][0]);
+    }
+
+    [Fact]
     public void GraphicLayersDrawTheirSymbolsThroughTheDisplay()
     {
         SelectionGraphicLayer selection = new SelectionGraphicLayer();

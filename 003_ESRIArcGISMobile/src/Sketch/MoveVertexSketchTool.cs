@@ -304,8 +304,10 @@ namespace ESRI.ArcGIS.Mobile.Sketch
                         case GeometryType.Polygon:
                             if (Geometry.CurrentPart.Count < 3)
                                 return null;
-                            // No end check is made here, because the closing coordinate follows
-                            // any vertex below the last index.
+                            // The closing coordinate follows any vertex below the last index; the
+                            // last index repeats the first, so its next neighbor is index 1.
+                            if (Geometry.CurrentCoordinateIndex >= Geometry.CurrentPart.Count - 1)
+                                return Geometry.CurrentPart[1];
                             return Geometry.CurrentPart[Geometry.CurrentCoordinateIndex + 1];
                         default:
                             return null;
