@@ -1052,14 +1052,14 @@ namespace ESRI.ArcGIS.Mobile.Sketch
                 }
             }
 
-            // Each paint operation adds its fringe and subtracts its point size.
+            // Each paint operation adds its fringe and its point size.
             foreach (PaintOperation op in FeedbackPointSymbol)
             {
                 screenDelta += op.FringeSize;
                 PointPaintOperation pointOp = op as PointPaintOperation;
                 if (pointOp != null)
                 {
-                    screenDelta -= pointOp.PointSize;
+                    screenDelta += pointOp.PointSize;
                 }
             }
 
@@ -1155,8 +1155,8 @@ namespace ESRI.ArcGIS.Mobile.Sketch
 
             // Format the distance string.
             string s = (Map.SnappingEnvironment.SignificantDigits == 0) ?
-                distance.ToString("#" + NumberFormatInfo.CurrentInfo.NumberGroupSeparator + "###") :
-                distance.ToString("#" + NumberFormatInfo.CurrentInfo.NumberGroupSeparator + "###" + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+                distance.ToString("#,##0", NumberFormatInfo.CurrentInfo) :
+                distance.ToString("#,##0." + new string('0', Map.SnappingEnvironment.SignificantDigits), NumberFormatInfo.CurrentInfo);
 
             // Append map unit abbreviation to the distance string.
             s = s + " " + Map.Unit.ToString();
