@@ -170,6 +170,7 @@ namespace ESRI.ArcGIS.Mobile.Sketch
                 if (m_significantDigits != value)
                 {
                     m_significantDigits = value;
+                    m_lengthTextFormat = String.Empty;
                     for (int i = 0; i < m_significantDigits; i++)
                     {
                         m_lengthTextFormat += "#";
