@@ -219,7 +219,7 @@ namespace ESRI.ArcGIS.Mobile.SpatialReferences
         {
             // The hash comes from the stored definition string, which Create has already stripped
             // of tabs and line breaks.
-            return m_coordinateSystemString.GetHashCode();
+            return StringComparer.CurrentCultureIgnoreCase.GetHashCode(m_coordinateSystemString);
         }
 
         /// <summary>Determines whether this instance is equal to the specified object.</summary>
@@ -842,7 +842,7 @@ namespace ESRI.ArcGIS.Mobile.SpatialReferences
                     throw new InvalidOperationException(Properties.Resources.InvalidOperationException_NoDefinedGeoTransformation);
                 }
 
-                if (m_currentGeoTransformationIndex < -1 || m_currentGeoTransformationIndex >= GeoTransformations.Count)
+                if (value < -1 || value >= GeoTransformations.Count)
                 {
                     throw new ArgumentOutOfRangeException("value");
                 }
