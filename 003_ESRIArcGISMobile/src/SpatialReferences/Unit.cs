@@ -509,7 +509,7 @@ namespace ESRI.ArcGIS.Mobile.SpatialReferences
         /// <returns>A 32-bit signed integer hash code.</returns>
         public override int GetHashCode()
         {
-            return m_unitHandle.GetHashCode();
+            return m_angular.GetHashCode();
         }
 
 
