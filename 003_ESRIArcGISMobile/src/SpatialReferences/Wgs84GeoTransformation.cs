@@ -56,11 +56,12 @@ namespace ESRI.ArcGIS.Mobile.SpatialReferences
                 throw new ArgumentNullException("spatialReference");
             } 
 
-            // This instance is Direct and has no parameter list, so conversions return before
+            // This instance is Direct and has an empty parameter list, so conversions return before
             // NativeHandle would read parameters.
             m_mapGcsHandle = ProjectionCoreApi.CloneCoordSys(spatialReference.GeogCSHandle);
             m_name = "Undefined";
             m_type = GeoTransformationType.Direct;
+            m_parameters = new List<double>();
             
         }
 
