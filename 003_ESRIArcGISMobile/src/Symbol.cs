@@ -205,10 +205,15 @@ namespace ESRI.ArcGIS.Mobile {
                 throw new ArgumentNullException("reader");
             }
 
-            // Whitespace, text and end tags are skipped. Reading stops at the end of input or at
-            // the first start element not named PaintOperation, leaving the reader on that
-            // element.
-            while (reader.Read()) {
+            // Whitespace and text are skipped. Reading stops at the end of input, after this
+            // element's own end tag, or at the first start element not named PaintOperation,
+            // leaving the reader on that element.
+            bool isEmptyElement = reader.IsEmptyElement;
+            reader.Read();
+            if (isEmptyElement) {
+                return;
+            }
+            while (!reader.EOF) {
                 if (reader.IsStartElement()) {
                     if (reader.Name != "PaintOperation") {
                         break;
@@ -244,6 +249,11 @@ namespace ESRI.ArcGIS.Mobile {
                     // a later element leaves the earlier operations in this Symbol.
                     this.Add(paintOperation);
                     reader.ReadEndElement();
+                } else if (reader.NodeType == XmlNodeType.EndElement) {
+                    reader.ReadEndElement();
+                    break;
+                } else {
+                    reader.Read();
                 }
             }
         }

@@ -309,6 +309,33 @@ public class MapTests : IDisposable
     }
 
     [Fact]
+    public void SymbolsReadBackEveryPaintOperationAndStopAtTheirEndTag()
+    {
+        Symbol symbol = new Symbol();
+        symbol.Add(new StrokePaintOperation());
+        symbol.Add(new PointPaintOperation());
+        System.Text.StringBuilder xml = new System.Text.StringBuilder();
+        using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(xml))
+        {
+            writer.WriteStartElement("Layer");
+            writer.WriteStartElement("Symbol");
+            symbol.WriteXml(writer);
+            writer.WriteEndElement();
+            writer.WriteElementString("Name", "Hydrants");
+            writer.WriteEndElement();
+        }
+
+        Symbol read = new Symbol();
+        using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(new StringReader(xml.ToString())))
+        {
+            reader.ReadStartElement("Layer");
+            read.ReadXml(reader);
+            Assert.Equal("Hydrants", reader.ReadElementContentAsString("Name", ""));
+        }
+        Assert.Equal(new[] { typeof(StrokePaintOperation), typeof(PointPaintOperation) }, Array.ConvertAll(new System.Collections.Generic.List<PaintOperation>(read).ToArray(), op => op.GetType()));
+    }
+
+    [Fact]
     public void ScaleBarShowsMetricAndUSCustomaryUnits()
     {
         ScaleBar scaleBar = new ScaleBar();
