@@ -18,7 +18,7 @@ namespace ESRI.ArcGIS.Mobile.Designer
 		{
 		}
     /// <summary>
-    /// Concrete DataSource types in discovery order, unsorted, and null when there are none.
+    /// Concrete DataSource types in discovery order, unsorted, and an empty array when there are none.
     /// </summary>
     protected override Type[] CreateNewItemTypes()
     {
@@ -37,7 +37,7 @@ namespace ESRI.ArcGIS.Mobile.Designer
 			}
 
       if (m_types.Count <= 0)
-        return null;
+        return new Type[0];
 
 			return m_types.ToArray();
     }

@@ -37,8 +37,7 @@ namespace ESRI.ArcGIS.Mobile.Designer
     }
 
     /// <summary>
-    /// Unlike the other editors, this returns an empty array rather than null when no type
-    /// qualifies.
+    /// Like the other editors, this returns an empty array when no type qualifies.
     /// </summary>
     protected override Type[] CreateNewItemTypes()
     {

@@ -36,9 +36,9 @@ namespace ESRI.ArcGIS.Mobile.Designer
 					sorted.Add(t);
 			}
 
-			// When nothing qualifies, null is returned instead of an empty array.
+			// When nothing qualifies, an empty array is returned.
 			if (sorted.Count <= 0)
-				return null;
+				return new Type[0];
 
 			// now sort all the classes by name
       sorted.Sort(new Comparison<Type>(DesignerHelper.CompareTypesByName));
