@@ -93,6 +93,12 @@ namespace ESRI.ArcGIS.Mobile.Designer
     }
     public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
     {
+      if (destinationType == typeof(InstanceDescriptor) && value != null)
+      {
+        System.Reflection.ConstructorInfo ci = value.GetType().GetConstructor(Type.EmptyTypes);
+        if (ci != null)
+          return new InstanceDescriptor(ci, null, false);
+      }
       return value.ToString();
     }
  	}

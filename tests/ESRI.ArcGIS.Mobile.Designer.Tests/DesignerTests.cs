@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
+using System.ComponentModel.Design.Serialization;
 using System.Linq;
 using System.Windows.Forms;
 using DesignerHost;
@@ -168,6 +169,8 @@ namespace ESRI.ArcGIS.Mobile.Designer.Tests
             USCustomaryUnitLabels us = Assert.IsType<USCustomaryUnitLabels>(converter.ConvertFrom(context, null, "mi,yd,ft,in"));
             Assert.Equal(new[] { "mi", "yd", "ft", "in" }, new[] { us.Miles, us.Yards, us.Feet, us.Inches });
             Assert.Equal("mi, yd, ft, in", converter.ConvertToString(context, us));
+            InstanceDescriptor descriptor = Assert.IsType<InstanceDescriptor>(converter.ConvertTo(context, null, us, typeof(InstanceDescriptor)));
+            Assert.IsType<USCustomaryUnitLabels>(descriptor.Invoke());
         }
 
         [Fact]
