@@ -66,7 +66,7 @@ namespace ESRI.ArcGIS.REST
       WriteLine("<ul>");
       WriteLine(GetString("Rest_ScheduledCacheTimeLabel"));      
       WriteLine(string.Format(
-        "&nbsp;<input type=\"text\" name=\"time\" size=\"5\" value=\"{0}\"/>&nbsp;", handler.Time));
+        "&nbsp;<input type=\"text\" name=\"time\" size=\"5\" value=\"{0}\"/>&nbsp;", HttpUtility.HtmlEncode(Convert.ToString(handler.Time))));
       WriteLine(GetString("Rest_ScheduledCacheTimeDesc"));
       WriteLine("</ul>");
       WriteLine(string.Format(
@@ -75,7 +75,7 @@ namespace ESRI.ArcGIS.REST
       WriteLine("<ul>");
       WriteLine(GetString("Rest_PeriodicCacheLabel"));
       WriteLine(string.Format(
-        "&nbsp;<input type=\"text\" name=\"delay\" size=\"3\" value=\"{0}\"/>&nbsp;", handler.Period));
+        "&nbsp;<input type=\"text\" name=\"delay\" size=\"3\" value=\"{0}\"/>&nbsp;", HttpUtility.HtmlEncode(Convert.ToString(handler.Period))));
       WriteLine(GetString("Rest_minutes"));
       WriteLine("</ul>");
       WriteLine(string.Format(
