@@ -1,4 +1,5 @@
 using System;
+using System.Web;
 
 namespace ESRI.ArcGIS.REST
 {
@@ -46,7 +47,7 @@ namespace ESRI.ArcGIS.REST
         }
         else
         {
-          string no_op = string.Format(GetString("Rest_InvalidCacheOperation"), handler.Operation);
+          string no_op = string.Format(GetString("Rest_InvalidCacheOperation"), HttpUtility.HtmlEncode(handler.Operation));
           WriteBreakingLine(string.Format("{0}", no_op));
           // An unknown operation shows only the message, without the status or the toggle link.
           return;
