@@ -128,7 +128,7 @@ namespace ESRI.ArcGIS.REST.Catalog
             string folder = "/";
             if (pathParts.Length == 2)
             {
-                folder = pathParts[1];
+                folder = pathParts[0];
             }
 
             return handler.GetServicesApplicationPath(folder);
