@@ -80,7 +80,7 @@ namespace ESRI.ArcGIS.REST.GPServer
             // The bracketed tokens are filled in by Google Earth with the current view; the
             // incoming query string is appended so the refreshed request carries the same options.
             string hrefFormat = string.Format("f=kmz&bboxSR=4326&imageSR=4326&transparent=true&bbox=[bboxWest],[bboxSouth],[bboxEast],[bboxNorth]&size=[horizPixels],[vertPixels]&{0}",
-                XmlEscape(Context.Request.QueryString.ToString()));
+                Context.Request.QueryString.ToString());
             
             MapServer.ExportMapRequestHandler handler2 = new ExportMapRequestHandler(handler); 
             EnvelopeN mapExtent = handler2.MapInfo.GeogInitialExtent;

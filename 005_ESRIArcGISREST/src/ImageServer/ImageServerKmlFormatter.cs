@@ -23,7 +23,7 @@ namespace ESRI.ArcGIS.REST.ImageServer
             // The bracketed tokens are Google Earth view placeholders, filled in with the current
             // view in WGS84 (4326). The caller's own query string is appended so its options carry
             // over.
-            string imageParams = string.Format("f=kmz&bboxSR=4326&imageSR=4326&bbox=[bboxWest],[bboxSouth],[bboxEast],[bboxNorth]&size=[horizPixels],[vertPixels]&{0}", XmlEscape(Context.Request.QueryString.ToString()));
+            string imageParams = string.Format("f=kmz&bboxSR=4326&imageSR=4326&bbox=[bboxWest],[bboxSouth],[bboxEast],[bboxNorth]&size=[horizPixels],[vertPixels]&{0}", Context.Request.QueryString.ToString());
 
             // determine the range value by using the x extent of the image service
             EnvelopeN env = handler.ImageServiceRestInfo.GeogExtent;
