@@ -143,6 +143,8 @@ namespace ESRI.ArcGIS.REST.GPServer
         /// </summary>
         private void WriteRecords(JsonWriter json, RecordSet recordSet, Int32 geometryFieldIndex)
         {
+            if (recordSet == null || recordSet.Records == null)
+                return;
             Record[] records = recordSet.Records;
             Field[] fields = recordSet.Fields.FieldArray;
 
@@ -184,10 +186,9 @@ namespace ESRI.ArcGIS.REST.GPServer
                     }
                 }
 
-                // With a geometry field, "attributes" follows a property, so it must be appended
-                // with a comma. The exception is a geometry value of an unhandled type, where this
-                // still appends after nothing having been written.
-                if (geometryFieldIndex != -1)
+                // When a geometry property was written, "attributes" follows it, so it must be
+                // appended with a comma; otherwise it opens the record object without one.
+                if (geometryFieldIndex != -1 && (currRecord.Values[geometryFieldIndex] is PointN || currRecord.Values[geometryFieldIndex] is PolylineN || currRecord.Values[geometryFieldIndex] is PolygonN))
                 {
                     json.StartAppendPropertyIndented("attributes");
                 }
