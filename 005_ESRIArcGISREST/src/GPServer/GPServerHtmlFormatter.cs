@@ -1,3 +1,4 @@
+using System.Web;
 using System.Web.UI;
 using System;
 using ESRI.ArcGIS.ADF.ArcGISServer;
@@ -33,8 +34,8 @@ namespace ESRI.ArcGIS.REST.GPServer
       WriteLine("<ul>");
       foreach (GPToolInfo i in handler.Tasks)
       {
-        // The display name is placed into the href and the text without encoding.
-        WriteLine(string.Format("<li><a href=\"{0}/{1}\">{1}</a></li>", handler.RawUrl, i.DisplayName));
+        // The display name is HTML-encoded before it is placed into the href and the text.
+        WriteLine(string.Format("<li><a href=\"{0}/{1}\">{1}</a></li>", HttpUtility.HtmlEncode(handler.RawUrl), HttpUtility.HtmlEncode(i.DisplayName)));
       }
       WriteLine("</ul>");
       // Enum.GetName returns null for a value that esriExecutionType does not define.
