@@ -42,7 +42,11 @@ namespace ESRI.ArcGIS.REST.GPServer
 
         public List<GPToolInfo> Tasks
         {
-            get { return GPServiceInfo.Tasks; }
+            get
+            {
+                GPServiceInfo info = GPServiceInfo;
+                return info != null ? info.Tasks : new List<GPToolInfo>();
+            }
         }
 
         public string ResultMapServerName
@@ -88,7 +92,7 @@ namespace ESRI.ArcGIS.REST.GPServer
         }
 
         /// <summary>
-        /// Returns null, and logs, when the service cannot be described. Callers such as Tasks and
+        /// Returns null, and logs, when the service cannot be described. Callers such as
         /// ServiceDescription do not check for that.
         /// </summary>
         public GPServiceInfo GPServiceInfo
