@@ -31,7 +31,7 @@ namespace ESRI.ArcGIS.REST.GPServer
 
 		protected override void WriteResponse()
 		{
-			if (handler.ExecutionType == esriExecutionType.esriExecutionTypeAsynchronous && handler.KmzEmbedded)
+			if (handler.ExecutionType == esriExecutionType.esriExecutionTypeSynchronous && handler.KmzEmbedded && handler.ExecuteResult != null)
 			{
 				GPDataFile gpDataFile = handler.ExecuteResult.Values[0] as GPDataFile;
 				if (gpDataFile != null && gpDataFile.Data != null)
