@@ -62,6 +62,7 @@ namespace ESRI.ArcGIS.REST.Tests
             Assert.Contains("\"Name\":\"Redlands\",\"Distance\":\"10\"", executed);
             Assert.Contains("Parameter 'Distance' is not specified", Get("Samples/Buffer/GPServer/BufferPoints/execute?Input_Points=" + Uri.EscapeDataString(points) + "&f=json"));
             Assert.Contains("Service 'NoSuch' of type GPServer is not available.", Get("NoSuch/GPServer/BufferPoints?f=json"));
+            Assert.Contains("Parameter 'Distance' is not specified", Get("Samples/BufferJobs/GPServer/BufferPoints/submitJob?Input_Points=" + Uri.EscapeDataString(points) + "&f=json"));
 
             WebResponse submitted = host.Get(Services + "Samples/BufferJobs/GPServer/BufferPoints/submitJob?" + inputs + "&f=json");
             string job = submitted.Headers["Location"];

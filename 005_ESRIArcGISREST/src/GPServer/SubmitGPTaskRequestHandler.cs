@@ -263,7 +263,7 @@ namespace ESRI.ArcGIS.REST.GPServer
 
             using (GPServerProxy proxy = GetProxy())
             {
-                // SubmitJob uses ToolInfo.Name, while ExecuteTask uses ToolInfo.DisplayName.
+                // SubmitJob and ExecuteTask both use ToolInfo.Name.
                 jobID = proxy.SubmitJob(ToolInfo.Name, valArray, gpOptions, envProps);
             }
         }
@@ -294,7 +294,7 @@ namespace ESRI.ArcGIS.REST.GPServer
 
             using (GPServerProxy proxy = GetProxy())
             {
-                executeResult = proxy.Execute(ToolInfo.DisplayName, valArray, gpOptions, envProps);
+                executeResult = proxy.Execute(ToolInfo.Name, valArray, gpOptions, envProps);
             }
         }
 
@@ -342,7 +342,7 @@ namespace ESRI.ArcGIS.REST.GPServer
                     GPValue defaultVal = param.Value; // may be null
 
                     // A required input with no user value uses its default; if there is none, an
-                    // error is recorded and the slot is skipped, so later values shift position.
+                    // error is recorded and the slot is skipped, so the task is not run.
                     if (mandatory && val == null)
                     {
                         if (defaultVal != null)
@@ -367,6 +367,12 @@ namespace ESRI.ArcGIS.REST.GPServer
 
         internal void ValidateRequest()
         {
+            if (UserInputs.Count > 0)
+            {
+                // Records any required input that is missing before deciding whether to run.
+                GetGPValues();
+            }
+
             if (IsAsyncRequest)
             {
                 if (ExecutionType == esriExecutionType.esriExecutionTypeSynchronous)
