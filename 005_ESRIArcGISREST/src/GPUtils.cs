@@ -156,7 +156,7 @@ namespace ESRI.ArcGIS.REST
             if (gdsData != null)
             {
                 var gpObject = new GPRasterDataLayer { Data = gdsData };
-                object format = dictionary["format"] as string;
+                object format = dictionary.ContainsKey("format") ? dictionary["format"] as string : null;
                 if (!string.IsNullOrEmpty(format as string))
                 {
                     gpObject.Format = format as string;
@@ -173,7 +173,7 @@ namespace ESRI.ArcGIS.REST
             if (gdsData != null)
             {
                 var gpObject = new GPRasterData { Data = gdsData };
-                object format = dictionary["format"] as string;
+                object format = dictionary.ContainsKey("format") ? dictionary["format"] as string : null;
                 if (!string.IsNullOrEmpty(format as string))
                 {
                     gpObject.Format = format as string;
