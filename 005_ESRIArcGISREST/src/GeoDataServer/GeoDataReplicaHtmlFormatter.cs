@@ -66,11 +66,14 @@ namespace ESRI.ArcGIS.REST.GeoDataServer
                 WritePropertyLoc("Rest_SibMyGenerationNumber", replica.SibMyGenerationNumber.ToString());
                 WritePropertyLoc("Rest_ReplicaState", Enum.GetName(typeof(esriReplicaState), replica.ReplicaState));
                 WritePropertyLoc("Rest_SibConnectionString", replica.SibConnectionString);
-                WritePropertyLoc("Rest_ModelType", Enum.GetName(typeof(esriReplicaModelType), replica.GPReplicaDescription.ModelType));
-                WritePropertyLoc("Rest_SingleGeneration", replica.GPReplicaDescription.SingleGeneration.ToString().ToLower());
-                WritePropertyLoc("Rest_SpatialRelationship", Enum.GetName(typeof(esriSpatialRelEnum), replica.GPReplicaDescription.SpatialRelation));
-                WriteQueryGeometry(replica);
-                WritePropertyLoc("Rest_TransferRelatedObjects", replica.GPReplicaDescription.TransferRelatedObjects.ToString().ToLower());
+                if (replica.GPReplicaDescription != null)
+                {
+                    WritePropertyLoc("Rest_ModelType", Enum.GetName(typeof(esriReplicaModelType), replica.GPReplicaDescription.ModelType));
+                    WritePropertyLoc("Rest_SingleGeneration", replica.GPReplicaDescription.SingleGeneration.ToString().ToLower());
+                    WritePropertyLoc("Rest_SpatialRelationship", Enum.GetName(typeof(esriSpatialRelEnum), replica.GPReplicaDescription.SpatialRelation));
+                    WriteQueryGeometry(replica);
+                    WritePropertyLoc("Rest_TransferRelatedObjects", replica.GPReplicaDescription.TransferRelatedObjects.ToString().ToLower());
+                }
                 WritePropertyLoc("Rest_ReconcilePolicy", Enum.GetName(typeof(esriReplicaReconcilePolicyType), replica.ReconcilePolicy));
                 // Returning here skips the not-found exception below, which is reached only when
                 // Replica is null.

@@ -44,9 +44,6 @@ namespace ESRI.ArcGIS.REST.GeoDataServer
                     json.AppendPropertyIndented("replicaState", Enum.GetName(typeof(esriReplicaState), replica.ReplicaState));
 
                     json.AppendPropertyIndented("sibConnectionString", replica.SibConnectionString);
-                    // This reads ModelType through GPReplicaDescription before the null check
-                    // below, so a replica with no description fails here.
-                    json.AppendPropertyIndented("modelType", Enum.GetName(typeof(esriReplicaModelType), replica.GPReplicaDescription.ModelType));
 
 					// The fields below are written only when a description exists; a null
 					// description just leaves them out of the object.
@@ -54,6 +51,8 @@ namespace ESRI.ArcGIS.REST.GeoDataServer
 
 					if (description != null)
 					{
+                        // ModelType is read through the description, so it is written only here.
+                        json.AppendPropertyIndented("modelType", Enum.GetName(typeof(esriReplicaModelType), description.ModelType));
 						json.AppendPropertyIndented("singleGeneration", description.SingleGeneration);
                         json.AppendPropertyIndented("spatialRelation", Enum.GetName(typeof(esriSpatialRelEnum), description.SpatialRelation));
 
