@@ -75,7 +75,7 @@ namespace ESRI.ArcGIS.REST.GeocodeServer
           // The geometry property is left out of the table because it is written as the placemark
           // location.
           if (i != geomIndex)
-            sb.AppendLine(string.Format("  <tr><td>{0}</td><td>{1}</td></tr>", propArray[i].Key, propArray[i].Value.ToString()));
+            sb.AppendLine(string.Format("  <tr><td>{0}</td><td>{1}</td></tr>", propArray[i].Key, propArray[i].Value));
         }
       }
 
@@ -105,7 +105,7 @@ namespace ESRI.ArcGIS.REST.GeocodeServer
 
           if (!first)
             sbName.Append(", ");
-          sbName.Append(prop.Value.ToString());
+          sbName.Append(prop.Value);
           first = false;
         }
       }
