@@ -32,6 +32,7 @@ namespace ESRI.ArcGIS.REST.Tests
         {
             Assert.Contains("\"x\":-13024380.42", Get("Geometry/GeometryServer/project?inSR=4326&outSR=102113&geometries=-117,34&f=json"));
             Assert.Contains("[-115.916", Get("Geometry/GeometryServer/buffer?inSR=4326&distances=100&unit=9036&geometries=-117,34&f=json"));
+            Assert.Contains("Parameter 'unit' is invalid", Get("Geometry/GeometryServer/buffer?inSR=4326&distances=100&unit=12345&geometries=-117,34&f=json"));
             Assert.Contains("{\"areas\":[200],\"lengths\":[60]}", Get("Geometry/GeometryServer/areasAndLengths?sr=102113&polygons=" + Square + "&f=json"));
             Assert.Contains("\"x\":10,\"y\":5", Get("Geometry/GeometryServer/labelPoints?sr=4326&polygons=" + Square + "&f=json"));
             string within = Get("Geometry/GeometryServer/relation?sr=4326&relation=esriSpatialRelWithin&geometries1=" + Points +

@@ -19,9 +19,9 @@ namespace ESRI.ArcGIS.REST.GeometryServer
 
     protected override void WriteJsonResponse()
     {
+      ADF.ArcGISServer.Geometry[] polygons = handler.OutGeometry;
       if (handler.Errors.Count == 0)
       {
-        ADF.ArcGISServer.Geometry[] polygons = handler.OutGeometry;
 
         using (JsonWriter json = GetJsonWriter())
         {
@@ -29,7 +29,7 @@ namespace ESRI.ArcGIS.REST.GeometryServer
           json.StartObjectIndented();
           if (polygons != null)
           {
-              json.WriteGeometryArrayProperty("geometries", handler.OutGeometry, esriGeometryType.esriGeometryPolygon);
+              json.WriteGeometryArrayProperty("geometries", polygons, esriGeometryType.esriGeometryPolygon);
           }
           json.EndObjectIndented();
         }
