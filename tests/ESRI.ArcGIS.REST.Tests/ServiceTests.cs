@@ -40,6 +40,17 @@ namespace ESRI.ArcGIS.REST.Tests
             Assert.Equal("{\"relations\":[{\"geometry1Index\":0,\"geometry2Index\":0}]}", within);
         }
 
+        /// <summary>A server whose culture writes a decimal comma reads the request's numbers and writes KML's with a point.</summary>
+        [Fact]
+        public void DecimalComma()
+        {
+            using (AspNetHost german = new AspNetHost(RestTests.WebRoot, "/rest", root => File.WriteAllText(Path.Combine(root, "web.config"),
+                File.ReadAllText(Path.Combine(root, "web.config")).Replace("<system.web>", "<system.web><globalization culture=\"de-DE\" />"))))
+            {
+                Assert.Contains("[[[-116.9,34]", german.Get(Services + "Geometry/GeometryServer/buffer?inSR=4326&distances=0.1&geometries=-117,34&f=json").Body);
+            }
+        }
+
         /// <summary>How the geometry handlers read their parameters: a geometry type of no kind, an odd list of
         /// coordinates and a spatial reference that is not a number are refused as the code words it.</summary>
         [Fact]

@@ -480,9 +480,9 @@ namespace ESRI.ArcGIS.REST.GeometryServer
 
       foreach (string s in split)
       {
-        // This parse uses the current culture, unlike the coordinates; on the first bad entry it
+        // This parse uses the invariant culture, like the coordinates; on the first bad entry it
         // stops, and the distances parsed before it stay in the list.
-        if (!double.TryParse(s, out dist))
+        if (!double.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dist))
         {
           Errors.Add(string.Format(GetString("Rest_ParamInvalid"), "distances"));
           return;
