@@ -557,7 +557,7 @@ namespace ESRI.ArcGIS.REST
                 GPDataFile gpdf = (GPDataFile)gpValue;
                 if (gpdf.Data != null && !string.IsNullOrEmpty(gpdf.Data.URL))
                     WritePropertyNoBr(name, string.Format("<a target=\"_blank\" href=\"{0}\">{0}</a>",
-                        gpdf.Data.URL));
+                        HttpUtility.HtmlEncode(gpdf.Data.URL)));
                 else
                     WritePropertyNoBr(name, "");
             }
@@ -566,7 +566,7 @@ namespace ESRI.ArcGIS.REST
                 GPRasterData gprd = (GPRasterData)gpValue;
                 if (gprd.Data != null && !string.IsNullOrEmpty(gprd.Data.URL))
                     WritePropertyNoBr(name, string.Format("<a target=\"_blank\" href=\"{0}\">{0}</a>",
-                        gprd.Data.URL));
+                        HttpUtility.HtmlEncode(gprd.Data.URL)));
                 else
                     WritePropertyNoBr(name, "");
             }
@@ -578,7 +578,7 @@ namespace ESRI.ArcGIS.REST
                     string formatString = string.Format(GetString("Rest_GenericValue"),
                         GetString("Rest_Format"), gprd.Format);
                     WritePropertyNoBr(name, string.Format("<a target=\"_blank\" href=\"{0}\">{0}</a> ({1})",
-                        gprd.Data.URL, formatString));
+                        HttpUtility.HtmlEncode(gprd.Data.URL), formatString));
                 }
                 else
                     WritePropertyNoBr(name, "");
