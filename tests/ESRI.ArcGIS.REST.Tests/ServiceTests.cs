@@ -48,6 +48,7 @@ namespace ESRI.ArcGIS.REST.Tests
                 File.ReadAllText(Path.Combine(root, "web.config")).Replace("<system.web>", "<system.web><globalization culture=\"de-DE\" />"))))
             {
                 Assert.Contains("[[[-116.9,34]", german.Get(Services + "Geometry/GeometryServer/buffer?inSR=4326&distances=0.1&geometries=-117,34&f=json").Body);
+                Assert.Contains("<north>36.5</north>", RestTests.KmlOf(german.Get(Services + "Samples/Elevation/ImageServer/exportImage?bbox=-120,32,-114,36.5&size=6,4&f=kmz").BodyBytes));
             }
         }
 

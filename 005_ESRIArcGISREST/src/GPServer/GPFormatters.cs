@@ -93,19 +93,19 @@ namespace ESRI.ArcGIS.REST.GPServer
             writer.WriteStartElement("LookAt");
             // The camera is centred on the initial extent, e.g. X from 10 to 20 gives a longitude
             // of 15.
-            writer.WriteElementString("longitude", ((mapExtent.XMin + mapExtent.XMax) / 2).ToString()); 
-            writer.WriteElementString("latitude", ((mapExtent.YMin + mapExtent.YMax) / 2).ToString());
+            writer.WriteElementString("longitude", XmlConvert.ToString((mapExtent.XMin + mapExtent.XMax) / 2)); 
+            writer.WriteElementString("latitude", XmlConvert.ToString((mapExtent.YMin + mapExtent.YMax) / 2));
             // The camera range scales with the extent width: 10 degrees wide gives 650000.
-            writer.WriteElementString("range", ((mapExtent.XMax - mapExtent.XMin) * 65000).ToString());
+            writer.WriteElementString("range", XmlConvert.ToString((mapExtent.XMax - mapExtent.XMin) * 65000));
             writer.WriteEndElement();
 
             writer.WriteStartElement("Region");
 
             writer.WriteStartElement("LatLonAltBox");
-            writer.WriteElementString("north", fullExtent.YMax.ToString()); 
-            writer.WriteElementString("south", fullExtent.YMin.ToString());
-            writer.WriteElementString("east", fullExtent.XMax.ToString()); 
-            writer.WriteElementString("west", fullExtent.XMin.ToString());
+            writer.WriteElementString("north", XmlConvert.ToString(fullExtent.YMax)); 
+            writer.WriteElementString("south", XmlConvert.ToString(fullExtent.YMin));
+            writer.WriteElementString("east", XmlConvert.ToString(fullExtent.XMax)); 
+            writer.WriteElementString("west", XmlConvert.ToString(fullExtent.XMin));
             writer.WriteEndElement();
 
             writer.WriteStartElement("Lod");

@@ -28,12 +28,12 @@ namespace ESRI.ArcGIS.REST.ImageServer
                     writer.WriteElementString("href", handler.ImageResult.ImageURL);
                     writer.WriteEndElement();
                     writer.WriteStartElement("LatLonBox");
-                    // ToString uses the current culture, so a comma decimal separator would appear
-                    // in the KML.
-                    writer.WriteElementString("north", env.YMax.ToString());
-                    writer.WriteElementString("south", env.YMin.ToString());
-                    writer.WriteElementString("east", env.XMax.ToString());
-                    writer.WriteElementString("west", env.XMin.ToString());
+                    // XmlConvert ignores the current culture, so a point decimal separator always
+                    // appears in the KML.
+                    writer.WriteElementString("north", XmlConvert.ToString(env.YMax));
+                    writer.WriteElementString("south", XmlConvert.ToString(env.YMin));
+                    writer.WriteElementString("east", XmlConvert.ToString(env.XMax));
+                    writer.WriteElementString("west", XmlConvert.ToString(env.XMin));
                     writer.WriteEndElement();
                 writer.WriteEndElement();
             }

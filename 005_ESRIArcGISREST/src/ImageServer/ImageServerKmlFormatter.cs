@@ -33,19 +33,19 @@ namespace ESRI.ArcGIS.REST.ImageServer
             writer.WriteElementString("name", handler.ServiceName);
 
             writer.WriteStartElement("LookAt");
-            writer.WriteElementString("longitude", ((env.XMin + env.XMax) / 2).ToString());
-            writer.WriteElementString("latitude", ((env.YMin + env.YMax) / 2).ToString());
+            writer.WriteElementString("longitude", XmlConvert.ToString((env.XMin + env.XMax) / 2));
+            writer.WriteElementString("latitude", XmlConvert.ToString((env.YMin + env.YMax) / 2));
             // The camera range grows with the longitude span: 65000 times the span in degrees. For
             // example, a 2 degree span gives 130000.
-            writer.WriteElementString("range", ((env.XMax - env.XMin) * 65000).ToString());
+            writer.WriteElementString("range", XmlConvert.ToString((env.XMax - env.XMin) * 65000));
             writer.WriteEndElement();
 
             writer.WriteStartElement("Region");
             writer.WriteStartElement("LatLonAltBox");
-            writer.WriteElementString("north", env.YMax.ToString());
-            writer.WriteElementString("south", env.YMin.ToString());
-            writer.WriteElementString("east", env.XMax.ToString());
-            writer.WriteElementString("west", env.XMin.ToString());
+            writer.WriteElementString("north", XmlConvert.ToString(env.YMax));
+            writer.WriteElementString("south", XmlConvert.ToString(env.YMin));
+            writer.WriteElementString("east", XmlConvert.ToString(env.XMax));
+            writer.WriteElementString("west", XmlConvert.ToString(env.XMin));
             writer.WriteEndElement();
             writer.WriteStartElement("Lod");
             writer.WriteElementString("minLodPixels", (handler.MinLodPixels ?? 128).ToString());

@@ -42,9 +42,9 @@ namespace ESRI.ArcGIS.REST.ImageServer
       double lon = (extent.XMin + extent.XMax) / 2.0;
       double lat = (extent.YMin + extent.YMax) / 2.0;
       writer.WriteStartElement("LookAt");
-      // Uses the current culture for formatting, so a comma-decimal culture writes "-110,5".
-      writer.WriteElementString("longitude", lon.ToString());
-      writer.WriteElementString("latitude", lat.ToString());
+      // XmlConvert ignores the current culture, so a comma-decimal culture still writes "-110.5".
+      writer.WriteElementString("longitude", XmlConvert.ToString(lon));
+      writer.WriteElementString("latitude", XmlConvert.ToString(lat));
       // Fixed viewing range regardless of extent size.
       writer.WriteElementString("range", "2500000");
       writer.WriteEndElement();//LookAt
