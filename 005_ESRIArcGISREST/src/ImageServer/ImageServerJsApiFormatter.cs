@@ -26,7 +26,7 @@ namespace ESRI.ArcGIS.REST.ImageServer
 
             // The service URL is written with any token included, so the page's script can reach a
             // secured service.
-            string url = string.Format("{0}/{1}", handler.ServicesApplicationPath, WriteToken(handler.RawRestUri));
+            string url = JsStringEncode(string.Format("{0}/{1}", handler.ServicesApplicationPath, WriteToken(handler.RawRestUri)));
 
             // Is this a multiband image?
             bool isMultiband = handler.ImageServiceInfo.BandCount >= 4;

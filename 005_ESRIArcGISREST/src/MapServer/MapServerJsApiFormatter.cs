@@ -32,10 +32,10 @@ namespace ESRI.ArcGIS.REST.MapServer
             WriteLine("</style>");
 
             // The service URL passes through WriteToken before it is put into the script.
-            String mapServiceUrl = String.Format(
+            String mapServiceUrl = JsStringEncode(String.Format(
                     "{0}/{1}",
                     handler.ServicesApplicationPath,
-                    WriteToken(handler.RawRestUri));
+                    WriteToken(handler.RawRestUri)));
 
             // Write the specific Javascript for this .jsapi.
             WriteLine(String.Format("<script type=\"text/javascript\" src=\"{0}\"></script>", handler.AddSSL(handler.RestConfig.JsApi.ArcGIS)));
