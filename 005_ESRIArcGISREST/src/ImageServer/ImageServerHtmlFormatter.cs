@@ -117,7 +117,7 @@ namespace ESRI.ArcGIS.REST.ImageServer
             {
                 string[] urlParts = this.handler.RestConfig.JsApi.ArcGIS.Split('=');
                 double version;
-                if (urlParts.Length > 1 && double.TryParse(urlParts[1], out version))
+                if (urlParts.Length > 1 && double.TryParse(urlParts[1], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out version))
                 {
                     if (version >= 1.2 && !this.handler.PixelTypeTiff)
                     {

@@ -52,7 +52,7 @@ namespace ESRI.ArcGIS.REST.ImageServer
                 // Unlike the steps above, failures here and in GetVersion are not caught and end
                 // the constructor.
                 allowKml = RestUtils.IsAnonymousTokenAccessAllowed(connection);
-                version = Convert.ToDouble(proxy.GetVersion());
+                version = Convert.ToDouble(proxy.GetVersion(), System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
