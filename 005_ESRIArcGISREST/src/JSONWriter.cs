@@ -565,11 +565,11 @@ namespace ESRI.ArcGIS.REST
                     else
                     {
                         // The first non-null element decides how every element is formatted. If
-                        // the first element looks numeric, later strings are written unquoted even
-                        // when they are not numbers.
+                        // the first element is not a string and looks numeric, every element is
+                        // written unquoted.
                         if (!foundFirst) // the type of the first element decides how all elements are written
                         {
-                            isFirstTryParse = double.TryParse(e.ToString(), out d);
+                            isFirstTryParse = !(e is string) && double.TryParse(e.ToString(), out d);
                             isFirstString = (e.GetType() == typeof(string));
                             foundFirst = true;
                         }
@@ -1186,9 +1186,9 @@ namespace ESRI.ArcGIS.REST
                         break;
                     }
                 }
-                // The capital-F Fields property needs a separator only if geometryType was written
-                // before it. Lowercase fields always follows it.
-                if (hasGeom)
+                // The capital-F Fields property needs a separator only if geometryType or the
+                // deprecated block was written before it. Lowercase fields always follows it.
+                if (hasGeom || pretty)
                 {
                     AppendFieldsProperty("Fields", rs.Fields);
                 }
@@ -1869,9 +1869,8 @@ namespace ESRI.ArcGIS.REST
                 {
                     StartObjectIndented();
                 }
-                // A geometry of any other type, such as a multipoint, writes nothing. The
-                // attributes that follow still get a leading comma, so the object starts with a
-                // comma.
+                // A geometry of any other type, such as a multipoint, writes nothing, and the
+                // attributes that follow then get no leading comma.
                 if (geometryFieldIndex != -1)
                 {
                     if (record.Values[geometryFieldIndex] is PointN)
@@ -1887,7 +1886,7 @@ namespace ESRI.ArcGIS.REST
                         WritePolygonPropertyIndented("geometry", (PolygonN)record.Values[geometryFieldIndex]);
                     }
                 }
-                if (geometryFieldIndex != -1)
+                if (geometryFieldIndex != -1 && (record.Values[geometryFieldIndex] is PointN || record.Values[geometryFieldIndex] is PolylineN || record.Values[geometryFieldIndex] is PolygonN))
                 {
                     StartAppendPropertyIndented("attributes");
                 }

@@ -30,6 +30,8 @@ namespace ESRI.ArcGIS.REST.Tests
         [Fact]
         public void Catalog()
         {
+            Directory.CreateDirectory(Path.Combine(store.Folder, "services/2009"));
+            Assert.Contains("\"folders\":[\"2009\",\"Samples\"]", host.Get("/rest/services?f=json").Body);
             WebResponse root = host.Get("/rest/services?f=pjson&callback=cb");
             Assert.StartsWith("/**/cb(", root.Body);
             Assert.Contains("\"Samples\"", root.Body);
