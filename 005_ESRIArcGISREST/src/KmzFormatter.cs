@@ -233,7 +233,7 @@ namespace ESRI.ArcGIS.REST
             {
                 writer.WriteStartElement("Point");
                 // KML coordinates are "x,y,z"; the elevation is always written as 0.
-                writer.WriteElementString("coordinates", String.Format("{0},{1},0", pointN.X, pointN.Y));
+                writer.WriteElementString("coordinates", String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},0", pointN.X, pointN.Y));
                 writer.WriteEndElement();
             }
         }
@@ -273,9 +273,9 @@ namespace ESRI.ArcGIS.REST
                         {
                             PointN pn = (PointN)p;
                             // WriteRaw puts out text without escaping, and numbers are formatted
-                            // in the current culture; each "x,y,0 " triple ends in a space as the
+                            // in the invariant culture; each "x,y,0 " triple ends in a space as the
                             // separator.
-                            writer.WriteRaw(String.Format(@"{0},{1},0 ", pn.X, pn.Y));
+                            writer.WriteRaw(String.Format(System.Globalization.CultureInfo.InvariantCulture, @"{0},{1},0 ", pn.X, pn.Y));
                         }
                         writer.WriteEndElement();
                         writer.WriteEndElement();
@@ -289,7 +289,7 @@ namespace ESRI.ArcGIS.REST
                         foreach (ESRI.ArcGIS.ADF.ArcGISServer.Point p in ring.PointArray)
                         {
                             PointN pn = (PointN)p;
-                            writer.WriteRaw(String.Format(@"{0},{1},0 ", pn.X, pn.Y));
+                            writer.WriteRaw(String.Format(System.Globalization.CultureInfo.InvariantCulture, @"{0},{1},0 ", pn.X, pn.Y));
                         }
                         writer.WriteEndElement();
                         writer.WriteEndElement();
@@ -323,7 +323,7 @@ namespace ESRI.ArcGIS.REST
                         foreach (ESRI.ArcGIS.ADF.ArcGISServer.Point point in p.PointArray)
                         {
                             PointN pointN = (PointN)point;
-                            writer.WriteRaw(String.Format(@"{0},{1},0 ", pointN.X, pointN.Y));
+                            writer.WriteRaw(String.Format(System.Globalization.CultureInfo.InvariantCulture, @"{0},{1},0 ", pointN.X, pointN.Y));
                         }
                         writer.WriteEndElement();
                         writer.WriteEndElement();
@@ -348,7 +348,7 @@ namespace ESRI.ArcGIS.REST
                     PointN pointN = (PointN)point;
                     writer.WriteStartElement("Point");
                     writer.WriteStartElement("coordinates");
-                    writer.WriteRaw(String.Format(@"{0},{1},0 ", pointN.X, pointN.Y));
+                    writer.WriteRaw(String.Format(System.Globalization.CultureInfo.InvariantCulture, @"{0},{1},0 ", pointN.X, pointN.Y));
                     writer.WriteEndElement();
                     writer.WriteEndElement();
                 }
