@@ -82,7 +82,7 @@ namespace ESRI.ArcGIS.REST
     {
       RestAppConfig config = RestUtils.GetRestAppConfig(HttpContext.Current);
       string logFilePath = config.RestConfig.Logging.Filename;
-      if (logFilePath.StartsWith("~"))
+      if (logFilePath != null && logFilePath.StartsWith("~"))
       {
         logFilePath = HttpContext.Current.Server.MapPath(logFilePath);
       }
