@@ -418,7 +418,7 @@ namespace ESRI.ArcGIS.REST.MapServer
             string[] kvPair;
             foreach (string keyValues in layerdefsArr)
             {
-                kvPair = keyValues.Split(":".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                kvPair = keyValues.Split(":".ToCharArray(), 2, StringSplitOptions.RemoveEmptyEntries);
                 // Entries without a colon have no second element; they throw here and are skipped.
                 try
                 {
