@@ -66,7 +66,7 @@ namespace ESRI.ArcGIS.REST.MapServer
 
 					foreach (MapServerFindResult msfr in results)
 					{
-                        this.WriteBreakingLine(String.Format("<i>{0}</i>", msfr.Value));
+                        this.WriteBreakingLine(String.Format("<i>{0}</i>", HttpUtility.HtmlEncode(Convert.ToString(msfr.Value))));
                         this.Write("&nbsp&nbsp&nbsp&nbsp;");
                         this.WriteBreakingLine(String.Format(this.GetString("Rest_GenericValue"), this.GetString("Rest_FeatureID"), msfr.FeatureID));
                         this.Write("&nbsp&nbsp&nbsp&nbsp;");
@@ -79,7 +79,7 @@ namespace ESRI.ArcGIS.REST.MapServer
                             foreach (PropertySetProperty item in msfr.Properties.PropertyArray)
                             {
                                 this.Write("&nbsp&nbsp&nbsp&nbsp;");
-                                this.WriteBreakingLine(String.Format(this.GetString("Rest_GenericValue"), item.Key, item.Value));
+                                this.WriteBreakingLine(String.Format(this.GetString("Rest_GenericValue"), HttpUtility.HtmlEncode(item.Key), HttpUtility.HtmlEncode(Convert.ToString(item.Value))));
                             }
                         }
 
