@@ -592,9 +592,16 @@ namespace ESRI.ArcGIS.REST.MapServer
             {                
                 WebRequest request = WebRequest.Create(virtualCacheDir + "/" + relPath);
                 // A non-success HTTP status throws, and the catch turns it into false.
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                return response.StatusCode == HttpStatusCode.OK;
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                {
+                    return response.StatusCode == HttpStatusCode.OK;
+                }
             }
+        }
+        catch (WebException e)
+        {
+            if (e.Response != null)
+                e.Response.Close();
         }
         catch
         {
