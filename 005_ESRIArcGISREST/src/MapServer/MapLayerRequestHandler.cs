@@ -46,11 +46,11 @@ namespace ESRI.ArcGIS.REST.MapServer
         // the real field name.
         string displayField = MapLayerInfo.DisplayField;
 
-        if (MapLayerInfo.Fields != null)
+        if (MapLayerInfo.Fields != null && displayField != null)
         {
           foreach (Field field in MapLayerInfo.Fields.FieldArray)
           {
-            // Throws when Fields is set but DisplayField is null.
+            // Compares each field name with the display field, ignoring case.
             if (field.Name.ToLower() == MapLayerInfo.DisplayField.ToLower())
               displayField = field.Name;
           }
