@@ -191,10 +191,10 @@ namespace ESRI.ArcGIS.REST.MapServer
       string href = string.Format("{0}/{1}/{2}/export",
         handler.ServicesApplicationPath, handler.MapServiceName, "MapServer");
       // The bracketed tokens are KML viewFormat placeholders that the client fills in with the
-      // current view. The query string is XML-escaped because it is written as element text.
+      // current view. The writer escapes the query string when it is written as element text.
       string queryString =
         "f=kmz&bboxSR=4326&imageSR=4326&transparent=true&bbox=[bboxWest],[bboxSouth],[bboxEast],[bboxNorth]&size=[horizPixels],[vertPixels]&" +
-        XmlEscape(Context.Request.QueryString.ToString());
+        Context.Request.QueryString.ToString();
 
       EnvelopeN reqEnv = handler.MapInfo.GeogInitialExtent;
       EnvelopeN virEnv = handler.MapInfo.GeogFullExtent;
