@@ -113,6 +113,25 @@ namespace ESRI.ArcGIS.REST.Tests
             Assert.Contains("/rest/services/Samples/WorldTiles/MapServer/tile/1/0/2.png", regions);
         }
 
+        /// <summary>KML numbers are written with a decimal point whatever the server's culture.</summary>
+        [Fact]
+        public void KmlUnderCommaCulture()
+        {
+            string service = Path.Combine(store.Folder, "services/Samples/Network.MapServer.xml");
+            File.WriteAllText(service, File.ReadAllText(service).Replace("</extensions>", "<extension typeName=\"KmlServer\" enabled=\"true\" /></extensions>"));
+            host.Run("/rest/services", typeof(RestTests), "UseCulture", "de-DE");
+            string vectors = KmlOf(host.Get("/rest/services/Samples/Network/MapServer/kml/mapVectors.kmz").BodyBytes);
+            Assert.Contains("<longitude>-117.19</longitude>", vectors);
+            Assert.Contains("<north>34.08</north>", vectors);
+            Assert.Contains("<west>-117.23</west>", KmlOf(host.Get("/rest/services/Samples/Network/MapServer/kml/mapImage.kmz").BodyBytes));
+        }
+
+        /// <summary>Runs in the application (host.Run): the culture of its request threads.</summary>
+        public static void UseCulture(string name)
+        {
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo(name);
+        }
+
         [Fact]
         public void Admin()
         {

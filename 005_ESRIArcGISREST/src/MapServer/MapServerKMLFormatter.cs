@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using ESRI.ArcGIS.ADF.ArcGISServer;
 using System.Collections.Generic;
@@ -83,8 +84,8 @@ namespace ESRI.ArcGIS.REST.MapServer
       double longitude = (handler.RegionExtent.XMax + handler.RegionExtent.XMin) / 2;
       double latitude = (handler.RegionExtent.YMax + handler.RegionExtent.YMin) / 2;
       writer.WriteStartElement("LookAt");
-      writer.WriteElementString("longitude", string.Format("{0}", longitude.ToString()));
-      writer.WriteElementString("latitude", string.Format("{0}", latitude.ToString()));
+      writer.WriteElementString("longitude", string.Format("{0}", longitude.ToString(CultureInfo.InvariantCulture)));
+      writer.WriteElementString("latitude", string.Format("{0}", latitude.ToString(CultureInfo.InvariantCulture)));
       writer.WriteElementString("altitude", "0");
       // The range scales the extent width in degrees, for example 2 degrees wide gives a range of
       // 244630. Convert.ToInt32 throws on overflow for extents that are very wide.
@@ -126,10 +127,10 @@ namespace ESRI.ArcGIS.REST.MapServer
           writer.WriteElementString("href", cell.URL);
           writer.WriteEndElement();
           writer.WriteStartElement("LatLonBox");
-          writer.WriteElementString("north", extent.YMax.ToString());
-          writer.WriteElementString("south", extent.YMin.ToString());
-          writer.WriteElementString("east", extent.XMax.ToString());
-          writer.WriteElementString("west", extent.XMin.ToString());
+          writer.WriteElementString("north", extent.YMax.ToString(CultureInfo.InvariantCulture));
+          writer.WriteElementString("south", extent.YMin.ToString(CultureInfo.InvariantCulture));
+          writer.WriteElementString("east", extent.XMax.ToString(CultureInfo.InvariantCulture));
+          writer.WriteElementString("west", extent.XMin.ToString(CultureInfo.InvariantCulture));
           writer.WriteEndElement();
           writer.WriteEndElement();
         }
@@ -178,10 +179,10 @@ namespace ESRI.ArcGIS.REST.MapServer
       writer.WriteElementString("maxFadeExtent", maxFadeExtent.ToString());
       writer.WriteEndElement();
       writer.WriteStartElement("LatLonAltBox");
-      writer.WriteElementString("north", env.YMax.ToString());
-      writer.WriteElementString("south", env.YMin.ToString());
-      writer.WriteElementString("east", env.XMax.ToString());
-      writer.WriteElementString("west", env.XMin.ToString());
+      writer.WriteElementString("north", env.YMax.ToString(CultureInfo.InvariantCulture));
+      writer.WriteElementString("south", env.YMin.ToString(CultureInfo.InvariantCulture));
+      writer.WriteElementString("east", env.XMax.ToString(CultureInfo.InvariantCulture));
+      writer.WriteElementString("west", env.XMin.ToString(CultureInfo.InvariantCulture));
       writer.WriteEndElement();
       writer.WriteEndElement();
     }
@@ -203,18 +204,18 @@ namespace ESRI.ArcGIS.REST.MapServer
       writer.WriteElementString("open", "1");
       writer.WriteElementString("name", handler.MapServiceName);
       writer.WriteStartElement("LookAt");
-      writer.WriteElementString("longitude", ((reqEnv.XMin + reqEnv.XMax) / 2).ToString());
-      writer.WriteElementString("latitude", ((reqEnv.YMin + reqEnv.YMax) / 2).ToString());
+      writer.WriteElementString("longitude", ((reqEnv.XMin + reqEnv.XMax) / 2).ToString(CultureInfo.InvariantCulture));
+      writer.WriteElementString("latitude", ((reqEnv.YMin + reqEnv.YMax) / 2).ToString(CultureInfo.InvariantCulture));
       // The camera range is the initial extent width in degrees multiplied by 65000.
-      writer.WriteElementString("range", ((reqEnv.XMax - reqEnv.XMin) * 65000).ToString());
+      writer.WriteElementString("range", ((reqEnv.XMax - reqEnv.XMin) * 65000).ToString(CultureInfo.InvariantCulture));
       writer.WriteEndElement();
 
       writer.WriteStartElement("Region");
       writer.WriteStartElement("LatLonAltBox");
-      writer.WriteElementString("north", virEnv.YMax.ToString());
-      writer.WriteElementString("south", virEnv.YMin.ToString());
-      writer.WriteElementString("east", virEnv.XMax.ToString());
-      writer.WriteElementString("west", virEnv.XMin.ToString());
+      writer.WriteElementString("north", virEnv.YMax.ToString(CultureInfo.InvariantCulture));
+      writer.WriteElementString("south", virEnv.YMin.ToString(CultureInfo.InvariantCulture));
+      writer.WriteElementString("east", virEnv.XMax.ToString(CultureInfo.InvariantCulture));
+      writer.WriteElementString("west", virEnv.XMin.ToString(CultureInfo.InvariantCulture));
       writer.WriteEndElement();
       writer.WriteStartElement("Lod");
       // When the request gives no values, the overlay appears once the region is 128 pixels across

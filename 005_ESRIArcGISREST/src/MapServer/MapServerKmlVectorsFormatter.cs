@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Web;
 using System.Xml;
 
@@ -21,9 +22,9 @@ namespace ESRI.ArcGIS.REST.MapServer
         {
             string url = string.Format("{0}/{1}/{2}/{3}", handler.SoapUrl, handler.MapServiceName, "MapServer", "KmlServer");
             // The bbox placeholders are filled in by the KML client on each refresh. The request's
-            // own query string is passed through, XML-escaped, so its options reach the KML
-            // server.
-            string viewFormat = "Composite=False&bbox=[bboxWest],[bboxSouth],[bboxEast],[bboxNorth]&" + XmlEscape(Context.Request.QueryString.ToString());
+            // own query string is passed through, escaped by the XML writer, so its options reach
+            // the KML server.
+            string viewFormat = "Composite=False&bbox=[bboxWest],[bboxSouth],[bboxEast],[bboxNorth]&" + Context.Request.QueryString.ToString();
 
             ESRI.ArcGIS.ADF.ArcGISServer.EnvelopeN env = handler.MapInfo.GeogInitialExtent;
             ESRI.ArcGIS.ADF.ArcGISServer.EnvelopeN full = handler.MapInfo.GeogFullExtent;
@@ -33,24 +34,23 @@ namespace ESRI.ArcGIS.REST.MapServer
             writer.WriteElementString("name", handler.MapServiceName);
 
             writer.WriteStartElement("LookAt");
-            // The camera centers on the initial extent in geographic coordinates. ToString uses
-            // the current culture, so a comma decimal separator would appear under some server
-            // locales.
-            writer.WriteElementString("longitude", ((env.XMin + env.XMax) / 2).ToString());
-            writer.WriteElementString("latitude", ((env.YMin + env.YMax) / 2).ToString());
+            // The camera centers on the initial extent in geographic coordinates. The values are
+            // written with the invariant culture, so a period is always the decimal separator.
+            writer.WriteElementString("longitude", ((env.XMin + env.XMax) / 2).ToString(CultureInfo.InvariantCulture));
+            writer.WriteElementString("latitude", ((env.YMin + env.YMax) / 2).ToString(CultureInfo.InvariantCulture));
             // Range is the extent width in degrees times 65000; a 2-degree-wide extent gives
             // 130000.
-            writer.WriteElementString("range", ((env.XMax - env.XMin) * 65000).ToString());
+            writer.WriteElementString("range", ((env.XMax - env.XMin) * 65000).ToString(CultureInfo.InvariantCulture));
             writer.WriteEndElement(); // </LookAt>
 
             writer.WriteStartElement("Region");
             writer.WriteStartElement("LatLonAltBox");
             // The Region uses the full extent rather than the initial extent, so content stays
             // active anywhere in the service's data.
-            writer.WriteElementString("north", full.YMax.ToString());
-            writer.WriteElementString("south", full.YMin.ToString());
-            writer.WriteElementString("east", full.XMax.ToString());
-            writer.WriteElementString("west", full.XMin.ToString());
+            writer.WriteElementString("north", full.YMax.ToString(CultureInfo.InvariantCulture));
+            writer.WriteElementString("south", full.YMin.ToString(CultureInfo.InvariantCulture));
+            writer.WriteElementString("east", full.XMax.ToString(CultureInfo.InvariantCulture));
+            writer.WriteElementString("west", full.XMin.ToString(CultureInfo.InvariantCulture));
             writer.WriteEndElement(); // </LatLonAltBox>
 
             writer.WriteStartElement("Lod");

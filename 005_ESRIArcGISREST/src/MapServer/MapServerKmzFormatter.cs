@@ -1,6 +1,7 @@
 namespace ESRI.ArcGIS.REST.MapServer
 {
 	using System;
+	using System.Globalization;
 	using System.Web;
 	using System.Text;
 	using System.Xml;
@@ -57,8 +58,8 @@ namespace ESRI.ArcGIS.REST.MapServer
 					double latitude = (env.YMin + env.YMax) / 2;
 					
 					writer.WriteStartElement("LookAt");
-						writer.WriteElementString("longitude", longitude.ToString());
-						writer.WriteElementString("latitude", latitude.ToString());
+						writer.WriteElementString("longitude", longitude.ToString(CultureInfo.InvariantCulture));
+						writer.WriteElementString("latitude", latitude.ToString(CultureInfo.InvariantCulture));
 						writer.WriteElementString("range", "2500000");
 					writer.WriteEndElement();			
 					
