@@ -1,3 +1,4 @@
+using System.Globalization;
 using ESRI.ArcGIS.ADF.ArcGISServer;
 using ESRI.ArcGIS.ADF;
 using System.Web;
@@ -56,6 +57,7 @@ namespace ESRI.ArcGIS.REST.MapServer
       this.WriteLine("}");
       this.WriteLine("function addTiledMap(gTileLayer) {");
       this.WriteLine(string.Format(
+          CultureInfo.InvariantCulture,
           "  var centerat = new GLatLng({0}, {1});",
           (initialExtent.YMin + initialExtent.YMax) / 2,
           (initialExtent.XMin + initialExtent.XMax) / 2));

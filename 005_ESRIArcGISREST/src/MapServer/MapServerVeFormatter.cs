@@ -1,3 +1,4 @@
+using System.Globalization;
 using ESRI.ArcGIS.ADF.ArcGISServer;
 
 
@@ -39,10 +40,10 @@ namespace ESRI.ArcGIS.REST.MapServer
 			WriteLine("function init() {");
 			// The map is centred on the middle of the initial geographic extent, with latitude
 			// first. For example, Y 30..50 and X -120..-80 gives the point (40, -100).
-			WriteLine(string.Format("  var centerat = new VELatLong({0}, {1});", (geogInitialExtent.YMin + geogInitialExtent.YMax) / 2, (geogInitialExtent.XMin + geogInitialExtent.XMax) / 2));
+			WriteLine(string.Format(CultureInfo.InvariantCulture, "  var centerat = new VELatLong({0}, {1});", (geogInitialExtent.YMin + geogInitialExtent.YMax) / 2, (geogInitialExtent.XMin + geogInitialExtent.XMax) / 2));
 			// The bounds run from the north-west corner (YMax, XMin) to the south-east corner
 			// (YMin, XMax).
-			WriteLine(string.Format("  var bounds = [new VELatLongRectangle(new VELatLong({0},{1}),new VELatLong({2},{3}))];",  geogFullExtent.YMax, geogFullExtent.XMin, geogFullExtent.YMin, geogFullExtent.XMax));
+			WriteLine(string.Format(CultureInfo.InvariantCulture, "  var bounds = [new VELatLongRectangle(new VELatLong({0},{1}),new VELatLong({2},{3}))];",  geogFullExtent.YMax, geogFullExtent.XMin, geogFullExtent.YMin, geogFullExtent.XMax));
 			WriteLine("  map = new VEMap('map');");
 			WriteLine(string.Format("  map.LoadMap(centerat, {0}, VEMapStyle.Aerial, false);", zoomLevel));
 			WriteLine("  var arcgisve = new ESRI.ArcGIS.VE.ArcGISLayerFactory();");
