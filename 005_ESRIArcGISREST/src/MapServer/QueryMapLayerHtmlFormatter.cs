@@ -218,7 +218,7 @@ namespace ESRI.ArcGIS.REST.MapServer
       WriteLine(" </td>");
       
       WriteLine(string.Format("<td><input type=\"text\" name=\"outFields\" size=\"50\" value=\"{0}\" /></td>",
-                              handler.InReturnFields));
+                              handler.Context.Server.HtmlEncode(handler.InReturnFields)));
       WriteLine("</tr>");
 
       WriteLine("<tr>");
