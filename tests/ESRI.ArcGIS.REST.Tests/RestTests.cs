@@ -111,6 +111,10 @@ namespace ESRI.ArcGIS.REST.Tests
             Assert.Contains("<NetworkLink>", KmlOf(host.Get("/rest/services/World/MapServer/kml/mapVectors.kmz").BodyBytes));
             string regions = KmlOf(host.Get("/rest/services/Samples/WorldTiles/MapServer/kml/regions/0-0-1.kmz").BodyBytes);
             Assert.Contains("/rest/services/Samples/WorldTiles/MapServer/tile/1/0/2.png", regions);
+
+            string world = Path.Combine(store.Folder, "input/World.mxd");
+            File.WriteAllText(world, File.ReadAllText(world).Replace("<value>Redlands</value><value>71000</value>", "<value>Redlands</value><value />"));
+            Assert.Contains("<name>Redlands</name>", KmlOf(host.Get("/rest/services/World/MapServer/0/query?where=OBJECTID%3D1&outFields=NAME,POP&returnGeometry=false&f=kmz").BodyBytes));
         }
 
         /// <summary>KML numbers are written with a decimal point whatever the server's culture.</summary>

@@ -32,7 +32,7 @@ namespace ESRI.ArcGIS.REST.MapServer
         this.RestException = new RestException(GetString("Rest_CanNotPerformQuery"), null, HttpStatusCode.InternalServerError);
         return;
       }
-      else if (handler.QueryResults == null)
+      else if (!handler.ReturnGeometry && handler.QueryResults == null)
       {
         this.RestException = new RestException(GetString("Rest_CanNotPerformQuery"), null, HttpStatusCode.InternalServerError);
       }
@@ -86,7 +86,7 @@ namespace ESRI.ArcGIS.REST.MapServer
       foreach (Record record in handler.QueryResults.Records)
       {
         writer.WriteStartElement("Placemark");
-        writer.WriteElementString("name", displayIndex < 0 ? string.Empty : ((object[])record.Values)[displayIndex].ToString());
+        writer.WriteElementString("name", displayIndex < 0 ? string.Empty : Convert.ToString(((object[])record.Values)[displayIndex]));
         // A null Snippet is written as an empty element, so no description preview is shown in the
         // list.
         writer.WriteElementString("Snippet", null);
@@ -115,7 +115,7 @@ namespace ESRI.ArcGIS.REST.MapServer
         {
           writer.RenderBeginTag("tr");
           writer.RenderBeginTag("td"); writer.WriteEncodedText(fields[displayFieldIndex].Name); writer.RenderEndTag();
-          writer.RenderBeginTag("td"); writer.WriteEncodedText(((object[])record.Values)[displayFieldIndex].ToString()); writer.RenderEndTag();
+          writer.RenderBeginTag("td"); writer.WriteEncodedText(Convert.ToString(((object[])record.Values)[displayFieldIndex])); writer.RenderEndTag();
           writer.RenderEndTag();
         }
         // Only the first AttributeCount fields are listed, in field order. A DateTime value is
@@ -132,7 +132,7 @@ namespace ESRI.ArcGIS.REST.MapServer
           }
           else
           {
-            writer.WriteEncodedText(value.ToString());
+            writer.WriteEncodedText(value == null ? string.Empty : value.ToString());
           }
           writer.RenderEndTag();
           writer.RenderEndTag();
