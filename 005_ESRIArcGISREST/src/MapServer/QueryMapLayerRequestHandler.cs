@@ -562,7 +562,7 @@ namespace ESRI.ArcGIS.REST.MapServer
         esriFieldType fieldType = FieldType;
         if (fieldType == esriFieldType.esriFieldTypeSingle ||
             fieldType == esriFieldType.esriFieldTypeSmallInteger ||
-            fieldType == esriFieldType.esriFieldTypeGeometry ||
+            fieldType == esriFieldType.esriFieldTypeOID ||
             fieldType == esriFieldType.esriFieldTypeDouble ||
             fieldType == esriFieldType.esriFieldTypeInteger)
         {
