@@ -1,6 +1,7 @@
 using System;
 using ESRI.ArcGIS.ADF.ArcGISServer;
 using System.Xml;
+using System.Globalization;
 
 namespace ESRI.ArcGIS.REST.NAServer
 {
@@ -296,8 +297,8 @@ namespace ESRI.ArcGIS.REST.NAServer
         }
 
         /// <summary>
-        /// null and XmlNode[] become "". Other values use ToString under the current culture, so a
-        /// double 15.5 becomes "15,5" where the comma is the decimal mark.
+        /// null and XmlNode[] become "". Other values are formatted under the invariant culture, so a
+        /// double 15.5 becomes "15.5" whatever the server culture.
         /// </summary>
         private string FormatValue(object o)
         {
@@ -309,7 +310,7 @@ namespace ESRI.ArcGIS.REST.NAServer
             {
                 return "";
             }
-            return o.ToString();
+            return Convert.ToString(o, CultureInfo.InvariantCulture);
         }
     }
 }
