@@ -40,7 +40,7 @@ namespace ESRI.ArcGIS.REST.NAServer
 
 				try
 				{
-					StringCollection extensionNames = connection.GetExtensionsForServerObject(serviceName, "ImageServer");
+					StringCollection extensionNames = connection.GetExtensionsForServerObject(serviceName, "MapServer");
 					foreach (string extensionName in extensionNames)
 					{
 						this.extensions.Add(extensionName);
