@@ -212,7 +212,7 @@ namespace ESRI.ArcGIS.REST.NAServer
       // property is always present.
       if (recordSet == null || recordSet.Records == null)
       {
-        json.StartAppendPropertyIndented("features");
+        json.StartPropertyIndented("features");
         json.StartArray();
         json.EndArray();
         return;
