@@ -211,9 +211,9 @@ namespace ESRI.ArcGIS.REST.NAServer
       }
       else if (string.Compare(name, "outputGeometryPrecision", true) == 0)
       {
-        if (routeParams.OutputGeometryPrecision != null)
+        if (routeParams.OutputGeometryPrecision != null && routeParams.OutputGeometryPrecisionUnitsSpecified)
         {
-          return (routeParams.OutputGeometryPrecision).ToString(); //this is a double
+          return Convert.ToString(routeParams.OutputGeometryPrecision, CultureInfo.InvariantCulture); //this is a double
         }
       }
       else if (string.Compare(name, "outputGeometryPrecisionUnits", true) == 0)
@@ -513,9 +513,9 @@ namespace ESRI.ArcGIS.REST.NAServer
         // "none" in any case leaves StartTime and UseStartTime as the cached defaults hold them.
         if (!string.IsNullOrEmpty(startTime) && string.Compare(startTime, "none", true) != 0)
         {
-          // The number goes through RestUtils.ToDateTime; Double.Parse uses the current culture
+          // The number goes through RestUtils.ToDateTime; Double.Parse uses the invariant culture
           // here.
-          double d = Double.Parse(startTime);
+          double d = Double.Parse(startTime, CultureInfo.InvariantCulture);
           routeParams.StartTime = RestUtils.ToDateTime(d);
           routeParams.UseStartTime = true;
         }
@@ -525,7 +525,7 @@ namespace ESRI.ArcGIS.REST.NAServer
         if (!string.IsNullOrEmpty(ogp))
         {
           //ogp is specified as a double value
-          routeParams.OutputGeometryPrecision = double.Parse(ogp);
+          routeParams.OutputGeometryPrecision = double.Parse(ogp, CultureInfo.InvariantCulture);
 
           where = "outputGeometryPrecisionUnits";
           // Units are read only inside the precision branch, so units sent without a precision are
