@@ -91,10 +91,13 @@ namespace ESRI.ArcGIS.REST
             {
                 string fileName = GetFilename(context);
                 config = LoadRestConfig(fileName);
-                // CacheDependency watches the path even if the file is missing, so a config
+                // Nothing is cached while the file is missing, so a config
                 // created later will make the next request load it.
-                CacheDependency cacheDependency = new CacheDependency(fileName);
-                HttpRuntime.Cache.Insert("RestConfig", config, cacheDependency);
+                if (config != null)
+                {
+                    CacheDependency cacheDependency = new CacheDependency(fileName);
+                    HttpRuntime.Cache.Insert("RestConfig", config, cacheDependency);
+                }
             }
             return config;
         }
