@@ -272,7 +272,7 @@ namespace ESRI.ArcGIS.REST
                     {
                         sb.Append(", ");
                     }
-                    sb.Append((double)d);
+                    sb.Append(d.ToString(CultureInfo.InvariantCulture));
                     firstTime = false;
                 }
             }
