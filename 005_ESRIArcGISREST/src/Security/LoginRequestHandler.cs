@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Security;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 
 using ESRI.ArcGIS.ADF;
 using ESRI.ArcGIS.Server;
@@ -222,6 +223,9 @@ namespace ESRI.ArcGIS.REST.Security
 
             return Uri.TryCreate(url, UriKind.Relative, out uri);
         }
+        [DllImport("kernel32.dll", SetLastError = true)]
+        private static extern bool CloseHandle(IntPtr handle);
+
         private bool AuthenticateUser()
         {
             // REST Services application is configured to use the ASP.NET MembershipProvider,
@@ -265,6 +269,9 @@ namespace ESRI.ArcGIS.REST.Security
 
                 IntPtr userToken;
                 bool bAllow = Impersonation.LogonUser(userpart, password, filepart, Impersonation.LogonSessionType.Interactive, out userToken);
+                // kernel32 exists only on Windows; elsewhere the logon's token is no handle to close.
+                if (userToken != IntPtr.Zero && Environment.OSVersion.Platform == PlatformID.Win32NT)
+                    CloseHandle(userToken);
                 // Local accounts are qualified with the machine name, e.g. "bob" becomes
                 // "MYPC\bob", so the token name matches the name LogonUser accepted.
                 if (bAllow && splitPosition == -1)
