@@ -337,17 +337,23 @@ namespace ESRI.ArcGIS.REST.Security
 
             public void Add(string user)
             {
-                userQueue.Enqueue(user);
-                if (userQueue.Count > maxNumAllowedUsers)
+                lock (userQueue)
                 {
-                    userList.Remove(userQueue.Dequeue());
+                    userQueue.Enqueue(user);
+                    if (userQueue.Count > maxNumAllowedUsers)
+                    {
+                        userList.Remove(userQueue.Dequeue());
+                    }
+                    userList[user] = null;
                 }
-                userList[user] = null;
             }
 
             public bool Contains(string user)
             {
-                return userList.ContainsKey(user);
+                lock (userQueue)
+                {
+                    return userList.ContainsKey(user);
+                }
             }
         }
 
@@ -385,11 +391,13 @@ namespace ESRI.ArcGIS.REST.Security
 
             try
             {
-                AGSServerConnection conn = conn = new AGSServerConnection(config.RestConfig.GISServer.ServerName, RestUtils.GetIdentity(), true);
-                IPermissionsManager pm = conn.ServerObjectManager as IPermissionsManager;
-                string userInfo = Utility.GetUserInfo(username);
-                string[] ui = userInfo.Split(";".ToCharArray(), 2);
-                authorized = pm.CheckPermission(ui[1], rreq.Resource, "*");
+                using (AGSServerConnection conn = new AGSServerConnection(config.RestConfig.GISServer.ServerName, RestUtils.GetIdentity(), true))
+                {
+                    IPermissionsManager pm = conn.ServerObjectManager as IPermissionsManager;
+                    string userInfo = Utility.GetUserInfo(username);
+                    string[] ui = userInfo.Split(";".ToCharArray(), 2);
+                    authorized = pm.CheckPermission(ui[1], rreq.Resource, "*");
+                }
 
             }
             catch
