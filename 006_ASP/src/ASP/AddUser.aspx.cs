@@ -294,7 +294,7 @@
             if (m_userProvider.EnablePasswordRetrieval)
             {
                 verifyPassword = txtVerifyPassword.Text.Trim();
-                if (Membership.RequiresQuestionAndAnswer)
+                if (m_userProvider.RequiresQuestionAndAnswer)
                 {
                     question = txtSecurityQuestion.Text;
                     answer = txtSecurityAnswer.Text;
@@ -313,7 +313,7 @@
                 m_userProvider.UpdateUser(user);
 
                 UpdateRoleMembership(m_userName);
-                if (Membership.EnablePasswordRetrieval && Membership.RequiresQuestionAndAnswer
+                if (m_userProvider.EnablePasswordRetrieval && m_userProvider.RequiresQuestionAndAnswer
                     && password != null && question != null && answer != null)
                 {
                     user.ChangePasswordQuestionAndAnswer(password, question, answer);
