@@ -1101,7 +1101,7 @@ namespace ASP {
             @__ctrl.ApplyStyleSheetSkin(this);
             @__ctrl.UseDefaultWebResources = true;
             @__ctrl.ID = "btnSetGeocodeServiceShowAllScore";
-            @__ctrl.CallbackArgumentsJavaScript = "\'showAllCandidates=\'+g_minMatchScore";
+            @__ctrl.CallbackArgumentsJavaScript = "\'showAllCandidates=\'+$get(\'ddlShowAll\').value";
             ((System.Web.UI.IAttributeAccessor)(@__ctrl)).SetAttribute("style", "display:none");
             @__ctrl.Clicked += new ESRI.ArcGIS.ADF.Web.UI.WebControls.CallbackButtonClickEventHandler(this.SetGeocodeServiceShowAllCandidates);
             return @__ctrl;
