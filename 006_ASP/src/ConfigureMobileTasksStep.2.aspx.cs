@@ -19,11 +19,10 @@ public partial class Modules_Applications_Wizard_Mobile_ConfigureMobileTasksStep
 {
   #region "Global Variables"
   /// <summary>
-  /// Static field, so it is shared by every request and user of this page in the application
-  /// domain. It is reassigned on every load where the session options are replaced or the map
-  /// service path changes, so it holds whichever session loaded last.
+  /// Instance field, so it belongs to the current request of this page only. It is assigned
+  /// from the current session options on every load.
   /// </summary>
-  static MobileApplicationOptions tempMobileAppOptions;
+  MobileApplicationOptions tempMobileAppOptions;
   #endregion
 
   #region "Event Handlers"
@@ -36,8 +35,7 @@ public partial class Modules_Applications_Wizard_Mobile_ConfigureMobileTasksStep
     if (Session["MobileAppOptions"] != null)
     {
       // The second null test on MobileAppOptions repeats the outer check. If
-      // CurrentEditMobileApplication is null, the stored options are kept as they are and the
-      // static field is not updated.
+      // CurrentEditMobileApplication is null, the stored options are kept as they are.
       if (Session["CurrentEditMobileApplication"] != null && Session["MobileAppOptions"] != null)
       {
         // When the edited application now points at a different map service, the tasks already
@@ -76,6 +74,8 @@ public partial class Modules_Applications_Wizard_Mobile_ConfigureMobileTasksStep
 
       tempMobileAppOptions = ((MobileApplicationOptions)Session["MobileAppOptions"]);
     }
+
+    tempMobileAppOptions = ((MobileApplicationOptions)Session["MobileAppOptions"]);
 
     // Step properties are loaded only on the first request; callbacks and postbacks keep the
     // current page state.
@@ -200,7 +200,7 @@ public partial class Modules_Applications_Wizard_Mobile_ConfigureMobileTasksStep
     List<string> selectedNodeNames = new List<string>();
     TreeViewPlus mobileTaskTreeView = (TreeViewPlus)sender;
 
-    // The selected tree node is looked up in the static task list rather than in the session copy.
+    // The selected tree node is looked up in the task list of this session's options.
     MobileTask selectedMobileTask = (MobileTask)SiteUtil.getNodeToConfigure(mobileTaskTreeView, tempMobileAppOptions.Tasks);
 
     if (selectedMobileTask != null)
