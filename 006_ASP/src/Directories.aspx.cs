@@ -235,9 +235,10 @@ public partial class GISServer_Directories : System.Web.UI.Page
             e.Result.ReturnInformation = returnInfo;
 
         // The list is rebuilt from the session copies (the full array and the per-type lists), and
-        // this handler leaves those copies unchanged.
+        // this handler refreshes those copies first.
         if (success)
         {
+            RefreshSessionDirectories();
             // Re-laod the directory list into the datalist
             LoadDirectories(pageNum, dirType);
         }
@@ -272,7 +273,8 @@ public partial class GISServer_Directories : System.Web.UI.Page
              returnInfo = System.Convert.ToString(GetLocalResourceObject("DirectoryDeleteSuccessResultPrompt"), CultureInfo.CurrentCulture);
              
              // Reload the directory list
-             string dirtype = ddlServerDirectoryTypes.SelectedValue;
+             RefreshSessionDirectories();
+             string dirtype = dirType;
              length = 0;
              LoadDirectories(pageNum, dirtype);
 
@@ -290,6 +292,16 @@ public partial class GISServer_Directories : System.Web.UI.Page
     #region Private methods
 
     #region Paginating directories
+
+    /// <summary>
+    /// Fetches the full list again and drops the cached per-type lists.
+    /// </summary>
+    private void RefreshSessionDirectories()
+    {
+        Session[SessionValues.SERVER_DIRECTORY_OBJECT] = ServicesHelper.GetServerDirectories();
+        foreach (System.Web.UI.WebControls.ListItem item in ddlServerDirectoryTypes.Items)
+            Session.Remove(item.Value);
+    }
 
     /// <summary>
     /// Sets length to the number of directories of the selected type. LoadDirectories uses length
