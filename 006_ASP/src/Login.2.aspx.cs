@@ -61,5 +61,6 @@ public partial class Login : System.Web.UI.Page
             // store.
             lblInstruction.Text = Login1.FailureText = aosf.ServerAvailable(Login1.UserName, Login1.Password);
         }
+        e.Cancel = !String.IsNullOrEmpty(Login1.FailureText);
     }
 }
