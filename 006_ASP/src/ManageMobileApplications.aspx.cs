@@ -206,6 +206,11 @@ public class Applications_ManageMobileApplications : ManagerWebPage, System.Web.
                         // Relies on the session object filled while deleting the old entry; if the
                         // project folder did not exist, nothing was loaded here.
                         m_appSettings = Session["ApplicationSettings"] as ApplicationSettings;
+                        if(m_appSettings == null)
+                        {
+                            this.labelErrorMessage.Text = Resources.MobileModuleResources.CatalogMissingProject;
+                            return;
+                        }
                         m_appSettings.Name = renameTextBox.Text;
                         // Each rename raises the project version by one, so a project at version 3
                         // is rebuilt as version 4 under the new name.
@@ -219,6 +224,7 @@ public class Applications_ManageMobileApplications : ManagerWebPage, System.Web.
                         catch(ArgumentNullException argEx)
                         {
                             errorMessage = argEx.Message;
+                            this.labelErrorMessage.Text = errorMessage;
                             return;
                         }
                         if (repeaterMobileCatalog.DataSource == null)
@@ -260,6 +266,7 @@ public class Applications_ManageMobileApplications : ManagerWebPage, System.Web.
                     if(!string.IsNullOrEmpty(errorMessage))
                     {
                         this.labelErrorMessage.Text = errorMessage;
+                        break;
                     }
                     // The redirect ends the request, so the session and application cleanup after
                     // the switch does not run for an edit; the loaded settings stay in the session
