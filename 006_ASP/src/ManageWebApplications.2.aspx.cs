@@ -146,7 +146,7 @@ public partial class Applications_ManageWebApplications :
             // Only the query is cut from the absolute URL, so the progress page's back link points
             // at this page without its current arguments. The same pattern is used by the delete,
             // restart, copy, upgrade and migrate handlers.
-            string backLinkPath = Request.Url.AbsoluteUri.Replace(Request.Url.Query, "");
+            string backLinkPath = Request.Url.GetLeftPart(UriPartial.Path);
             string renameBackLink = ResolveUrl("~/SiteUpdateProgress.aspx?sitenamepath=" + newname + "&backlink=" + backLinkPath);
 
             //open a new window to show the progress of the rename
@@ -229,7 +229,7 @@ public partial class Applications_ManageWebApplications :
         int pageNumber = Convert.ToInt32(e.GetCallbackContext("pageNumber"), System.Globalization.CultureInfo.CurrentCulture);
         int siteID = ParseInt(e.GetCallbackContext("siteID"),0);
         string deleteError = "", startNavigateTo = "";
-        string backLinkPath = Request.Url.AbsoluteUri.Replace(Request.Url.Query, "");
+        string backLinkPath = Request.Url.GetLeftPart(UriPartial.Path);
         // The site name is looked up before the delete runs, because the site may no longer
         // resolve afterwards.
         string deleteBackLink = ResolveUrl("~/SiteUpdateProgress.aspx?sitenamepath=" + HttpUtility.UrlEncode(SiteManager.GetSiteNameByID(siteID)) + "&backlink=" + backLinkPath + "&pagenumber=" + pageNumber);
@@ -330,7 +330,7 @@ public partial class Applications_ManageWebApplications :
         {
             if (status == SiteCommon.RUNNING)
             {
-                string backLinkPath = Request.Url.AbsoluteUri.Replace(Request.Url.Query, "");
+                string backLinkPath = Request.Url.GetLeftPart(UriPartial.Path);
 
                 // This is set first as a default and then overwritten by the cmdStopped and
                 // cmdError checks that follow. Note that the first check and the else-if both
@@ -408,7 +408,7 @@ public partial class Applications_ManageWebApplications :
          
             SiteCommon.navigateTo = "RebindListing_Copied";
 
-            string backLinkPath = Request.Url.AbsoluteUri.Replace(Request.Url.Query, "");
+            string backLinkPath = Request.Url.GetLeftPart(UriPartial.Path);
             string MoveBacklink = ResolveUrl("~/SiteUpdateProgress.aspx?sitenamepath=" + newname + "&backlink=" + backLinkPath + "&pagenumber=" + pagenumber);
 
             //open a new window to show the progress of the copy
@@ -434,7 +434,7 @@ public partial class Applications_ManageWebApplications :
 
         string status = SiteManager.GetServerStatus();
 
-        string backLinkPath = Request.Url.AbsoluteUri.Replace(Request.Url.Query, "");
+        string backLinkPath = Request.Url.GetLeftPart(UriPartial.Path);
         string upgradeUrl_backLink = ResolveUrl("~/SiteUpdateProgress.aspx?sitenamepath=" + HttpUtility.UrlEncode(SiteManager.GetSiteNameByID(siteID)) + "&backlink=" + backLinkPath + "&pagenumber=" + SiteManager.GetPageNumber);
         //if siteid and template language are set redirect and upgrade
 
@@ -490,7 +490,7 @@ public partial class Applications_ManageWebApplications :
 
             SiteManager.SetupForMigrateAppsToWebSite();
 
-            string backLinkPath = Request.Url.AbsoluteUri.Replace(Request.Url.Query, "");
+            string backLinkPath = Request.Url.GetLeftPart(UriPartial.Path);
             //redirect to the File-based web site creation
             e.Callback.AfterClientCallback = "window.location = '" + ResolveUrl("~/ProgressPage.aspx?process=MigrateAllSites&navigateurl=" + HttpUtility.UrlEncode(backLinkPath))+"';";
            
