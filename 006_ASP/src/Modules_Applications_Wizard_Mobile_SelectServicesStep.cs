@@ -1187,11 +1187,16 @@ public class Modules_Applications_Wizard_Mobile_SelectServicesStep : ESRI.ArcGIS
         DataSourceSettings dataSourceSettings = selectedNode.Data as DataSourceSettings;
         DataSourceDeleted(dataSourceSettings);
 
-        // When the selected node has a parent node, the parent is removed together with all its
-        // children.
+        // When the selected node has a parent node, the parent is removed too once it has no
+        // children left.
         if (selectedNode.Parent is TreeViewPlusNode)
         {
-            ((TreeViewPlusNode)selectedNode.Parent).Remove();
+            TreeViewPlusNode parentNode = (TreeViewPlusNode)selectedNode.Parent;
+            parentNode.Nodes.Remove(selectedNode);
+            if (parentNode.Nodes.Count == 0)
+            {
+                parentNode.Remove();
+            }
         }
         else
         {
