@@ -115,8 +115,8 @@ partial class Modules_Applications_Wizard_SelectLayersStep : ApplicationBuilderW
                 {
                     case "Name":
                         // Despite its name, this holds the previous name. The model item is looked
-                        // up by it, so the rename has to happen before anything else uses the new
-                        // name.
+                        // up by the node value, so the rename has to happen before anything else
+                        // uses the new name.
                         string isNewNameRelevant = args.OldValue;
                         string newName = args.NewValue;
                         if (!string.IsNullOrEmpty(newName))
@@ -126,9 +126,9 @@ partial class Modules_Applications_Wizard_SelectLayersStep : ApplicationBuilderW
                             pp.CallbackResults.CopyFrom(this.RefreshMapResourceItemName(mapResourceNode, args.NewValue));
 
                             // MapResourceManager1's item name is not changed here. This call only
-                            // finds the index by the old name in MapResourceManager1 and renames
+                            // finds the index by the node value in MapResourceManager1 and renames
                             // the model item at that same index.
-                            ApplyMapResourceItemNameChange(isNewNameRelevant, newName);
+                            ApplyMapResourceItemNameChange(mapResourceNode.Value, newName);
 
                             pp.CallbackResults.Add(CallbackResult.CreateJavaScript("g_selectedLayerName = " + ToJavaScriptString(newName) + ";"));
 
@@ -318,8 +318,8 @@ partial class Modules_Applications_Wizard_SelectLayersStep : ApplicationBuilderW
         // Callbacks and async postbacks keep the script and attributes already in the browser.
         if (!this.IsCallback && !this.ScriptManager1.IsInAsyncPostBack)
         {
-            // Each value is placed inside single quotes without escaping, so a resource string
-            // that contains a quote would end the JavaScript literal early.
+            // Each value is placed inside single quotes, so resource strings are made
+            // JavaScript safe first.
             string clientIDString = String.Format(@"            
                                 MapResourcesUIManager.MapServiceRequiredMessage = '{0}';
                                 MapResourcesUIManager.DefaultTextString = '{1}';
@@ -331,9 +331,9 @@ partial class Modules_Applications_Wizard_SelectLayersStep : ApplicationBuilderW
                                 MapResourcesUIManager.CancelButtonText = '{7}';
                                 MapResourcesUIManager.CloseButtonText = '{8}';
                                 ",
-                ManagerResources.MapServiceRequired, ManagerResources.DefaultItem, ManagerResources.ConfirmRemoveHost,
-                this.mapServicesProperties.ClientID, this.LayerFormatEditor.ClientID, ManagerResources.SetInitialExtent,
-                ManagerResources.MapPreview, ManagerResources.Cancel, ManagerResources.Close);
+                Utility.MakeStringJavascriptSafe(ManagerResources.MapServiceRequired), Utility.MakeStringJavascriptSafe(ManagerResources.DefaultItem), Utility.MakeStringJavascriptSafe(ManagerResources.ConfirmRemoveHost),
+                this.mapServicesProperties.ClientID, this.LayerFormatEditor.ClientID, Utility.MakeStringJavascriptSafe(ManagerResources.SetInitialExtent),
+                Utility.MakeStringJavascriptSafe(ManagerResources.MapPreview), Utility.MakeStringJavascriptSafe(ManagerResources.Cancel), Utility.MakeStringJavascriptSafe(ManagerResources.Close));
             ScriptManager.RegisterStartupScript(this, GetType(), "ClientIDs", clientIDString, true);
 
             // The image buttons run the hidden callback buttons' onclick script and then return
@@ -471,11 +471,11 @@ partial class Modules_Applications_Wizard_SelectLayersStep : ApplicationBuilderW
                 }
                 if (!addResult)
                 {
-                    // If there is a failure, remove the last resource item from the MapResourceManager1
+                    // If there is a failure, remove the new resource item from the MapResourceManager1
                     // so that there is no second resource item associated with the same name
-                    if (MapResourceManager1.ResourceItems.Count > 0)
+                    if (mri != null)
                     {
-                        MapResourceManager1.ResourceItems.RemoveAt(MapResourceManager1.ResourceItems.Count - 1);
+                        MapResourceManager1.ResourceItems.Remove(mri);
                     }
                 }
             }

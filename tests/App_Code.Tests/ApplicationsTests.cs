@@ -147,6 +147,10 @@ namespace App_Code.Tests
             Callback(layers, page, browser, "EventArg=add&type=ArcGIS Server Local&definition=localhost");
             Assert.Contains("World (MapServer)", Callback(layers, page, browser, "EventArg=services&index=0"));
             Assert.Contains("onMapResourceAdded", Callback(layers, page, browser, "EventArg=pick&index=0&service=World&type=MapServer"));
+            // The service renamed twice, back to its own name: the application's resource follows each rename.
+            Callback(layers, page, "SelectedMapServicesTree", "node=0");
+            Callback(layers, page, "MapServicesPropertiesPanel", "EventArg=propertyChange&propertyID=Name&oldValue=World&newValue=Cities");
+            Callback(layers, page, "MapServicesPropertiesPanel", "EventArg=propertyChange&propertyID=Name&oldValue=Cities&newValue=World");
             Assert.Matches("Cities.*Countries", Callback(layers, page, "SelectedMapServicesTree", "expand=0"));
             Callback(layers, page, "btnSetPrimaryMapResource", "primarymapresource=World");
 
