@@ -114,7 +114,10 @@ public partial class Modules_Applications_Wizard_Mobile_NewMobileApplicationStep
 
           string tmpSiteName = System.IO.Path.GetRandomFileName(); // for determining IIS permissions
           string status;
-          if (!VerifyMobileSite(tmpSiteName, m_appSettings.Host, edit, out status))
+          string savedPath = m_appSettings.Path;
+          bool verified = VerifyMobileSite(tmpSiteName, m_appSettings.Host, edit, out status);
+          m_appSettings.Path = savedPath;
+          if (!verified)
           {
             {
               Response.Redirect("~/InsufficientPrivileges.aspx?resource=MobileModuleResources&msgid=UnableToCreateIISDir");
