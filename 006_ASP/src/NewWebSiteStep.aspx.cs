@@ -161,6 +161,8 @@ public partial class Modules_Applications_Wizard_NewWebSiteStep : CommonServersi
                         mxd = mapFilePath;
                     }
                                                
+                    if (errMsg == null)
+                    {
 					//Tab Delimited , mxd , site folder name , app template name, host name/ virtual directory
                     String s = mxd + "\t" + txtSiteName.Text.Trim() + "\t" + txtDescription.Text.Trim() + "\t" + templateLanguage + "\t" + templateLoaded + "\t" + hostName + "\t" + portNum + "\t" + virtualDir;
                     Session[Constants.KEY_NEW_WEBSITE] = s;
@@ -182,12 +184,13 @@ public partial class Modules_Applications_Wizard_NewWebSiteStep : CommonServersi
                         {
                             e.Result = string.Format("{0}|{1}", "CREATOR", redirectPage1);
                         }
+                    }
 
                 }
                 //Display error message
                 if (errMsg != null)
                 {
-                    if (siteDomainErrMsg != null)
+                    if (!isValidHost)
                     {
                         if (newWebsiteMsg.ToolTip.Trim() == "")
                         {
@@ -248,6 +251,11 @@ public partial class Modules_Applications_Wizard_NewWebSiteStep : CommonServersi
         }
         catch (Exception exc)
         {
+            newWebsiteMsg.ToolTip = exc.Message;
+            newWebsiteMsg.Attributes.Add("onmouseover", "showErrorMessage(this.id);");
+            newWebsiteMsg.Attributes.Add("onmouseout", "hideToolTip(this.id);");
+            newWebsiteMsg.CssClass += "validation-error";
+            newWebsiteMsg.ForeColor = System.Drawing.Color.Red;
         }
     }
 
