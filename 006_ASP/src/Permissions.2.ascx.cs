@@ -509,6 +509,9 @@ public partial class Manager_Framework_Permissions : System.Web.UI.UserControl
       return UpdateMessage(ManagerResources.SqlConnectError); 
     }
 
+    if (groups == null)
+      return UpdateMessage(ManagerResources.ProviderInitFailedMsg);
+
     string name = "";
     foreach (string group in groups)
     {
