@@ -38,11 +38,12 @@ public partial class Modules_Security_UserControls_Permissionsl : System.Web.UI.
         }
         catch
         {
+            throw;
         }
         finally
         {
             // Runs whether or not enabling succeeds, so the request never keeps the impersonated
-            // identity; errors from EnableSecurity are swallowed and the dialog still closes.
+            // identity; errors from EnableSecurity are passed on and the dialog is not closed.
             secureSaveProperties.UndoImpersonation();
         }
 
