@@ -25,9 +25,9 @@ public partial class Modules_Security_UserControls_ProviderSettings1 : System.We
 
     protected void Page_PreRender(Object sender, EventArgs e)
     {
-        // Only the first full page load wires the toggle handler and publishes client IDs;
-        // postbacks, including async ones, skip this.
-        if (this.Page.IsPostBack || ScriptManager.GetCurrent(this.Page).IsInAsyncPostBack)
+        // Every full page load, including postbacks, wires the toggle handler and publishes client IDs;
+        // async postbacks skip this.
+        if (ScriptManager.GetCurrent(this.Page).IsInAsyncPostBack)
             return;
 
         btnCustomRoles.Attributes["onClick"] = String.Format("javascript:togglePanel('{0}', '{1}');javascript:updateRoleProviderControls();",
