@@ -400,9 +400,9 @@ public partial class Security_Role : ManagerWebPage
             {
                 roleName = "@";
             }
-            // The role is created under the name as typed, not under the mapped symbol; the symbol
-            // only decides whether users are assigned.
-            m_roleProvider.CreateRole(txtRoleName.Text);
+            // The role is created under the mapped symbol; the symbol also decides whether users
+            // are assigned.
+            m_roleProvider.CreateRole(roleName);
             if (roleName == "?" || roleName == "*" || roleName == "@")
             {
             	// Returns before SetResultMessage, so no result message is set for these roles.

@@ -81,6 +81,10 @@ namespace App_Web.Tests
             Assert.DoesNotMatch(AssignedSurveyors, site.Get("Modules/Security/User.aspx?User=editor"));
             site.Callback(Roles, "rolesListView$cbtnDelete", "arg1=Surveyors");
             Assert.DoesNotContain("Surveyors", site.Get(Roles));
+
+            // The name shown for everyone makes the built-in role "*".
+            Assert.Equal(302, site.Post("Modules/Security/Role.aspx", "txtRoleName=Everyone&listBox2Values=&btnOK=Add").Status);
+            Assert.Contains("<role name=\"*\" />", File.ReadAllText(Path.Combine(site.Site, "security/App_Data/users.xml")));
         }
 
         [Fact]
