@@ -91,26 +91,26 @@ public partial class Modules_Security_Wizard_SecuritySettingsWizard : System.Web
                                          SecurityWizard.PageHeader = '{6}';";
 
             headerTitles = string.Format(headerTitles,
-                                         Resources.ManagerResources.
-                                             SecuritySettingsUserStoreHeader,
-                                         Resources.ManagerResources.
-                                             SecurityStoreSQLUsersLabel,
-                                         Resources.ManagerResources.
-                                             SecuritySettingsRoleStoreHeading,
-                                         Resources.ManagerResources.
-                                             SecurityAuthenticationSettingsHeader,
-                                         Resources.ManagerResources.
-                                             SecuritySMTPSettingsHeader,
-                                         Resources.ManagerResources.
-                                             SecurityStoreSQLRolesLabel,
-                                         Resources.ManagerResources.
-                                             SecuritySettingsHeader);
+                                         Utility.MakeStringJavascriptSafe(Resources.ManagerResources.
+                                             SecuritySettingsUserStoreHeader),
+                                         Utility.MakeStringJavascriptSafe(Resources.ManagerResources.
+                                             SecurityStoreSQLUsersLabel),
+                                         Utility.MakeStringJavascriptSafe(Resources.ManagerResources.
+                                             SecuritySettingsRoleStoreHeading),
+                                         Utility.MakeStringJavascriptSafe(Resources.ManagerResources.
+                                             SecurityAuthenticationSettingsHeader),
+                                         Utility.MakeStringJavascriptSafe(Resources.ManagerResources.
+                                             SecuritySMTPSettingsHeader),
+                                         Utility.MakeStringJavascriptSafe(Resources.ManagerResources.
+                                             SecurityStoreSQLRolesLabel),
+                                         Utility.MakeStringJavascriptSafe(Resources.ManagerResources.
+                                             SecuritySettingsHeader));
             ScriptManager.RegisterStartupScript(this, GetType(), "HeaderTitles",
                                                 headerTitles, true);
 
             string ErorMsgs =
                 string.Format("SecurityWizard.InvalidUser = '{0}';",
-                              Resources.ManagerResources.InvalidUser);
+                              Utility.MakeStringJavascriptSafe(Resources.ManagerResources.InvalidUser));
             ScriptManager.RegisterStartupScript(this, GetType(), "ErrorMsgs",
                                                 ErorMsgs, true);
         }
