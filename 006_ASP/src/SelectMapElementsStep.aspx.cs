@@ -213,6 +213,11 @@ public partial class Modules_Applications_Wizard_SelectMapElementsStep : Applica
                         {
                             //KEY: Make a clone of this resource, because when cloned, the resource also get's its properties (in this case, the IDCoordinateSystem property)
                             MapResourceItem mapItemClone = (mapItem.Clone() as MapResourceItem);
+                            if (managerFound)
+                            {
+                                ChangeMapResourceForOverviewMap(false, resourceName);
+                                manager = FindMapResourceManagerForOverviewMap(out managerFound);
+                            }
                             manager.ResourceItems.Clear();
                             manager.ResourceItems.Add(mapItemClone);
                             success = true;
@@ -678,9 +683,9 @@ public partial class Modules_Applications_Wizard_SelectMapElementsStep : Applica
                 {
                     //Create a new MapResourceManager, and set it to the OM's Mapresourcemanger property
                     MapResourceManager newManager = new MapResourceManager();
-                    // The new ID is built from the count before the add. Example: with one
-                    // existing manager the new ID is "MapResourceManager1".
-                    newManager.ID = string.Format("MapResourceManager{0}", managerCount);
+                    // The new ID is built from the count after the add. Example: with one
+                    // existing manager the new ID is "MapResourceManager2".
+                    newManager.ID = string.Format("MapResourceManager{0}", managerCount + 1);
                     CurrentWebPage.MapResourceManagers.Add(newManager);
                     CurrentWebPage.OverviewMap.MapResourceManager = newManager.ID;
                     //Don't set the visible property to false for the map resource manager!

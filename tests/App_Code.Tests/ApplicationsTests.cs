@@ -168,6 +168,9 @@ namespace App_Code.Tests
             page = manager.Get(elements).Body;
             PageMethod(elements, "ToggleMapElementVisibility", "{\"mapElementName\":\"ScaleBar\",\"isVisible\":true,\"randomNumber\":\"1\"}");
             PageMethod(elements, "ToggleMapElementVisibility", "{\"mapElementName\":\"Toc\",\"isVisible\":false,\"randomNumber\":\"1\"}");
+            // An overview map of a service of its own: it gets a resource manager of its own.
+            PageMethod(elements, "ToggleMapElementVisibility", "{\"mapElementName\":\"OverviewMap\",\"isVisible\":true,\"randomNumber\":\"1\"}");
+            Callback(elements, page, browser, "EventArg=pick&index=0&service=Samples/WorldTiles&type=MapServer");
             Callback(elements, page, "ScaleBarConfigurator", "EventArg=unitConversionGroupChanged&ScaleBarUnitConversionGroup=Metric");
             manager.Get(properties);
             PageMethod(properties, "SetWebApplicationPageTitle", "{\"titleText\":\"World Viewer\",\"randomNumber\":\"1\"}");
@@ -185,6 +188,7 @@ namespace App_Code.Tests
             Assert.Contains("<title>World Viewer</title>", app);
             Assert.Contains("Name=\"World\" Definition=\"DataSourceType=ArcGIS+Server+Local;DataSourceDefinition=localhost;Identity=;ResourceDefinition=(default)%40World\"", app);
             Assert.Contains("PrimaryMapResource=\"World\"", app);
+            Assert.Matches("<esri:MapResourceManager ID=\"MapResourceManager2\"[^>]*>\\s*<ResourceItems>\\s*<esri:MapResourceItem [^>]*Name=\"WorldTiles\"", app);
             Assert.Matches("<esri:SearchAttributesTask ID=\"\\w+\" runat=\"server\" Title=\"Find Cities\" Resource=\"World\" />", app);
             Assert.Contains("ScaleBarUnitConversionGroup=\"Metric\"", app);
             Assert.Contains("<%--MAP_ELEMENT_COMMENT<esri:Toc", app);
