@@ -42,7 +42,7 @@ public class Modules_Applications_Wizard_SelectPagePropertiesStep : ApplicationB
 
         // The grid is given the model's own Items collection, so edits made through the page
         // methods show up when it renders.
-        containedControl.MenuItems = WizardState.Current.ApplicationModel.WebPage.WebMapAppLinksMenu.Items;
+        containedControl.MenuItems = MenuItemLinks;
     }
 
     /// <summary>
@@ -143,7 +143,7 @@ public class Modules_Applications_Wizard_SelectPagePropertiesStep : ApplicationB
         model.LoadThemesForWebApp();
         model.LoadPageThemeForWebApp();
 
-        txtTitle.Text = model.WebPage.PageTitle.Text;
+        txtTitle.Text = model.WebPage.PageTitle != null ? model.WebPage.PageTitle.Text : string.Empty;
 
         imageList.DataSource = model.Themes;
         imageList.DataBind();
