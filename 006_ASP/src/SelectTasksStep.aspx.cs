@@ -808,7 +808,7 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
         TreeViewPlusNode curSelectedNode = SelectedTasks.SelectedNode;
         if (curSelectedNode != null && !isFolderNode(curSelectedNode))
         {
-            SelectedTasks.Nodes.Remove(curSelectedNode);
+            GetParentNodeCollection(curSelectedNode).Remove(curSelectedNode);
             bool enableConfiguredTaskBtn = false;
             if (SelectedTasks.Nodes.Count > 0)
             {
@@ -1019,6 +1019,11 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
                     if (SelectedServicesTree.Nodes[i].Data is GeocodeResourceItem)
                         geocodeResourceNodeIndex++;                        
                 }
+                // Items without a node (failed to initialize) shift positions, so the node's own
+                // item is looked up in the model first.
+                int modelGeocodeIndex = WebSiteModel.WebPage.GeocodeResourceManager.ResourceItems.IndexOf((GeocodeResourceItem)node.Data);
+                if (modelGeocodeIndex >= 0)
+                    geocodeResourceNodeIndex = modelGeocodeIndex;
 
                 RemoveGeocodeResourceFromModel(geocodeResourceNodeIndex);
             }
@@ -1654,8 +1659,7 @@ public partial class Modules_Applications_Wizard_SelectTasksStep : ApplicationBu
                 GeocodeResourceManager.CreateResource(gci);
                 gci.InitializeResource(); // + Create esri proxy
                 // Items that fail to initialize stay in the managers but get no node. Service
-                // removal maps a node position to a model index by counting nodes, so a skipped
-                // item makes those indexes differ.
+                // removal looks up the node's item in the model to find its index.
                 if (!gci.FailedToInitialize)
                 {
                     string nodeText = gci.Name;

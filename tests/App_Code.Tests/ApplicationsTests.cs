@@ -201,6 +201,14 @@ namespace App_Code.Tests
             wizard = manager.Get(wizardPath + "?siteID=" + id);
             Assert.Contains(">World</a>", manager.Get(layers).Body);
             Assert.Contains("title=\"Find Cities\"", manager.Get(tasks).Body);
+            // A task added into a folder and removed again stays removed when the tasks are rearranged.
+            page = manager.Get(tasks).Body;
+            Callback(tasks, page, "SelectedTasks", "node=0");
+            Callback(tasks, page, "btnReArrangeSelectedTasks", "reArrangeSelectedTaskType=addFolder");
+            Callback(tasks, page, "AvailableTasks", "node=0");
+            Callback(tasks, page, "btnAddTask", "");
+            Callback(tasks, page, "btnDeleteTask", "");
+            Callback(tasks, page, "btnReArrangeSelectedTasks", "reArrangeSelectedTaskType=moveUp");
             PageMethod(elements, "ToggleMapElementVisibility", "{\"mapElementName\":\"Toc\",\"isVisible\":true,\"randomNumber\":\"1\"}");
             PageMethod(properties, "SetWebApplicationPageTitle", "{\"titleText\":\"World Viewer 2\",\"randomNumber\":\"1\"}");
             Assert.Contains("OnSuccessfulPublish", Finish(wizard.Body, null, ""));
@@ -209,6 +217,7 @@ namespace App_Code.Tests
             Assert.Contains("<esri:Toc ID=\"Toc1\"", app);
             Assert.DoesNotContain("MAP_ELEMENT_COMMENT", app);
             Assert.Contains("Title=\"Find Cities\"", app);
+            Assert.Single(Regex.Matches(app, "<esri:SearchAttributesTask "));
 
             string manage = Applications + "ManageWebApplications.aspx";
             WebResponse list = manager.Get(manage);
