@@ -311,6 +311,7 @@ public partial class Modules_Services_Settings : ESRI.ArcGIS.ADF.Web.UI.WebContr
             }
             catch (Exception ex)
             {
+                Application[keyName] = configInfo;
                 string errorMessage = ex.Message.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", " ").Replace("\n", " ");
                 base.CallBackResults.Append("ManagerApplication.StopModalPopUp();completeProcess(); showResults('" + errorMessage + "');");
             }
@@ -348,6 +349,14 @@ public partial class Modules_Services_Settings : ESRI.ArcGIS.ADF.Web.UI.WebContr
                 configInfo.VirtualEarthPassword = password;
                 Application.Add(keyName, configInfo);
             }
+            else
+            {
+                throw new Exception("Virtual Earth token could not be updated.");
+            }
+        }
+        else
+        {
+            throw new Exception("Virtual Earth token could not be updated.");
         }
     }
 
