@@ -66,7 +66,7 @@ public partial class Security_UserControls_UserCollapsibleListView : ESRI.ArcGIS
                         if (null != filterList)
                         {
                       //remove all of the users whose username is in the collection
-                          foreach (object currentElement in userWithMatchingNameCollection)
+                          foreach (object currentElement in userWithMatchingNameCollection.Cast<object>().ToList())
                         {
                             ManagerUser currentUser = (ManagerUser)currentElement;
                             //name used is the ManagerUser's UniqueName attribute.
@@ -79,7 +79,7 @@ public partial class Security_UserControls_UserCollapsibleListView : ESRI.ArcGIS
                        //remove all of the users who have a role in the roles filter list
                        if (null != ApplicationInstance.RolesFilterList)
                         {
-                            foreach (object currentElement in userWithMatchingNameCollection)
+                            foreach (object currentElement in userWithMatchingNameCollection.Cast<object>().ToList())
                             {
                                 ManagerUser currentUser = (ManagerUser)currentElement;
                                 String[] currentUserRoles = Roles.GetRolesForUser(currentUser.Name);
@@ -107,7 +107,7 @@ public partial class Security_UserControls_UserCollapsibleListView : ESRI.ArcGIS
                           // Retrieving only Local Users
                         else if (ApplicationInstance.PrivateRolesFilterList != null)
                 {
-                           foreach (object currentElement in userWithMatchingNameCollection)
+                           foreach (object currentElement in userWithMatchingNameCollection.Cast<object>().ToList())
                     {
                         ManagerUser currentUser = (ManagerUser)currentElement;
                                 String[] currentUserRoles = Roles.GetRolesForUser(currentUser.Name);
