@@ -768,7 +768,7 @@ public partial class GISServer_ViewLogFiles : ManagerWebPage, IRequiresSessionSt
             ServerLogFileSize = serverInfo.LogSize;
             ServerLogLevel = serverInfo.LogLevel;
 
-            txtLogFilePath.Text = ServerLogPath;
+            txtLogFilePath.Text = serverInfo.LogPath;
             txtLogFileSize.Text = ServerLogFileSize.ToString();
             Utility.SelectDropDownListItemByValue(ddlLogLevel, ServerLogLevel.ToString());
             int logLevelValue = ServerLogLevel;

@@ -69,6 +69,7 @@ namespace App_Code.Tests
 
             string path = Module + "ViewLogFiles.aspx";
             string page = manager.Get(path).Body;
+            Assert.Contains("value=\"" + Path.Combine(manager.Store.Folder, "logs") + "\" name=\"txtLogFilePath\"", page);
             string filter = "logMask=1111100000&sort=&sortorder=&pageNum=";
             Assert.Contains("1 - 10 of 12", manager.Callback(path, page, "btnRefreshLog", filter + "0&level=&host=&config=&option=L25"));
             Assert.Contains("11 - 12 of 12", manager.Callback(path, page, "btnRefreshLog", filter + "1&level=&host=&config=&option=L25"));
