@@ -153,10 +153,15 @@ public class Login : System.Web.UI.Page, System.Web.SessionState.IRequiresSessio
 			if (false == impersonation.IsImpersonating)
 				impersonation.Impersonate(this.user, this.pwd, this.domain);
 
-			ADF.Manager.Configuration.ServicesConfig.SaveCurrentConfig();
-
-			if (impersonation.IsImpersonating)
-				impersonation.UndoImpersonation();
+			try
+			{
+				ADF.Manager.Configuration.ServicesConfig.SaveCurrentConfig();
+			}
+			finally
+			{
+				if (impersonation.IsImpersonating)
+					impersonation.UndoImpersonation();
+			}
 		}
 
         // The imagery data source is added only for accounts that are also Windows administrators.
