@@ -5,6 +5,7 @@ using System.Web.Configuration;
 using System.Configuration;
 using System.Collections.Specialized;
 using ESRI.ArcGIS.ADF;
+using System.Runtime.InteropServices;
 
 namespace ESRI.ArcGIS.TokenService
 {
@@ -128,6 +129,12 @@ namespace ESRI.ArcGIS.TokenService
                 }
                 IntPtr token = IntPtr.Zero;
                 validCredentials = Impersonation.LogonUser( userName, Password, domain, Impersonation.LogonSessionType.Interactive, out token );
+                // The token is an OS handle only on Windows; elsewhere the logon is checked by the host's
+                // stand-in and there is no handle to close.
+                if ( token != IntPtr.Zero && Environment.OSVersion.Platform == PlatformID.Win32NT )
+                {
+                    CloseHandle( token );
+                }
             }
             return validCredentials;
         }
@@ -215,6 +222,9 @@ namespace ESRI.ArcGIS.TokenService
                 m_requireSSL = Convert.ToBoolean( appValues[ "RequireSSL" ] );
             }
         }
+
+        [DllImport( "kernel32.dll", SetLastError = true )]
+        private static extern bool CloseHandle( IntPtr handle );
 
         private bool IsMembershipProviderConfigured()
         {
