@@ -150,7 +150,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
             // indexing Columns.
             get
             {
-                return 0;
+                return -1;
             }
         }
 
