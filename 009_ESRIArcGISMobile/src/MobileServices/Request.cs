@@ -172,6 +172,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
         {
             // Removes this object from the finalization queue, so all cleanup has to happen in
             // Dispose rather than in a finalizer.
+            Dispose(true);
             GC.SuppressFinalize(this);
         }
 
