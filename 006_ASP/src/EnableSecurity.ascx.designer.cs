@@ -1,4 +1,4 @@
-// Fields of the enable-security control (code in Permissions.ascx.cs), whose tree
+// Fields of the enable-security control (code in EnableSecurity.ascx.cs), whose tree
 // ASP.modules_security_usercontrols_enablesecurity_ascx builds.
 public partial class Modules_Security_UserControls_Permissionsl
 {
