@@ -30,10 +30,10 @@ namespace ESRI.ArcGIS.ADF.Manager
             // The one entry is named doc.kml, the usual main document name inside a KMZ archive.
             ZipEntry zea = new ZipEntry("doc.kml");
             za.AddEntry(zea);
-            UTF8Encoding asci = new UTF8Encoding(false);
+            UTF8Encoding utf8 = new UTF8Encoding(false);
             // Kml must be set first, since GetBytes throws on null. The text is written as
             // UTF-8.
-            byte[] data = asci.GetBytes(_kml);
+            byte[] data = utf8.GetBytes(_kml);
             za.Write( data, 0, data.Length);
             za.Close(); 
             
