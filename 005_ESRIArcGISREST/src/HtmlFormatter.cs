@@ -825,6 +825,23 @@ namespace ESRI.ArcGIS.REST
 
             return theHrefString;
         }
+
+        protected static string JsStringEncode(string value)
+        {
+            if (String.IsNullOrEmpty(value))
+                return "";
+
+            System.Text.StringBuilder sb = new System.Text.StringBuilder(value.Length);
+            foreach (char c in value)
+            {
+                if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') ||
+                    c == '/' || c == '.' || c == '-' || c == '_')
+                    sb.Append(c);
+                else
+                    sb.Append("\\u").Append(((int)c).ToString("x4"));
+            }
+            return sb.ToString();
+        }
         #endregion
     }
 }

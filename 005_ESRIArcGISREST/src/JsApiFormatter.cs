@@ -66,20 +66,5 @@ namespace ESRI.ArcGIS.REST
     {
       this.WriteLine(this.Title);
     }
-
-    protected static string JsStringEncode(string value)
-    {
-      if (value == null)
-        return string.Empty;
-      System.Text.StringBuilder sb = new System.Text.StringBuilder(value.Length);
-      foreach (char c in value)
-      {
-        if (char.IsLetterOrDigit(c) || c == '/' || c == ':' || c == '.' || c == '-' || c == '_' || c == '?' || c == '=' || c == '%' || c == ',')
-          sb.Append(c);
-        else
-          sb.AppendFormat("\\u{0:x4}", (int)c);
-      }
-      return sb.ToString();
-    }
   }
 }

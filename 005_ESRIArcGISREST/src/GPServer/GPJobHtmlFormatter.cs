@@ -148,22 +148,5 @@ namespace ESRI.ArcGIS.REST.GPServer
 		{
 			BreadcrumbWriter.WriteGPJobBreadcrumbs(this.handler);
 		}
-
-		private static string JsStringEncode(string value)
-		{
-			if (String.IsNullOrEmpty(value))
-				return "";
-
-			StringBuilder sb = new StringBuilder(value.Length);
-			foreach (char c in value)
-			{
-				if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') ||
-					c == '/' || c == '.' || c == '-' || c == '_')
-					sb.Append(c);
-				else
-					sb.Append("\\u").Append(((int)c).ToString("x4"));
-			}
-			return sb.ToString();
-		}
 	}
 }
