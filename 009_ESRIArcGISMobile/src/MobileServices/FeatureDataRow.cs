@@ -70,8 +70,8 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
         /// DataRow's constructor takes a DataRowBuilder, which rows normally get from their table's
         /// NewRow.
         /// </summary>
-        public FeatureDataRow()
-            : base(null)
+        public FeatureDataRow(DataRowBuilder rowBuilder)
+            : base(rowBuilder)
         { }
 
         #endregion
