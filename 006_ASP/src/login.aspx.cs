@@ -120,7 +120,7 @@ public class Login : System.Web.UI.Page, System.Web.SessionState.IRequiresSessio
             // The configured default password is written into the password box from script after
             // the page loads.
             Page.ClientScript.RegisterStartupScript(GetType(), "DefaultPassword",
-                                                    string.Format("document.getElementById('Login1_Password').value='{0}';", strDefaultPassword), true);
+                                                    string.Format("document.getElementById('Login1_Password').value='{0}';", HttpUtility.JavaScriptStringEncode(strDefaultPassword)), true);
         }
     }
 

@@ -29,7 +29,8 @@ namespace App_Web.Tests
                     CopyTree(Path.Combine(Web, app), Path.Combine(Site, app));
                 string config = Path.Combine(root, "web.config");
                 File.WriteAllText(config, File.ReadAllText(config).Replace("key=\"IISWebSiteRoot\" value=\"..\"",
-                    "key=\"IISWebSiteRoot\" value=\"../" + Path.GetFileName(Site) + "\""));
+                    "key=\"IISWebSiteRoot\" value=\"../" + Path.GetFileName(Site) + "\"").Replace("<appSettings>",
+                    "<appSettings><add key=\"DefaultPassword\" value=\"gis'admin.1\" />"));
             });
             Post("Login.aspx", "Login1%24UserName=gisadmin&Login1%24Password=gisadmin.1&Login1%24txtAGS=localhost&Login1%24LoginButton=Log+In");
         }

@@ -8,7 +8,7 @@ using Xunit;
 namespace App_Web.Tests
 {
     /// <summary>The Security module's pages (Users, User, Roles, Role, Settings and the security wizard) as a browser
-    /// uses them, on the security web application's user and role store.</summary>
+    /// uses them, on the security web application's user and role store, and the manager's log in page.</summary>
     public class SecurityPagesTests : IClassFixture<ManagerSite>
     {
         private const string Users = "Modules/Security/Users.aspx", Roles = "Modules/Security/Roles.aspx", Settings = "Modules/Security/Settings.aspx";
@@ -65,6 +65,12 @@ namespace App_Web.Tests
                 Assert.False((bool)site.Host.Run("/", typeof(SecurityPagesTests), "LogOn", "analyst", "wrong"));
             Assert.False((bool)site.Host.Run("/", typeof(SecurityPagesTests), "LogOn", "analyst", "analyst.1"));
             Assert.Contains(">Locked<", site.Get("Modules/Security/User.aspx?User=analyst"));
+        }
+
+        [Fact]
+        public void LoginPageFillsInTheDefaultPasswordAsWritten()
+        {
+            Assert.Contains("getElementById('Login1_Password').value='gis\\u0027admin.1';", site.Get("Login.aspx"));
         }
 
         /// <summary>The user page's list of the user's roles holds Surveyors.</summary>
