@@ -101,8 +101,8 @@ public class WebConfigHelper
 	}
 
 	/// <summary>
-	/// Steps run in order: authentication, membership, roles, SMTP. Each step overwrites isSuccess,
-	/// so the result reports only the SMTP step and an earlier failure does not stop later steps.
+	/// Steps run in order: authentication, membership, roles, SMTP. The result is true only when every
+	/// step succeeds; an earlier failure does not stop later steps.
 	/// </summary>
 	public static bool SaveMembershipRolesAndAuthInWebConfiguration(ISite site, SecuritySettings settings)
 	{
@@ -117,7 +117,7 @@ public class WebConfigHelper
 			// The database is created before the provider points at it; the return value of
 			// CreateNewDB is not checked.
 			remoteWebConfigManager.CreateNewDB(settings.MembershipSettings.ConnectionStringInfo, SqlFeatures.Membership);
-			isSuccess = remoteWebConfigManager.SetDefaultMembershipProvider(site, settings.MembershipSettings.Name,
+			isSuccess &= remoteWebConfigManager.SetDefaultMembershipProvider(site, settings.MembershipSettings.Name,
 			settings.MembershipSettings.ConnectionStringInfo.Name, settings.MembershipSettings.ConnectionStringInfo.ConnectionString);
 
 		}
@@ -125,7 +125,7 @@ public class WebConfigHelper
 		{
 			// Empty connection string name and value mean no SQL connection is written for this
 			// provider.
-			isSuccess = remoteWebConfigManager.SetDefaultMembershipProvider(site, settings.MembershipSettings.Name, "", "");
+			isSuccess &= remoteWebConfigManager.SetDefaultMembershipProvider(site, settings.MembershipSettings.Name, "", "");
 		}
 		//updating the role provider
 		if (settings.RoleSettings.IsEnabled)
@@ -133,16 +133,16 @@ public class WebConfigHelper
 			if (settings.RoleSettings.IsSql)
 			{
 				remoteWebConfigManager.CreateNewDB(settings.RoleSettings.ConnectionStringInfo, SqlFeatures.RoleManager);
-				isSuccess = remoteWebConfigManager.SetDefaultRoleProvider(site, settings.RoleSettings.Name,
+				isSuccess &= remoteWebConfigManager.SetDefaultRoleProvider(site, settings.RoleSettings.Name,
 				settings.RoleSettings.ConnectionStringInfo.Name, settings.RoleSettings.ConnectionStringInfo.ConnectionString);
 			}
 			else
 			{
-				isSuccess = remoteWebConfigManager.SetDefaultRoleProvider(site, settings.RoleSettings.Name, "", "");
+				isSuccess &= remoteWebConfigManager.SetDefaultRoleProvider(site, settings.RoleSettings.Name, "", "");
 			}
 		}
 		//updating the SMTP settings
-		isSuccess = remoteWebConfigManager.SetSmtpSettings(site, settings.SmtpSettings);
+		isSuccess &= remoteWebConfigManager.SetSmtpSettings(site, settings.SmtpSettings);
 
 		return isSuccess;
 	}
