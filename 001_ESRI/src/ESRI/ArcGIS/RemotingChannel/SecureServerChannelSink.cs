@@ -14,7 +14,7 @@ namespace ESRI.ArcGIS.RemotingChannel
     class SecureServerChannelSink : BaseChannelSinkWithProperties, IServerChannelSink
     {
         readonly IServerChannelSink _next = null;
-        static string _algorithm = "DES";
+        string _algorithm = "DES";
 
         SymmetricAlgorithm _Provider = null;
 
