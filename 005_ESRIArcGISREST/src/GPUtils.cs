@@ -200,7 +200,7 @@ namespace ESRI.ArcGIS.REST
         private static GDSData CreateGDSData(string url)
         {
             WebClient client = new WebClient();
-            byte[] content = client.DownloadData(url);
+            byte[] content = client.DownloadData(RestUtils.WebUrl(url));
 
             GDSData gdsData = new GDSData
             {
@@ -300,7 +300,7 @@ namespace ESRI.ArcGIS.REST
                 try
                 {
                     WebClient webclient = new WebClient();
-                    string jsonString = webclient.DownloadString(url);
+                    string jsonString = webclient.DownloadString(RestUtils.WebUrl(url));
                     JavaScriptSerializer serializer = new JavaScriptSerializer();
                     dictionary = serializer.DeserializeObject(jsonString) as IDictionary<string, object>;
                 }

@@ -543,7 +543,7 @@ namespace ESRI.ArcGIS.REST
                     // Issue a GET to 'url'
 
                     WebClient wc = new WebClient();
-                    string getText = wc.DownloadString(url);
+                    string getText = wc.DownloadString(WebUrl(url));
                     jsonObj = serializer.DeserializeObject(getText) as IDictionary;
                 }
                 catch (Exception ex)
@@ -792,6 +792,18 @@ namespace ESRI.ArcGIS.REST
         }
 
         /// <summary>
+        /// Returns a url given for geometries or features if it is a web (http or https) address;
+        /// any other kind, such as a file of the server, is refused.
+        /// </summary>
+        public static string WebUrl(string url)
+        {
+            Uri uri;
+            if (Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
+                return url;
+            throw new ArgumentException(String.Format(GetString("Rest_UnableToReadFromURL"), url));
+        }
+
+        /// <summary>
         /// Converts the json string into one or more polygon features. Throws ArgumentExceptions
         /// if the json string could not be turned into Polygons.
         /// </summary>
@@ -813,7 +825,7 @@ namespace ESRI.ArcGIS.REST
                         // Issue a GET to 'url'
 
                         WebClient wc = new WebClient();
-                        string getText = wc.DownloadString(url);
+                        string getText = wc.DownloadString(WebUrl(url));
                         jsonFeatures = serializer.DeserializeObject(getText) as object[];
                     }
                     catch (Exception ex)
@@ -862,7 +874,7 @@ namespace ESRI.ArcGIS.REST
                         // Issue a GET to 'url'
 
                         WebClient wc = new WebClient();
-                        string getText = wc.DownloadString(url);
+                        string getText = wc.DownloadString(WebUrl(url));
                         jsonFeatures = serializer.DeserializeObject(getText) as object[];
                     }
                     catch (Exception ex)

@@ -53,7 +53,8 @@ namespace ESRI.ArcGIS.REST.Tests
         }
 
         /// <summary>How the geometry handlers read their parameters: a geometry type of no kind, an odd list of
-        /// coordinates and a spatial reference that is not a number are refused as the code words it.</summary>
+        /// coordinates, a spatial reference that is not a number and geometries given by a URL that is no web address
+        /// are refused as the code words it.</summary>
         [Fact]
         public void GeometryParameters()
         {
@@ -63,6 +64,13 @@ namespace ESRI.ArcGIS.REST.Tests
             Assert.Contains("Parameter 'inSR' is invalid", Get("Geometry/GeometryServer/project?inSR=4326.0&outSR=102113&geometries=1,2&f=json"));
             Assert.Contains("\"The relation parameter has no nine-character intersection pattern: bogus\"]",
                 Get("Geometry/GeometryServer/relation?sr=4326&relation=esriSpatialRelRelation&relationParam=bogus&geometries1=" + Points + "&geometries2=" + Points + "&f=json"));
+            File.WriteAllText(Path.Combine(store.Folder, "points.json"), Points);
+            File.WriteAllText(Path.Combine(store.Folder, "square.json"), Square);
+            File.WriteAllText(Path.Combine(store.Folder, "line.json"), "[{\"paths\":[[[0,0],[3,4]]]}]");
+            string file = "{\"url\":\"" + new Uri(store.Folder + "/");
+            Assert.Contains("Unable to read from the URL", Get("Geometry/GeometryServer/project?inSR=4326&outSR=102113&geometries=" + file + "points.json\"}&f=json"));
+            Assert.Contains("Unable to read from the URL", Get("Geometry/GeometryServer/areasAndLengths?sr=102113&polygons=" + file + "square.json\"}&f=json"));
+            Assert.Contains("Unable to read from the URL", Get("Geometry/GeometryServer/lengths?sr=102113&polylines=" + file + "line.json\"}&f=json"));
         }
 
         [Fact]
@@ -74,6 +82,9 @@ namespace ESRI.ArcGIS.REST.Tests
             Assert.Contains("\"rings\":[[[-117.0715669", executed);
             Assert.Contains("\"Name\":\"Redlands\",\"Distance\":\"10\"", executed);
             Assert.Contains("Parameter 'Distance' is not specified", Get("Samples/Buffer/GPServer/BufferPoints/execute?Input_Points=" + Uri.EscapeDataString(points) + "&f=json"));
+            File.WriteAllText(Path.Combine(store.Folder, "points.json"), points);
+            Assert.Contains("Unable to from URL", Get("Samples/Buffer/GPServer/BufferPoints/execute?Input_Points=" +
+                Uri.EscapeDataString("{\"url\":\"" + new Uri(Path.Combine(store.Folder, "points.json")) + "\"}") + "&Distance=1&f=json"));
             Assert.Contains("Service 'NoSuch' of type GPServer is not available.", Get("NoSuch/GPServer/BufferPoints?f=json"));
             Assert.Contains("Parameter 'Distance' is not specified", Get("Samples/BufferJobs/GPServer/BufferPoints/submitJob?Input_Points=" + Uri.EscapeDataString(points) + "&f=json"));
 
