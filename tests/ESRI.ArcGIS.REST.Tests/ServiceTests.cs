@@ -73,6 +73,20 @@ namespace ESRI.ArcGIS.REST.Tests
             Assert.Contains("Unable to read from the URL", Get("Geometry/GeometryServer/lengths?sr=102113&polylines=" + file + "line.json\"}&f=json"));
         }
 
+        /// <summary>An operation that the geometry service fails (a spatial reference of no kind, a ring or path of one
+        /// point) answers with its error, not with an empty result.</summary>
+        [Fact]
+        public void GeometryFailures()
+        {
+            const string Dot = "[{\"rings\":[[[0,0]]]}]";
+            Assert.Contains("Error projecting geometries", Get("Geometry/GeometryServer/project?inSR=4326&outSR=99999&geometries=-117,34&f=json"));
+            Assert.Contains("The areas and lengths of the geometries could not be computed.", Get("Geometry/GeometryServer/areasAndLengths?sr=4326&polygons=" + Dot + "&f=json"));
+            Assert.Contains("The label points of the polygons could not be computed.", Get("Geometry/GeometryServer/labelPoints?sr=4326&polygons=" + Dot + "&f=json"));
+            Assert.Contains("The lengths of the polylines could not be computed.", Get("Geometry/GeometryServer/lengths?sr=4326&polylines=[{\"paths\":[[[0,0]]]}]&f=json"));
+            Assert.Contains("The geometries could not be simplified.",
+                Get("Geometry/GeometryServer/simplify?sr=4326&geometries={\"geometryType\":\"esriGeometryPolyline\",\"geometries\":[{\"paths\":[[[0,0]]]}]}&f=json"));
+        }
+
         [Fact]
         public void Geoprocessing()
         {

@@ -13,9 +13,9 @@ namespace ESRI.ArcGIS.REST.GeometryServer
 
         protected override void WriteJsonResponse()
         {
+            System.Web.UI.Pair results = handler.Results;
             if (handler.Errors.Count == 0)
             {
-                System.Web.UI.Pair results = handler.Results;
                 using (JsonWriter w = GetJsonWriter())
                 {
                     w.StartObjectIndented();

@@ -39,10 +39,9 @@ namespace ESRI.ArcGIS.REST.GeometryServer
 
         protected override void WriteJsonResponse()
         {
+            double[] results = handler.Results;
             if (handler.Errors.Count == 0)
             {
-                double[] results = handler.Results;
-
                 using (JsonWriter writer = GetJsonWriter())
                 {
                     writer.StartObjectIndented();

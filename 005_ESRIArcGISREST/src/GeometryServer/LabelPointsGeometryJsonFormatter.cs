@@ -19,11 +19,12 @@ namespace ESRI.ArcGIS.REST.GeometryServer
 
     protected override void WriteJsonResponse()
     {
+      Point[] labelPoints = handler.OutLabelPoints;
       if (handler.Errors.Count == 0)
       {
         using (JsonWriter json = GetJsonWriter())
         {
-          json.WriteLabelPointsResults(handler.OutLabelPoints);
+          json.WriteLabelPointsResults(labelPoints);
         }
       }
       else

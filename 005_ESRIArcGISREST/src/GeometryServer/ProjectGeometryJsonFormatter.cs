@@ -15,10 +15,9 @@ namespace ESRI.ArcGIS.REST.GeometryServer
 
         protected override void WriteJsonResponse()
         {
+            Geometry[] result = handler.OutGeometry;
             if (handler.Errors.Count == 0)
             {
-                Geometry[] result = handler.OutGeometry;
-
                 using (JsonWriter writer = GetJsonWriter())
                 {
                     writer.StartObjectIndented();

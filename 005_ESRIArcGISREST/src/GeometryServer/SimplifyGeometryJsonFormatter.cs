@@ -19,9 +19,9 @@ namespace ESRI.ArcGIS.REST.GeometryServer
 
     protected override void WriteJsonResponse()
     {
+      Geometry[] geoms = handler.OutGeometry;
       if (handler.Errors.Count == 0)
       {
-        Geometry[] geoms = handler.OutGeometry;
         using (JsonWriter writer = GetJsonWriter())
         {
           writer.StartObjectIndented();
