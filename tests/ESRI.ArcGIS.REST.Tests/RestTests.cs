@@ -41,6 +41,7 @@ namespace ESRI.ArcGIS.REST.Tests
             Assert.Contains("Samples/WorldTiles/MapServer", host.Get("/rest/services?f=sitemap").Body);
             Assert.Contains("Invalid URL", host.Get("/rest/services/Geometry/GeometryServer/nosuchoperation").Body);
             Assert.Contains("\"code\":404", host.Get("/rest/services/NoFolder?f=json").Body);
+            Assert.Equal(404, host.Get("/rest/services/NoFolder?f=kmz").Status);
             WebResponse empty = host.Get("/rest/");
             Assert.Equal(302, empty.Status);
             Assert.Equal("/rest/services", empty.Headers["Location"]);

@@ -19,6 +19,14 @@ namespace ESRI.ArcGIS.REST.Catalog
       this.handler = handler;
     }
 
+    public override void Init()
+    {
+      base.Init();
+      // An unknown folder is reported as the other formats do, before any KMZ header is written.
+      if (handler.Folder == null)
+        throw new RestException(String.Format(this.GetString("Rest_FolderNotFound"), handler.FolderName), null, System.Net.HttpStatusCode.NotFound);
+    }
+
     protected override void WriteKmlContent(XmlTextWriter writer)
     {
       // Write the entire Services folder and all child objects
