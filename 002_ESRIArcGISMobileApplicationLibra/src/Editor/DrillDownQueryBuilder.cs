@@ -583,13 +583,13 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
             RangeCategory.LessThan
       );
 
-      static ConditionOperator m_greaterThan = new ConditionOperator(
+      static ConditionOperator m_lessThanOrEquals = new ConditionOperator(
             Properties.Resources.OperatorDisplayStringLessThanOrEquals,
             "<=",
             RangeCategory.LessThan
       );
 
-      static ConditionOperator m_lessThanOrEquals = new ConditionOperator(
+      static ConditionOperator m_greaterThan = new ConditionOperator(
             Properties.Resources.OperatorDisplayStringGreaterThan,
             ">",
             RangeCategory.GreaterThan
