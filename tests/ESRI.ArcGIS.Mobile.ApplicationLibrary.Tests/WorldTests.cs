@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor;
 using ESRI.ArcGIS.Mobile.ApplicationLibrary.Status;
@@ -252,6 +253,47 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Tests
                     app.WaitFor(() => sync.State.LastGetDataTime != last && !sync.IsSynchronizing);
                     Assert.Null(app.Run(() => sync.State.LastGetDataErrors));
                     Assert.Equal(5, app.Run(() => Cities.GetFeatureCount()));
+                }
+            }
+        }
+
+        [Fact]
+        public void EditAttributes_AValueOutsideItsDomainIsShown_AndThePageStaysOpenUntilSaved()
+        {
+            using (StandInServer server = new StandInServer())
+            {
+                // The cities get a date of a visit, in 2000 to 2030 (its date picker holds to no range).
+                string mxd = Path.Combine(server.Store.Folder, "input", "World.mxd");
+                string document = File.ReadAllText(mxd).Replace("<field name=\"TYPE\"",
+                    "<field name=\"VISITED\" type=\"Date\"><domain name=\"Visits\" min=\"36526\" max=\"47848\" /></field><field name=\"TYPE\"");
+                File.WriteAllText(mxd, System.Text.RegularExpressions.Regex.Replace(document, "(<feature>(<value>[^<]*</value>){2}<value>\\d+</value>)", "$1<value />"));
+                AppHost.PrepareProjects(null);
+                string folder = Directory.CreateDirectory(Path.Combine(AppHost.Projects, "World")).FullName;
+                string shipped = File.ReadAllText(Path.Combine(AppHost.Bin, "../../../../../web/mobile/Projects/World/World.amp"));
+                File.WriteAllText(Path.Combine(folder, "World.amp"), shipped.Replace("http://127.0.0.1:8080", server.Url)
+                    .Replace("<Field name=\"POP\" /></Fields></EditMode>", "<Field name=\"POP\" /><Field name=\"VISITED\" /></Fields></EditMode>"));
+                using (AppHost app = new AppHost())
+                {
+                    Form question = null;
+                    app.WaitFor(() => (question = app.Top) != null && question.GetType().Name == "MessageBoxForm");
+                    app.Run(() => Click(question, "Yes"));
+                    app.WaitFor(() => app.Top is GetDataLayersPage && app.Top.Enabled);
+                    app.Run(() => AppHost.Call(app.Top, "RightSoftKeyClick", null, EventArgs.Empty));
+                    ChooseArea(app, 0);
+                    app.WaitFor(() => Cities.GetFeatureCount() == 4);
+
+                    // A visit in 1990: Save shows the error and the page stays; with 2010 it saves.
+                    Form page = Collect(app);
+                    DateTimePicker visited = app.Run(() => AppHost.Field<Control>(page, "DynamicPanel").Controls.OfType<DateTimePicker>().First());
+                    app.Run(() => visited.Value = new DateTime(1990, 1, 1));
+                    Action save = Fill(app, page, "Testville", "2800000");
+                    Assert.StartsWith("Error updating cache.", MessageOf(app, save));
+                    Assert.True(app.Run(() => page.Visible));
+                    Assert.Equal(4, app.Run(() => Cities.GetFeatureCount()));
+                    app.Run(() => visited.Value = new DateTime(2010, 6, 1));
+                    app.Run(save);
+                    Assert.False(app.Run(() => page.Visible));
+                    Assert.Equal(new DateTime(2010, 6, 1), app.Run(() => Cities.GetDataTable(new QueryFilter("NAME = 'Testville'", true)).Rows[0]["VISITED"]));
                 }
             }
         }

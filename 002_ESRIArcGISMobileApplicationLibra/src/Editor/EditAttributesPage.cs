@@ -500,11 +500,11 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
                     }
                 }
             }
-            Save();
-            Flow.GoBack();
+            if (Save())
+                Flow.GoBack();
         }
 
-        private void Save()
+        private bool Save()
         {
             ((DataRowView)m_currencyManager.Current).EndEdit();
             // EndEdit can leave errors on the row; they are shown and then cleared so a later
@@ -514,7 +514,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
                 MessageBox.Show(string.Format("{0}: {1}", Resources.ErrorUpdatingCache, m_featureDataRow.RowError), Resources.Error,
                     MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                 m_featureDataRow.ClearErrors();
-                return;
+                return false;
             }
             try
             {
@@ -547,6 +547,7 @@ namespace ESRI.ArcGIS.Mobile.ApplicationLibrary.Editor
             {
                 Cursor.Current = Cursors.Default;
             }
+            return true;
         }
 
         private void RightSoftKey_Click(object sender, EventArgs e)
