@@ -238,7 +238,7 @@ public class ApplicationSettings : IXmlSerializable
             }
             else if (reader.Name == "GpsSettings")
             {
-
+                reader.Skip();
             }
             else
             {
@@ -494,7 +494,7 @@ public class ApplicationSettings : IXmlSerializable
 
 
             // Write this back to disk
-            if (((MobileSites)HttpContext.Current.Application["MobileSites"]).Rows.Count > 0)
+            if (((MobileSites)HttpContext.Current.Application["MobileSites"]).Rows.Count > 0 || editing)
                 ((MobileSites)HttpContext.Current.Application["MobileSites"]).WriteXml(HttpContext.Current.Server.MapPath((string)HttpContext.Current.Application["MobileSitesFilePath"]), true);
 
             vistaImpersonator.UndoImpersonation();
@@ -561,7 +561,8 @@ public class ApplicationSettings : IXmlSerializable
                 }
             }
 
-            errorMessage = iisErrorMessage;
+            if (string.IsNullOrEmpty(errorMessage))
+                errorMessage = iisErrorMessage;
         }
 
         if (vistaImpersonator != null)

@@ -155,6 +155,17 @@ namespace App_Code.Tests
             Assert.Equal(5, read.TaskSettings.Count);
             Assert.Equal("Collect cities", read.TaskSettings[1].Name);
             Assert.IsType<StatusTaskSettings>(read.TaskSettings[4]);
+
+            // A binary service keeps its protocol, and project-wide GPS settings are passed over.
+            read = new ApplicationSettings();
+            using (XmlReader reader = XmlReader.Create(new StringReader("<Project name=\"Binary\"><GpsSettings /><DataSources>" +
+                "<MobileService name=\"World\" url=\"u\" webClientProtocolType=\"binaryWebService\" /></DataSources></Project>")))
+            {
+                reader.MoveToContent();
+                Assert.True(System.Threading.Tasks.Task.Run(() => read.ReadXml(reader)).Wait(10000));
+            }
+            Assert.Equal(ESRI.ArcGIS.ADF.ArcGISServer.esriServiceCatalogMessageFormat.esriSCMFBin,
+                ((MobileServiceSettings)Assert.Single(read.DataSourcesSettings)).WebClientProtocolType);
         }
 
         public static void List()
@@ -209,6 +220,11 @@ namespace App_Code.Tests
             XmlDocument list = new XmlDocument();
             list.Load(Path.Combine(MobileFolder, "MobileProjects.xml"));
             Assert.Null(list.SelectSingleNode("//MobileProject[@name='Deleted']"));
+
+            // Deleting the last project empties the list.
+            foreach (DataRow row in Sites().Select())
+                Assert.Equal("", new ApplicationSettings { Name = (string)row["Name"], Host = "localhost" }.DeleteProject());
+            Assert.Empty(Sites().Select());
         }
 
         public static void Refused()
@@ -222,6 +238,19 @@ namespace App_Code.Tests
             ArgumentNullException refused = Assert.Throws<ArgumentNullException>(() => noService.InitializeProject(false));
             Assert.Equal(Resources.MobileModuleResources.InitMobileProjectNoDataSource, refused.ParamName);
             Assert.False(Directory.Exists(Path.GetDirectoryName(ProjectFile("NoService"))));
+
+            string catalog = Path.Combine(MobileFolder, "MobileProjects.xml");
+            File.Move(catalog, catalog + ".moved");
+            try
+            {
+                Exception missing = Assert.Throws<Exception>(() => NewProject("NoCatalog").InitializeProject(false));
+                Assert.Equal(Resources.MobileModuleResources.ProjectMissingXml, missing.Message);
+                Assert.Empty(Sites().Select("Name = 'NoCatalog'"));
+            }
+            finally
+            {
+                File.Move(catalog + ".moved", catalog);
+            }
         }
     }
 }
