@@ -63,6 +63,8 @@ public class MobileServiceSettings : DataSourceSettings, IXmlSerializable
         m_url = reader.GetAttribute("url");
         m_transparency = reader.GetAttribute("transparency");
         this.Name = reader.GetAttribute("name");
+        if (reader.GetAttribute("webClientProtocolType") == "binaryWebService")
+            m_webClientProtocol = ESRI.ArcGIS.ADF.ArcGISServer.esriServiceCatalogMessageFormat.esriSCMFBin;
 
         // Move to next child
         bool empty = reader.IsEmptyElement;
