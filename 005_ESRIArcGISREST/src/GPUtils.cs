@@ -430,6 +430,8 @@ namespace ESRI.ArcGIS.REST
                 case esriFieldType.esriFieldTypeSmallInteger:
                     return Convert.ToInt16(val);
                 case esriFieldType.esriFieldTypeDate:
+                    if (!(val is IDictionary<string, object>))
+                        return RestUtils.ToDateTime(Convert.ToDouble(val, CultureInfo.InvariantCulture));
                     var dateInfo = ToGpDate(val as IDictionary<string, object>) as GPDate;
                     if (dateInfo != null)
                         return dateInfo.Value;
