@@ -149,7 +149,23 @@ public partial class Manager_Framework_Permissions : System.Web.UI.UserControl
         return;
       }
 
-      // For a folder, security settings are first copied from the security-directory web
+      // The user is asked about descendants with other permissions before anything is written, so a
+      // warning that is cancelled leaves the permissions as they were.
+      if (!updateDescendants)
+        using (WindowsVistaImpersonation impersonation = new WindowsVistaImpersonation(impersonateCOM))
+        {
+          impersonation.Impersonate();
+          List<string> principals = new List<string>(roles);
+          principals.AddRange(PermissionStore.GetPrincipalsWithPermissionOnResource(m_site, "*"));
+          foreach (string principal in principals)
+            if ((m_isService || (principal != ManagerResources.Everyone && principal != ManagerResources.Authenticated && principal != "*" && principal != "@"))
+                && PermissionStore.CheckForDescendantsWithDifferentPermissions(principal, m_site, "*"))
+            {
+              invoker.CallbackResults.Add(ShowWarning());
+              return;
+            }
+        }
+
       // application, and "*" is denied. This makes deny the default, so the allow loop below
       // grants access only to the selected roles.
       if (!m_isService) // Folder
@@ -181,8 +197,7 @@ public partial class Manager_Framework_Permissions : System.Web.UI.UserControl
               (principal != ManagerResources.Everyone && principal != ManagerResources.Authenticated))
           {
               // Without descendant confirmation, the save stops at the first principal whose
-              // descendants hold different permissions and shows the warning dialog. Principals
-              // handled before it keep the permission already written.
+              // descendants hold different permissions and shows the warning dialog.
               if (!updateDescendants &&  PermissionStore.CheckForDescendantsWithDifferentPermissions(adjustedPrincipal, m_site, "*"))
               {
                   invoker.CallbackResults.Add(ShowWarning());
@@ -207,8 +222,7 @@ public partial class Manager_Framework_Permissions : System.Web.UI.UserControl
             // principal strings.
             if (!roles.Contains(adjustedPrincipal))
             {
-              // The same descendant check as in the allow loop. Here it can stop partway after
-              // some allows and denies are already applied.
+              // The same descendant check as in the allow loop.
               if (!updateDescendants && PermissionStore.CheckForDescendantsWithDifferentPermissions(principal, m_site, "*"))
               {
                   invoker.CallbackResults.Add(ShowWarning());

@@ -178,6 +178,9 @@ namespace App_Code.Tests
             // Allowing a role on the folder again asks first, as one of its services holds its own permission for it.
             Assert.Contains("showWarningModalDialog", manager.Callback(path, page, "permissionsDialog$btnSavePermissions", folder + "Editors,Viewers"));
             Assert.False(permissions.CheckPermission("Viewers", "Samples", "*"));
+            // Nothing is written before the user answers the warning, not even the roles ahead of the one it asks about.
+            Assert.Contains("showWarningModalDialog", manager.Callback(path, page, "permissionsDialog$btnSavePermissions", folder + "Mappers,Viewers"));
+            Assert.DoesNotContain("Mappers", permissions.GetPrincipalsWithPermissionOnResource("Samples", "*"));
         }
 
         [Fact]
