@@ -263,7 +263,7 @@ public partial class Modules_Security_Wizard_SecuritySQLSettings : System.Web.UI
 
     /// <summary>
     /// Static so it can be called from the Finish step without this control's instance; it shows no
-    /// message box and only logs errors.
+    /// message box: it logs an error and throws it on to the caller.
     /// </summary>
     public static void SetDatabaseAsSecurityStore(string databaseName)
     {
@@ -308,11 +308,13 @@ public partial class Modules_Security_Wizard_SecuritySQLSettings : System.Web.UI
         {
             string errMsg = ManagerResource.GetException(hex, "SecurityErrorAddingRoles");
             ManagerLogger.LogException("Modules_Security_Wizard_SecuritySqlSettingsClass.SetDatabaseAsSecurityStore", "700", hex, errMsg);           
+            throw;
         }
         catch (InvalidOperationException ire)
         {
             string errMsg = ManagerResource.GetException(ire, "SecurityInvalidOperationAgs");
             ManagerLogger.LogException("Modules_Security_Wizard_SecuritySqlSettingsClass.SetDatabaseAsSecurityStore", "700", ire, errMsg);
+            throw;
         }
         finally
         {
