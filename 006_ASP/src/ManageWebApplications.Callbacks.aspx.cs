@@ -472,6 +472,8 @@ public partial class Applications_ManageWebApplications :
         else
         {
             //if the service isn't running, just restart it
+            if (!string.IsNullOrEmpty(e.GetCallbackContext("siteID")))
+                SiteManager.GoToWizardWithSiteID = siteID;
             SiteManager.LoadWizard(SiteManager.GoToWizardWithSiteID, templateLanguage, upgradeUrl_backLink, isApplyingSecurity == "1");
         }
 
