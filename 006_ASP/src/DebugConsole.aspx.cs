@@ -9,7 +9,7 @@ using System.Web.UI.WebControls.WebParts;
 /// <summary>
 /// IRequiresSessionState gives this page read-write session access.
 /// </summary>
-public class DebugConsole : System.Web.UI.Page, IRequiresSessionState
+public partial class DebugConsole : System.Web.UI.Page, IRequiresSessionState
 {
     protected System.Web.UI.HtmlControls.HtmlForm form1;
 
