@@ -53,7 +53,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
 		{
 			get
 			{ 
-				return 0;
+				return -1;
 			}
 		}
 		
@@ -65,7 +65,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
 		{
 			get
 			{ 
-				return 0;
+				return -1;
 			}
 		}
 		
@@ -77,7 +77,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
 		{
 			get
 			{ 
-				return 0;
+				return -1;
 			}
 		}
 
@@ -89,7 +89,7 @@ namespace ESRI.ArcGIS.Mobile.MobileServices
         {
             get
             {
-                return 0;
+                return -1;
             }
         }
 
