@@ -166,6 +166,7 @@ public partial class Manager_Framework_Permissions : System.Web.UI.UserControl
             }
         }
 
+      // For a folder, security settings are first copied from the security-directory web
       // application, and "*" is denied. This makes deny the default, so the allow loop below
       // grants access only to the selected roles.
       if (!m_isService) // Folder
