@@ -90,6 +90,7 @@ namespace ESRI.ArcGIS.REST.Tests
         [Fact]
         public void Geoprocessing()
         {
+            // The input points get a date field, for the date attribute given as a number below.
             string toolbox = Path.Combine(store.Folder, "input", "Buffer.toolbox.xml"), tools = File.ReadAllText(toolbox);
             File.WriteAllText(toolbox, tools.Insert(tools.IndexOf("<field name=\"Shape\""), "<field name=\"Visited\" type=\"Date\" />"));
             string points = "{\"geometryType\":\"esriGeometryPoint\",\"features\":[{\"geometry\":{\"x\":-117.18,\"y\":34.06},\"attributes\":{\"NAME\":\"Redlands\"}}]}";
@@ -102,7 +103,7 @@ namespace ESRI.ArcGIS.REST.Tests
             Assert.Contains("Unable to from URL", Get("Samples/Buffer/GPServer/BufferPoints/execute?Input_Points=" +
                 Uri.EscapeDataString("{\"url\":\"" + new Uri(Path.Combine(store.Folder, "points.json")) + "\"}") + "&Distance=1&f=json"));
             Assert.Contains("Service 'NoSuch' of type GPServer is not available.", Get("NoSuch/GPServer/BufferPoints?f=json"));
-            // A date attribute given as a number (milliseconds since 1970), as the server writes dates.
+            // The date as milliseconds since 1970, the form the server writes dates in.
             Assert.Contains("\"rings\":[[[-117.0715669", Get("Samples/Buffer/GPServer/BufferPoints/execute?" +
                 inputs.Replace(Uri.EscapeDataString("\"Redlands\""), Uri.EscapeDataString("\"Redlands\",\"Visited\":1230768000000")) + "&f=json"));
             Assert.Contains("Parameter 'Distance' is not specified", Get("Samples/BufferJobs/GPServer/BufferPoints/submitJob?Input_Points=" + Uri.EscapeDataString(points) + "&f=json"));
